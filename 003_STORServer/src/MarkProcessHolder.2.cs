@@ -207,7 +207,7 @@ namespace STOR.Server
                         String token = (String)process.GetParameter("token");
                         // Logging out without a token is a no-op.
                         if (String.IsNullOrEmpty(token)) break;
-                        Request(process, null, "/auth/logout", Method.GET, token, 1000, storege.AccountingSystem.ClientId.Value.ToString(), null);
+                        Request(process, null, "/auth/logout", Method.Get, token, 1000, storege.AccountingSystem.ClientId.Value.ToString(), null);
                        
                     }
                     break;
@@ -238,7 +238,7 @@ namespace STOR.Server
                                 ResponseDocument responseDocument;
                                 try
                                 {
-                                    RestResponse output = Request(process, requestDocument, "/documents/send", Method.POST, token, 500, ClientId, null);
+                                    RestResponse output = Request(process, requestDocument, "/documents/send", Method.Post, token, 500, ClientId, null);
                                     responseDocument = JsonConvert.DeserializeObject<ResponseDocument>(output.Content);
                                     markMessage.IdDoc.Value = responseDocument.document_id;
                                     markMessage.SendDateTime.Value = LocalConfiguration.GetDateTime();
@@ -294,7 +294,7 @@ namespace STOR.Server
                                     // signature to get an upload link, upload the body over
                                     // WebDAV, then report send_finished. All three must succeed
                                     // before the state becomes 1.
-                                    RestResponse output = Request(process, requestBigDocument, "/documents/send_large", Method.POST, token, 500, ClientId, null);
+                                    RestResponse output = Request(process, requestBigDocument, "/documents/send_large", Method.Post, token, 500, ClientId, null);
                                     var responseBigDocument = JsonConvert.DeserializeObject<ResponseBigDocument>(output.Content);
                                     markMessage.IdDoc.Value = responseBigDocument.document_id;
                                     string uri = responseBigDocument.link;
@@ -326,7 +326,7 @@ namespace STOR.Server
                                     responseDocument.document_id = markMessage.IdDoc.Value;
                                     // send_finished takes only the document id, reusing the
                                     // ResponseDocument shape as the request body.
-                                    Request(process, responseDocument, "/documents/send_finished", Method.POST, token, 500, ClientId, null);
+                                    Request(process, responseDocument, "/documents/send_finished", Method.Post, token, 500, ClientId, null);
                                     markMessage.Status.Value = 1;
                                     markMessage.SendDateTime.Value = LocalConfiguration.GetDateTime();
                                     markMessage.Save();
@@ -385,7 +385,7 @@ namespace STOR.Server
                         // The showcase flag switches to the showcase listing endpoint. The
                         // document type is appended to the path in both cases.
                         String curPath = curShowcase ? "/documents/showcase/" : "/documents/";
-                        RestResponse output = Request(process, objReqest, curPath + type, Method.POST, token, 1000, ClientId, "documents");
+                        RestResponse output = Request(process, objReqest, curPath + type, Method.Post, token, 1000, ClientId, "documents");
                         var curDocuments = JsonConvert.DeserializeObject<ResponseDocuments>(output.Content);
                         foreach (var item in curDocuments.documents)
                         {
@@ -501,7 +501,7 @@ namespace STOR.Server
                                     //Можно запрашивать статус
                                     if (!String.IsNullOrEmpty(token))
                                     {
-                                        RestResponse output = Request(process, null, String.Format("/documents/{0}", curMessage.IdDoc.Value), Method.GET, token, 500, ClientId, "documents");
+                                        RestResponse output = Request(process, null, String.Format("/documents/{0}", curMessage.IdDoc.Value), Method.Get, token, 500, ClientId, "documents");
                                         var curResult = JsonConvert.DeserializeObject<OutcomeDocument>(output.Content);
                                         processOutput[process] = DocumentInfo.GetDocStatusEnumRu(curResult.doc_status, curMessage);
                                         // The stored ticket is cleared after each status refresh,
@@ -556,7 +556,7 @@ namespace STOR.Server
                                 CancelDocument cancelDocument = new CancelDocument();
                                 cancelDocument.document_id = markMessage.IdDoc.Value;
                                 cancelDocument.request_id = markMessage.MarkMessageID.Value;
-                                Request(process, cancelDocument, "/documents/cancel", Method.POST, token, 500, ClientId, null);
+                                Request(process, cancelDocument, "/documents/cancel", Method.Post, token, 500, ClientId, null);
                                 markMessage.Status.Value = 3;
                                 markMessage.Save();
                             }
@@ -639,7 +639,7 @@ namespace STOR.Server
                                     String token = (String)process.GetParameter("token");
                                     if (!String.IsNullOrEmpty(token))
                                     {
-                                        var output = Request(process, null, String.Format("/documents/{0}/ticket", curIdDoc), Method.GET, token, 500, ClientId, "/documents/ticket");
+                                        var output = Request(process, null, String.Format("/documents/{0}/ticket", curIdDoc), Method.Get, token, 500, ClientId, "/documents/ticket");
                                         LinkTiket link = new LinkTiket();
                                         link = JsonConvert.DeserializeObject<LinkTiket>(output.Content);
                                         String curUrl = link.link;
@@ -653,7 +653,7 @@ namespace STOR.Server
                                         {
                                             curUrl = curUrl.Replace(curDomen, curDomen2);
                                         }
-                                        output = Request(process, null, curUrl, Method.GET, token, 500, ClientId, "/documents/ticket");
+                                        output = Request(process, null, curUrl, Method.Get, token, 500, ClientId, "/documents/ticket");
                                         processOutput[process] = output.Content;
                                         if (curMessage != null)
                                         {
@@ -735,7 +735,7 @@ namespace STOR.Server
                                 // messages.
                                 if (result.Count == 0)
                                 {
-                                    var output = Request(process, null, string.Format("/documents/download/{0}", curDocument.document_id), Method.GET, token, 500, ClientId, "/documents/download");
+                                    var output = Request(process, null, string.Format("/documents/download/{0}", curDocument.document_id), Method.Get, token, 500, ClientId, "/documents/download");
                                     LinkTiket link = new LinkTiket();
                                     link = JsonConvert.DeserializeObject<LinkTiket>(output.Content);
                                     String curUrl = link.link;
@@ -748,7 +748,7 @@ namespace STOR.Server
                                     {
                                         curUrl = curUrl.Replace(curDomen, curDomen2);
                                     }
-                                    output = Request(process, null, curUrl, Method.GET, token, 500, ClientId, "documents/download");
+                                    output = Request(process, null, curUrl, Method.Get, token, 500, ClientId, "documents/download");
                                     if (curReturnObj)
                                         processOutput[process] = MARK_MESSAGE.CreateDocumentsFromMark(output.Content);
                                     else
@@ -807,7 +807,7 @@ namespace STOR.Server
                         var ClientId = (string)process.GetParameter("ClientId");
                         if (!String.IsNullOrEmpty(sgtin))
                         {
-                            var output = Request(process, null, string.Format("/reestr/sgtin/{0}", sgtin), Method.GET, token, 500, ClientId, "reestr/sgtin");
+                            var output = Request(process, null, string.Format("/reestr/sgtin/{0}", sgtin), Method.Get, token, 500, ClientId, "reestr/sgtin");
                             processOutput[process] = output.Content;
                         }
                         else
@@ -827,7 +827,7 @@ namespace STOR.Server
                             filter.sgtins = new String[1];
                             filter.sgtins[0] = sgtin;
                             requestPublikInfoSGTINByFilter.filter = filter;
-                            var output = Request(process, requestPublikInfoSGTINByFilter, "/reestr/sgtin/public/sgtins-by-list", Method.POST, token, 5000, ClientId);
+                            var output = Request(process, requestPublikInfoSGTINByFilter, "/reestr/sgtin/public/sgtins-by-list", Method.Post, token, 5000, ClientId);
                             processOutput[process] = output.Content;
                         }
                         else
@@ -844,7 +844,7 @@ namespace STOR.Server
                         var ClientId = (string)process.GetParameter("ClientId");
                         if (!String.IsNullOrEmpty(gtin))
                         {
-                            var output = Request(process, null, string.Format("/reestr/med_products/public/{0}", gtin), Method.GET, token, 500, ClientId, "/reestr/med_products/public");
+                            var output = Request(process, null, string.Format("/reestr/med_products/public/{0}", gtin), Method.Get, token, 500, ClientId, "/reestr/med_products/public");
                             processOutput[process] = output.Content;
                         }
                         else
@@ -909,7 +909,7 @@ namespace STOR.Server
                                 requestSgtin.start_from = start_from;
                                 requestSgtin.count = count;
                                 Int32 curRead = 0;
-                                var outputSgtin = Request(process, requestSgtin, "/reestr/sgtin/filter", Method.POST, token, 5000, curStor.AccountingSystem.ClientId.Value.ToString());
+                                var outputSgtin = Request(process, requestSgtin, "/reestr/sgtin/filter", Method.Post, token, 5000, curStor.AccountingSystem.ClientId.Value.ToString());
                                 var sgtinsResult = JsonConvert.DeserializeObject<ResponseSgtin>(outputSgtin.Content);
 
                                 // Paging stops on an empty page or when the rows read equal the
@@ -2151,7 +2151,7 @@ namespace STOR.Server
                         RequestExistsSscc requestExistsSscc = new RequestExistsSscc();
                         requestExistsSscc.sscc = new List<String>();
                         requestExistsSscc.sscc.Add(curContainer.SSCC.Value);
-                        RestResponse output = Request(process, requestExistsSscc, "/reestr/sscc/sscc_check", Method.POST, token, 500, curContainer.StorageInvoice.Storage.AccountingSystem.ClientId.Value.ToString(), null);
+                        RestResponse output = Request(process, requestExistsSscc, "/reestr/sscc/sscc_check", Method.Post, token, 500, curContainer.StorageInvoice.Storage.AccountingSystem.ClientId.Value.ToString(), null);
                         ResponseExistsSscc responseExistsSscc = JsonConvert.DeserializeObject<ResponseExistsSscc>(output.Content);
                         processOutput[process] = responseExistsSscc;
                     }
@@ -2292,7 +2292,7 @@ namespace STOR.Server
                             {
                                 RequestPublikInfoSGTINByFilter requestPublikInfoSGTINByFilter = new RequestPublikInfoSGTINByFilter();
                                 requestPublikInfoSGTINByFilter.filter = sgtinsFilterItem;
-                                var outputSgtin2 = Request(process, requestPublikInfoSGTINByFilter, "/reestr/sgtin/public/sgtins-by-list", Method.POST, token, 5000, ClientId);
+                                var outputSgtin2 = Request(process, requestPublikInfoSGTINByFilter, "/reestr/sgtin/public/sgtins-by-list", Method.Post, token, 5000, ClientId);
                                 var curSources = JsonConvert.DeserializeObject<ResponsePublicRegistryKIZ>(outputSgtin2.Content);
 
                                 foreach (PublicSgtin curPublicSgtin in curSources.entries)
@@ -2409,7 +2409,7 @@ namespace STOR.Server
                                             filter.sgtins = new String[1];
                                             filter.sgtins[0] = curIdSgtin;
                                             requestPublikInfoSGTINByFilter.filter = filter;
-                                            var outputSgtin2 = Request(process, requestPublikInfoSGTINByFilter, "/reestr/sgtin/public/sgtins-by-list", Method.POST, token, 5000, ClientId);
+                                            var outputSgtin2 = Request(process, requestPublikInfoSGTINByFilter, "/reestr/sgtin/public/sgtins-by-list", Method.Post, token, 5000, ClientId);
                                             var curSources = JsonConvert.DeserializeObject<ResponsePublicRegistryKIZ>(outputSgtin2.Content);
                                             foreach (PublicSgtin curPublicSgtin in curSources.entries)
                                             {

@@ -14,12 +14,6 @@ namespace STOR.Server
 {
     partial class MarkProcessHolder : CachedDataHolder<Guid, WRITE_OFF_REGISTRATORS_DICTIONARY>
     {
-        /// <summary>
-        /// Identity other components use to look this holder up through the provider.
-        /// </summary>
-        public static readonly ComponentKey Key = new ComponentKey(ComponentKey.ComponentTypeClient,
-            "MarkProcessHolder");
-
         private RestClient restClient;
 
         private ComponentInfo _storageProcessHolder;

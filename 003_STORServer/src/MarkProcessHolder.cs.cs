@@ -7,10 +7,8 @@ using VCLib.Common;
 
 namespace STOR.Server
 {
-	internal class MarkProcessHolder : CachedDataHolder<Guid, WRITE_OFF_REGISTRATORS_DICTIONARY>
+	internal partial class MarkProcessHolder : CachedDataHolder<Guid, WRITE_OFF_REGISTRATORS_DICTIONARY>
 	{
-		private ComponentInfo _storageProcessHolder;
-
 		/// <summary>
 		/// Adds to c the conditions that find the stock invoice matching one tracking document. The
 		/// runtime type of obj picks the branch, and the first matching type check wins. An obj of

@@ -11,12 +11,8 @@ namespace STOR.Server
 	///<summary>
 	/// Базовый класс для обработчиков транзакций сервера STOR.
 	///</summary>
-	public abstract class StorageProcessHolder : GEst.Common.CachedDataHolder<string, Object>
+	public abstract partial class StorageProcessHolder : GEst.Common.CachedDataHolder<string, Object>
 	{
-		protected const string StorageProcessName = "StorageProcessName";
-		protected const string InvoiceDateParameter = "InvoiceDateParameter";
-		protected const string InvoiceRemainsParameter = "InvoiceRemainsParameter";
-
 		///<summary> Выполнить операции в случае последнего изменения приходной инвойса. </summary>
 		///<param name="invoice"> Приходный инвойс. </param>
 		///<param name="process"> Родительская транзакция. </param>
@@ -30,9 +26,6 @@ namespace STOR.Server
 		///<param name="cancel"> Создавать ли операцию отмены. </param>
 		///<param name="ii"> Элемент инвойса. </param>
 		protected abstract void FirstChanges(STORAGE_INVOICE invoice, Process process, Boolean cancel, INVOICE_ITEM ii);
-
-		///<summary> Ключ зарегистрированного глобального компонента. </summary>
-		public static readonly ComponentKey Key;
 
 		///<summary>
 		/// Рассчитать инвойс.

@@ -12,7 +12,7 @@ namespace STOR.Server
 	/// Warehouse holder that declares which document events it is notified of and which storage
 	/// processes it runs; subclasses supply the invoice change steps and the mark filter.
 	/// </summary>
-	public abstract class StorageProcessHolder : CachedDataHolder<string, object>
+	public abstract partial class StorageProcessHolder : CachedDataHolder<string, object>
 	{
 		/// <summary>
 		/// The name doubles as a process key registered below, so renaming the constant changes
@@ -21,16 +21,6 @@ namespace STOR.Server
 		protected const string StorageProcessName = "StorageProcessName";
 		protected const string InvoiceDateParameter = "InvoiceDateParameter";
 		protected const string InvoiceRemainsParameter = "InvoiceRemainsParameter";
-
-		/// <summary>
-		/// Called once the invoice changes are done, with cancel set when the posting is being
-		/// undone.
-		/// </summary>
-		protected abstract void LastChanges(Entities.STORAGE_INVOICE invoice, VCLib.Common.Process process, bool cancel, VCLib.Common.Process resultProcess);
-		/// <summary>
-		/// Called per invoice item before the main changes are applied.
-		/// </summary>
-		protected abstract void FirstChanges(Entities.STORAGE_INVOICE invoice, VCLib.Common.Process process, bool cancel, Entities.INVOICE_ITEM ii);
 
 		public abstract Criteria GetDopMarkFilterForDoc(BASE_USERS u, object obj);
 

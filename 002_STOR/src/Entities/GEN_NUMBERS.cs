@@ -1,5 +1,5 @@
 using System;
-using RaldaVia.Expressions;
+using VCLib.Expressions;
 using GEst.Common;
 using GEst.Description;
 using GEst.Expression;
@@ -8,7 +8,7 @@ using GEst.ObjectProvider;
 using GEst.Common.Fields;
 using STOR.Entities;
 using GEst.Data;
-using RaldaVia.Entities;
+using VCLib.Entities;
 
 namespace STOR.Entities
 {
@@ -137,7 +137,7 @@ namespace STOR.Entities
 			}
 			// The number comes from COMMON_GEN_NUMBERS.GenerateNumber by entity name and key. This
 			// method never reads or writes NextNumber.
-			return RaldaVia.Entities.COMMON_GEN_NUMBERS.GenerateNumber(entityName, nameTo);
+			return VCLib.Entities.COMMON_GEN_NUMBERS.GenerateNumber(entityName, nameTo);
 		}
 		#endregion
 	}

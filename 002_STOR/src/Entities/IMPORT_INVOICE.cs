@@ -1,13 +1,13 @@
 using System;
-using PriteTra.Common;
-using PriteTra.Common.Collections;
-using PriteTra.Common.Fields;
-using PriteTra.Common.Commands;
-using PriteTra.Expression;
-using PriteTra.Exceptions;
-using PriteTra.Configuration;
-using PriteTra.Xml;
-using PriteTra.Description;
+using GEst.Common;
+using GEst.Common.Collections;
+using GEst.Common.Fields;
+using GEst.Common.Commands;
+using GEst.Expression;
+using GEst.Exceptions;
+using GEst.Configuration;
+using GEst.Xml;
+using GEst.Description;
 using PHARM.Entities;
 
 namespace STOR.Entities

@@ -1,14 +1,14 @@
 using System;
-using PriteTra;
-using PriteTra.Common;
-using PriteTra.Common.Collections;
-using PriteTra.Common.Fields;
-using PriteTra.Common.Commands;
-using PriteTra.Expression;
-using PriteTra.Exceptions;
-using PriteTra.Configuration;
-using PriteTra.Xml;
-using PriteTra.Description;
+using GEst;
+using GEst.Common;
+using GEst.Common.Collections;
+using GEst.Common.Fields;
+using GEst.Common.Commands;
+using GEst.Expression;
+using GEst.Exceptions;
+using GEst.Configuration;
+using GEst.Xml;
+using GEst.Description;
 
 namespace STOR.Entities
 {
@@ -435,9 +435,9 @@ namespace STOR.Entities
 		/// attributes. Keep this list in step with the fields GetStyle uses. Every other context
 		/// gets the base list unchanged.
 		/// </summary>
-		public override PriteTra.Expression.PathsCollection GetRequiredAttributes(RequiredAttributeContext context)
+		public override GEst.Expression.PathsCollection GetRequiredAttributes(RequiredAttributeContext context)
 		{
-			PriteTra.Expression.PathsCollection res = base.GetRequiredAttributes(context);
+			GEst.Expression.PathsCollection res = base.GetRequiredAttributes(context);
 			if(context is StyleContext)
 			{
 				res.Add(new Path(sichStatus));

@@ -1,14 +1,14 @@
 using System;
-using PriteTra;
-using PriteTra.Common;
-using PriteTra.Common.Collections;
-using PriteTra.Common.Fields;
-using PriteTra.Common.Commands;
-using PriteTra.Expression;
-using PriteTra.Exceptions;
-using PriteTra.Configuration;
-using PriteTra.Xml;
-using PriteTra.Description;
+using GEst;
+using GEst.Common;
+using GEst.Common.Collections;
+using GEst.Common.Fields;
+using GEst.Common.Commands;
+using GEst.Expression;
+using GEst.Exceptions;
+using GEst.Configuration;
+using GEst.Xml;
+using GEst.Description;
 using PHARM.Entities;
 
 namespace STOR.Entities
@@ -587,9 +587,9 @@ namespace STOR.Entities
 		/// there needs its path added here too. The contract, VAT and quantity paths are listed
 		/// even for CreateType _0, where InternalValidate skips them.
 		/// </summary>
-		public override PriteTra.Expression.PathsCollection GetRequiredAttributes(RequiredAttributeContext context)
+		public override GEst.Expression.PathsCollection GetRequiredAttributes(RequiredAttributeContext context)
 		{
-			PriteTra.Expression.PathsCollection res = base.GetRequiredAttributes(context);
+			GEst.Expression.PathsCollection res = base.GetRequiredAttributes(context);
 			if(context is ValidationContext)
 			{
 				res.Add(new Path(sipBillOfGoods));
@@ -615,9 +615,9 @@ namespace STOR.Entities
 		/// rule is keyed by this object and the path of the field, and the caller gets the whole
 		/// set at once.
 		/// </summary>
-		protected override PriteTra.Common.ValidateErrorsCollection InternalValidate(ValidationContext context)
+		protected override GEst.Common.ValidateErrorsCollection InternalValidate(ValidationContext context)
 		{
-			PriteTra.Common.ValidateErrorsCollection res = base.InternalValidate(context);
+			GEst.Common.ValidateErrorsCollection res = base.InternalValidate(context);
 			// These five checks run for every element whatever its CreateType. Each one records
 			// "required field" against its own path instead of stopping, so one pass reports every
 			// missing value.

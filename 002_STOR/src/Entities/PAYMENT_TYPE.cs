@@ -1,5 +1,5 @@
 using System;
-using RaldaVia.Expressions;
+using VCLib.Expressions;
 using GEst.Common;
 using GEst.Description;
 using GEst.Expression;
@@ -8,7 +8,7 @@ using GEst.ObjectProvider;
 using GEst.Common.Fields;
 using STOR.Entities;
 using GEst.Data;
-using RaldaVia.Entities;
+using VCLib.Entities;
 
 namespace STOR.Entities
 {

@@ -120,7 +120,7 @@ namespace STOR.Client
 			{
 				// This runs only after any pending changes are saved. The existing elements are
 				// discarded once the user confirms.
-				new RaldaVia.Common.Process("FillInventoryDocumentProcess", InventoryDocument).Run();
+				new VCLib.Common.Process("FillInventoryDocumentProcess", InventoryDocument).Run();
 				DoRefresh();
 			}
 		}
@@ -175,7 +175,7 @@ namespace STOR.Client
 					// Posting runs only after the storage check and the completeness check pass
 					// and the user has agreed to save. The refresh in finally runs even when the
 					// process throws, so the form shows the real state either way.
-					new RaldaVia.Common.Process("SpendInventoryDocument", InventoryDocument).Run();
+					new VCLib.Common.Process("SpendInventoryDocument", InventoryDocument).Run();
 				}
 				catch (Exception ex)
 				{
@@ -194,9 +194,9 @@ namespace STOR.Client
 		private void PrintButton_Click(object sender, EventArgs e)
 		{
 			// Only the first report returned is used. A null result opens nothing.
-			RaldaVia.Common.Collections.ReportResult result = Utils.GenerateReport(InventoryDocument.Clone(), "InventoryDocument")[0];
+			VCLib.Common.Collections.ReportResult result = Utils.GenerateReport(InventoryDocument.Clone(), "InventoryDocument")[0];
 			if (result != null)
-				RaldaVia.Client.Utils.OpenFile(result);
+				VCLib.Client.Utils.OpenFile(result);
 		}
 
 		/// <summary>
@@ -438,10 +438,10 @@ namespace STOR.Client
             this.PostLabel = new System.Windows.Forms.Label();
             this.PaymentTypeLabel = new System.Windows.Forms.Label();
             this.StorageLabel = new System.Windows.Forms.Label();
-            this.DateRaldaViaDateBox = new GEst.UI.RaldaViaDateBox();
+            this.DateRaldaViaDateBox = new GEst.UI.VCLibDateBox();
             this.NumberDbcTextBox = new GEst.UI.DbcTextBox();
-            this.PostRaldaViaLinkBox = new GEst.UI.RaldaViaLinkBox();
-            this.StorageRaldaViaLinkBox = new GEst.UI.RaldaViaLinkBox();
+            this.PostRaldaViaLinkBox = new GEst.UI.VCLibLinkBox();
+            this.StorageRaldaViaLinkBox = new GEst.UI.VCLibLinkBox();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.PreparatListView = new GEst.UI.DbcListView2();
             this.RemainsButton = new System.Windows.Forms.Button();
@@ -450,14 +450,14 @@ namespace STOR.Client
             this.FillAmountButton = new System.Windows.Forms.Button();
             this.SetInventarisationButton = new System.Windows.Forms.Button();
             this.PrintButton = new System.Windows.Forms.Button();
-            this.PaymentTypeLinkBox = new GEst.UI.RaldaViaLinkBox();
+            this.PaymentTypeLinkBox = new GEst.UI.VCLibLinkBox();
             this.GetNumberButton = new System.Windows.Forms.Button();
-            this.AbrDbcLinkBox = new GEst.UI.RaldaViaLinkBox();
+            this.AbrDbcLinkBox = new GEst.UI.VCLibLinkBox();
             this.label2 = new System.Windows.Forms.Label();
             this.SumLabel = new System.Windows.Forms.Label();
             this.SumSTORNumBox = new GEst.UI.STORNumBox();
             this.label3 = new System.Windows.Forms.Label();
-            this.ContractLinkBox = new GEst.UI.RaldaViaLinkBox();
+            this.ContractLinkBox = new GEst.UI.VCLibLinkBox();
             this.InfoLabel = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.presetProvider)).BeginInit();
@@ -804,10 +804,10 @@ namespace STOR.Client
 
 		}
 		#endregion
-		private RaldaViaDateBox DateRaldaViaDateBox;
+		private VCLibDateBox DateRaldaViaDateBox;
 		private DbcTextBox NumberDbcTextBox;
-		private RaldaViaLinkBox PostRaldaViaLinkBox;
-		private RaldaViaLinkBox StorageRaldaViaLinkBox;
+		private VCLibLinkBox PostRaldaViaLinkBox;
+		private VCLibLinkBox StorageRaldaViaLinkBox;
 		private System.Windows.Forms.Label DateLabel;
 		private System.Windows.Forms.Label NumberLabel;
 		private System.Windows.Forms.Label PostLabel;
@@ -820,14 +820,14 @@ namespace STOR.Client
 		private System.Windows.Forms.Button FillAmountButton;
 		private System.Windows.Forms.Button SetInventarisationButton;
 		private System.Windows.Forms.Button PrintButton;
-		private RaldaViaLinkBox PaymentTypeLinkBox;
+		private VCLibLinkBox PaymentTypeLinkBox;
 		private System.Windows.Forms.Button GetNumberButton;
-        private RaldaViaLinkBox AbrDbcLinkBox;
+        private VCLibLinkBox AbrDbcLinkBox;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.Label SumLabel;
         private STORNumBox SumSTORNumBox;
         private System.Windows.Forms.Label label3;
-        private RaldaViaLinkBox ContractLinkBox;
+        private VCLibLinkBox ContractLinkBox;
         private DbcListView2 PreparatListView;
         private System.Windows.Forms.Label InfoLabel;
 	}

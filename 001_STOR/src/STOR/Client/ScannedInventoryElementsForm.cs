@@ -7,20 +7,20 @@ namespace STOR.Client
   public class ScannedInventoryElementsForm : STORDataForm
   {
     private System.ComponentModel.IContainer components = null;
-    private PriteTra.UI.DbcTextBox SgtinDbcTextBox;
-    private PriteTra.UI.DbcTextBox BarcodeDbcTextBox;
-    private PriteTra.UI.DbcComboBoxTbl TypeDbcComboBoxTbl;
-    private PriteTra.UI.STORNumBox OrdinalNumberSTORNumBox;
-    private PriteTra.UI.STORNumBox AmountSTORNumBox;
+    private GEst.UI.DbcTextBox SgtinDbcTextBox;
+    private GEst.UI.DbcTextBox BarcodeDbcTextBox;
+    private GEst.UI.DbcComboBoxTbl TypeDbcComboBoxTbl;
+    private GEst.UI.STORNumBox OrdinalNumberSTORNumBox;
+    private GEst.UI.STORNumBox AmountSTORNumBox;
     private System.Windows.Forms.Label SgtinLabel;
     private System.Windows.Forms.Label BarcodeLabel;
     private System.Windows.Forms.Label TypeLabel;
     private System.Windows.Forms.Label OrdinalNumberLabel;
     private System.Windows.Forms.Label AmountLabel;
-    private PriteTra.UI.VCLibLinkBox PackageTypeVCLibLinkBox;
-    private PriteTra.UI.VCLibLinkBox PackTypeLinkBox;
+    private GEst.UI.VCLibLinkBox PackageTypeVCLibLinkBox;
+    private GEst.UI.VCLibLinkBox PackTypeLinkBox;
     private System.Windows.Forms.Label label1;
-    private PriteTra.UI.STORNumBox SpecAmountNumBox;
+    private GEst.UI.STORNumBox SpecAmountNumBox;
 
     private SCANNED_INVENTORY_ELEMENTS ScannedInventoryElements { get { return (SCANNED_INVENTORY_ELEMENTS)DataObjectAtPath; } }
 
@@ -35,21 +35,21 @@ namespace STOR.Client
     /// </summary>
     protected override void CustomInitControls()
     {
-      SgtinDbcTextBox.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaSgtin);
+      SgtinDbcTextBox.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaSgtin);
       Connect(SgtinDbcTextBox);
-      BarcodeDbcTextBox.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaBarcode);
+      BarcodeDbcTextBox.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaBarcode);
       Connect(BarcodeDbcTextBox);
-      TypeDbcComboBoxTbl.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.sichType);
+      TypeDbcComboBoxTbl.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.sichType);
       Connect(TypeDbcComboBoxTbl);
-      OrdinalNumberSTORNumBox.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaOrdinalNumber);
+      OrdinalNumberSTORNumBox.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaOrdinalNumber);
       Connect(OrdinalNumberSTORNumBox);
-      AmountSTORNumBox.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaAmount);
+      AmountSTORNumBox.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaAmount);
       Connect(AmountSTORNumBox);
-      SpecAmountNumBox.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaSpecifiedQuantity);
+      SpecAmountNumBox.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaSpecifiedQuantity);
       Connect(SpecAmountNumBox);
-      PackageTypeVCLibLinkBox.SetDataPath(new PriteTra.Expression.Path(new PriteTra.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipPackageTypePrice }));
+      PackageTypeVCLibLinkBox.SetDataPath(new GEst.Expression.Path(new GEst.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipPackageTypePrice }));
       Connect(PackageTypeVCLibLinkBox);
-      PackTypeLinkBox.SetDataPath((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.sipSpecifiedPackageType);
+      PackTypeLinkBox.SetDataPath((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.sipSpecifiedPackageType);
       Connect(PackTypeLinkBox);
     }
     /// <summary>
@@ -57,17 +57,17 @@ namespace STOR.Client
     /// coefficient types of the batch and of the bill of goods, the purchase package type, and the
     /// fields written back.
     /// </summary>
-    public override PriteTra.Expression.PathsCollection GetRequiredAttributes(PriteTra.RequiredAttributeContext context)
+    public override GEst.Expression.PathsCollection GetRequiredAttributes(GEst.RequiredAttributeContext context)
     {
-      PriteTra.Expression.PathsCollection res = base.GetRequiredAttributes(context);
-      res.Add(new PriteTra.Expression.Path((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaAmount));
-      res.Add(new PriteTra.Expression.Path((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaSpecifiedQuantity));
-      res.Add(new PriteTra.Expression.Path((PriteTra.Expression.Step)SCANNED_INVENTORY_ELEMENTS.sipSpecifiedPackageType));
-      res.Add(new PriteTra.Expression.Path(new PriteTra.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipRemains, REMAINS.siaPackageCoefficient }));
-      res.Add(new PriteTra.Expression.Path(new PriteTra.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipRemains, REMAINS.siaPackageCoefficientType }));
-      res.Add(new PriteTra.Expression.Path(new PriteTra.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipBillOfGoods, PHARM.Entities.BILL_OF_GOODS.siaPackageCoefficient }));
-      res.Add(new PriteTra.Expression.Path(new PriteTra.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipBillOfGoods, PHARM.Entities.BILL_OF_GOODS.siaPackageCoefficientType }));
-      res.Add(new PriteTra.Expression.Path(new PriteTra.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipPackageTypePrice }));
+      GEst.Expression.PathsCollection res = base.GetRequiredAttributes(context);
+      res.Add(new GEst.Expression.Path((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaAmount));
+      res.Add(new GEst.Expression.Path((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.siaSpecifiedQuantity));
+      res.Add(new GEst.Expression.Path((GEst.Expression.Step)SCANNED_INVENTORY_ELEMENTS.sipSpecifiedPackageType));
+      res.Add(new GEst.Expression.Path(new GEst.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipRemains, REMAINS.siaPackageCoefficient }));
+      res.Add(new GEst.Expression.Path(new GEst.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipRemains, REMAINS.siaPackageCoefficientType }));
+      res.Add(new GEst.Expression.Path(new GEst.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipBillOfGoods, PHARM.Entities.BILL_OF_GOODS.siaPackageCoefficient }));
+      res.Add(new GEst.Expression.Path(new GEst.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipBillOfGoods, PHARM.Entities.BILL_OF_GOODS.siaPackageCoefficientType }));
+      res.Add(new GEst.Expression.Path(new GEst.Expression.ILexem[] { SCANNED_INVENTORY_ELEMENTS.sipInventoryElements, INVENTORY_ELEMENTS.sipPackageTypePrice }));
       return res;
     }
     /// <summary>
@@ -86,16 +86,16 @@ namespace STOR.Client
       
       if (ScannedInventoryElements.Remains != null)
       {
-        PriteTra.Expression.Criteria res = new PriteTra.Expression.Criteria();
-        PriteTra.Expression.CriterionExists typeExists = new PriteTra.Expression.CriterionExists();
+        GEst.Expression.Criteria res = new GEst.Expression.Criteria();
+        GEst.Expression.CriterionExists typeExists = new GEst.Expression.CriterionExists();
         typeExists.EntityName = "STOR.REMAINS_LINK_PACKAGE_TYPE";
-        PriteTra.Expression.Criteria topExistsCondition = new PriteTra.Expression.Criteria();
+        GEst.Expression.Criteria topExistsCondition = new GEst.Expression.Criteria();
         // The batch id is a constant, so the filter is rebuilt on every open; without Remains this
         // branch is skipped, since RemainsID would be read from null.
-        topExistsCondition.Add(new PriteTra.Expression.Criterion(new PriteTra.Expression.Path((PriteTra.Expression.Step)REMAINS_LINK_PACKAGE_TYPE.sipRemains), new PriteTra.Expression.ConstOperand(ScannedInventoryElements.Remains.RemainsID.Value)));
+        topExistsCondition.Add(new GEst.Expression.Criterion(new GEst.Expression.Path((GEst.Expression.Step)REMAINS_LINK_PACKAGE_TYPE.sipRemains), new GEst.Expression.ConstOperand(ScannedInventoryElements.Remains.RemainsID.Value)));
         // OwnerQueryLevel = 1 ties the link's package type to the PACKAGE_TYPE row of the outer
         // query, so only types linked to this batch pass the EXISTS.
-        topExistsCondition.Add(new PriteTra.Expression.Criterion(new PriteTra.Expression.Path((PriteTra.Expression.Step)REMAINS_LINK_PACKAGE_TYPE.sipPackageType), new PriteTra.Expression.Path((PriteTra.Expression.Step)PHARM.Entities.PACKAGE_TYPE.siaPackageTypeID) { OwnerQueryLevel = 1 }));
+        topExistsCondition.Add(new GEst.Expression.Criterion(new GEst.Expression.Path((GEst.Expression.Step)REMAINS_LINK_PACKAGE_TYPE.sipPackageType), new GEst.Expression.Path((GEst.Expression.Step)PHARM.Entities.PACKAGE_TYPE.siaPackageTypeID) { OwnerQueryLevel = 1 }));
         typeExists.Condition = topExistsCondition;
         res.Add(typeExists);
         PackTypeLinkBox.HiddenFilter = res;
@@ -104,14 +104,14 @@ namespace STOR.Client
       {
         // With no batch, the offered types come from the product forms of the bill of goods; this
         // reads BillOfGoods without a null check, so it must be set here.
-        PriteTra.Expression.Criteria res = new PriteTra.Expression.Criteria();
-        PriteTra.Expression.CriterionExists GtexsExists = new PriteTra.Expression.CriterionExists();
+        GEst.Expression.Criteria res = new GEst.Expression.Criteria();
+        GEst.Expression.CriterionExists GtexsExists = new GEst.Expression.CriterionExists();
         GtexsExists.EntityName = "PHARM.PRODUCT_FORM";
-        PriteTra.Expression.Criteria GtexCondition = new PriteTra.Expression.Criteria();
-        GtexCondition.Add(new PriteTra.Expression.Criterion(new PriteTra.Expression.Path((PriteTra.Expression.Step)PHARM.Entities.PRODUCT_FORM.sipBillOfGoods), new PriteTra.Expression.ConstOperand(ScannedInventoryElements.InventoryElements.BillOfGoods.BillOfGoodsID.Value)));
+        GEst.Expression.Criteria GtexCondition = new GEst.Expression.Criteria();
+        GtexCondition.Add(new GEst.Expression.Criterion(new GEst.Expression.Path((GEst.Expression.Step)PHARM.Entities.PRODUCT_FORM.sipBillOfGoods), new GEst.Expression.ConstOperand(ScannedInventoryElements.InventoryElements.BillOfGoods.BillOfGoodsID.Value)));
         // Same outer-query link as the batch branch: the product form's package type must equal
         // the candidate PACKAGE_TYPE.
-        GtexCondition.Add(new PriteTra.Expression.Criterion(new PriteTra.Expression.Path((PriteTra.Expression.Step)PHARM.Entities.PRODUCT_FORM.sipPackageType), new PriteTra.Expression.Path((PriteTra.Expression.Step)PHARM.Entities.PACKAGE_TYPE.siaPackageTypeID) { OwnerQueryLevel = 1 }));
+        GtexCondition.Add(new GEst.Expression.Criterion(new GEst.Expression.Path((GEst.Expression.Step)PHARM.Entities.PRODUCT_FORM.sipPackageType), new GEst.Expression.Path((GEst.Expression.Step)PHARM.Entities.PACKAGE_TYPE.siaPackageTypeID) { OwnerQueryLevel = 1 }));
         GtexsExists.Condition = GtexCondition;
         res.Add(GtexsExists);
         PackTypeLinkBox.HiddenFilter = res;
@@ -182,15 +182,15 @@ namespace STOR.Client
       this.TypeLabel = new System.Windows.Forms.Label();
       this.OrdinalNumberLabel = new System.Windows.Forms.Label();
       this.AmountLabel = new System.Windows.Forms.Label();
-      this.SgtinDbcTextBox = new PriteTra.UI.DbcTextBox();
-      this.BarcodeDbcTextBox = new PriteTra.UI.DbcTextBox();
-      this.TypeDbcComboBoxTbl = new PriteTra.UI.DbcComboBoxTbl();
-      this.OrdinalNumberSTORNumBox = new PriteTra.UI.STORNumBox();
-      this.AmountSTORNumBox = new PriteTra.UI.STORNumBox();
-      this.PackageTypeVCLibLinkBox = new PriteTra.UI.VCLibLinkBox();
-      this.PackTypeLinkBox = new PriteTra.UI.VCLibLinkBox();
+      this.SgtinDbcTextBox = new GEst.UI.DbcTextBox();
+      this.BarcodeDbcTextBox = new GEst.UI.DbcTextBox();
+      this.TypeDbcComboBoxTbl = new GEst.UI.DbcComboBoxTbl();
+      this.OrdinalNumberSTORNumBox = new GEst.UI.STORNumBox();
+      this.AmountSTORNumBox = new GEst.UI.STORNumBox();
+      this.PackageTypeVCLibLinkBox = new GEst.UI.VCLibLinkBox();
+      this.PackTypeLinkBox = new GEst.UI.VCLibLinkBox();
       this.label1 = new System.Windows.Forms.Label();
-      this.SpecAmountNumBox = new PriteTra.UI.STORNumBox();
+      this.SpecAmountNumBox = new GEst.UI.STORNumBox();
       ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
       ((System.ComponentModel.ISupportInitialize)(this.presetProvider)).BeginInit();
       this.SuspendLayout();
@@ -373,7 +373,7 @@ namespace STOR.Client
       this.Controls.Add(this.OrdinalNumberSTORNumBox);
       this.Controls.Add(this.AmountLabel);
       this.Controls.Add(this.AmountSTORNumBox);
-      this.FetchMode = PriteTra.UI.FetchMode.None;
+      this.FetchMode = GEst.UI.FetchMode.None;
       this.MaximumSize = new System.Drawing.Size(424, 163);
       this.MinimumSize = new System.Drawing.Size(424, 163);
       this.Name = "ScannedInventoryElementsForm";

@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Forms;
 
-using PriteTra.Common;
-using PriteTra.Expression;
-using PriteTra.UI;
-using PriteTra.UI.Common;
-using PriteTra.Processes.UI;
+using GEst.Common;
+using GEst.Expression;
+using GEst.UI;
+using GEst.UI.Common;
+using GEst.Processes.UI;
 
 using STOR.Entities;
 
@@ -22,27 +22,27 @@ namespace STOR.Client
         private System.Windows.Forms.TabControl MainTabControl;
         private System.Windows.Forms.TabPage tabPage1;
         private System.Windows.Forms.LinkLabel ContractLinkLabel;
-        private PriteTra.UI.VCLibLinkBox AbrDbcLinkBox;
+        private GEst.UI.VCLibLinkBox AbrDbcLinkBox;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.Button GKFillButton;
         private System.Windows.Forms.Label label3;
-        private PriteTra.UI.LinkBox ElementsLinkBox;
-        private PriteTra.UI.STORNumBox AmountSTORNumBox;
-        private PriteTra.UI.STORNumBox PriceSTORNumBox;
-        private PriteTra.UI.STORNumBox SumSTORNumBox;
-        private PriteTra.UI.VCLibLinkBox ContractVCLibLinkBox;
-        private PriteTra.UI.VCLibLinkBox ProductFormLinkBox;
+        private GEst.UI.LinkBox ElementsLinkBox;
+        private GEst.UI.STORNumBox AmountSTORNumBox;
+        private GEst.UI.STORNumBox PriceSTORNumBox;
+        private GEst.UI.STORNumBox SumSTORNumBox;
+        private GEst.UI.VCLibLinkBox ContractVCLibLinkBox;
+        private GEst.UI.VCLibLinkBox ProductFormLinkBox;
         private System.Windows.Forms.Label AmountLabel;
-        private PriteTra.UI.VCLibLinkBox BillOfGoodsVCLibLinkBox;
+        private GEst.UI.VCLibLinkBox BillOfGoodsVCLibLinkBox;
         private System.Windows.Forms.Label PriceLabel;
         private System.Windows.Forms.Label NomenclLabel;
         private System.Windows.Forms.Label SumLabel;
         private System.Windows.Forms.Label MeasurementsLabel;
-        private PriteTra.UI.DbcTextBox DoseviewBox;
+        private GEst.UI.DbcTextBox DoseviewBox;
         private System.Windows.Forms.Label VATLabel;
-        private PriteTra.UI.DbcComboBoxTbl VATDbcComboBoxTbl;
+        private GEst.UI.DbcComboBoxTbl VATDbcComboBoxTbl;
         private System.Windows.Forms.TabPage tabPage2;
-        private PriteTra.UI.DbcTextBox CommetTextBox;
+        private GEst.UI.DbcTextBox CommetTextBox;
 
         private SUPPLIER_APPLICATION_ITEMS SupplierApplicationItems { get { return this.DataObjectAtPath as SUPPLIER_APPLICATION_ITEMS; } }
 
@@ -333,27 +333,27 @@ namespace STOR.Client
             this.MainTabControl = new System.Windows.Forms.TabControl();
             this.tabPage1 = new System.Windows.Forms.TabPage();
             this.ContractLinkLabel = new System.Windows.Forms.LinkLabel();
-            this.AbrDbcLinkBox = new PriteTra.UI.VCLibLinkBox();
+            this.AbrDbcLinkBox = new GEst.UI.VCLibLinkBox();
             this.label2 = new System.Windows.Forms.Label();
             this.GKFillButton = new System.Windows.Forms.Button();
             this.label3 = new System.Windows.Forms.Label();
-            this.ElementsLinkBox = new PriteTra.UI.LinkBox();
-            this.AmountSTORNumBox = new PriteTra.UI.STORNumBox();
-            this.PriceSTORNumBox = new PriteTra.UI.STORNumBox();
-            this.SumSTORNumBox = new PriteTra.UI.STORNumBox();
-            this.ContractVCLibLinkBox = new PriteTra.UI.VCLibLinkBox();
-            this.ProductFormLinkBox = new PriteTra.UI.VCLibLinkBox();
+            this.ElementsLinkBox = new GEst.UI.LinkBox();
+            this.AmountSTORNumBox = new GEst.UI.STORNumBox();
+            this.PriceSTORNumBox = new GEst.UI.STORNumBox();
+            this.SumSTORNumBox = new GEst.UI.STORNumBox();
+            this.ContractVCLibLinkBox = new GEst.UI.VCLibLinkBox();
+            this.ProductFormLinkBox = new GEst.UI.VCLibLinkBox();
             this.AmountLabel = new System.Windows.Forms.Label();
-            this.BillOfGoodsVCLibLinkBox = new PriteTra.UI.VCLibLinkBox();
+            this.BillOfGoodsVCLibLinkBox = new GEst.UI.VCLibLinkBox();
             this.PriceLabel = new System.Windows.Forms.Label();
             this.NomenclLabel = new System.Windows.Forms.Label();
             this.SumLabel = new System.Windows.Forms.Label();
             this.MeasurementsLabel = new System.Windows.Forms.Label();
-            this.DoseviewBox = new PriteTra.UI.DbcTextBox();
+            this.DoseviewBox = new GEst.UI.DbcTextBox();
             this.VATLabel = new System.Windows.Forms.Label();
-            this.VATDbcComboBoxTbl = new PriteTra.UI.DbcComboBoxTbl();
+            this.VATDbcComboBoxTbl = new GEst.UI.DbcComboBoxTbl();
             this.tabPage2 = new System.Windows.Forms.TabPage();
-            this.CommetTextBox = new PriteTra.UI.DbcTextBox();
+            this.CommetTextBox = new GEst.UI.DbcTextBox();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
             this.MainTabControl.SuspendLayout();
             this.tabPage1.SuspendLayout();
@@ -657,7 +657,7 @@ namespace STOR.Client
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.MainTabControl);
-            this.FetchMode = PriteTra.UI.FetchMode.Default;
+            this.FetchMode = GEst.UI.FetchMode.Default;
             this.MaximumSize = new System.Drawing.Size(458, 267);
             this.MinimumSize = new System.Drawing.Size(458, 267);
             this.Name = "SupplierApplicationItemsForm";

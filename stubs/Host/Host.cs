@@ -1,0 +1,94 @@
+// Stand-in of the platform's host program (not STOR's code): the application server and the client in one process.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GEst.Common;
+using GEst.Common.Holders;
+using GEst.Configuration;
+using VCLib.Client;
+using VCLib.Common;
+
+namespace Host
+{
+    /// <summary>Starts the server side, then the client side, each with the schema starters of its assemblies.</summary>
+    public class Host
+    {
+        private readonly List<(Starter starter, List<SchemaStarter> schemas)> sides = new List<(Starter, List<SchemaStarter>)>();
+
+        public Host(HostSettings settings)
+        {
+            Settings = settings;
+        }
+
+        public HostSettings Settings { get; }
+        public Starter Server { get; private set; }
+        public Starter Client { get; private set; }
+
+        public void Start()
+        {
+            Server = StartSide(true, Settings.ServerAssemblies);
+            Client = StartSide(false, Settings.ClientAssemblies);
+            Client.MakeMain();
+        }
+
+        private Starter StartSide(bool serverSide, IEnumerable<string> assemblies)
+        {
+            var starter = new Starter(serverSide, Settings);
+            var schemas = FindSchemaStarters(assemblies)
+                .Select(t => (SchemaStarter)Activator.CreateInstance(t, starter)).ToList();
+            sides.Add((starter, schemas));
+            using (starter.Enter())
+            {
+                starter.AddComponent(ParametersHolder.Key, typeof(ParametersHolder), StartupType.Shared);
+                schemas.ForEach(s => s.BeforeStart());
+                schemas.ForEach(s => s.Start());
+                starter.StartComponents();
+                schemas.ForEach(s => s.AfterStart());
+            }
+            return starter;
+        }
+
+        /// <summary>The SchemaStarter subclasses of the named assemblies; an assembly that is not there is skipped.</summary>
+        private static IEnumerable<Type> FindSchemaStarters(IEnumerable<string> assemblies)
+        {
+            foreach (var name in assemblies)
+            {
+                Assembly assembly;
+                try { assembly = Assembly.Load(name); }
+                catch (FileNotFoundException) { continue; }
+                foreach (var type in assembly.GetTypes().Where(t => typeof(SchemaStarter).IsAssignableFrom(t) && !t.IsAbstract))
+                    yield return type;
+            }
+        }
+
+        /// <summary>Runs BeforeStop and Stop of every schema, the client side first, and stops the components.</summary>
+        public void Stop()
+        {
+            for (int i = sides.Count - 1; i >= 0; i--)
+            {
+                var (starter, schemas) = sides[i];
+                using (starter.Enter())
+                {
+                    schemas.ForEach(s => s.BeforeStop());
+                    starter.StopComponents();
+                    schemas.ForEach(s => s.Stop());
+                }
+            }
+            sides.Clear();
+        }
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            var path = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.settings.xml");
+            var host = new Host(HostSettings.Load(path));
+            Application.EnableVisualStyles();
+            host.Start();
+            Application.Run(new MainForm());
+            host.Stop();
+        }
+    }
+}
