@@ -7,7 +7,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using GEst.Common;
 using GEst.Common.Holders;
+using GEst.Common.Database;
 using GEst.Configuration;
+using GEst.Description;
 using VCLib.Client;
 using VCLib.Common;
 
@@ -29,9 +31,22 @@ namespace Host
 
         public void Start()
         {
+            UpdateDatabase();
             Server = StartSide(true, Settings.ServerAssemblies);
+            ProcessPipeline.Server = Server;
             Client = StartSide(false, Settings.ClientAssemblies);
             Client.MakeMain();
+        }
+
+        /// <summary>Loads the entity descriptions, creates or updates their tables, then runs the SQL files (views, procedures, seed).</summary>
+        private void UpdateDatabase()
+        {
+            var folder = Settings.Folder;
+            Db.ConnectionString = Settings.ConnectionString;
+            ObjectDescriptions.LoadAll(Settings.Descriptions.Select(f => Path.Combine(folder, f)));
+            Db.Execute(ObjectDescriptions.TablesSql());
+            foreach (var file in Settings.SqlFiles.Select(f => Path.Combine(folder, f)).Where(File.Exists))
+                Db.Execute(File.ReadAllText(file));
         }
 
         private Starter StartSide(bool serverSide, IEnumerable<string> assemblies)
@@ -42,6 +57,7 @@ namespace Host
             sides.Add((starter, schemas));
             using (starter.Enter())
             {
+                starter.RegisterObjectType(GEst.Common.Filter.ENUMS._Entity, typeof(GEst.Common.Filter.ENUMS));
                 starter.AddComponent(ParametersHolder.Key, typeof(ParametersHolder), StartupType.Shared);
                 schemas.ForEach(s => s.BeforeStart());
                 schemas.ForEach(s => s.Start());

@@ -30,7 +30,7 @@ namespace VCLib.Common
     /// <summary>A registered component: its key, type, the starter that provides it and, once created, the instance.</summary>
     public class ComponentInfo
     {
-        internal ComponentInfo(ComponentKey key, Type type, GEst.Common.StartupType startupType, GEst.Common.Starter provider)
+        internal ComponentInfo(ComponentKey key, global::System.Type type, GEst.Common.StartupType startupType, GEst.Common.Starter provider)
         {
             Key = key;
             Type = type;
@@ -39,7 +39,7 @@ namespace VCLib.Common
         }
 
         public ComponentKey Key { get; }
-        public Type Type { get; }
+        public global::System.Type Type { get; }
         public GEst.Common.StartupType StartupType { get; }
         public GEst.Common.Starter Provider { get; }
         public GEst.Common.BaseComponent Component { get; internal set; }
@@ -77,7 +77,7 @@ namespace GEst.Common
     public enum StartupType { Default, Shared }
 
     /// <summary>Base of every component (holders, handlers, client modules) the starter creates and runs.</summary>
-    public abstract class BaseComponent
+    public abstract partial class BaseComponent
     {
         public string Description { get; set; }
         public ComponentInfo CI { get; private set; }
@@ -106,7 +106,7 @@ namespace GEst.Common
         [ThreadStatic] private static Starter current;
         private static Starter main;
 
-        private readonly Dictionary<string, Type> objectTypes = new Dictionary<string, Type>();
+        private readonly Dictionary<string, global::System.Type> objectTypes = new Dictionary<string, global::System.Type>();
         private readonly List<ComponentInfo> components = new List<ComponentInfo>();
         private List<ComponentInfo> started = new List<ComponentInfo>();
 
@@ -139,11 +139,11 @@ namespace GEst.Common
             public void Dispose() => action();
         }
 
-        public void RegisterObjectType(string entityName, Type type) => objectTypes[entityName] = type;
+        public void RegisterObjectType(string entityName, global::System.Type type) => objectTypes[entityName] = type;
 
-        public Type GetObjectType(string entityName) => objectTypes.TryGetValue(entityName, out var type) ? type : null;
+        public global::System.Type GetObjectType(string entityName) => objectTypes.TryGetValue(entityName, out var type) ? type : null;
 
-        public void AddComponent(ComponentKey key, Type type, StartupType startupType = StartupType.Default)
+        public void AddComponent(ComponentKey key, global::System.Type type, StartupType startupType = StartupType.Default)
         {
             components.RemoveAll(c => c.Key.Equals(key));
             components.Add(new ComponentInfo(key, type, startupType, this));

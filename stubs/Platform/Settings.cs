@@ -14,18 +14,25 @@ namespace GEst.Configuration
     {
         private readonly XElement root;
 
-        public HostSettings(XElement root)
+        public HostSettings(XElement root, string folder)
         {
             this.root = root;
+            Folder = folder;
         }
 
-        public static HostSettings Load(string path) => new HostSettings(XElement.Load(path));
+        public static HostSettings Load(string path) => new HostSettings(XElement.Load(path), global::System.IO.Path.GetDirectoryName(global::System.IO.Path.GetFullPath(path)));
+
+        /// <summary>The folder of the settings file: the other files named here are relative to it.</summary>
+        public string Folder { get; }
 
         public string ConnectionString => (string)root.Element("connectionString");
         public string User => (string)root.Element("user");
         public IEnumerable<string> ServerAssemblies => List("serverAssemblies");
         public IEnumerable<string> ClientAssemblies => List("clientAssemblies");
         public IEnumerable<string> Features => List("features");
+        /// <summary>The entity description files and the SQL files (views, procedures, seed) the database is made from.</summary>
+        public IEnumerable<string> Descriptions => List("descriptions");
+        public IEnumerable<string> SqlFiles => List("sql");
 
         private IEnumerable<string> List(string name) =>
             ((string)root.Element(name) ?? "").Split(';', ',').Select(s => s.Trim()).Where(s => s.Length > 0);

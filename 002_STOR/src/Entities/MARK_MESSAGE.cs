@@ -7,6 +7,7 @@ using GEst.Common;
 using GEst.Common.Fields;
 using GEst.Common.Collections;
 using GEst.Expression;
+using VCLib.Entities;
 using System.IO;
 using System.Xml.Serialization;
 using System.Xml;

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using GEst;
 using GEst.Description;
 using GEst.Common;
 using GEst.Common.Fields;

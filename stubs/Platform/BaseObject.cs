@@ -1,0 +1,327 @@
+// Stand-in of the host platform (not STOR's code): the object model. An object is a row of its entity's table,
+// with typed fields made from the entity's description; objects live in an Apartment (one instance per key).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
+using GEst.Common.Collections;
+using GEst.Common.Database;
+using GEst.Common.Fields;
+using GEst.Description;
+using GEst.Expression;
+
+namespace GEst.Common
+{
+    [Serializable]
+    public class BaseObject
+    {
+        public const string SSDisplayNameAttribute = "SSDisplayName";
+        public static readonly StepString SSDisplayName = new StepString(SSDisplayNameAttribute);
+        /// <summary>The entity name of the object (its subtype).</summary>
+        public static readonly StepString SSObjectTypeID = new StepString("SSObjectTypeID");
+
+        public const string NewObjectCommandName = "Новый";
+        public const string OpenFormCommandName = "Открыть";
+        public const string DeleteObjectCommandName = "Удалить";
+
+        private Dictionary<string, Field> fields;
+        private IObjectDescription description;
+
+        /// <summary>A prototype of the entity: only its name; KernelGetObject makes the real objects.</summary>
+        protected BaseObject(string DataName)
+        {
+            this.DataName = DataName;
+        }
+
+        protected BaseObject(IObjectDescription od, Apartment apartment, object pkValue)
+        {
+            description = od;
+            DataName = od.Name;
+            Apartment = apartment;
+            primaryKey = pkValue;
+        }
+
+        protected BaseObject(SerializationInfo info, StreamingContext context)
+        {
+            DataName = info.GetString("DataName");
+        }
+
+        public string DataName { get; }
+        public IObjectDescription ObjectDescription => description ?? (description = ObjectDescriptions.Get(DataName));
+        public Apartment Apartment { get; private set; }
+        private readonly object primaryKey;
+
+        /// <summary>The value of the key field (set by the user where the key is a code).</summary>
+        public object PrimaryKey => fields == null ? primaryKey : fields[ObjectDescription.Key].StoredValue;
+        public string PrimaryKeyAsString => PrimaryKey?.ToString();
+        public bool IsNew { get; internal set; }
+        public bool IsDirty { get; private set; }
+        public bool IsDeleted { get; internal set; }
+
+        /// <summary>The fields by attribute name, the key field among them.</summary>
+        public FieldCollection Fields => new FieldCollection(this);
+
+        internal Dictionary<string, Field> FieldMap
+        {
+            get
+            {
+                if (fields == null)
+                {
+                    fields = new Dictionary<string, Field>();
+                    foreach (var a in ObjectDescription.Attributes)
+                        fields[a.Name] = CreateField(a);
+                    fields[ObjectDescription.Key].Load(primaryKey);
+                }
+                return fields;
+            }
+        }
+
+        private Field CreateField(AttributeDescription a)
+        {
+            switch (a.Kind)
+            {
+                case AttributeKind.Child: return new ChildList(this, a);
+                case AttributeKind.Link: return new LinkField(this, a);
+                case AttributeKind.Choice: return new ChoiceField(this, a);
+            }
+            switch (a.Type)
+            {
+                case "Guid": return new GuidField(this, a);
+                case "Decimal": return new DecimalField(this, a);
+                case "Int": return new IntField(this, a);
+                case "DateTime": return new DateTimeField(this, a);
+                case "Bool": return new BoolField(this, a);
+                case "GZipString": return new GZipStringField(this, a);
+                default: return new StringField(this, a);
+            }
+        }
+
+        public void SetDirty() => IsDirty = true;
+
+        internal void Saved()
+        {
+            IsNew = false;
+            IsDirty = false;
+            foreach (var f in FieldMap.Values) f.WasEdited = false;
+        }
+
+        internal void Loaded(IDictionary<string, object> row)
+        {
+            foreach (var f in FieldMap.Values.Where(f => f.Attribute.Stored))
+                if (row.TryGetValue(f.Attribute.Column, out var v))
+                    f.Load(v);
+            foreach (var c in FieldMap.Values.OfType<ChildList>())
+                c.Reset();
+            IsNew = false;
+            IsDirty = false;
+        }
+
+        #region Factory
+
+        /// <summary>Makes an object of this type for the given description, apartment and key.</summary>
+        protected virtual BaseObject KernelGetObject(IObjectDescription od, Apartment apartment, object pkValue) => new BaseObject(od, apartment, pkValue);
+        protected virtual BaseObject KernelGetObject() => new BaseObject(DataName);
+
+        internal static BaseObject Create(IObjectDescription od, Apartment apartment, object pkValue)
+        {
+            var type = Starter.CurrentStarter?.GetObjectType(od.Name) ?? typeof(BaseObject);
+            var prototype = (BaseObject)Activator.CreateInstance(type, global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic,
+                null, type.GetConstructor(global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic, null, new global::System.Type[] { typeof(string) }, null) != null ? new object[] { od.Name } : new object[0], null);
+            return prototype.KernelGetObject(od, apartment, pkValue);
+        }
+
+        /// <summary>Sets the defaults of a new object.</summary>
+        protected virtual void Initialize() { }
+
+        internal void InitializeNew() => Initialize();
+
+        public static BaseObject GetInstance(string entityName, bool isNew) => Apartment.Default.GetInstance(entityName, isNew);
+        public static BaseObject GetInstance(string entityName, object primaryKey) => Apartment.Default.GetInstance(entityName, primaryKey);
+
+        /// <summary>The same object in another apartment (or the default one).</summary>
+        public BaseObject GetTheSame(Apartment apartment = null) => (apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey);
+
+        #endregion
+
+        #region Attributes
+
+        /// <summary>Computes a calculated attribute into its field.</summary>
+        protected virtual void CalculateAttribute(IObjectField of, StepString step) { }
+
+        internal void Calculate(Field field, StepString step = null) => CalculateAttribute(field, step ?? new StepString(field.Attribute.Name));
+
+        /// <summary>The value at the end of a path from this object (through links).</summary>
+        public object GetAttribute(ILexem path) => PathEvaluator.Evaluate(this, path);
+
+        public virtual string DisplayName
+        {
+            get
+            {
+                var a = ObjectDescription.GetAttribute("Name") ?? ObjectDescription.GetAttribute("Number")
+                    ?? ObjectDescription.Attributes.FirstOrDefault(x => x.Type == "String" && x.Stored);
+                return a == null ? PrimaryKeyAsString : Fields[a.Name].Value?.ToString();
+            }
+        }
+
+        public override string ToString() => DisplayName ?? "";
+
+        #endregion
+
+        #region Fetch, save, delete
+
+        public PathsCollection FetchAttributes { get; } = new PathsCollection();
+
+        /// <summary>Reads the object again from the database.</summary>
+        public void Fetch()
+        {
+            if (!IsNew)
+                Apartment.Reload(this);
+        }
+
+        /// <summary>Paths a list or form of this object needs.</summary>
+        public virtual PathsCollection GetRequiredAttributes(RequiredAttributeContext context) => new PathsCollection();
+
+        protected virtual ValidateErrorsCollection InternalValidate(ValidationContext context) => new ValidateErrorsCollection();
+
+        /// <summary>Validates the object: its own rules and the required attributes of the validation context.</summary>
+        public ValidateErrorsCollection Validate()
+        {
+            var context = new ValidationContext();
+            var errors = InternalValidate(context);
+            foreach (var path in GetRequiredAttributes(context))
+                if (path.Steps.Length == 1 && path.Steps[0] is StepString s && FieldMap.TryGetValue(s.Name, out var f) && f.IsNull)
+                    errors[this, s] = "Не заполнено обязательное поле";
+            return errors;
+        }
+
+        public virtual void Save()
+        {
+            var errors = Validate();
+            if (errors.Count > 0)
+                throw new VCLib.Exceptions.ClientInformationException(errors.ToString());
+            GEst.Processes.SaveProcess.Create(this).Run();
+        }
+
+        public virtual void Delete() => GEst.Processes.DeleteProcess.Create(this).Run();
+
+        #endregion
+
+        public virtual string GetStyle(string styleType, string context) => null;
+
+        /// <summary>The commands of the object in a list or form: new, open, delete.</summary>
+        public virtual void DefineCommands(CommandCollection collection, BaseObject bo, string context, GEst.CommandsRequestType requestType)
+        {
+            collection.AddToMenu(new ProcessCommand(NewObjectCommandName, "COMMAND_NEW_OBJECT"));
+            if (bo != null)
+            {
+                collection.AddToMenu(ProcessCommand.CreateForObjectDefault(OpenFormCommandName, GEst.Processes.UI.OpenFormProcess.Create(bo, false, context), ProcessCommandPurpose.Main));
+                collection.AddToMenu(ProcessCommand.CreateForObjectDefault(DeleteObjectCommandName, GEst.Processes.DeleteProcess.Create(bo), ProcessCommandPurpose.Destroy));
+            }
+        }
+
+        public override bool Equals(object obj) => obj is BaseObject bo && bo.DataName == DataName && Equals(bo.PrimaryKey, PrimaryKey) && PrimaryKey != null;
+        public override int GetHashCode() => PrimaryKey?.GetHashCode() ?? 0;
+    }
+
+    /// <summary>The fields of an object by attribute name.</summary>
+    public struct FieldCollection : IEnumerable<Field>
+    {
+        private readonly BaseObject owner;
+        internal FieldCollection(BaseObject owner) { this.owner = owner; }
+
+        public Field this[string name]
+        {
+            get
+            {
+                if (owner.FieldMap.TryGetValue(name, out var f)) return f;
+                var a = owner.ObjectDescription.GetAttribute(name);
+                if (a != null) return owner.FieldMap[a.Name];
+                throw new ArgumentException($"{owner.DataName} has no attribute {name}");
+            }
+        }
+
+        public bool Contains(string name) => owner.ObjectDescription.GetAttribute(name) != null;
+        public IEnumerator<Field> GetEnumerator() => owner.FieldMap.Values.GetEnumerator();
+        global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>An identity map: at most one object per entity and key, loaded on first use.</summary>
+    public class Apartment
+    {
+        [ThreadStatic] private static Apartment current;
+        private readonly Dictionary<(string, object), BaseObject> objects = new Dictionary<(string, object), BaseObject>();
+
+        /// <summary>The apartment of the current ApartmentContext, else a new one per call.</summary>
+        public static Apartment Default => current ?? new Apartment();
+
+        internal static Apartment Current { get => current; set => current = value; }
+
+        public BaseObject GetInstance(string entityName, bool isNew)
+        {
+            var od = ObjectDescriptions.Get(entityName);
+            if (!isNew)
+                return BaseObject.Create(od, this, null);
+            var keyType = od.GetAttribute(od.Key).Type;
+            var bo = BaseObject.Create(od, this, keyType == "Guid" ? (object)Guid.NewGuid() : null);
+            bo.IsNew = true;
+            if (bo.PrimaryKey != null)
+                objects[(Root(od), bo.PrimaryKey)] = bo;
+            bo.InitializeNew();
+            return bo;
+        }
+
+        /// <summary>The object of the entity with that key, read from the database; null if there is no such row.</summary>
+        public BaseObject GetInstance(string entityName, object primaryKey)
+        {
+            if (primaryKey == null || primaryKey is DBNull) return null;
+            var od = ObjectDescriptions.Get(entityName);
+            if (objects.TryGetValue((Root(od), primaryKey), out var known))
+                return known;
+            var row = Persistence.Load(od, primaryKey);
+            if (row == null) return null;
+            var actual = row.TryGetValue("objecttype", out var t) && t is string s && ObjectDescriptions.Exists(s) ? ObjectDescriptions.Get(s) : od;
+            if (actual != od && !actual.IsKindOf(od.Name)) actual = od;
+            if (actual != od) row = Persistence.Load(actual, primaryKey);
+            var bo = BaseObject.Create(actual, this, primaryKey);
+            objects[(Root(od), primaryKey)] = bo;
+            bo.Loaded(row);
+            return bo;
+        }
+
+        internal BaseObject Adopt(BaseObject bo)
+        {
+            if (bo.Apartment == this || bo.PrimaryKey == null) return bo;
+            var key = (Root(bo.ObjectDescription), bo.PrimaryKey);
+            if (objects.TryGetValue(key, out var known)) return known;
+            return bo;
+        }
+
+        internal void Reload(BaseObject bo)
+        {
+            var row = Persistence.Load(bo.ObjectDescription, bo.PrimaryKey);
+            if (row != null) bo.Loaded(row);
+        }
+
+        internal List<BaseObject> LoadChildren(string entityName, string backLink, object ownerKey) =>
+            Persistence.Keys(ObjectDescriptions.Get(entityName), backLink, ownerKey).Select(k => GetInstance(entityName, k)).Where(b => b != null).ToList();
+
+        internal void Forget(BaseObject bo) => objects.Remove((Root(bo.ObjectDescription), bo.PrimaryKey));
+
+        private static string Root(IObjectDescription od) => od.Base == null ? od.Name : Root(od.Base);
+    }
+
+    /// <summary>Makes a new apartment current for the using block (or keeps the current one).</summary>
+    public class ApartmentContext : IDisposable
+    {
+        private readonly Apartment previous;
+
+        public ApartmentContext(bool newApartment)
+        {
+            previous = Apartment.Current;
+            if (newApartment || previous == null)
+                Apartment.Current = new Apartment();
+        }
+
+        public void Dispose() => Apartment.Current = previous;
+    }
+}
