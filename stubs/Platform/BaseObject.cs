@@ -47,12 +47,12 @@ namespace GEst.Common
         }
 
         public string DataName { get; }
-        public IObjectDescription ObjectDescription => description ?? (description = ObjectDescriptions.Get(DataName));
+        public IObjectDescription Description => description ?? (description = ObjectDescriptions.Get(DataName));
         public Apartment Apartment { get; private set; }
         private readonly object primaryKey;
 
         /// <summary>The value of the key field (set by the user where the key is a code).</summary>
-        public object PrimaryKey => fields == null ? primaryKey : fields[ObjectDescription.Key].StoredValue;
+        public object PrimaryKey => fields == null ? primaryKey : fields[Description.Key].StoredValue;
         public string PrimaryKeyAsString => PrimaryKey?.ToString();
         public bool IsNew { get; internal set; }
         public bool IsDirty { get; private set; }
@@ -68,9 +68,9 @@ namespace GEst.Common
                 if (fields == null)
                 {
                     fields = new Dictionary<string, Field>();
-                    foreach (var a in ObjectDescription.Attributes)
+                    foreach (var a in Description.Attributes)
                         fields[a.Name] = CreateField(a);
-                    fields[ObjectDescription.Key].Load(primaryKey);
+                    fields[Description.Key].Load(primaryKey);
                 }
                 return fields;
             }
@@ -140,6 +140,8 @@ namespace GEst.Common
 
         /// <summary>The same object in another apartment (or the default one).</summary>
         public BaseObject GetTheSame(Apartment apartment = null) => (apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey);
+        public BaseObject GetTheSame(PathsCollection fetchAttributes) => GetTheSame(Apartment.Default);
+        public T GetTheSame<T>(PathsCollection fetchAttributes, Apartment apartment) where T : BaseObject => (T)GetTheSame(apartment);
 
         #endregion
 
@@ -153,12 +155,16 @@ namespace GEst.Common
         /// <summary>The value at the end of a path from this object (through links).</summary>
         public object GetAttribute(ILexem path) => PathEvaluator.Evaluate(this, path);
 
+        /// <summary>A (calculated) attribute by name, with the given parameters.</summary>
+        public object GetAttribute(string name, params object[] parameters) =>
+            PathEvaluator.Evaluate(this, new StepString(name, new LexemList(parameters.Select(p => (ILexem)new ConstOperand(p)))));
+
         public virtual string DisplayName
         {
             get
             {
-                var a = ObjectDescription.GetAttribute("Name") ?? ObjectDescription.GetAttribute("Number")
-                    ?? ObjectDescription.Attributes.FirstOrDefault(x => x.Type == "String" && x.Stored);
+                var a = Description.GetAttribute("Name") ?? Description.GetAttribute("Number")
+                    ?? Description.Attributes.FirstOrDefault(x => x.Type == "String" && x.Stored);
                 return a == null ? PrimaryKeyAsString : Fields[a.Name].Value?.ToString();
             }
         }
@@ -169,13 +175,28 @@ namespace GEst.Common
 
         #region Fetch, save, delete
 
-        public PathsCollection FetchAttributes { get; } = new PathsCollection();
+        /// <summary>The paths a Fetch loads (here every own attribute is loaded; links and child lists load on use).</summary>
+        public PathsCollection FetchAttributes { get; set; } = new PathsCollection();
 
         /// <summary>Reads the object again from the database.</summary>
         public void Fetch()
         {
             if (!IsNew)
                 Apartment.Reload(this);
+        }
+
+        public void Fetch(bool refresh) => Fetch();
+        public void Fetch(bool refresh, bool withChildren) => Fetch();
+
+        /// <summary>The required attributes of an entity in a context (from a prototype of its class).</summary>
+        public static PathsCollection GetRequiredAttributes(string entityName, RequiredAttributeContext context) =>
+            Create(ObjectDescriptions.Get(entityName), new Apartment(), null).GetRequiredAttributes(context);
+
+        /// <summary>Validates every child of a child list, adding their errors to errors.</summary>
+        protected void Validate(ValidationContext context, StepString childList, ValidateErrorsCollection errors)
+        {
+            foreach (BaseObject child in (ChildList)Fields[childList.Name])
+                errors.Add(child.Validate());
         }
 
         /// <summary>Paths a list or form of this object needs.</summary>
@@ -234,13 +255,13 @@ namespace GEst.Common
             get
             {
                 if (owner.FieldMap.TryGetValue(name, out var f)) return f;
-                var a = owner.ObjectDescription.GetAttribute(name);
+                var a = owner.Description.GetAttribute(name);
                 if (a != null) return owner.FieldMap[a.Name];
                 throw new ArgumentException($"{owner.DataName} has no attribute {name}");
             }
         }
 
-        public bool Contains(string name) => owner.ObjectDescription.GetAttribute(name) != null;
+        public bool Contains(string name) => owner.Description.GetAttribute(name) != null;
         public IEnumerator<Field> GetEnumerator() => owner.FieldMap.Values.GetEnumerator();
         global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -291,21 +312,21 @@ namespace GEst.Common
         internal BaseObject Adopt(BaseObject bo)
         {
             if (bo.Apartment == this || bo.PrimaryKey == null) return bo;
-            var key = (Root(bo.ObjectDescription), bo.PrimaryKey);
+            var key = (Root(bo.Description), bo.PrimaryKey);
             if (objects.TryGetValue(key, out var known)) return known;
             return bo;
         }
 
         internal void Reload(BaseObject bo)
         {
-            var row = Persistence.Load(bo.ObjectDescription, bo.PrimaryKey);
+            var row = Persistence.Load(bo.Description, bo.PrimaryKey);
             if (row != null) bo.Loaded(row);
         }
 
         internal List<BaseObject> LoadChildren(string entityName, string backLink, object ownerKey) =>
             Persistence.Keys(ObjectDescriptions.Get(entityName), backLink, ownerKey).Select(k => GetInstance(entityName, k)).Where(b => b != null).ToList();
 
-        internal void Forget(BaseObject bo) => objects.Remove((Root(bo.ObjectDescription), bo.PrimaryKey));
+        internal void Forget(BaseObject bo) => objects.Remove((Root(bo.Description), bo.PrimaryKey));
 
         private static string Root(IObjectDescription od) => od.Base == null ? od.Name : Root(od.Base);
     }

@@ -98,7 +98,7 @@ namespace GEst.Expression
     }
 
     /// <summary>A condition: translated to SQL at a query level.</summary>
-    public abstract class Condition : ILexem
+    public abstract class Condition : Lexem
     {
         public bool Not { get; set; }
         internal abstract string Sql(SqlContext context);
@@ -120,6 +120,9 @@ namespace GEst.Expression
             if (condition != null) items.Add(condition);
         }
 
+        /// <summary>Adds path = value.</summary>
+        public void Add(ILexem path, object value) => Add(new Criterion(path, value as ILexem ?? new ConstOperand(value)));
+
         internal override string Sql(SqlContext context)
         {
             var parts = items.OfType<Condition>().Select(c => c.ToSql(context)).ToList();
@@ -136,12 +139,18 @@ namespace GEst.Expression
     {
         public Criterion(ILexem left, ILexem right) : this(left, right, CriterionOperator.Equal) { }
 
+        /// <summary>left = a constant value.</summary>
+        public Criterion(ILexem left, object value) : this(left, value as ILexem ?? new ConstOperand(value)) { }
+
         public Criterion(ILexem left, ILexem right, CriterionOperator op)
         {
             Left = left;
             Right = right;
             Operator = op;
         }
+
+        /// <summary>left = right, negated where not is true.</summary>
+        public Criterion(ILexem left, ILexem right, bool not) : this(left, right) { Not = not; }
 
         public ILexem Left { get; set; }
         public ILexem Right { get; set; }
@@ -210,10 +219,21 @@ namespace GEst.Expression
         }
     }
 
-    public abstract class Operand : ILexem
+    public abstract class Operand : Lexem
     {
         internal virtual bool IsNull => false;
         internal abstract string ToSql(SqlContext context);
+    }
+
+    /// <summary>A local parameter of the session (CURRENT_STORAGE, ...), set on the client by ParameterHolder.</summary>
+    public class ParamHolderParam : Operand
+    {
+        public ParamHolderParam(StepString name) { Name = name; }
+        public StepString Name { get; }
+
+        internal ILexem Value => GEst.Common.Holders.ParametersHolder.CurrentHolder?.GetLocalParameter(Name.Name);
+        internal override bool IsNull => Value == null || Value is Operand o && o.IsNull;
+        internal override string ToSql(SqlContext context) => context.Operand(Value);
     }
 
     public class ConstOperand : Operand
@@ -243,5 +263,83 @@ namespace GEst.Expression
         public string EntityName { get; }
         public string Attribute { get; }
         internal override string ToSql(SqlContext context) => context.Parameter(Value);
+    }
+}
+
+namespace GEst.Expression
+{
+    /// <summary>The value of a path in the first rows (Top) of an entity that meet Condition: a sub-select.</summary>
+    public class QueryValue : Operand
+    {
+        public int Top { get; set; }
+        public string EntityName { get; set; }
+        public ILexem Value { get; set; }
+        public ILexem Condition { get; set; }
+
+        internal override string ToSql(SqlContext context)
+        {
+            var od = ObjectDescriptions.Get(EntityName);
+            var alias = context.Push(od);
+            try
+            {
+                var where = Condition is Condition c ? c.ToSql(context) : "TRUE";
+                return $"(SELECT {context.Operand(Value)} FROM {Persistence.Source(od)} {alias} WHERE {where}{(Top > 0 ? " LIMIT " + Top : "")})";
+            }
+            finally { context.Pop(); }
+        }
+    }
+
+    /// <summary>Operand1 Sign Operand2; "+" joins strings where a string constant takes part.</summary>
+    public class MathOperator : Operand
+    {
+        public string Sign { get; set; }
+        public ILexem Operand1 { get; set; }
+        public ILexem Operand2 { get; set; }
+
+        internal bool IsText => new[] { Operand1, Operand2 }.Any(o => o is ConstOperand c && c.Value is string || o is MathOperator m && m.IsText);
+
+        internal override string ToSql(SqlContext context)
+        {
+            var a = context.Operand(Operand1);
+            var b = context.Operand(Operand2);
+            return Sign == "+" && IsText ? $"(({a})::text || ({b})::text)" : $"(({a}) {Sign} ({b}))";
+        }
+    }
+}
+
+namespace GEst.Expression
+{
+    /// <summary>The objects of an entity (subtypes included) that meet Condition, the first Top of them where Top is set.</summary>
+    public class Query
+    {
+        public Query() { }
+        public Query(string entityName) { EntityName = entityName; }
+
+        public string EntityName { get; set; }
+        public ILexem Condition { get; set; }
+        public int Top { get; set; }
+        /// <summary>The attributes the caller reads (every own attribute is loaded here; links load on use).</summary>
+        public PathsCollection ReturnAttributes { get; set; } = new PathsCollection();
+        public bool TempTableMode { get; set; }
+
+        public QueryResult Run()
+        {
+            var apartment = Apartment.Current ?? new Apartment();
+            var keys = Persistence.Select(ObjectDescriptions.Get(EntityName), Condition, Top);
+            return new QueryResult(keys.Select(k => apartment.GetInstance(EntityName, k)).Where(o => o != null));
+        }
+    }
+
+    /// <summary>The objects a query or a list gave.</summary>
+    public class QueryResult : IEnumerable<BaseObject>
+    {
+        private readonly List<BaseObject> objects;
+
+        public QueryResult(IEnumerable<BaseObject> objects) { this.objects = objects.ToList(); }
+
+        public int Count => objects.Count;
+        public BaseObject this[int index] => objects[index];
+        public IEnumerator<BaseObject> GetEnumerator() => objects.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

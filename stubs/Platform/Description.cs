@@ -39,6 +39,7 @@ namespace GEst.Description
         string Caption { get; }
         string Key { get; }
         IObjectDescription Base { get; }
+        IObjectDescription RootDescription { get; }
         bool IsView { get; }
         string Table { get; }
         IEnumerable<AttributeDescription> OwnAttributes { get; }
@@ -56,6 +57,7 @@ namespace GEst.Description
         public string Caption { get; internal set; }
         public string Key => key ?? Base?.Key;
         public IObjectDescription Base => baseName == null ? null : ObjectDescriptions.Get(baseName);
+        public IObjectDescription RootDescription => Base?.RootDescription ?? this;
         public bool IsView { get; internal set; }
         /// <summary>schema.table: the entity name lower-cased ("STOR.POST" gives stor.post).</summary>
         public string Table => Name.ToLowerInvariant();

@@ -33,7 +33,7 @@ namespace GEst.Expression
     }
 
     /// <summary>Special steps: every own attribute, the current object.</summary>
-    public class Step : ILexem
+    public class Step : Lexem
     {
         private readonly string name;
         protected Step(string name) { this.name = name; }
@@ -52,7 +52,7 @@ namespace GEst.Expression
     }
 
     /// <summary>A path of steps from an object through links and child lists to an attribute.</summary>
-    public class Path : ILexem
+    public class Path : Lexem
     {
         public Path(params ILexem[] steps)
         {
@@ -68,16 +68,54 @@ namespace GEst.Expression
     public class PathsCollection : IEnumerable<Path>
     {
         private readonly List<Path> paths = new List<Path>();
+        private readonly PathsCollection parent;
+        private readonly Path prefix;
 
-        public PathsCollection() { }
-        public PathsCollection(IEnumerable<Path> paths) { this.paths.AddRange(paths); }
+        public PathsCollection(params ILexem[] paths) { foreach (var p in paths) Add(p); }
 
-        public void Add(ILexem lexem) => paths.Add(lexem as Path ?? new Path(lexem));
-        public void Add(PathsCollection other) { if (other != null) paths.AddRange(other.paths); }
+        private PathsCollection(PathsCollection parent, Path prefix)
+        {
+            this.parent = parent;
+            this.prefix = prefix;
+        }
+
+        public void Add(ILexem lexem)
+        {
+            var path = lexem as Path ?? new Path(lexem);
+            if (parent != null) parent.Add(new Path(prefix, path));
+            else paths.Add(path);
+        }
+
+        public void Add(PathsCollection other) { if (other != null) foreach (var p in other.ToList()) Add(p); }
         public int Count => paths.Count;
-        public PathsCollection GetCollection() => new PathsCollection(paths);
+        public PathsCollection GetCollection() => new PathsCollection(paths.ToArray());
+
+        /// <summary>The paths under a prefix: what is added to it is added here behind the prefix.</summary>
+        public PathsCollection GetCollection(ILexem prefix) => new PathsCollection(this, prefix as Path ?? new Path(prefix));
         public IEnumerator<Path> GetEnumerator() => paths.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Paths to sort by.</summary>
+    public class PathsList : List<Path>
+    {
+        public PathsList(params Path[] paths) : base(paths) { }
+    }
+
+    public static class LexemExtensions
+    {
+        /// <summary>The value of a lexem on an object: a constant's value, a path's value from the object.</summary>
+        public static object Evaluate(this ILexem lexem, BaseObject bo, object context)
+        {
+            switch (lexem)
+            {
+                case ConstOperand c: return c.Value;
+                case BaseObjectOperand b: return b.Value;
+                case ChoiceOperand ch: return ch.Value;
+                case null: return null;
+            }
+            return PathEvaluator.Evaluate(bo, lexem);
+        }
     }
 
     public class LexemList : List<ILexem>, ILexem

@@ -232,6 +232,19 @@ namespace GEst.Common.Collections
         }
 
         public bool Contains(BaseObject child) => Items.Contains(child);
+
+        /// <summary>Sorts the list in place by the values of the paths (ascending where the flag is true or missing).</summary>
+        public void Sort(GEst.Expression.PathsList paths, bool[] ascending = null)
+        {
+            var sorted = Items.OrderBy(x => 0);
+            for (int i = 0; i < paths.Count; i++)
+            {
+                var path = paths[i];
+                Func<BaseObject, object> key = b => b.GetAttribute(path);
+                sorted = ascending == null || i >= ascending.Length || ascending[i] ? sorted.ThenBy(key) : sorted.ThenByDescending(key);
+            }
+            items = sorted.ToList();
+        }
         public override string ToString() => Attribute.Name;
     }
 }

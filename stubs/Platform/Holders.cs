@@ -19,6 +19,13 @@ namespace GEst.Common.Holders
 
         public static ParametersHolder CurrentHolder => Starter.CurrentStarter.GetComponentInfo(Key)?.Get<ParametersHolder>();
 
+        private static readonly Dictionary<string, ILexem> localParameters = new Dictionary<string, ILexem>();
+
+        /// <summary>A local parameter of the session (ParamHolderParam reads it).</summary>
+        public ILexem GetLocalParameter(string name) => localParameters.TryGetValue(name, out var value) ? value : null;
+
+        protected void SetLocalParameterValue(string name, ILexem value) => localParameters[name] = value;
+
         /// <summary>The signed-in user (the row of the user named in the host's settings).</summary>
         public object GetCurrentUser() => currentUser;
 

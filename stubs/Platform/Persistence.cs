@@ -151,14 +151,14 @@ namespace GEst.Common.Database
             if (bo.IsNew || bo.IsDirty)
             {
                 written.Add((bo, bo.IsNew));
-                foreach (var od in ((ObjectDescription)bo.ObjectDescription).Chain())
+                foreach (var od in ((ObjectDescription)bo.Description).Chain())
                 {
-                    var values = od.OwnAttributes.Where(a => a.Stored && a.Name != bo.ObjectDescription.Key)
+                    var values = od.OwnAttributes.Where(a => a.Stored && a.Name != bo.Description.Key)
                         .ToDictionary(a => a.Column, a => bo.Fields[a.Name].StoredValue);
                     if (od.Base == null && !od.IsView)
                         values["objecttype"] = bo.DataName;
                     values["key"] = bo.PrimaryKey;
-                    var keyColumn = bo.ObjectDescription.Key.ToLowerInvariant();
+                    var keyColumn = bo.Description.Key.ToLowerInvariant();
                     var columns = values.Keys.Where(k => k != "key").ToList();
                     if (bo.IsNew)
                         Db.Execute($"INSERT INTO {od.Table} ({string.Join(", ", new[] { keyColumn }.Concat(columns))}) VALUES ({string.Join(", ", new[] { "@key" }.Concat(columns.Select(c => "@" + c)))})", values);
@@ -182,8 +182,8 @@ namespace GEst.Common.Database
             using (var tx = Db.Transaction())
             {
                 if (!bo.IsNew)
-                    foreach (var od in ((ObjectDescription)bo.ObjectDescription).Chain().Reverse())
-                        Db.Execute($"DELETE FROM {od.Table} WHERE {bo.ObjectDescription.Key.ToLowerInvariant()} = @key", new Dictionary<string, object> { ["key"] = bo.PrimaryKey });
+                    foreach (var od in ((ObjectDescription)bo.Description).Chain().Reverse())
+                        Db.Execute($"DELETE FROM {od.Table} WHERE {bo.Description.Key.ToLowerInvariant()} = @key", new Dictionary<string, object> { ["key"] = bo.PrimaryKey });
                 tx.Complete();
             }
             bo.IsDeleted = true;

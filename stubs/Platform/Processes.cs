@@ -26,7 +26,7 @@ namespace GEst.Common
         {
             if (process.Name != Name) return false;
             if (EntityName == null) return true;
-            return process.Object is BaseObject bo && bo.ObjectDescription.IsKindOf(EntityName);
+            return process.Object is BaseObject bo && bo.Description.IsKindOf(EntityName);
         }
 
         public bool Equals(ProcessKey other) => other != null && other.Name == Name && other.EntityName == EntityName;

@@ -14,6 +14,9 @@ namespace GEst
 
     /// <summary>A list asks which attributes its styles read.</summary>
     public class StyleContext : RequiredAttributeContext { }
+
+    /// <summary>A command of the object is being validated before it runs.</summary>
+    public class CommandValidationContext : ValidationContext { }
 }
 
 namespace GEst.Common
@@ -27,6 +30,12 @@ namespace GEst.Common
         {
             get => errors.TryGetValue((bo, attribute.ToString()), out var e) ? e : null;
             set => errors[(bo, attribute.ToString())] = value;
+        }
+
+        public string this[BaseObject bo, string attribute]
+        {
+            get => errors.TryGetValue((bo, attribute), out var e) ? e : null;
+            set => errors[(bo, attribute)] = value;
         }
 
         public int Count => errors.Count;

@@ -1,6 +1,6 @@
 -- Stand-in of the platform's sibling schemas (not STOR's code): a seed of their rows, so that STOR's jobs have input.
--- Idempotent (fixed ids, ON CONFLICT DO NOTHING). Needs the tables of stubs/Schemas/entities.xml (schema.sql here, or
--- the platform stand-in's ObjectDescriptions.TablesSql). STOR's own rows (posts, storages, the user's storage links ...)
+-- Idempotent (fixed ids, ON CONFLICT DO NOTHING). Needs the tables of stubs/Schemas/entities.xml, which the host
+-- makes at its start (ObjectDescriptions.TablesSql). STOR's own rows (posts, storages, the user's storage links ...)
 -- are not here.
 --
 -- Fixed ids:

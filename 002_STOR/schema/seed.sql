@@ -1,0 +1,15 @@
+-- STOR's seed: a responsible person and two storages linked to the user "admin" of the sibling schemas' seed,
+-- so that every job has input. Idempotent (fixed ids, ON CONFLICT DO NOTHING).
+INSERT INTO stor.post (postid, objecttype, lastname, firstname, fathername, fio, datebegin) VALUES
+  ('c1000000-0000-4000-8000-000000000001', 'STOR.POST', 'Иванова', 'Мария', 'Петровна', 'Иванова М. П.', '2020-01-01')
+ON CONFLICT DO NOTHING;
+
+INSERT INTO stor.storage (storageid, objecttype, name, number, locked, mark, automaticwritingoff, responsibleperson) VALUES
+  ('c2000000-0000-4000-8000-000000000001', 'STOR.STORAGE', 'Основной склад', '1', false, false, false, 'c1000000-0000-4000-8000-000000000001'),
+  ('c2000000-0000-4000-8000-000000000002', 'STOR.STORAGE', 'Аптечный пункт', '2', false, false, false, 'c1000000-0000-4000-8000-000000000001')
+ON CONFLICT DO NOTHING;
+
+INSERT INTO stor.user_storage_link (userstoragelinkid, objecttype, users, storage) VALUES
+  ('c3000000-0000-4000-8000-000000000001', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000001'),
+  ('c3000000-0000-4000-8000-000000000002', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002')
+ON CONFLICT DO NOTHING;
