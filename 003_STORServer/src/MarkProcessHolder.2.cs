@@ -936,7 +936,7 @@ namespace STOR.Server
                                     }
                                     else
                                     {
-                                        UNRECOGNIZED_KIZ unrecognizedKIZ = (UNRECOGNIZED_KIZ)apartment.GetInstance(UNRECOGNIZED_KIZ.EntityName, true);
+                                        UNRECOGNIZED_KIZ unrecognizedKIZ = (UNRECOGNIZED_KIZ)apartment.GetInstance(UNRECOGNIZED_KIZ._Entity, true);
                                         unrecognizedKIZ.Storage = (STORAGE)unrecognizedKIZ.Apartment.GetInstance(STORAGE.EntityName, curStor.StorageID.Value);
                                         unrecognizedKIZ.Sgtin.Value = sgtin.sgtin;
                                         unrecognizedKIZ.Name.Value = sgtin.sell_name;
@@ -1397,7 +1397,7 @@ namespace STOR.Server
                                 // matching number, date, contract, sender and receiver. Its
                                 // incoming invoice is created from it, and only once.
                                 query = new Query();
-                                query.EntityName = INVOICE_WRITE_OFF_BETWEEN_STORAGE.EntityName;
+                                query.EntityName = INVOICE_WRITE_OFF_BETWEEN_STORAGE._Entity;
                                 query.Top = 1;
                                 query.ReturnAttributes = new PathsCollection(new Path(INVOICE_WRITE_OFF_BETWEEN_STORAGE.silStorageInvoiceAdd, STORAGE_INVOICE.sichState));
                                 criteria = new Criteria();
@@ -1449,8 +1449,8 @@ namespace STOR.Server
                                     curInvoiceAdd.Date.Value = LocalConfiguration.GetDateTime().Date;
                                     curInvoiceAdd.Storage = LocalConfiguration.Storage;
                                     if (curSupplierContract.SupplierContractAbr != null)
-                                        curInvoiceAdd.PaymentType = (PAYMENT_TYPE)curInvoiceAdd.Apartment.GetInstance(PAYMENT_TYPE.EntityName, curSupplierContract.SupplierContractAbr.PaymentType.Code.Value);
-                                    curInvoiceAdd.SupplierContract = (SUPPLIER_CONTRACT)curInvoiceAdd.Apartment.GetInstance(SUPPLIER_CONTRACT.EntityName, curSupplierContract.SupplierContractID.Value);
+                                        curInvoiceAdd.PaymentType = (PAYMENT_TYPE)curInvoiceAdd.Apartment.GetInstance(PAYMENT_TYPE._Entity, curSupplierContract.SupplierContractAbr.PaymentType.Code.Value);
+                                    curInvoiceAdd.SupplierContract = (SUPPLIER_CONTRACT)curInvoiceAdd.Apartment.GetInstance(SUPPLIER_CONTRACT._Entity, curSupplierContract.SupplierContractID.Value);
                                     curInvoiceAdd.MarkSchemes = (MARK_SCHEMES)curInvoiceAdd.Apartment.GetInstance(MARK_SCHEMES.EntityName, markMessage.Schema.Code.Value);
                                     DateTime curDateApply;
                                     if (DateTime.TryParse(curDate, out curDateApply))
@@ -2235,7 +2235,7 @@ namespace STOR.Server
                             var curInvoive = (STORAGE_INVOICE)process.Object;
 
                             Query queryMarkMessage = new Query();
-                            queryMarkMessage.EntityName = SGTINS.EntityName;
+                            queryMarkMessage.EntityName = SGTINS._Entity;
 
                             queryMarkMessage.ReturnAttributes = new PathsCollection();
                             queryMarkMessage.ReturnAttributes.Add(SGTINS.siaSgtin);

@@ -57,8 +57,10 @@ namespace Host
             sides.Add((starter, schemas));
             using (starter.Enter())
             {
-                starter.RegisterObjectType(GEst.Common.Filter.ENUMS._Entity, typeof(GEst.Common.Filter.ENUMS));
+                starter.RegisterObjectType(GEst.Common.ENUMS._Entity, typeof(GEst.Common.ENUMS));
                 starter.AddComponent(ParametersHolder.Key, typeof(ParametersHolder), StartupType.Shared);
+                if (serverSide)
+                    starter.AddComponent(GEst.Authentication.AuthenticationHolder.Key, typeof(GEst.Authentication.AuthenticationHolder), StartupType.Shared);
                 schemas.ForEach(s => s.BeforeStart());
                 schemas.ForEach(s => s.Start());
                 starter.StartComponents();

@@ -140,8 +140,28 @@ namespace GEst.Common
 
         /// <summary>The same object in another apartment (or the default one).</summary>
         public BaseObject GetTheSame(Apartment apartment = null) => (apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey);
-        public BaseObject GetTheSame(PathsCollection fetchAttributes) => GetTheSame(Apartment.Default);
-        public T GetTheSame<T>(PathsCollection fetchAttributes, Apartment apartment) where T : BaseObject => (T)GetTheSame(apartment);
+        public BaseObject GetTheSame(PathsCollection fetchAttributes, Apartment apartment = null) => GetTheSame(apartment);
+        public T GetTheSame<T>(PathsCollection fetchAttributes = null, Apartment apartment = null) where T : BaseObject => (T)GetTheSame(apartment);
+
+        /// <summary>A copy of the object (same key and values) in a new apartment, detached from this one.</summary>
+        public BaseObject Clone()
+        {
+            var copy = Create(Description, new Apartment(), PrimaryKey);
+            copy.IsNew = IsNew;
+            foreach (var f in FieldMap.Values.Where(f => f.Attribute.Stored))
+                copy.FieldMap[f.Attribute.Name].Load(f.StoredValue);
+            return copy;
+        }
+
+        /// <summary>Whether the object (with children: or any loaded child) was changed since its load.</summary>
+        public bool IsModified(bool withChildren = false) =>
+            IsNew || IsDirty || withChildren && FieldMap.Values.OfType<ChildList>().Where(l => l.Loaded)
+                .Any(l => l.Removed.Count > 0 || l.Items.Any(c => c.IsModified(true)));
+
+        /// <summary>The object counts as stored from now on.</summary>
+        public void DropIsNewFlag() => IsNew = false;
+
+        public string GetAttributeAsString(ILexem path) => GetAttribute(path)?.ToString();
 
         #endregion
 
@@ -266,9 +286,24 @@ namespace GEst.Common
         global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    public enum MergeOverwriteMode { UpdateCloned, KeepExisting }
+
     /// <summary>An identity map: at most one object per entity and key, loaded on first use.</summary>
     public class Apartment
     {
+        /// <summary>The ApartmentContext that made this apartment current, if any.</summary>
+        public ApartmentContext Context { get; internal set; }
+
+        public BaseObject this[string entityName, object primaryKey] => GetInstance(entityName, primaryKey);
+
+        /// <summary>Puts an object of another apartment into this one (replacing the one held, with UpdateCloned).</summary>
+        public void Add(BaseObject bo, MergeOverwriteMode mode)
+        {
+            var key = (Root(bo.Description), bo.PrimaryKey);
+            if (mode == MergeOverwriteMode.UpdateCloned || !objects.ContainsKey(key))
+                objects[key] = bo;
+        }
+
         [ThreadStatic] private static Apartment current;
         private readonly Dictionary<(string, object), BaseObject> objects = new Dictionary<(string, object), BaseObject>();
 
@@ -340,7 +375,7 @@ namespace GEst.Common
         {
             previous = Apartment.Current;
             if (newApartment || previous == null)
-                Apartment.Current = new Apartment();
+                Apartment.Current = new Apartment { Context = this };
         }
 
         public void Dispose() => Apartment.Current = previous;

@@ -120,6 +120,9 @@ namespace GEst.Expression
             if (condition != null) items.Add(condition);
         }
 
+        /// <summary>Adds left = right, negated where not is true.</summary>
+        public void Add(ILexem left, ILexem right, bool not) => Add(new Criterion(left, right, not));
+
         /// <summary>Adds path = value.</summary>
         public void Add(ILexem path, object value) => Add(new Criterion(path, value as ILexem ?? new ConstOperand(value)));
 
@@ -138,6 +141,12 @@ namespace GEst.Expression
     public class Criterion : Condition
     {
         public Criterion(ILexem left, ILexem right) : this(left, right, CriterionOperator.Equal) { }
+
+        /// <summary>left operator right (QueryValue.OperatorInList: left IN the list).</summary>
+        public Criterion(ILexem left, CriterionOperator op, ILexem right) : this(left, right, op) { }
+
+        /// <summary>left operator right, negated where not is true.</summary>
+        public Criterion(ILexem left, ILexem right, CriterionOperator op, bool not) : this(left, right, op) { Not = not; }
 
         /// <summary>left = a constant value.</summary>
         public Criterion(ILexem left, object value) : this(left, value as ILexem ?? new ConstOperand(value)) { }
@@ -268,25 +277,127 @@ namespace GEst.Expression
 
 namespace GEst.Expression
 {
-    /// <summary>The value of a path in the first rows (Top) of an entity that meet Condition: a sub-select.</summary>
+    /// <summary>
+    /// Values (a path, an aggregate, or a LexemList of columns) of the rows of an entity that meet Condition, grouped
+    /// and ordered as asked, the first Top of them. Run gives the rows; as an operand it is a sub-select of its first column.
+    /// </summary>
     public class QueryValue : Operand
     {
+        public const CriterionOperator OperatorInList = CriterionOperator.In;
+        private readonly List<(ILexem lexem, bool descending)> orderBy = new List<(ILexem, bool)>();
+
+        public QueryValue() { }
+        public QueryValue(string entityName, ILexem condition) { EntityName = entityName; Condition = condition; }
+
         public int Top { get; set; }
         public string EntityName { get; set; }
         public ILexem Value { get; set; }
         public ILexem Condition { get; set; }
+        public LexemList GroupBy { get; set; }
 
-        internal override string ToSql(SqlContext context)
+        public void AddLexemToGroupBy(ILexem lexem) => (GroupBy = GroupBy ?? new LexemList()).Add(lexem);
+        public void AddLexemToOrderBy(ILexem lexem, bool descending) => orderBy.Add((lexem, descending));
+
+        internal string Select(SqlContext context)
         {
             var od = ObjectDescriptions.Get(EntityName);
             var alias = context.Push(od);
             try
             {
-                var where = Condition is Condition c ? c.ToSql(context) : "TRUE";
-                return $"(SELECT {context.Operand(Value)} FROM {Persistence.Source(od)} {alias} WHERE {where}{(Top > 0 ? " LIMIT " + Top : "")})";
+                var columns = Value is LexemList list ? list.ToList() : Value is PathsList paths ? paths.Cast<ILexem>().ToList() : new List<ILexem> { Value };
+                var sql = $"SELECT {string.Join(", ", columns.Select(context.Operand))} FROM {Persistence.Source(od)} {alias}"
+                    + $" WHERE {(Condition is Condition c ? c.ToSql(context) : "TRUE")}";
+                if (GroupBy != null && GroupBy.Count > 0)
+                    sql += " GROUP BY " + string.Join(", ", GroupBy.Select(context.Operand));
+                if (orderBy.Count > 0)
+                    sql += " ORDER BY " + string.Join(", ", orderBy.Select(o => context.Operand(o.lexem) + (o.descending ? " DESC" : "")));
+                return sql + (Top > 0 ? " LIMIT " + Top : "");
             }
             finally { context.Pop(); }
         }
+
+        internal override string ToSql(SqlContext context) => $"({Select(context)})";
+
+        public QueryValueResult Run()
+        {
+            var context = new SqlContext();
+            var sql = Select(context);
+            return new QueryValueResult(GEst.Common.Database.Db.Query(sql, context.Parameters).Select(r => r.Values.ToArray()).ToList());
+        }
+    }
+
+    /// <summary>The rows of a QueryValue: [row, column].</summary>
+    public class QueryValueResult
+    {
+        private readonly List<object[]> rows;
+        internal QueryValueResult(List<object[]> rows) { this.rows = rows; }
+
+        public int Count => rows.Count;
+        public object this[int row, int column] => rows[row][column];
+    }
+
+    /// <summary>An aggregate over the rows of a query: the name is the SQL function.</summary>
+    public abstract class Aggregate : Operand
+    {
+        private readonly string function;
+        protected Aggregate(string function, ILexem operand) { this.function = function; Operand = operand; }
+        public ILexem Operand { get; }
+        internal override string ToSql(SqlContext context) => $"{function}({(Operand == null ? "*" : context.Operand(Operand))})";
+    }
+
+    public class Count : Aggregate { public Count() : base("count", null) { } public Count(ILexem operand) : base("count", operand) { } }
+    public class Sum : Aggregate { public Sum(ILexem operand) : base("sum", operand) { } }
+    public class Maximum : Aggregate { public Maximum(ILexem operand) : base("max", operand) { } }
+
+    /// <summary>DISTINCT values, inside an aggregate.</summary>
+    public class DistinctOP : Operand
+    {
+        public DistinctOP(LexemList operands) { Operands = operands; }
+        public LexemList Operands { get; }
+        internal override string ToSql(SqlContext context) => "DISTINCT " + context.Operand(Operands);
+    }
+
+    /// <summary>An aggregate (Count) over the children of the current row in a child list.</summary>
+    public class ChildCount : Operand
+    {
+        public ChildCount(Path childList, Aggregate aggregate) { ChildList = childList; Aggregate = aggregate; }
+        public Path ChildList { get; }
+        public Aggregate Aggregate { get; }
+
+        internal override string ToSql(SqlContext context)
+        {
+            var (outer, od) = context.Level(0);
+            var list = od.GetAttribute(((StepString)ChildList.Steps.Last()).Name);
+            var child = ObjectDescriptions.Get(list.Entity);
+            var alias = context.Push(child);
+            try
+            {
+                return $"(SELECT {Aggregate.ToSql(context)} FROM {Persistence.Source(child)} {alias} WHERE {alias}.{list.BackLink.ToLowerInvariant()} = {outer}.{od.Key.ToLowerInvariant()})";
+            }
+            finally { context.Pop(); }
+        }
+    }
+
+    /// <summary>NULL.</summary>
+    public class Null : Operand
+    {
+        public Null(LexemList parameters) { }
+        internal override bool IsNull => true;
+        internal override string ToSql(SqlContext context) => "NULL";
+    }
+
+    /// <summary>CASE WHEN condition THEN value ... ELSE value END.</summary>
+    public class Case : Operand
+    {
+        private readonly List<(ILexem condition, ILexem value)> branches = new List<(ILexem, ILexem)>();
+        private ILexem otherwise;
+
+        public Case If(ILexem condition, ILexem value) { branches.Add((condition, value)); return this; }
+        public Case Else(ILexem value) { otherwise = value; return this; }
+
+        internal override string ToSql(SqlContext context) =>
+            "CASE " + string.Join(" ", branches.Select(b => $"WHEN {((Condition)b.condition).ToSql(context)} THEN {context.Operand(b.value)}"))
+            + (otherwise == null ? "" : " ELSE " + context.Operand(otherwise)) + " END";
     }
 
     /// <summary>Operand1 Sign Operand2; "+" joins strings where a string constant takes part.</summary>
@@ -314,6 +425,7 @@ namespace GEst.Expression
     {
         public Query() { }
         public Query(string entityName) { EntityName = entityName; }
+        public Query(string entityName, ILexem condition) { EntityName = entityName; Condition = condition; }
 
         public string EntityName { get; set; }
         public ILexem Condition { get; set; }

@@ -16,7 +16,7 @@ namespace GEst.Description
     }
 
     /// <summary>One attribute of an entity: a value, a choice, a link to another entity or a child list.</summary>
-    public class AttributeDescription : IAttribute
+    public class AttributeDescription : IValueAttributeDescription
     {
         public string Name { get; internal set; }
         public AttributeKind Kind { get; internal set; }
@@ -40,6 +40,8 @@ namespace GEst.Description
         string Key { get; }
         IObjectDescription Base { get; }
         IObjectDescription RootDescription { get; }
+        /// <summary>The entity name, by which objects are got.</summary>
+        string Index { get; }
         bool IsView { get; }
         string Table { get; }
         IEnumerable<AttributeDescription> OwnAttributes { get; }
@@ -56,8 +58,10 @@ namespace GEst.Description
         public string Name { get; internal set; }
         public string Caption { get; internal set; }
         public string Key => key ?? Base?.Key;
+        public IValueAttributeDescription PrimaryKey => GetAttribute(Key);
         public IObjectDescription Base => baseName == null ? null : ObjectDescriptions.Get(baseName);
         public IObjectDescription RootDescription => Base?.RootDescription ?? this;
+        public string Index => Name;
         public bool IsView { get; internal set; }
         /// <summary>schema.table: the entity name lower-cased ("STOR.POST" gives stor.post).</summary>
         public string Table => Name.ToLowerInvariant();

@@ -7,7 +7,7 @@ using GEst.Common.Kernel;
 using GEst.Description;
 using GEst.Expression;
 
-namespace GEst.Common.Filter
+namespace GEst.Common
 {
     [Serializable]
     public class ENUMS : VCLibDataObject

@@ -97,9 +97,11 @@ namespace GEst.Expression
     }
 
     /// <summary>Paths to sort by.</summary>
-    public class PathsList : List<Path>
+    public class PathsList : List<Path>, ILexem
     {
         public PathsList(params Path[] paths) : base(paths) { }
+
+        public void Add(ILexem lexem) => base.Add(lexem as Path ?? new Path(lexem));
     }
 
     public static class LexemExtensions

@@ -116,6 +116,7 @@ namespace GEst.Common.Fields
     public class DateTimeField : Field<DateTime>
     {
         public DateTimeField(BaseObject owner, AttributeDescription description) : base(owner, description) { }
+        public string ToShortDateString() => IsNull ? "" : Value.ToShortDateString();
     }
 
     public class BoolField : Field<bool>
@@ -129,6 +130,7 @@ namespace GEst.Common.Fields
         public ChoiceField(BaseObject owner, AttributeDescription description) : base(owner, description) { }
         public string DisplayValue => Attribute.Choices.TryGetValue(Value, out var name) ? name : "";
         public override string ToString() => IsNull ? "" : DisplayValue;
+        public string ToString(string format, IFormatProvider provider) => ToString();
     }
 
     /// <summary>A link to another object: holds its key, gives the object from the owner's apartment.</summary>
@@ -222,6 +224,13 @@ namespace GEst.Common.Collections
             if (!Items.Contains(child))
                 Items.Add(child);
             Removed.Remove(child);
+        }
+
+        /// <summary>Takes every child out of the list; they are deleted when the owner is saved.</summary>
+        public void RemoveAll()
+        {
+            foreach (var child in Items.ToList())
+                Remove(child);
         }
 
         /// <summary>Takes the child out of the list; it is deleted when the owner is saved.</summary>

@@ -19,6 +19,9 @@ namespace GEst.Common.Database
 
         public static string ConnectionString { get; set; }
 
+        /// <summary>The transaction open on this thread, if any.</summary>
+        public static NpgsqlTransaction CurrentTransaction => transaction;
+
         /// <summary>Opens a transaction (or joins the open one); it commits when the outermost one is completed and disposed.</summary>
         public static TransactionScope Transaction() => new TransactionScope();
 

@@ -13,6 +13,8 @@ namespace GEst.Common
     /// <summary>A process name, with the entity it applies to (null: any object).</summary>
     public class ProcessKey : IEquatable<ProcessKey>
     {
+        public ProcessKey(string name) : this(name, null) { }
+
         public ProcessKey(string name, string entityName)
         {
             Name = name;
@@ -68,6 +70,7 @@ namespace VCLib.Common
     public class Process
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> data = new Dictionary<string, object>();
         private readonly List<Process> children = new List<Process>();
 
         public Process(string name) : this(name, null) { }
@@ -104,6 +107,14 @@ namespace VCLib.Common
         }
 
         public Process GetHeadProcess() => ParentProcess?.GetHeadProcess() ?? this;
+
+        /// <summary>Data the process carries for the components that handle it (not sent as a parameter).</summary>
+        public void SetDataValue(string name, object value) => data[name] = value;
+        public object GetDataValue(string name) => data.TryGetValue(name, out var v) ? v : null;
+
+        /// <summary>The processes (by name and object) this one must run after; the pipeline runs children in order.</summary>
+        public IList<(string, BaseObject)> Dependencies { get; } = new List<(string, BaseObject)>();
+        public void SetDependencyOn(string processName, BaseObject obj) => Dependencies.Add((processName, obj));
 
         /// <summary>The process whose run holds the transaction: the head process.</summary>
         public Process GetTransactionProcess(bool create) => GetHeadProcess();

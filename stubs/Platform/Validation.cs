@@ -56,5 +56,18 @@ namespace VCLib.Exceptions
     {
         public ClientInformationException(string message) : base(message) { }
         public ClientInformationException(string message, System.Exception inner) : base(message, inner) { }
+        public ClientInformationException(string message, string caption) : this(message, caption, GEst.Common.UI.MessageBoxIcon.Information) { }
+
+        public ClientInformationException(string message, string caption, GEst.Common.UI.MessageBoxIcon icon, System.Exception inner = null, string details = null)
+            : base(message, inner)
+        {
+            Caption = caption;
+            Icon = icon;
+            Details = details;
+        }
+
+        public string Caption { get; }
+        public GEst.Common.UI.MessageBoxIcon Icon { get; } = GEst.Common.UI.MessageBoxIcon.Information;
+        public string Details { get; }
     }
 }

@@ -47,6 +47,7 @@ namespace STOR.Entities
         /// Имя сущности для данного объекта
         /// </summary>
         public const string _Entity = "STOR.ACT_OF_DESTRUCTION";
+        public const string sigClassName = _Entity;
 
         #region Конструкторы
 

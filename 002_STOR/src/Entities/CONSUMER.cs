@@ -44,6 +44,7 @@ namespace STOR.Entities
         /// Имя сущности для данного объекта
         /// </summary>
         public const string _Entity = "STOR.CONSUMER";
+        public const string sigClassName = _Entity;
 
         #region Конструкторы
 

@@ -64,6 +64,8 @@ namespace STOR.Entities
         /// Имя сущности для данного объекта
         /// </summary>
         public const string _Entity = "STOR.CONTRACT_ELEMENTS";
+        public const string sigClassName = _Entity;
+        public const string _DataName = _Entity;
 
         #region Конструкторы
 

@@ -72,6 +72,7 @@ namespace STOR.Entities
 		#endregion
 		#region 0.2 Entity name
 		new public const string _Entity = "STOR.GROUPED_INVOICE_ITEM";
+		public const string sigClassName = _Entity;
 		#endregion
 		#endregion
 		#region 1. Constructors and other ctor related stuff

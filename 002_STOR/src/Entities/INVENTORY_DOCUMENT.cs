@@ -150,6 +150,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.INVENTORY_DOCUMENT".
 		/// </summary>
 		public const string _Entity = "STOR.INVENTORY_DOCUMENT";
+		public const string sigClassName = _Entity;
 
 		#region .ctor
 		/// <summary>

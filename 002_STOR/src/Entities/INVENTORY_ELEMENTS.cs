@@ -172,6 +172,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.INVENTORY_ELEMENTS".
 		/// </summary>
 		public const string _Entity = "STOR.INVENTORY_ELEMENTS";
+		public const string sigClassName = _Entity;
 
 		#region .ctor
 		/// <summary>

@@ -27,6 +27,7 @@ using VCLib.Expressions;
 using VCLib.Entities.BusinessRules;
 using VCLib.Entities.ListsAndClasses;
 using VCLib.Entities.ListsAndClasses.ListsOfServices;
+using Path = GEst.Expression.Path;
 namespace STOR.Entities
 {
     /// <summary>

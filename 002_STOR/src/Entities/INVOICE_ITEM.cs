@@ -166,6 +166,9 @@ namespace STOR.Entities
         /// Сущность объекта для базы данных.
         /// </summary>
 		public new const string _Entity = "STOR.INVOICE_ITEM";
+		public const string sigClassName = _Entity;
+		public const string EntityName = _Entity;
+		public const string _ElementCode = _Entity;
 
         /// <summary>
         /// Конструктор нового объекта.

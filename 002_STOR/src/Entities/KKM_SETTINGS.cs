@@ -38,6 +38,8 @@ namespace STOR.Entities
     /// Имя сущности
     /// </summary>
     public const string _Entity = "STOR.KKM_SETTINGS";
+    public const string sigClassName = _Entity;
+    public new const string entityName = _Entity;
 
     /// <summary>
     /// Конструктор

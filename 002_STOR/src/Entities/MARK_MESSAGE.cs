@@ -64,6 +64,7 @@ namespace STOR.Entities
 		public const string ObjectDescription = "Сообщения в МДЛП";
 
 		public const string _Entity = "STOR.MARK_MESSAGE";
+		public const string EntityName = _Entity;
 
 		public MARK_MESSAGE()
 			: base(_Entity)

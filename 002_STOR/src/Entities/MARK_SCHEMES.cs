@@ -27,6 +27,7 @@ namespace STOR.Entities
 		public const string pMarkSchemes = "MarkSchemes"; // Родительская схема работы с маркировкой
 		public const string ObjectDescription = "Схемы работы с маркировкой";
 		public const string _Entity = "STOR.MARK_SCHEMES";
+		public const string EntityName = _Entity;
 
 		public MARK_SCHEMES()
 			: base(_Entity)

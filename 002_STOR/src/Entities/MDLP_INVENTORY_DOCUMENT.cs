@@ -32,6 +32,7 @@ namespace STOR.Entities
 		public const string ObjectDescription = "Документ инвентаризации МДЛП";
 
 		public const string _Entity = "STOR.MDLP_INVENTORY_DOCUMENT";
+		public const string EntityName = _Entity;
 
 		public MDLP_INVENTORY_DOCUMENT()
 			: base(_Entity)

@@ -30,6 +30,7 @@ namespace STOR.Entities
 
 		public const string ObjectDescription = @"Источник финансирования";
 		public const string _Entity = "STOR.PAYMENT_TYPE";
+		public const string _DataName = _Entity;
 		public PAYMENT_TYPE() : base(_Entity) { }
 		protected PAYMENT_TYPE(string DataName) : base(DataName) { }
 		protected PAYMENT_TYPE(IObjectDescription od, GEst.Common.Apartment apartment, object pkValue) : base(od, apartment, pkValue) { }

@@ -35,6 +35,7 @@ namespace STOR.Entities
 
 		public const string ObjectDescription = @"Материально ответственное лицо";
 		public const string _Entity = "STOR.POST";
+		public const string sigClassName = _Entity;
 		public POST() : base(_Entity) { }
 		protected POST(string DataName) : base(DataName) { }
 		protected POST(IObjectDescription od, GEst.Common.Apartment apartment, object pkValue) : base(od, apartment, pkValue) { }

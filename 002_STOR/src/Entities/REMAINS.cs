@@ -104,6 +104,9 @@ namespace STOR.Entities
 		/// GetInstance uses this alias to look up the entity.
 		/// </summary>
 		public const string _Entity = "STOR.REMAINS";
+		public const string sigClassName = _Entity;
+		public const string EntityName = _Entity;
+		public const string RelativeUri = _Entity;
 		#endregion
 
 		public REMAINS() : base("STOR.REMAINS") {	}

@@ -39,6 +39,7 @@ namespace STOR.Entities
 		/// </summary>
 		public new const string ObjectDescription = @"Связь формы выпуска с остатком";
 		public new const string _Entity = "STOR.REMAINS_LINK_PACKAGE_TYPE";
+		public const string RelativeUri = _Entity;
 		#region Методы создания
 
 		/// <summary>

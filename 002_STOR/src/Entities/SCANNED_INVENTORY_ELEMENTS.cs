@@ -44,6 +44,7 @@ namespace STOR.Entities
 
 		public new const string ObjectDescription = @"Отсканированные элементы инвентаризации";
 		public new const string _Entity = "STOR.SCANNED_INVENTORY_ELEMENTS";
+		public const string sigClassName = _Entity;
 		#region Методы создания
 
 		/// <summary>

@@ -257,6 +257,7 @@ namespace STOR.Entities
 		public const string chVAT = "VAT";
 		public const string ObjectDescription = "Транспортная упаковка";
 		public const string _Entity = "STOR.SHIPPING_CONTAINER";
+		public const string EntityName = _Entity;
 
 		/// <summary>
 		/// With no apartment the global BaseObject factory is used; otherwise the object is created

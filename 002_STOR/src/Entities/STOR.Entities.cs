@@ -56,6 +56,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.INVOICE_OF_DESTRUCTION"
 		/// </summary>
 		public new const string _Entity = "STOR.INVOICE_OF_DESTRUCTION";
+		public const string sigClassName = _Entity;
 
 		/// <summary>
 		/// Конструктор написан вручную
@@ -357,6 +358,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.INVOICE_WRITE_OFF"
 		/// </summary>
 		public new const string _Entity = "STOR.INVOICE_WRITE_OFF";
+		public const string sigClassName = _Entity;
 
 		/// <summary>
 		/// Конструктор написан вручную
@@ -487,6 +489,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.INVOICE_WRITE_OFF_BETWEEN_STORAGE"
 		/// </summary>
 		public new const string _Entity = "STOR.INVOICE_WRITE_OFF_BETWEEN_STORAGE";
+		public const string sigClassName = _Entity;
 
 		/// <summary>
 		/// Конструктор написан вручную
@@ -668,6 +671,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.ISSUE_PLACE"
 		/// </summary>
 		public new const string _Entity = "STOR.ISSUE_PLACE";
+		public const string sigClassName = _Entity;
 
 		/// <summary>
 		/// Конструктор написан вручную
@@ -1143,6 +1147,17 @@ namespace STOR.Entities
 			/// </summary>
 			public const int _8 = 8;
 		}
+
+		/// <summary>
+		/// The payment types the payment form offers: cash, card, and mixed, where part of Cost is
+		/// paid in cash (CashCost); only _8 may carry a CashCost, see InternalValidate.
+		/// </summary>
+		public enum PaymentTypeRec
+		{
+			Cash = _PaymentType._0,
+			Card = _PaymentType._1,
+			MixPayment = _PaymentType._8,
+		}
 		#endregion
 
 
@@ -1170,6 +1185,7 @@ namespace STOR.Entities
 		/// Имя описания объекта "STOR.PAYMENT"
 		/// </summary>
 		public new const string _Entity = "STOR.PAYMENT";
+		public const string sigClassName = _Entity;
 
 		/// <summary>
 		/// Конструктор написан вручную

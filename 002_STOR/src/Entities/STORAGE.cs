@@ -62,6 +62,8 @@ namespace STOR.Entities
 
 		public new const string ObjectDescription = @"Склад";
 		public new const string _Entity = "STOR.STORAGE";
+		public const string sigClassName = _Entity;
+		public const string EntityName = _Entity;
 		#region Методы создания
 
 		/// <summary>

@@ -43,6 +43,7 @@ namespace STOR.Entities
 
 		public new const string ObjectDescription = @"Заявка от склада";
 		public new const string _Entity = "STOR.STORAGE_APPLICATION";
+		public const string sigClassName = _Entity;
 		#region Методы создания
 
 		/// <summary>

@@ -105,6 +105,23 @@ namespace STOR.Entities {
 			public const int _0 = 0;
 			public const int _1 = 1;
 		}
+		/// <summary>
+		/// Named values of State, compared with State.Value as they are: New is not posted yet,
+		/// Approved is posted.
+		/// </summary>
+		public static class State_ {
+			public const int New = _State._0;
+			public const int Approved = _State._1;
+		}
+		/// <summary>
+		/// The VAT rates of the invoice's lines and SGTIN rows, by their codes in ELEMENT._VAT.
+		/// </summary>
+		public enum VatValue {
+			V0 = ELEMENT._VAT._0,
+			V10 = ELEMENT._VAT._1,
+			V18 = ELEMENT._VAT._2,
+			V20 = ELEMENT._VAT._3,
+		}
 		public const string chMdlpPaymentType = "MdlpPaymentType";
 		public static readonly StepString sichMdlpPaymentType = new StepString("MdlpPaymentType");
 		new public ChoiceField MdlpPaymentType { 
@@ -266,6 +283,7 @@ namespace STOR.Entities {
 
 
 		public new const string _Entity = "STOR.STORAGE_INVOICE";
+		public const string EntityName = _Entity;
 
 
 		public STORAGE_INVOICE() : base(_Entity) {

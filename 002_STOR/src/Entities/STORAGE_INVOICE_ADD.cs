@@ -25,6 +25,8 @@ namespace STOR.Entities
 
 		public const string ObjectDescription = @"Накладная прихода";
 		public const string _Entity = @"STOR.STORAGE_INVOICE_ADD";
+		public const string sigClassName = _Entity;
+		public new const string EntityName = _Entity;
 
 		/// <summary>
 		/// The name passed here must stay equal to _Entity, because GetInstance looks the entity up

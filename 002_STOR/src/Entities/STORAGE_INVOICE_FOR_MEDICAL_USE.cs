@@ -19,6 +19,7 @@ namespace STOR.Entities
 		
 		public const string ObjectDescription = @"Накладная списания препаратов для медицинского применения";
 		public const string _Entity = @"STOR.STORAGE_INVOICE_FOR_MEDICAL_USE";
+		public new const string EntityName = _Entity;
 		
 		public STORAGE_INVOICE_FOR_MEDICAL_USE() : base("STOR.STORAGE_INVOICE_FOR_MEDICAL_USE")
 		{

@@ -31,6 +31,7 @@ namespace STOR.Entities
 		
 		public const string ObjectDescription = @"Остатки товара на складе за день";
 		public const string _Entity = @"STOR.STORAGE_REST_ON_DAY";
+		public const string sigClassName = _Entity;
 		
 		public STORAGE_REST_ON_DAY() : base("STOR.STORAGE_REST_ON_DAY")
 		{

@@ -21,6 +21,7 @@ namespace STOR.Entities
 		
 		public const string ObjectDescription = @"Дополнительное соглашение";
 		public const string _Entity = @"STOR.SUPPLEMENTARY_AGREEMENT";
+		public new const string _DataName = _Entity;
 		
 		public SUPPLEMENTARY_AGREEMENT() : base("STOR.SUPPLEMENTARY_AGREEMENT")
 		{

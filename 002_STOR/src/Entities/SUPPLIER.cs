@@ -27,6 +27,7 @@ namespace STOR.Entities
 		
 		public const string ObjectDescription = @"Поставщик(склад)";
 		public const string _Entity = @"STOR.SUPPLIER";
+		public const string sigClassName = _Entity;
 		
 		public SUPPLIER() : base("STOR.SUPPLIER")
 		{

@@ -32,6 +32,7 @@ namespace STOR.Entities
 		
 		public const string ObjectDescription = @"Заявка поставщику";
 		public const string _Entity = @"STOR.SUPPLIER_APPLICATION";
+		public const string sigClassName = _Entity;
 		
 		public SUPPLIER_APPLICATION() : base("STOR.SUPPLIER_APPLICATION")
 		{

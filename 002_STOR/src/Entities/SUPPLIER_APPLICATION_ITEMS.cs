@@ -38,6 +38,7 @@ namespace STOR.Entities
 		
 		public const string ObjectDescription = @"Элементы заявки поставщику";
 		public const string _Entity = @"STOR.SUPPLIER_APPLICATION_ITEMS";
+		public const string sigClassName = _Entity;
 		
 		public SUPPLIER_APPLICATION_ITEMS() : base("STOR.SUPPLIER_APPLICATION_ITEMS")
 		{

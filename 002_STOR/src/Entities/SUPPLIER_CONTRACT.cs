@@ -16,6 +16,7 @@ using VCLib.DataAccess.MetaData;
 using VCLib.Expressions;
 using VCLib.Processes.UI;
 using STOR.Entities;
+using Path = GEst.Expression.Path;
 
 namespace STOR.Entities
 {
@@ -305,6 +306,8 @@ namespace STOR.Entities
     /// pass it.
     /// </summary>
     public const string _Entity = "STOR.SUPPLIER_CONTRACT";
+    public const string sigClassName = _Entity;
+    public const string _DataName = _Entity;
     #endregion ObjectDescription
 //<<<OBJECT_DESCRIPTION:END
 //[BLToPartialSupplierContract.tt][6177decd-02b3-4d32-ac2e-b8bb1935852f]

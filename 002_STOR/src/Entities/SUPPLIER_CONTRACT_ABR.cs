@@ -112,6 +112,7 @@ namespace STOR.Entities
     #region ObjectDescription
     public const string ObjectDescription = "Аббревиатура договора";
     public const string _Entity = "STOR.SUPPLIER_CONTRACT_ABR";
+    public const string _DataName = _Entity;
     #endregion ObjectDescription
 //<<<OBJECT_DESCRIPTION:END
 //[BLToEntitySupplierContractAbr.tt][6177decd-02b3-4d32-ac2e-b8bb1935852f]

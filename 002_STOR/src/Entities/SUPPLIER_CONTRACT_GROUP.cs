@@ -105,6 +105,7 @@ namespace STOR.Entities
     /// pass it.
     /// </summary>
     public const string _Entity = "STOR.SUPPLIER_CONTRACT_GROUP";
+    public const string _DataName = _Entity;
     #endregion ObjectDescription
 //<<<OBJECT_DESCRIPTION:END
 //[BLToEntitySupplierContractGroup.tt][6177decd-02b3-4d32-ac2e-b8bb1935852f]

@@ -109,6 +109,7 @@ namespace STOR.Entities
 		public const string aCondition = "Condition";
 		public const string ObjectDescription = "Справочник регистраторов выбытия";
 		public const string _Entity = "STOR.WRITE_OFF_REGISTRATORS_DICTIONARY";
+		public const string EntityName = _Entity;
 
 		/// <summary>
 		/// With no apartment the global BaseObject factory is used; otherwise the object is created

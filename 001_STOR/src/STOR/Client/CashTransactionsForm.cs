@@ -35,7 +35,7 @@ namespace STOR.Client
 
             CriterionChildExists criterionChild = new CriterionChildExists();
             criterionChild.Path = new Path(new StepAs(KKM_SETTINGS.entityName), KKM_SETTINGS.sicKkmPostLinks);
-            criterionChild.EntityName = KKM_POST_LINK.entityName;
+            criterionChild.EntityName = KKM_POST_LINK._Entity;
             criterionChild.Condition = new Criterion(new Path(KKM_POST_LINK.sipPost),new BaseObjectOperand(LocalConfiguration.CurrentPost));
 
             hiddenCriteria.Add(criterionChild);
@@ -62,7 +62,7 @@ namespace STOR.Client
 
             GEst.Common.UI.StandardListFormParameters standardListFormParameters = new GEst.Common.UI.StandardListFormParameters();
 
-            standardListFormParameters.Entity = STOR.Entities.PAYMENT.entityName;
+            standardListFormParameters.Entity = STOR.Entities.PAYMENT._Entity;
             standardListFormParameters.CheckBoxes = false;
             standardListFormParameters.ShowFilterBar = true;
             standardListFormParameters.MultiSelect = false;
@@ -96,9 +96,9 @@ namespace STOR.Client
             this.PaymentsStandardListForm.Initialize(standardListFormParameters, false);
             this.PaymentsStandardListForm.RefreshList(true, true);
 
-			this.StorageLinkBox.Entity = STOR.Entities.STORAGE.entityName;
+			this.StorageLinkBox.Entity = STOR.Entities.STORAGE._Entity;
 			this.StorageLinkBox.SelectedObject = LocalConfiguration.Storage;
-			this.PostLinkBox.Entity = STOR.Entities.POST.entityName;
+			this.PostLinkBox.Entity = STOR.Entities.POST._Entity;
 			this.PostLinkBox.SelectedObject = LocalConfiguration.CurrentPost;
             
 

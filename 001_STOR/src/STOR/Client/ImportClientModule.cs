@@ -42,7 +42,7 @@ namespace STOR.Client {
 			// in Prepare.
 			ret.Add(new ProcessKey("ImportInvoiceProcess",null));
 			ret.Add(new ProcessKey("ImportContractProcess",null));
-			ret.Add(new ProcessKey("COMMAND_OPEN_FORM",ImportElements._DataName));
+			ret.Add(new ProcessKey("COMMAND_OPEN_FORM",STOR.Entities.IMPORT_ELEMENTS._Entity));
 			return ret;
 		}
 		
@@ -68,10 +68,10 @@ namespace STOR.Client {
 						// The context is read but not used, so these forms open from any context.
 						process.GetParameter("Context");
 						switch (baseObject.Description.Name) {
-							case ImportElements._DataName :
+							case STOR.Entities.IMPORT_ELEMENTS._Entity :
 							// Contract and invoice import records share the element form.
-							case ImportContract._DataName :
-							case ImportInvoice._DataName :
+							case STOR.Entities.IMPORT_CONTRACT._Entity :
+							case STOR.Entities.IMPORT_INVOICE._Entity :
 								form = new ImportElementsForm();
 								break;
 						}

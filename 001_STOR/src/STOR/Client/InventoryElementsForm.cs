@@ -806,7 +806,7 @@ namespace STOR.Client
                 this.sgtins = new Dictionary<string, SCANNED_INVENTORY_ELEMENTS>();
 
                 Query query = new Query();
-                query.EntityName = SCANNED_INVENTORY_ELEMENTS.RelativeUri;
+                query.EntityName = SCANNED_INVENTORY_ELEMENTS._Entity;
                 PathsCollection returnAttributes = new PathsCollection();
                 returnAttributes.Add(SCANNED_INVENTORY_ELEMENTS.siaOrdinalNumber);
                 returnAttributes.Add(SCANNED_INVENTORY_ELEMENTS.sichType);
@@ -1350,7 +1350,7 @@ namespace STOR.Client
                         {
                             StandardListFormParameters parameters = new StandardListFormParameters();
                             parameters.Caption = "Элементы контракта";
-                            parameters.Entity = CONTRACT_ELEMENTS.RelativeUri;
+                            parameters.Entity = CONTRACT_ELEMENTS._Entity;
                             parameters.FetchAttributes = new PathsCollection();
                             parameters.FetchAttributes.Add(new Path(CONTRACT_ELEMENTS.sipSupplierContract, SUPPLIER_CONTRACT.sipSupplierContractAbr, BaseObject.SSDisplayName));
                             parameters.FetchAttributes.Add(new Path(CONTRACT_ELEMENTS.sipSupplierContract, BaseObject.SSDisplayName));

@@ -916,7 +916,7 @@ namespace STOR.Client
 
                     switch (open.Description.Name)
                     {
-                        case STOR.Entities.ACCOUNTING_SYSTEM.EntityName:
+                        case STOR.Entities.ACCOUNTING_SYSTEM._Entity:
                             frmOpn = new AccountingSystemForm();
                             break;
                         case STOR.Entities.WRITE_OFF_REGISTRATORS_DICTIONARY.EntityName:
@@ -960,7 +960,7 @@ namespace STOR.Client
                                 frmOpn = new MdlpInventoryDocumentForm();
                             }
                             break;
-                        case STOR.Entities.MDLP_INVENTORY_ELEMENTS.EntityName:
+                        case STOR.Entities.MDLP_INVENTORY_ELEMENTS._Entity:
                             {
                                 frmOpn = new MdlpInventoryElementsForm();
                                 process.SetParameterValue("ForceModal", true);
@@ -1055,7 +1055,7 @@ namespace STOR.Client
                         q2.ReturnAttributes = new PathsCollection();
                         q2.ReturnAttributes.Add(STOR.Entities.STORAGE_INVOICE.sipStorage);
                         q2.ReturnAttributes.Add(STOR.Entities.STORAGE_INVOICE.sipMarkSchemes);
-                        q2.ReturnAttributes.Add(new StepAs(STOR.Entities.INVOICE_WRITE_OFF.EntityName), STOR.Entities.INVOICE_WRITE_OFF.sichReason);
+                        q2.ReturnAttributes.Add(new StepAs(STOR.Entities.INVOICE_WRITE_OFF._Entity), STOR.Entities.INVOICE_WRITE_OFF.sichReason);
                         Criteria cr = new Criteria();
 
                         REGISTRATOR_MESSAGE rm = process.Object as REGISTRATOR_MESSAGE;

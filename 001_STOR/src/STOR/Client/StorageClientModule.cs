@@ -510,7 +510,7 @@ namespace STOR.Client
             orgsColl.Add(RootCommand.CreateForAction(ProcessCommand.CreateOpenListCommand(loadParameters)));
             // Loads the marking scheme with code 10531 along with its name, code, type and parent
             // scheme name. If nothing matches, ms keeps its previous value.
-            Query q = new Query(MARK_SCHEMES.sigClassName);
+            Query q = new Query(MARK_SCHEMES._Entity);
             q.ReturnAttributes = new PathsCollection();
             q.ReturnAttributes.Add(MARK_SCHEMES.siaName);
             q.ReturnAttributes.Add(MARK_SCHEMES.siaCode);
@@ -710,7 +710,7 @@ namespace STOR.Client
                         case GOODS_SUPPLIER.sigClassName:
                             form = new GoodsSupplierForm();
                             break;
-                        case PAYMENT_TYPE.sigClassName:
+                        case PAYMENT_TYPE._Entity:
                             form = new PaymentTypeForm();
                             break;
                         case POST.sigClassName:
@@ -782,7 +782,7 @@ namespace STOR.Client
                     // Offers only storages that have a USER_STORAGE_LINK to the current user.
                     CriterionChildExists criteria = new CriterionChildExists();
                     criteria.Path = new Path(STORAGE.sicUserStorageLinks);
-                    criteria.EntityName = USER_STORAGE_LINK.sigClassName;
+                    criteria.EntityName = USER_STORAGE_LINK._Entity;
                     criteria.Condition = new Criterion(new Path(USER_STORAGE_LINK.sipUsers),
                                                        new BaseObjectOperand(LocalConfiguration.CurrentUser));
                     c.Add(criteria);
@@ -964,7 +964,7 @@ namespace STOR.Client
                             switch (o.Description.Name)
                             {
                                 case SUPPLIER_CONTRACT.sigClassName:
-                                case SUPPLEMENTARY_AGREEMENT.sigClassName:
+                                case SUPPLEMENTARY_AGREEMENT._Entity:
                                     if (context == Context)
                                     {
                                         form = new SupplierContractForm();

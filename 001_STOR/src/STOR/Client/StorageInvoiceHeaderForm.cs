@@ -1052,7 +1052,7 @@ namespace STOR.Client
 
 							if (si.SupplierContract.SupplierContractAbr != null)
 							{
-								ii.SupplierContractAbr = (SUPPLIER_CONTRACT_ABR)ii.Apartment.GetInstance(SUPPLIER_CONTRACT_ABR.EntityName, si.SupplierContract.SupplierContractAbr.Abr.Value);
+								ii.SupplierContractAbr = (SUPPLIER_CONTRACT_ABR)ii.Apartment.GetInstance(SUPPLIER_CONTRACT_ABR._Entity, si.SupplierContract.SupplierContractAbr.Abr.Value);
 							}
 						}
 
@@ -1102,7 +1102,7 @@ namespace STOR.Client
 							{
 								StandardListFormParameters par = new StandardListFormParameters();
 								par.Caption = "Элемент договора";
-								par.Entity = CONTRACT_ELEMENTS.EntityName;
+								par.Entity = CONTRACT_ELEMENTS._Entity;
 								par.StyleType = "COLOR_TYPE";
 								par.FetchAttributes = CONTRACT_ELEMENTS.GetPathsCollection();
 								Criteria cr = CONTRACT_ELEMENTS.GetCriteria();

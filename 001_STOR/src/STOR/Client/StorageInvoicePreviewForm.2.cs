@@ -47,8 +47,8 @@ namespace STOR.Client
 				// Only containers attached to an incoming invoice (STORAGE_INVOICE_ADD) are
 				// offered. That invoice must be in state choice 1 and on the same storage as this
 				// invoice.
-				c.Add(new GEst.Expression.Criterion(new GEst.Expression.Path(SHIPPING_CONTAINER.sipStorageInvoice, GEst.Common.BaseObject.SSObjectTypeID), new GEst.Expression.ConstOperand(STORAGE_INVOICE_ADD._ElementCode), CriterionOperator.EQ));
-				c.Add(new GEst.Expression.Criterion(new GEst.Expression.Path(SHIPPING_CONTAINER.sipStorageInvoice, STORAGE_INVOICE.sichState), new GEst.Expression.ChoiceOperand(1, STORAGE_INVOICE._ElementCode, "State")));
+				c.Add(new GEst.Expression.Criterion(new GEst.Expression.Path(SHIPPING_CONTAINER.sipStorageInvoice, GEst.Common.BaseObject.SSObjectTypeID), new GEst.Expression.ConstOperand(STORAGE_INVOICE_ADD._Entity), CriterionOperator.EQ));
+				c.Add(new GEst.Expression.Criterion(new GEst.Expression.Path(SHIPPING_CONTAINER.sipStorageInvoice, STORAGE_INVOICE.sichState), new GEst.Expression.ChoiceOperand(1, STORAGE_INVOICE._Entity, "State")));
 				c.Add(new GEst.Expression.Criterion(new GEst.Expression.Path(SHIPPING_CONTAINER.sipStorageInvoice, STORAGE_INVOICE.sipStorage), new GEst.Expression.BaseObjectOperand(Invoice.Storage)));
 				GEst.Expression.Criteria exc =  new GEst.Expression.Criteria();
 				// A container is listed only if at least one item in it still has a positive
