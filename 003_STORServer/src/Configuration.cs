@@ -1,5 +1,4 @@
 using STOR.Server;
-using STOR.Server.Services;
 using System.Configuration;
 using System.Diagnostics;
 using VCLib.Diagnostics.Configuration;
@@ -41,5 +40,33 @@ namespace STOR.Server
         private static string _stringSetting;
 
         #endregion Private Data Members
+
+        /// <summary>
+        /// Timeout, in seconds, of long database commands: the LongCommandTimeout attribute of the STOR.Server section
+        /// of the application configuration file, 600 where the section does not set it.
+        /// </summary>
+        public static int LongCommandTimeout
+        {
+            get
+            {
+                if (!_isInitialized)
+                {
+                    _isInitialized = true;
+                    _intSetting1 = 600;
+                    ConfigurationManager.GetSection("STOR.Server");
+                }
+                return _intSetting1;
+            }
+        }
+
+        /// <summary>Reads the STOR.Server section of the application configuration file.</summary>
+        public object Create(object parent, object configContext, System.Xml.XmlNode section)
+        {
+            var timeout = section.Attributes?["LongCommandTimeout"];
+            if (timeout != null)
+                _intSetting1 = int.Parse(timeout.Value);
+            _isLoaded = true;
+            return this;
+        }
     }
 }

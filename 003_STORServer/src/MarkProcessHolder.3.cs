@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using PHARM.Entities;
 using RestSharp;
 using STOR.Entities;
-using STOR.Entities.WRITE_OFF;
 using STOR.MarkServiceType;
 using STOR.MarkServiceTypeAutoCreating;
 using GEst.Common;

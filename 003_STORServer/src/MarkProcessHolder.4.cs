@@ -45,6 +45,7 @@ namespace STOR.Server
             switch (bo.Description.RootDescription.Name)
             {
                 case "STOR.SHIPPING_CONTAINER":
+                {
                     SHIPPING_CONTAINER sc = (SHIPPING_CONTAINER)bo;
                     paths.Add(SHIPPING_CONTAINER.siaSSCC);
                     paths.Add(new Path(SHIPPING_CONTAINER.sipStorageInvoice, STORAGE_INVOICE.sipStorage, STORAGE.siaMarkID));
@@ -101,6 +102,7 @@ namespace STOR.Server
                             return result;
                     }
                     break;
+                }
                 case "STOR.ELEMENT":
                     INVOICE_ITEM ii = (INVOICE_ITEM)bo;
                     paths.Add(ELEMENT.siaGTINSerialNumber);
@@ -342,6 +344,7 @@ namespace STOR.Server
                             break;
 
                         case 251:
+                        {
 
                             INVOICE_WRITE_OFF_BETWEEN_STORAGE writeFrom = si as INVOICE_WRITE_OFF_BETWEEN_STORAGE;
                             if (writeFrom != null)
@@ -410,6 +413,7 @@ namespace STOR.Server
                             }
                             else throw new ClientInformationException("На обработку пришла накладная не правильного типа!", "Ошибка выполнения операции", GEst.Common.UI.MessageBoxIcon.Error, null, null);
                             break;
+                        }
 
                         case 252:
 

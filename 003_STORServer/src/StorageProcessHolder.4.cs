@@ -6,7 +6,6 @@ using GEst.Common.UI;
 using GEst.Expression;
 using GEst.Threading;
 using PHARM.Entities;
-using RestSharp.Validation;
 using STOR.Entities;
 using System;
 using System.Runtime.ConstrainedExecution;

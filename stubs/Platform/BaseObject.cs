@@ -139,9 +139,8 @@ namespace GEst.Common
         public static BaseObject GetInstance(string entityName, object primaryKey) => Apartment.Default.GetInstance(entityName, primaryKey);
 
         /// <summary>The same object in another apartment (or the default one).</summary>
-        public BaseObject GetTheSame(Apartment apartment = null) => (apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey);
-        public BaseObject GetTheSame(PathsCollection fetchAttributes, Apartment apartment = null) => GetTheSame(apartment);
-        public T GetTheSame<T>(PathsCollection fetchAttributes = null, Apartment apartment = null) where T : BaseObject => (T)GetTheSame(apartment);
+        public T GetTheSame<T>(PathsCollection fetchAttributes = null, Apartment apartment = null) where T : BaseObject =>
+            (T)(apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey);
 
         /// <summary>A copy of the object (same key and values) in a new apartment, detached from this one.</summary>
         public BaseObject Clone()
@@ -262,6 +261,13 @@ namespace GEst.Common
 
         public override bool Equals(object obj) => obj is BaseObject bo && bo.DataName == DataName && Equals(bo.PrimaryKey, PrimaryKey) && PrimaryKey != null;
         public override int GetHashCode() => PrimaryKey?.GetHashCode() ?? 0;
+    }
+
+    public static class BaseObjectExtensions
+    {
+        /// <summary>The same object (of the same class) in another apartment, or in the default one.</summary>
+        public static T GetTheSame<T>(this T bo, Apartment apartment = null) where T : BaseObject => bo.GetTheSame<T>(null, apartment);
+        public static T GetTheSame<T>(this T bo, PathsCollection fetchAttributes, Apartment apartment = null) where T : BaseObject => bo.GetTheSame<T>(fetchAttributes, apartment);
     }
 
     /// <summary>The fields of an object by attribute name.</summary>

@@ -326,14 +326,15 @@ namespace GEst.Expression
         }
     }
 
-    /// <summary>The rows of a QueryValue: [row, column].</summary>
-    public class QueryValueResult
+    /// <summary>The rows of a QueryValue, each the array of its column values: [row][column] or [row, column].
+    /// Enumerated, each row comes as a table of one row (object[][]).</summary>
+    public class QueryValueResult : List<object[]>
     {
-        private readonly List<object[]> rows;
-        internal QueryValueResult(List<object[]> rows) { this.rows = rows; }
+        internal QueryValueResult(List<object[]> rows) : base(rows) { }
 
-        public int Count => rows.Count;
-        public object this[int row, int column] => rows[row][column];
+        public object this[int row, int column] => this[row][column];
+
+        public new IEnumerator<object[][]> GetEnumerator() => this.Select(row => new[] { row }).ToList().GetEnumerator();
     }
 
     /// <summary>An aggregate over the rows of a query: the name is the SQL function.</summary>

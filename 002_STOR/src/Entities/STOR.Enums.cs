@@ -244,4 +244,60 @@ namespace STOR.Entities
 			DocumentAccepted = MARK_MESSAGE._MarkStatus._4,
 		}
 	}
+
+	/// <summary>States of a payment (PAYMENT.State).</summary>
+	public enum PaymentStates
+	{
+		Completed = PAYMENT._State._2,
+		ErrorDuringProcessing = PAYMENT._State._3,
+	}
+
+	/// <summary>How an inventory element was made (INVENTORY_ELEMENTS.CreateType): filled from the rest (Old) or added by the user (New).</summary>
+	public enum CreateTypes
+	{
+		Old = INVENTORY_ELEMENTS._CreateType._0,
+		New = INVENTORY_ELEMENTS._CreateType._1,
+	}
+
+	/// <summary>An inventory element added by the user, with no base document: its remains or scans must make up its amount.</summary>
+	public enum InventoryElementCreateType
+	{
+		WithoutBaseDocument = INVENTORY_ELEMENTS._CreateType._1,
+	}
+
+	/// <summary>Kinds of supplier contract the posting checks tell apart.</summary>
+	public enum TypesContract
+	{
+		Cession = SUPPLIER_CONTRACT._ContractType._4,
+	}
+
+	/// <summary>States of an invoice (STORAGE_INVOICE.State): Registered is entered and not posted.</summary>
+	public enum StorageInvoiceState
+	{
+		Registered = STORAGE_INVOICE._State._0,
+	}
+
+	/// <summary>A scan only shown in the inventory (SCANNED_INVENTORY_ELEMENTS.Type), not counted.</summary>
+	public enum ScannedInventoryElementsType
+	{
+		Show = SCANNED_INVENTORY_ELEMENTS._Type._0,
+	}
+
+	/// <summary>States of an MDLP inventory document (MDLP_INVENTORY_DOCUMENT.Status), compared with it as they are.</summary>
+	public static class MDLP_INVENTORY_DOCUMENT_STATES_
+	{
+		/// <summary>Made and not sent yet: it may still be deleted.</summary>
+		public const int PROCESS = MDLP_INVENTORY_DOCUMENT._Status._0;
+	}
+
+	public enum MDLPInventoryDocumentStatus
+	{
+		MDLPStatusSent = MDLP_INVENTORY_DOCUMENT._Status._1,
+	}
+
+	/// <summary>Processing states of an MDLP document (MARK_MESSAGE.MarkStatus), compared with it as they are.</summary>
+	public static class MARK_STATES_
+	{
+		public const int Completed = MARK_MESSAGE._MarkStatus._4;
+	}
 }
