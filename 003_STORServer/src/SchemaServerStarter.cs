@@ -36,11 +36,13 @@ namespace STOR.Server
 
         public override void Start()
         {
-            // MarkProcessHolder is registered as Shared. ImportProcessHandler is registered with
-            // the default startup type.
+            // MarkProcessHolder is registered as Shared; the others with the default startup type.
             starter.AddComponent(MarkProcessHolder.Key, typeof(MarkProcessHolder), StartupType.Shared);
 
             starter.AddComponent(new ComponentKey(Name, "ImportProcessHandler"), typeof(ImportProcessHandler));
+            starter.AddComponent(StorageProcessHolder.Key, typeof(DefaultStorageProcessHolder));
+            starter.AddComponent(StorageHolder.Key, typeof(DefaultStorageHolder));
+            starter.AddComponent(new ComponentKey(Name, "ConfigurationHandler"), typeof(ConfigurationHandler));
         }
 
 

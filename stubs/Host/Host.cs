@@ -58,7 +58,7 @@ namespace Host
             using (starter.Enter())
             {
                 starter.RegisterObjectType(GEst.Common.ENUMS._Entity, typeof(GEst.Common.ENUMS));
-                starter.AddComponent(ParametersHolder.Key, typeof(ParametersHolder), StartupType.Shared);
+                starter.AddComponent(ParametersHolder.Key, serverSide ? typeof(ParametersHolder) : typeof(GEst.Client.Holders.ParameterHolder), StartupType.Shared);
                 if (serverSide)
                     starter.AddComponent(GEst.Authentication.AuthenticationHolder.Key, typeof(GEst.Authentication.AuthenticationHolder), StartupType.Shared);
                 schemas.ForEach(s => s.BeforeStart());

@@ -66,6 +66,21 @@ namespace GEst.Expression
             throw new NotSupportedException("Operand " + lexem.GetType().Name);
         }
 
+        /// <summary>The attribute type (String, Guid, ...) at the end of a path from the current row; null for other lexems.</summary>
+        internal string TypeOf(ILexem lexem)
+        {
+            var steps = lexem is Path p ? p.Steps : new[] { lexem };
+            var od = Level(0).od;
+            AttributeDescription a = null;
+            foreach (var step in steps.OfType<StepString>())
+            {
+                if (a != null) od = ObjectDescriptions.Get(a.Entity);
+                a = od.GetAttribute(step.Name);
+                if (a == null) return null;
+            }
+            return a?.Type;
+        }
+
         private string PathSql(string alias, IObjectDescription od, ILexem[] steps, int index)
         {
             if (index >= steps.Length)
@@ -346,9 +361,23 @@ namespace GEst.Expression
         internal override string ToSql(SqlContext context) => $"{function}({(Operand == null ? "*" : context.Operand(Operand))})";
     }
 
-    public class Count : Aggregate { public Count() : base("count", null) { } public Count(ILexem operand) : base("count", operand) { } }
+    /// <summary>The number of rows (an int, as callers read it).</summary>
+    public class Count : Aggregate
+    {
+        public Count() : base("count", null) { }
+        public Count(ILexem operand) : base("count", operand) { }
+        internal override string ToSql(SqlContext context) => base.ToSql(context) + "::int";
+    }
+
     public class Sum : Aggregate { public Sum(ILexem operand) : base("sum", operand) { } }
-    public class Maximum : Aggregate { public Maximum(ILexem operand) : base("max", operand) { } }
+
+    /// <summary>The greatest value (of keys too: PostgreSQL has no max of uuid, so those are compared as text).</summary>
+    public class Maximum : Aggregate
+    {
+        public Maximum(ILexem operand) : base("max", operand) { }
+        internal override string ToSql(SqlContext context) =>
+            context.TypeOf(Operand) == "Guid" ? $"max(({context.Operand(Operand)})::text)::uuid" : base.ToSql(context);
+    }
 
     /// <summary>DISTINCT values, inside an aggregate.</summary>
     public class DistinctOP : Operand

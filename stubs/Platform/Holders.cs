@@ -19,12 +19,19 @@ namespace GEst.Common.Holders
 
         public static ParametersHolder CurrentHolder => Starter.CurrentStarter.GetComponentInfo(Key)?.Get<ParametersHolder>();
 
-        private static readonly Dictionary<string, ILexem> localParameters = new Dictionary<string, ILexem>();
+        /// <summary>The session's local parameters as the server knows them (sent by the client's ParameterHolder).</summary>
+        private static readonly Dictionary<string, ILexem> serverParameters = new Dictionary<string, ILexem>();
+        protected readonly Dictionary<string, ILexem> localParameters = new Dictionary<string, ILexem>();
 
-        /// <summary>A local parameter of the session (ParamHolderParam reads it).</summary>
-        public ILexem GetLocalParameter(string name) => localParameters.TryGetValue(name, out var value) ? value : null;
+        /// <summary>A local parameter of the session (ParamHolderParam reads it): the client's own, on the server the ones sent to it.</summary>
+        public ILexem GetLocalParameter(string name) =>
+            (CI.Provider.IsServerSide ? serverParameters : localParameters).TryGetValue(name, out var value) ? value : null;
 
-        protected void SetLocalParameterValue(string name, ILexem value) => localParameters[name] = value;
+        protected static void SendToServer(Dictionary<string, ILexem> parameters, bool replace)
+        {
+            if (replace) serverParameters.Clear();
+            foreach (var p in parameters) serverParameters[p.Key] = p.Value;
+        }
 
         /// <summary>The signed-in user (the row of the user named in the host's settings).</summary>
         public object GetCurrentUser() => currentUser;
@@ -126,5 +133,17 @@ namespace GEst.Common
     /// <summary>A schema's enumerations holder.</summary>
     public class BaseEnumHolder : BaseComponent
     {
+    }
+}
+
+namespace GEst.Client.Holders
+{
+    /// <summary>The client's parameters holder: it keeps the session's local parameters and sends them to the server.</summary>
+    public class ParameterHolder : GEst.Common.Holders.ParametersHolder
+    {
+        public void SetLocalParameter(string name, ILexem value) => localParameters[name] = value;
+
+        /// <summary>Sends the local parameters to the server (replacing the ones it had, where replace is set).</summary>
+        public void SendLocalParametersToServer(bool replace) => SendToServer(localParameters, replace);
     }
 }
