@@ -20,8 +20,14 @@ namespace GEst.Description
     {
         public string Name { get; internal set; }
         public AttributeKind Kind { get; internal set; }
-        /// <summary>String, Guid, Decimal, Int, DateTime, Bool, GZipString (Int for choices, Guid for links).</summary>
-        public string Type { get; internal set; }
+        private string type;
+
+        /// <summary>String, Guid, Decimal, Int, DateTime, Bool, GZipString (Int for choices; for links, the linked entity's key type).</summary>
+        public string Type
+        {
+            get => Kind == AttributeKind.Link && ObjectDescriptions.Exists(Entity) ? ObjectDescriptions.Get(Entity).GetAttribute(ObjectDescriptions.Get(Entity).Key).Type : type;
+            internal set => type = value;
+        }
         /// <summary>The linked entity (links) or the child entity (child lists).</summary>
         public string Entity { get; internal set; }
         /// <summary>The child's link back to its owner (child lists).</summary>
