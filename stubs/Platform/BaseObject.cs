@@ -105,15 +105,16 @@ namespace GEst.Common
             foreach (var f in FieldMap.Values) f.WasEdited = false;
         }
 
-        internal void Loaded(IDictionary<string, object> row)
+        /// <summary>Takes the values of a row read from the database; with keepEdits, the fields changed since are kept.</summary>
+        internal void Loaded(IDictionary<string, object> row, bool keepEdits = false)
         {
-            foreach (var f in FieldMap.Values.Where(f => f.Attribute.Stored))
+            foreach (var f in FieldMap.Values.Where(f => f.Attribute.Stored && !(keepEdits && f.WasEdited)))
                 if (row.TryGetValue(f.Attribute.Column, out var v))
                     f.Load(v);
-            foreach (var c in FieldMap.Values.OfType<ChildList>())
+            foreach (var c in FieldMap.Values.OfType<ChildList>().Where(c => !keepEdits || !c.Loaded))
                 c.Reset();
             IsNew = false;
-            IsDirty = false;
+            IsDirty = keepEdits && FieldMap.Values.Any(f => f.WasEdited);
         }
 
         #region Factory
@@ -197,15 +198,16 @@ namespace GEst.Common
         /// <summary>The paths a Fetch loads (here every own attribute is loaded; links and child lists load on use).</summary>
         public PathsCollection FetchAttributes { get; set; } = new PathsCollection();
 
-        /// <summary>Reads the object again from the database.</summary>
-        public void Fetch()
+        /// <summary>Reads the object from the database, keeping what was changed since (refresh: discarding it).</summary>
+        public void Fetch() => Fetch(false);
+
+        public void Fetch(bool refresh)
         {
             if (!IsNew)
-                Apartment.Reload(this);
+                Apartment.Reload(this, !refresh);
         }
 
-        public void Fetch(bool refresh) => Fetch();
-        public void Fetch(bool refresh, bool withChildren) => Fetch();
+        public void Fetch(bool refresh, bool withChildren) => Fetch(refresh);
 
         /// <summary>The required attributes of an entity in a context (from a prototype of its class).</summary>
         public static PathsCollection GetRequiredAttributes(string entityName, RequiredAttributeContext context) =>
@@ -358,10 +360,10 @@ namespace GEst.Common
             return bo;
         }
 
-        internal void Reload(BaseObject bo)
+        internal void Reload(BaseObject bo, bool keepEdits)
         {
             var row = Persistence.Load(bo.Description, bo.PrimaryKey);
-            if (row != null) bo.Loaded(row);
+            if (row != null) bo.Loaded(row, keepEdits);
         }
 
         internal List<BaseObject> LoadChildren(string entityName, string backLink, object ownerKey) =>

@@ -242,15 +242,15 @@ namespace GEst.Common.Collections
 
         public bool Contains(BaseObject child) => Items.Contains(child);
 
-        /// <summary>Sorts the list in place by the values of the paths (ascending where the flag is true or missing).</summary>
-        public void Sort(GEst.Expression.PathsList paths, bool[] ascending = null)
+        /// <summary>Sorts the list in place by the values of the paths (descending where the path's flag is true).</summary>
+        public void Sort(GEst.Expression.PathsList paths, bool[] descending = null)
         {
             var sorted = Items.OrderBy(x => 0);
             for (int i = 0; i < paths.Count; i++)
             {
                 var path = paths[i];
                 Func<BaseObject, object> key = b => b.GetAttribute(path);
-                sorted = ascending == null || i >= ascending.Length || ascending[i] ? sorted.ThenBy(key) : sorted.ThenByDescending(key);
+                sorted = descending != null && i < descending.Length && descending[i] ? sorted.ThenByDescending(key) : sorted.ThenBy(key);
             }
             items = sorted.ToList();
         }

@@ -96,12 +96,13 @@ namespace VCLib.Common
         }
 
         public void SetParameterValue(string name, object value) => parameters[name] = value;
-        public object GetParameterValue(string name) => parameters.TryGetValue(name, out var v) ? v : null;
+        /// <summary>A parameter of the process, or else of the process it is a child of.</summary>
+        public object GetParameterValue(string name) => parameters.TryGetValue(name, out var v) ? v : ParentProcess?.GetParameterValue(name);
         public object GetParameter(string name) => GetParameterValue(name);
 
         public bool TryGetParameterValue<T>(string name, out T value)
         {
-            if (parameters.TryGetValue(name, out var v) && v is T t) { value = t; return true; }
+            if (GetParameterValue(name) is T t) { value = t; return true; }
             value = default(T);
             return false;
         }
