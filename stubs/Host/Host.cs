@@ -63,6 +63,10 @@ namespace Host
                     starter.AddComponent(GEst.Authentication.AuthenticationHolder.Key, typeof(GEst.Authentication.AuthenticationHolder), StartupType.Shared);
                 schemas.ForEach(s => s.BeforeStart());
                 schemas.ForEach(s => s.Start());
+                // The client's own component that opens the forms the modules choose comes after the schemas'
+                // components, so that it sees the forms they add in every notification stage.
+                if (!serverSide)
+                    starter.AddComponent(GEst.Client.FormsComponent.Key, typeof(GEst.Client.FormsComponent), StartupType.Shared);
                 starter.StartComponents();
                 schemas.ForEach(s => s.AfterStart());
             }
@@ -98,14 +102,33 @@ namespace Host
             sides.Clear();
         }
 
+        /// <summary>
+        /// Makes the main window, has every client module fill one command collection (InitializeModule, with the
+        /// features of the settings) and renders it as the window's menus and toolbars.
+        /// </summary>
+        public MainForm CreateMainForm()
+        {
+            using (Client.Enter())
+            {
+                var mainForm = new MainForm(Settings);
+                var commands = new CommandCollection();
+                GEst.Client.ClientModules.ClientModulesProcessor.InitializeModules(Client, commands, GEst.Client.ClientModules.ClientModulesProcessor.GetFeatures(Settings));
+                mainForm.SetCommands(commands);
+                return mainForm;
+            }
+        }
+
         [STAThread]
         public static void Main(string[] args)
         {
             var path = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.settings.xml");
             var host = new Host(HostSettings.Load(path));
             Application.EnableVisualStyles();
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            Application.ThreadException += (s, e) => GEst.Client.ExceptionHandler.Catch(e.Exception);
             host.Start();
-            Application.Run(new MainForm());
+            var mainForm = host.CreateMainForm();
+            Application.Run(mainForm);
             host.Stop();
         }
     }

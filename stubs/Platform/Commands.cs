@@ -34,7 +34,11 @@ namespace GEst.Common
         public override string ToString() => Name;
     }
 
-    /// <summary>A command that runs a process (on the object it is made for).</summary>
+    /// <summary>
+    /// A command that runs a process: a process made for an object (CreateForObjectDefault), or a process by name,
+    /// run for the object(s) the command is executed on (CreateForObject; a list runs it for its selection) or on
+    /// its own (a menu or toolbar command).
+    /// </summary>
     public class ProcessCommand : Command
     {
         public ProcessCommand(string name, string processName) : base(name) { ProcessName = processName; }
@@ -43,12 +47,77 @@ namespace GEst.Common
         public string ProcessName { get; }
         public Process Process { get; }
         public ProcessCommandPurpose Purpose { get; set; }
+        /// <summary>The process is run for an object (the list's selection).</summary>
+        public bool ForObject { get; private set; }
 
-        public static ProcessCommand CreateForObject(string name, string processName) => new ProcessCommand(name, processName);
-        public static ProcessCommand CreateForObject(string name, string processName, ProcessCommandPurpose purpose) => new ProcessCommand(name, processName) { Purpose = purpose };
-        public static ProcessCommand CreateForObjectDefault(string name, Process process, ProcessCommandPurpose purpose) => new ProcessCommand(name, process) { Purpose = purpose };
+        public static ProcessCommand CreateForObject(string name, string processName) => new ProcessCommand(name, processName) { ForObject = true };
+        public static ProcessCommand CreateForObject(string name, string processName, ProcessCommandPurpose purpose) => new ProcessCommand(name, processName) { Purpose = purpose, ForObject = true };
+        public static ProcessCommand CreateForObjectDefault(string name, Process process, ProcessCommandPurpose purpose) => new ProcessCommand(name, process) { Purpose = purpose, ForObject = true };
 
-        public override void Execute() => (Process ?? new Process(ProcessName)).Run();
+        /// <summary>A command that opens the standard list of the parameters (caption: the list's caption).</summary>
+        public static ProcessCommand CreateOpenListCommand(GEst.Common.UI.StandardListFormParameters parameters) => new OpenListCommand(parameters);
+
+        /// <summary>Runs the process: the one made for the command (again from scratch: its earlier children are dropped), or a new one by name.</summary>
+        public override void Execute() => Execute(null);
+
+        /// <summary>Runs the process for an object (a process by name gets the object; a made process keeps its own).</summary>
+        public virtual ProcessOutput Execute(object obj)
+        {
+            if (Process != null)
+            {
+                Process.Children.Clear();
+                return Process.Run();
+            }
+            return new Process(ProcessName, obj).Run();
+        }
+    }
+
+    /// <summary>The command that opens a standard list (ProcessCommand.CreateOpenListCommand).</summary>
+    public class OpenListCommand : ProcessCommand
+    {
+        public OpenListCommand(GEst.Common.UI.StandardListFormParameters parameters)
+            : base(parameters.Caption ?? parameters.Entity, GEst.Processes.UI.OpenListProcess.ProcessName)
+        {
+            Parameters = parameters;
+        }
+
+        public GEst.Common.UI.StandardListFormParameters Parameters { get; }
+
+        public override ProcessOutput Execute(object obj)
+        {
+            GEst.Processes.UI.OpenListProcess.Run(Parameters, false);
+            return new ProcessOutput();
+        }
+    }
+
+    /// <summary>A menu command made for an action (an "open list" command put into a menu collection).</summary>
+    public class RootCommand : Command
+    {
+        private RootCommand(Command action) : base(action.Name)
+        {
+            Action = action;
+            InMenu = true;
+            IconAssembly = action.IconAssembly;
+            IconResource = action.IconResource;
+            DisplayStyle = action.DisplayStyle;
+        }
+
+        public Command Action { get; }
+
+        public static RootCommand CreateForAction(Command action) => new RootCommand(action);
+
+        public override void Execute() => Action.Execute();
+    }
+
+    /// <summary>The names of the standard object processes.</summary>
+    public static class ObjectCommandFactory
+    {
+        /// <summary>Opens an object's form; client modules map objects to forms (OpenFormProcess).</summary>
+        public const string FormProcedureName = "COMMAND_OPEN_FORM";
+        /// <summary>Makes a new object for a list's entity: the process's object is the entity name; a client module may replace it with the new object.</summary>
+        public const string CreateProcedureName = "COMMAND_CREATE";
+        /// <summary>The "new" command of a list (BaseObject.DefineCommands): create (CreateProcedureName), then open the form.</summary>
+        public const string NewObjectProcedureName = "COMMAND_NEW_OBJECT";
     }
 
     /// <summary>The commands of a menu, toolbar or list; named sub-collections are the sub-menus.</summary>
@@ -101,6 +170,9 @@ namespace GEst.Common
             foreach (var c in this.Where(c => c.Name == name).ToList())
                 Remove(c);
         }
+
+        /// <summary>Whether the collection or one of its sub-collections has a command.</summary>
+        public bool IsEmpty => Count == 0 && collections.All(c => c.IsEmpty);
     }
 }
 
@@ -115,28 +187,45 @@ namespace GEst.Description
 
 namespace GEst.Processes.UI
 {
-    /// <summary>Opens the form of an object on the client (COMMAND_OPEN_FORM); the client modules map objects to forms.</summary>
+    using GEst.Expression;
+
+    /// <summary>
+    /// Opens a form on the client (COMMAND_OPEN_FORM), for an object or for a form made by the caller. The client
+    /// modules map objects to forms in their Prepare or Notify (they add COMMAND_OPEN_FORM children whose object
+    /// is the form); the client's FormsComponent then shows them. Run gives what a modal form returns: its object
+    /// once saved (or chosen), else null.
+    /// </summary>
     public class OpenFormProcess : Process
     {
-        public const string ProcessName = "COMMAND_OPEN_FORM";
+        public const string ProcessName = ObjectCommandFactory.FormProcedureName;
 
-        protected OpenFormProcess(BaseObject bo, bool forceModal, string context) : base(ProcessName, bo)
+        protected OpenFormProcess(object obj, bool forceModal, string context) : base(ProcessName, obj)
         {
             SendOnServer = false;
             SetParameterValue("ForceModal", forceModal);
             SetParameterValue("Context", context);
         }
 
-        public static Process Create(BaseObject bo, bool forceModal, string context = null) => new OpenFormProcess(bo, forceModal, context);
+        /// <summary>The process that opens the form of an object (or the given form).</summary>
+        public static Process Create(object obj, bool forceModal = false, string context = null) => new OpenFormProcess(obj, forceModal, context);
 
-        /// <summary>Opens the form and gives what it returns (the object, once saved).</summary>
-        public static object Run(BaseObject bo, bool forceModal, string context = null, GEst.Expression.PathsCollection fetchAttributes = null) =>
-            Run(bo, forceModal, context, null, fetchAttributes);
-
-        public static object Run(BaseObject bo, bool forceModal, string context, object parameters, GEst.Expression.PathsCollection fetchAttributes)
+        /// <summary>Opens the form of the object (or the given form) and gives what a modal form returns.</summary>
+        public static object Run(object obj, bool forceModal = false, string context = null, PathsCollection fetchAttributes = null)
         {
-            var process = Create(bo, forceModal, context);
+            var process = Create(obj, forceModal, context);
             process.SetParameterValue("FetchAttributes", fetchAttributes);
+            return process.Run()[process];
+        }
+
+        /// <summary>
+        /// Opens the form of an object from another form (owner), where the object is reached from the owner's
+        /// object by restrictionPath (a child list).
+        /// </summary>
+        public static object Run(object obj, bool forceModal, string context, object owner, ILexem restrictionPath)
+        {
+            var process = Create(obj, forceModal, context);
+            process.SetParameterValue("Owner", owner);
+            process.SetParameterValue("RestrictionPath", restrictionPath);
             return process.Run()[process];
         }
     }
