@@ -60,7 +60,10 @@ namespace Host
                 starter.RegisterObjectType(GEst.Common.ENUMS._Entity, typeof(GEst.Common.ENUMS));
                 starter.AddComponent(ParametersHolder.Key, serverSide ? typeof(ParametersHolder) : typeof(GEst.Client.Holders.ParameterHolder), StartupType.Shared);
                 if (serverSide)
+                {
                     starter.AddComponent(GEst.Authentication.AuthenticationHolder.Key, typeof(GEst.Authentication.AuthenticationHolder), StartupType.Shared);
+                    starter.AddComponent(GEst.Reporting.ReportRenderer.Key, typeof(GEst.Reporting.ReportRenderer), StartupType.Shared);
+                }
                 schemas.ForEach(s => s.BeforeStart());
                 schemas.ForEach(s => s.Start());
                 // The client's own component that opens the forms the modules choose comes after the schemas'

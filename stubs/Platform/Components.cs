@@ -25,7 +25,8 @@ namespace VCLib.Common
         public override string ToString() => Schema + "." + Name;
     }
 
-    public enum ComponentState { Created, Started, Stopped }
+    /// <summary>Where a component runs once started; Stopped before its start and after its stop.</summary>
+    public enum ExecutionState { Stopped, Client, Server }
 
     /// <summary>A registered component: its key, type, the starter that provides it and, once created, the instance.</summary>
     public class ComponentInfo
@@ -43,7 +44,7 @@ namespace VCLib.Common
         public GEst.Common.StartupType StartupType { get; }
         public GEst.Common.Starter Provider { get; }
         public GEst.Common.BaseComponent Component { get; internal set; }
-        public ComponentState State { get; internal set; }
+        public ExecutionState State { get; internal set; }
 
         public T Get<T>() where T : class => Component as T;
 
@@ -170,7 +171,7 @@ namespace GEst.Common
 
         private void StartWithReferences(ComponentInfo info, Dictionary<string, object> data, HashSet<ComponentInfo> visiting)
         {
-            if (info.State == ComponentState.Started || !visiting.Add(info))
+            if (info.State != ExecutionState.Stopped || !visiting.Add(info))
                 return;
             foreach (var reference in info.Component.GetReferences())
             {
@@ -179,7 +180,7 @@ namespace GEst.Common
                     StartWithReferences(referenced, data, visiting);
             }
             info.Component.Start(data);
-            info.State = ComponentState.Started;
+            info.State = IsServerSide ? ExecutionState.Server : ExecutionState.Client;
             started.Add(info);
         }
 
@@ -191,7 +192,7 @@ namespace GEst.Common
                 for (int i = started.Count - 1; i >= 0; i--)
                 {
                     started[i].Component.Stop();
-                    started[i].State = ComponentState.Stopped;
+                    started[i].State = ExecutionState.Stopped;
                 }
                 started = new List<ComponentInfo>();
             }

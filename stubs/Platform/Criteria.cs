@@ -472,6 +472,10 @@ namespace GEst.Expression
         }
     }
 
+}
+
+namespace GEst.Common
+{
     /// <summary>The objects a query or a list gave.</summary>
     public class QueryResult : IEnumerable<BaseObject>
     {

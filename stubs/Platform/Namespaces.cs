@@ -164,3 +164,5 @@ namespace VCLib.User { internal static class NamespaceMarker { } }
 namespace VCLib.WinForms.Controls { internal static class NamespaceMarker { } }
 namespace VCLib.WinForms.Controls.ColoredPrivateItems { internal static class NamespaceMarker { } }
 namespace VCLib.WinForms.ViewControllers { internal static class NamespaceMarker { } }
+namespace G_Est.Helpers { internal static class NamespaceMarker { } }
+namespace GE { internal static class NamespaceMarker { } }

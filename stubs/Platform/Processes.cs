@@ -67,7 +67,7 @@ namespace VCLib.Common
         public bool Contains(object key) => values.ContainsKey(key);
     }
 
-    public class Process
+    public class Process : IEnumerable<Process>
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         private readonly Dictionary<string, object> data = new Dictionary<string, object>();
@@ -88,6 +88,9 @@ namespace VCLib.Common
         public bool NeedReturn { get; set; }
         public Process ParentProcess { get; private set; }
         public IList<Process> Children => children;
+        public int Count => children.Count;
+        public IEnumerator<Process> GetEnumerator() => children.GetEnumerator();
+        global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public void Add(Process child)
         {

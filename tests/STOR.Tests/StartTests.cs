@@ -13,7 +13,7 @@ namespace STOR.Tests
             var server = TestHost.Instance.Server;
             Assert.Equal(typeof(STORAGE_INVOICE_ADD), server.GetObjectType(STORAGE_INVOICE_ADD._Entity));
             foreach (var name in new[] { "MarkProcessHolder", "ImportProcessHandler" })
-                Assert.Equal(ComponentState.Started, server.GetComponentInfo(new ComponentKey("STOR", name)).State);
+                Assert.Equal(ExecutionState.Server, server.GetComponentInfo(new ComponentKey("STOR", name)).State);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace GEst.Client.ClientModules
         public static bool IsModuleLoaded(ComponentKey key)
         {
             var info = Client?.GetComponentInfo(key);
-            return info?.Component != null && info.State == ComponentState.Started;
+            return info?.Component != null && info.State != ExecutionState.Stopped;
         }
 
         /// <summary>The started client modules, each after the modules it references.</summary>
@@ -76,7 +76,7 @@ namespace GEst.Client.ClientModules
                 if (info?.Component == null || !visiting.Add(info)) return;
                 foreach (var reference in info.Component.GetReferences())
                     Visit(starter.GetComponentInfo(reference));
-                if (info.Component is ClientModuleBase module && info.State == ComponentState.Started)
+                if (info.Component is ClientModuleBase module && info.State != ExecutionState.Stopped)
                     result.Add(module);
             }
             foreach (var info in starter.Components.ToList())

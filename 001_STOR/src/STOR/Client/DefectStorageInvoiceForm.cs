@@ -6,7 +6,6 @@ using GEst.UI.Common;
 using GEst.Processes.UI;
 using GEst.Common;
 using GEst.Common.Data;
-using STOR.Client.Reports;
 using STOR.Entities;
 using GEst.Expression;
 

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using GEst.Common;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.UI;
 using GEst.UI.Common;
 using GEst.UI.Helpers;
@@ -23,7 +25,7 @@ namespace STOR.Client
     /// and creates invoices; with parameters it is opened from an invoice to pick a document to
     /// link, and the filter fields are locked.
     /// </summary>
-    public class DocumentsForm : STORDataForm
+    public partial class DocumentsForm : STORDataForm
     {
         //==================================================================================================================================
         //Класс реализует форму выборо документов из МДЛП

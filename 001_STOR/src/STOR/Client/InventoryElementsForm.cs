@@ -7,6 +7,8 @@ using GEst.Common;
 using GEst.Common.Fields;
 using GEst.Common.Types;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.Expression;
 using GEst.Processes;
 using GEst.Processes.LowLevel;

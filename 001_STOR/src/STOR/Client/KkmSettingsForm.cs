@@ -9,6 +9,8 @@ using STOR.Entities;
 
 using GEst.Common;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.Expression;
 using GEst.Processes;
 using GEst.Processes.UI;

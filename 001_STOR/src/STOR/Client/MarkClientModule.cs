@@ -7,9 +7,12 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using GEst.Client.ClientModules;
+using GEst;
 using GEst.Common;
 using GEst.Common.Cache;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.Defaults;
 using GEst.Description;
 using GEst.Expression;
@@ -31,7 +34,6 @@ using VCLib.WinForms.Controls.ColoredPrivateItems;
 using VCLib.Common;
 using VCLib.Processes;
 using ContextMenuStrip = GEst.Client.UI.ContextMenuStrip;
-using EnumerationValue = GEst.Common.EnumerationValue;
 using System.Net;
 using System.Net.Security;
 using System.Diagnostics;
@@ -46,7 +48,6 @@ using Oid = System.Security.Cryptography.Oid;
 using VCLib.Expressions;
 using VCLib.WinForms.Controls;
 using StorageClientModule = STOR.Client.StorageClientModule;
-using StorageWaybill = STOR.Entities.Storage;
 
 
 

@@ -1,6 +1,8 @@
 using GEst;
 using GEst.Common;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.Entity;
 using GEst.Expression;
 using GEst.UI;

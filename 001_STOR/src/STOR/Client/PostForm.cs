@@ -5,7 +5,6 @@ using GEst.UI;
 using GEst.Expression;
 
 using STOR.Entities;
-using STOR.Client.CommonModules;
 
 namespace STOR.Client
 {

@@ -10,7 +10,6 @@ using GEst.UI.My;
 using GEst.UI;
 using PHARM.Entities;
 using STOR.Entities;
-using ChangeEventArgs=GEst.Common.ChangeEventArgs;
 
 namespace STOR.Client
 {

@@ -8,6 +8,8 @@ using GEst;
 using GEst.Client;
 using GEst.Common;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.Expression;
 using GEst.UI;
 using GEst.UI.Common;

@@ -7,6 +7,8 @@ using GEst.Client;
 using GEst.Processes;
 using GEst.Common;
 using GEst.Common.UI;
+using MessageBox = GEst.Common.UI.MessageBox;
+using MessageBoxIcon = GEst.Common.UI.MessageBoxIcon;
 using GEst.EntityProcesses;
 using GEst.Common.Helpers;
 using GEst.Common.Fields;

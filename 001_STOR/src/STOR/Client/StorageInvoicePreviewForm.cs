@@ -14,7 +14,6 @@ using VCLib.UI;
 using VCLib.UI.MarkingUI;
 using VCLib.UI.MarkingUI.BaseServices;
 using VCLib.UI.MarkingUI.Quvel;
-using STOR.Entities.Constants;
 using VCLib.Expressions;
 using GEst.Processes;
 using VCLib.Entities;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 
+using GEst;
 using GEst.Common;
 using GEst.Expression;
 using GEst.UI;

@@ -11,7 +11,6 @@ using GEst.UI.Common;
 using Newtonsoft.Json.Linq;
 
 using VCLib.Client;
-using STOR.Common;
 using STOR.Entities;
 using PHARM.Entities;
 

@@ -14,7 +14,6 @@ using GEst.Expression;
 using System.Xml;
 using GEst.Service;
 using STOR.Entities;
-using STOR.Client.STORWS;
 using System.Linq;
 using PHARM.Entities;
 
