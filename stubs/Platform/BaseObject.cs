@@ -19,6 +19,12 @@ namespace GEst.Common
         public static readonly StepString SSDisplayName = new StepString(SSDisplayNameAttribute);
         /// <summary>The entity name of the object (its subtype).</summary>
         public static readonly StepString SSObjectTypeID = new StepString("SSObjectTypeID");
+        public const string SSObjectTypeAttribute = "SSObjectType";
+        /// <summary>The type (entity name) of the object, as a column of lists.</summary>
+        public static readonly StepString SSObjectType = new StepString(SSObjectTypeAttribute);
+
+        /// <summary>The description of an entity by name.</summary>
+        public static IObjectDescription GetObjectDescription(string entityName) => ObjectDescriptions.Get(entityName);
 
         public const string NewObjectCommandName = "Новый";
         public const string OpenFormCommandName = "Открыть";
@@ -161,6 +167,55 @@ namespace GEst.Common
         /// <summary>The object counts as stored from now on.</summary>
         public void DropIsNewFlag() => IsNew = false;
 
+        /// <summary>The object counts as new from now on: its save inserts it.</summary>
+        public void SetIsNewFlag() => IsNew = true;
+
+        /// <summary>
+        /// Takes into this object the values of the same object from another apartment (an edited clone): its stored
+        /// values and its loaded child lists (children added there are added here, ones removed there are removed here,
+        /// the others are merged in turn). With UpdateCloned every value is taken; with KeepExisting or Remains the
+        /// values edited here remain and only the others are taken.
+        /// </summary>
+        public void MergeFrom(BaseObject source, MergeOverwriteMode mode = MergeOverwriteMode.UpdateCloned)
+        {
+            if (source == null || ReferenceEquals(source, this)) return;
+            bool changed = false;
+            foreach (var f in source.FieldMap.Values)
+            {
+                if (!FieldMap.TryGetValue(f.Attribute.Name, out var mine)) continue;
+                if (f is ChildList theirs)
+                {
+                    if (!theirs.Loaded) continue;
+                    var list = (ChildList)mine;
+                    foreach (var removed in theirs.Removed)
+                    {
+                        var held = list.Items.FirstOrDefault(c => Equals(c.PrimaryKey, removed.PrimaryKey));
+                        if (held != null) list.Remove(held);
+                    }
+                    foreach (var child in theirs.Items)
+                    {
+                        var held = child.PrimaryKey == null ? null : list.Items.FirstOrDefault(c => Equals(c.PrimaryKey, child.PrimaryKey));
+                        if (held != null) { held.MergeFrom(child, mode); continue; }
+                        var copy = Create(child.Description, Apartment ?? new Apartment(), child.PrimaryKey);
+                        copy.IsNew = child.IsNew;
+                        foreach (var cf in child.FieldMap.Values.Where(x => x.Attribute.Stored))
+                            copy.FieldMap[cf.Attribute.Name].Load(cf.StoredValue);
+                        if (child.IsDirty) copy.SetDirty();
+                        Apartment?.Add(copy, MergeOverwriteMode.KeepExisting);
+                        list.Add(copy);
+                    }
+                    continue;
+                }
+                if (!f.Attribute.Stored || f.Attribute.Name == Description.Key) continue;
+                if (mode != MergeOverwriteMode.UpdateCloned && mine.WasEdited) continue;
+                if (Equals(mine.StoredValue, f.StoredValue)) continue;
+                mine.Load(f.StoredValue);
+                mine.WasEdited = true;
+                changed = true;
+            }
+            if (changed) SetDirty();
+        }
+
         public string GetAttributeAsString(ILexem path) => GetAttribute(path)?.ToString();
 
         #endregion
@@ -294,7 +349,8 @@ namespace GEst.Common
         global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public enum MergeOverwriteMode { UpdateCloned, KeepExisting }
+    /// <summary>How a merge treats what is held already: UpdateCloned replaces it; KeepExisting and Remains keep it.</summary>
+    public enum MergeOverwriteMode { UpdateCloned, KeepExisting, Remains }
 
     /// <summary>An identity map: at most one object per entity and key, loaded on first use.</summary>
     public class Apartment

@@ -21,6 +21,8 @@ namespace GEst.Expression
         Less, LessThan = Less, oL = Less,
         LessOrEqual, LessThanOrEqual = LessOrEqual,
         In, IN = In, IsOneOf = In, Including = In,
+        /// <summary>In the list; written with the negation flag (Criterion(..., Including_Not, true)) it keeps the values not in the list.</summary>
+        Including_Not = In,
         NotInList,
         Like,
     }
@@ -95,7 +97,7 @@ namespace GEst.Expression
                 return $"(SELECT {PathSql(b, sub, steps, index + 1)} FROM {Persistence.Source(sub)} {b} WHERE {b}.{sub.Key.ToLowerInvariant()} = {alias}.{od.Key.ToLowerInvariant()})";
             }
             var name = ((StepString)step).Name;
-            if (name == "SSObjectTypeID") return $"{alias}.objecttype";
+            if (name == "SSObjectTypeID" || name == BaseObject.SSObjectTypeAttribute) return $"{alias}.objecttype";
             if (name == BaseObject.SSDisplayNameAttribute)
             {
                 var display = od.GetAttribute("Name") ?? od.GetAttribute("Number") ?? od.Attributes.FirstOrDefault(x => x.Type == "String" && x.Stored);
@@ -265,7 +267,17 @@ namespace GEst.Expression
         public ConstOperand(object value) { Value = value; }
         public object Value { get; }
         internal override bool IsNull => Value == null;
-        internal override string ToSql(SqlContext context) => context.Parameter(Value);
+
+        /// <summary>A list value (an array of keys, ...) gives one parameter per element, for IN (...); an empty one gives NULL.</summary>
+        internal override string ToSql(SqlContext context)
+        {
+            if (Value is IEnumerable values && !(Value is string) && !(Value is byte[]))
+            {
+                var items = values.Cast<object>().Select(context.Parameter).ToList();
+                return items.Count == 0 ? "NULL" : string.Join(", ", items);
+            }
+            return context.Parameter(Value);
+        }
     }
 
     /// <summary>An object as an operand: its key.</summary>
@@ -273,6 +285,10 @@ namespace GEst.Expression
     {
         public BaseObjectOperand(object value) : this(value, null) { }
         public BaseObjectOperand(object value, string entityName) { Value = value; EntityName = entityName; }
+
+        /// <summary>The object of the entity with that key (got from the apartment, or the default one); no key gives a null operand.</summary>
+        public BaseObjectOperand(string entityName, object primaryKey, Apartment apartment)
+            : this(primaryKey == null ? null : (apartment ?? Apartment.Default).GetInstance(entityName, primaryKey), entityName) { }
         public object Value { get; }
         public string EntityName { get; }
         internal override bool IsNull => !(Value is BaseObject);
@@ -464,10 +480,15 @@ namespace GEst.Expression
         public PathsCollection ReturnAttributes { get; set; } = new PathsCollection();
         public bool TempTableMode { get; set; }
 
+        private readonly List<(ILexem lexem, bool descending)> orderBy = new List<(ILexem, bool)>();
+
+        /// <summary>Orders the objects by the value of the lexem (a path from the object), ascending unless descending.</summary>
+        public void AddLexemToOrderBy(ILexem lexem, bool descending = false) => orderBy.Add((lexem, descending));
+
         public QueryResult Run()
         {
             var apartment = Apartment.Current ?? new Apartment();
-            var keys = Persistence.Select(ObjectDescriptions.Get(EntityName), Condition, Top);
+            var keys = Persistence.Select(ObjectDescriptions.Get(EntityName), Condition, Top, orderBy);
             return new QueryResult(keys.Select(k => apartment.GetInstance(EntityName, k)).Where(o => o != null));
         }
     }

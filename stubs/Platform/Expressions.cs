@@ -16,6 +16,9 @@ namespace GEst.Expression
     {
         public StepString(string name) : this(name, null) { }
 
+        /// <summary>A copy of a step (same name and parameters).</summary>
+        public StepString(StepString step) : this(step.Name, step.Parameters) { }
+
         public StepString(string name, LexemList parameters) : base(name)
         {
             Name = name;
@@ -86,6 +89,9 @@ namespace GEst.Expression
             else paths.Add(path);
         }
 
+        /// <summary>Adds the path made of the steps (a link, then an attribute of the linked object, ...).</summary>
+        public void Add(ILexem first, ILexem second, params ILexem[] more) => Add(new Path(new[] { first, second }.Concat(more).ToArray()));
+
         public void Add(PathsCollection other) { if (other != null) foreach (var p in other.ToList()) Add(p); }
         public int Count => paths.Count;
         public PathsCollection GetCollection() => new PathsCollection(paths.ToArray());
@@ -141,6 +147,7 @@ namespace GEst.Expression
                 var obj = current as BaseObject;
                 if (obj == null) return null;
                 if (s.Name == BaseObject.SSDisplayNameAttribute) { current = obj.DisplayName; continue; }
+                if (s.Name == BaseObject.SSObjectTypeAttribute || s.Name == BaseObject.SSObjectTypeID.Name) { current = obj.DataName; continue; }
                 var field = obj.Fields[s.Name];
                 if (field.Attribute.Calculated)
                     obj.Calculate(field, s);

@@ -242,6 +242,17 @@ namespace GEst.Common.Collections
 
         public bool Contains(BaseObject child) => Items.Contains(child);
 
+        /// <summary>The stored children taken out of the list since its load (deleted when the owner is saved).</summary>
+        public IList<BaseObject> DeletedItems => Removed.AsReadOnly();
+
+        /// <summary>Sorts by the lexems (paths or steps) of the list.</summary>
+        public void Sort(GEst.Expression.LexemList lexems, bool[] descending = null)
+        {
+            var paths = new GEst.Expression.PathsList();
+            foreach (var l in lexems) paths.Add(l);
+            Sort(paths, descending);
+        }
+
         /// <summary>Sorts the list in place by the values of the paths (descending where the path's flag is true).</summary>
         public void Sort(GEst.Expression.PathsList paths, bool[] descending = null)
         {

@@ -127,12 +127,14 @@ namespace GEst.Common.Database
                 new Dictionary<string, object> { ["owner"] = ownerKey }).Select(r => r["k"]).ToList();
 
         /// <summary>The keys of the rows of an entity (subtypes included) that meet the condition.</summary>
-        public static List<object> Select(IObjectDescription od, GEst.Expression.ILexem condition, int top = 0)
+        public static List<object> Select(IObjectDescription od, GEst.Expression.ILexem condition, int top = 0,
+            IEnumerable<(GEst.Expression.ILexem lexem, bool descending)> orderBy = null)
         {
             var context = new GEst.Expression.SqlContext();
             var alias = context.Push(od);
             var where = condition is GEst.Expression.Condition c ? c.ToSql(context) : "TRUE";
-            var sql = $"SELECT {alias}.{od.Key.ToLowerInvariant()} AS k FROM {Source(od)} {alias} WHERE {where}{(top > 0 ? " LIMIT " + top : "")}";
+            var order = orderBy == null || !orderBy.Any() ? "" : " ORDER BY " + string.Join(", ", orderBy.Select(o => context.Operand(o.lexem) + (o.descending ? " DESC" : "")));
+            var sql = $"SELECT {alias}.{od.Key.ToLowerInvariant()} AS k FROM {Source(od)} {alias} WHERE {where}{order}{(top > 0 ? " LIMIT " + top : "")}";
             return Db.Query(sql, context.Parameters).Select(r => r["k"]).ToList();
         }
 

@@ -54,7 +54,10 @@ namespace GEst.Common
 namespace VCLib.Common
 {
     /// <summary>The results of a run, by process (or any other key).</summary>
-    public class ProcessOutput
+    /// <summary>What a process run gives: values keyed by the process (or another key). ProcessOutput is one.</summary>
+    public class ProcessOutput : ProcessResultBox { }
+
+    public class ProcessResultBox
     {
         private readonly Dictionary<object, object> values = new Dictionary<object, object>();
 
@@ -229,6 +232,9 @@ namespace GEst.Processes
         private DeleteProcess(BaseObject bo) : base("Delete", bo) { }
 
         public static Process Create(BaseObject bo) => new DeleteProcess(bo);
+
+        /// <summary>Deletes the object now (Create and Run).</summary>
+        public static ProcessOutput Run(BaseObject bo) => Create(bo).Run();
 
         protected internal override void Perform(ProcessOutput output)
         {

@@ -300,4 +300,10 @@ namespace STOR.Entities
 	{
 		public const int Completed = MARK_MESSAGE._MarkStatus._4;
 	}
+
+	/// <summary>States of an invoice (STORAGE_INVOICE.State), compared with it as they are: a draft is not posted.</summary>
+	public static class StorageInvoiceStates
+	{
+		public const int DRAFT = STORAGE_INVOICE._State._0;
+	}
 }

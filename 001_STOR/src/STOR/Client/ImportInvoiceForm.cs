@@ -16,6 +16,7 @@ using STOR.Processes;
 using GEst.Processes.UI;
 using GEst.Config;
 using GEst.Expression;
+using Path = GEst.Expression.Path;
 using GEst.Common.ComponentModel;
 
 namespace STOR.Client

@@ -24,8 +24,8 @@ namespace STOR.Client
         }
 
         /// <summary>
-        /// Each module is registered under its own Key; the four keys must differ for all four
-        /// modules to be added.
+        /// Each module is registered under its own Key; the keys must differ for all the modules
+        /// to be added.
         /// </summary>
         public override void Start()
         {
@@ -33,6 +33,8 @@ namespace STOR.Client
             starter.AddComponent(ImportClientModule.Key, typeof(ImportClientModule));
             starter.AddComponent(PeriodClosingClientModule.Key, typeof(PeriodClosingClientModule));
             starter.AddComponent(MarkClientModule.Key, typeof(MarkClientModule));
+            starter.AddComponent(StorageClientModule.Key, typeof(DefaultStorageClientModule));
+            starter.AddComponent(STOR.Entities.StorageHolder.Key, typeof(STOR.Entities.DefaultStorageHolder));
         }
 
         public override void AfterStart()

@@ -7,6 +7,7 @@ using GEst;
 using GEst.Common.Fields;
 using GEst.Controls.SimpleControls;
 using GEst.Expression;
+using Path = GEst.Expression.Path;
 using GEst.UI;
 using STOR.Entities;
 using VCLib.Common;

@@ -10,5 +10,7 @@ namespace STOR.Client.Properties
         internal static Bitmap Delete => new Bitmap(16, 16);
 
         internal static Bitmap reload2 => new Bitmap(16, 16);
+
+        internal static Bitmap ok => new Bitmap(16, 16);
     }
 }
