@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using GEst.Common.Holders;
+using GEst.Expression;
 
 namespace STOR.Entities
 {
@@ -9,15 +12,15 @@ namespace STOR.Entities
   public class DefaultStorageHolder : StorageHolder
   {
     /// <summary>
-    /// The responsible person of the current storage; without a current storage, of the first held storage that has
-    /// one. Null when no held storage has a responsible person.
+    /// The responsible person of the current storage (the session's CURRENT_STORAGE); without a current storage, of
+    /// the first held storage that has one. Null when no held storage has a responsible person.
     /// </summary>
     public override POST CurrentPost
     {
       get
       {
-        STORAGE current = LocalConfiguration.Storage;
-        STORAGE held = current == null ? null : GetValue(current.StorageID.Value, false);
+        var current = ParametersHolder.CurrentHolder?.GetLocalParameter("CURRENT_STORAGE") as ConstOperand;
+        STORAGE held = current?.Value is Guid id ? GetValue(id, false) : null;
         if (held != null && held.ResponsiblePerson != null)
           return held.ResponsiblePerson;
         return Values.Select(s => s.ResponsiblePerson).FirstOrDefault(p => p != null);
