@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 
+// The tests share the one started program (its sides, session parameters and database).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace STOR.Tests
 {
     /// <summary>The program as README's start command runs it (host.settings.xml beside the tests), started once.</summary>
