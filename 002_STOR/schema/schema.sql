@@ -45,6 +45,14 @@ FROM (SELECT h.restid, h.remain, h.date, h.overin, h.overout
       WHERE o.opening <> 0) m
 WINDOW w AS (PARTITION BY m.remain ORDER BY m.date ROWS UNBOUNDED PRECEDING);
 
+-- STOR.REMAINS.RestOnDay(date): the rest of a remains at the end of that day (its last RestOut up to it, else 0).
+CREATE OR REPLACE FUNCTION stor.remains_restonday(p_remainsid uuid, p_date timestamp)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT coalesce((SELECT d.restout FROM stor.storage_rest_on_day d
+                     WHERE d.remain = p_remainsid AND d.date < date_trunc('day', p_date) + interval '1 day'
+                     ORDER BY d.date DESC LIMIT 1), 0);
+$$;
+
 -- Applies a signed change (p_sum) to the Amount of a remains and records it in its history on the day of p_date
 -- (p_currentdate, else today, when p_date is empty). p_delete = true takes back a change recorded earlier with the
 -- same date and sum. Refuses a change that would leave the remains, now or on any day from p_date on, below zero.

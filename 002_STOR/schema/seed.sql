@@ -9,6 +9,13 @@ INSERT INTO stor.storage (storageid, objecttype, name, number, locked, mark, aut
   ('c2000000-0000-4000-8000-000000000002', 'STOR.STORAGE', 'Аптечный пункт', '2', false, false, false, 'c1000000-0000-4000-8000-000000000001')
 ON CONFLICT DO NOTHING;
 
+-- The storages' issue place: invoice and document numbers (GEN_NUMBERS) are kept per storage and issue place.
+INSERT INTO stor.issue_place (issueplaceid, objecttype, name) VALUES
+  ('c4000000-0000-4000-8000-000000000001', 'STOR.ISSUE_PLACE', 'Основное место выдачи')
+ON CONFLICT DO NOTHING;
+UPDATE stor.storage SET issueplace = 'c4000000-0000-4000-8000-000000000001'
+WHERE storageid IN ('c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002') AND issueplace IS NULL;
+
 INSERT INTO stor.user_storage_link (userstoragelinkid, objecttype, users, storage) VALUES
   ('c3000000-0000-4000-8000-000000000001', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000001'),
   ('c3000000-0000-4000-8000-000000000002', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002')

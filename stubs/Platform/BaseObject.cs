@@ -223,7 +223,19 @@ namespace GEst.Common
         #region Attributes
 
         /// <summary>Computes a calculated attribute into its field.</summary>
-        protected virtual void CalculateAttribute(IObjectField of, StepString step) { }
+        protected virtual void CalculateAttribute(IObjectField of, StepString step)
+        {
+            // Left to the database: the function <table>_<attribute>(key, parameters...), if the schema defines one.
+            var function = $"{((ObjectDescription)Description).Chain().First(o => o.Base == null).Table}_{step.Name}".ToLowerInvariant();
+            if (PrimaryKey == null || GEst.Common.Database.Db.Scalar("SELECT to_regproc(@f)::text", new Dictionary<string, object> { ["f"] = function }) is DBNull)
+                return;
+            var parameters = new Dictionary<string, object> { ["key"] = PrimaryKey };
+            var i = 0;
+            foreach (var p in step.Parameters)
+                parameters["p" + i++] = p is ConstOperand c ? c.Value : null;
+            var result = GEst.Common.Database.Db.Scalar($"SELECT {function}({string.Join(", ", parameters.Keys.Select(k => "@" + k))})", parameters);
+            of.Value = result is DBNull ? null : result;
+        }
 
         internal void Calculate(Field field, StepString step = null) => CalculateAttribute(field, step ?? new StepString(field.Attribute.Name));
 
@@ -280,16 +292,8 @@ namespace GEst.Common
 
         protected virtual ValidateErrorsCollection InternalValidate(ValidationContext context) => new ValidateErrorsCollection();
 
-        /// <summary>Validates the object: its own rules and the required attributes of the validation context.</summary>
-        public ValidateErrorsCollection Validate()
-        {
-            var context = new ValidationContext();
-            var errors = InternalValidate(context);
-            foreach (var path in GetRequiredAttributes(context))
-                if (path.Steps.Length == 1 && path.Steps[0] is StepString s && FieldMap.TryGetValue(s.Name, out var f) && f.IsNull)
-                    errors[this, s] = "Не заполнено обязательное поле";
-            return errors;
-        }
+        /// <summary>Validates the object by its own rules (InternalValidate); GetRequiredAttributes only names what they read.</summary>
+        public ValidateErrorsCollection Validate() => InternalValidate(new ValidationContext());
 
         public virtual void Save()
         {

@@ -83,6 +83,10 @@ namespace GEst.Expression
             return a?.Type;
         }
 
+        /// <summary>The alias of a path's sub-select, from its outer alias and step: the same path gives the same SQL
+        /// (so a path in GROUP BY matches the same path selected).</summary>
+        private static string PathAlias(string alias, int index) => alias + "_" + index;
+
         private string PathSql(string alias, IObjectDescription od, ILexem[] steps, int index)
         {
             if (index >= steps.Length)
@@ -93,7 +97,7 @@ namespace GEst.Expression
             if (step is StepAs cast)
             {
                 var sub = ObjectDescriptions.Get(cast.EntityName);
-                var b = NewAlias();
+                var b = PathAlias(alias, index);
                 return $"(SELECT {PathSql(b, sub, steps, index + 1)} FROM {Persistence.Source(sub)} {b} WHERE {b}.{sub.Key.ToLowerInvariant()} = {alias}.{od.Key.ToLowerInvariant()})";
             }
             var name = ((StepString)step).Name;
@@ -107,7 +111,7 @@ namespace GEst.Expression
             if (a.Kind == AttributeKind.Link && index + 1 < steps.Length)
             {
                 var target = ObjectDescriptions.Get(a.Entity);
-                var b = NewAlias();
+                var b = PathAlias(alias, index);
                 return $"(SELECT {PathSql(b, target, steps, index + 1)} FROM {Persistence.Source(target)} {b} WHERE {b}.{target.Key.ToLowerInvariant()} = {alias}.{a.Column})";
             }
             return $"{alias}.{a.Column}";

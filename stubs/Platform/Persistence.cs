@@ -156,6 +156,12 @@ namespace GEst.Common.Database
             if (bo.IsNew || bo.IsDirty)
             {
                 written.Add((bo, bo.IsNew));
+                // A new object with an Int key (no Guid made for it) takes the next number of its root table.
+                if (bo.IsNew && bo.PrimaryKey == null && bo.Description.GetAttribute(bo.Description.Key).Type == "Int")
+                {
+                    var root = ((ObjectDescription)bo.Description).Chain().First(o => o.Base == null);
+                    bo.Fields[bo.Description.Key].Value = Convert.ToInt32(Db.Scalar($"SELECT coalesce(max({bo.Description.Key.ToLowerInvariant()}), 0) + 1 FROM {root.Table}"));
+                }
                 foreach (var od in ((ObjectDescription)bo.Description).Chain())
                 {
                     var values = od.OwnAttributes.Where(a => a.Stored && a.Name != bo.Description.Key)

@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using GEst.Client;
+using GEst.Client.Holders;
+using GEst.Common;
+using GEst.Common.Holders;
+using GEst.Expression;
+using GEst.Processes.UI;
+using STOR.Client;
+using STOR.Entities;
+using Xunit;
+
+namespace STOR.Tests
+{
+    public class FormsTests
+    {
+        /// <summary>Opens the object's form non-modally, as a list's "open" does, and gives the form the shell shows for it.</summary>
+        private static object Open(BaseObject bo, string context)
+        {
+            OpenFormProcess.Run(bo, false, context);
+            var found = FormsHost.OpenForms.Where(o => ReferenceEquals((o.form as GEst.UI.Common.IForm)?.Data, bo)).ToList();
+            Assert.True(found.Count == 1, bo.DataName + ": no form was opened");
+            Assert.True(found[0].window.Visible, bo.DataName + ": the window is not shown");
+            return found[0].form;
+        }
+
+        /// <summary>The controls of a form, nested ones too.</summary>
+        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
+        private static List<string> ClosingModals(System.Action action)
+        {
+            var texts = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
+                        f.DialogResult = DialogResult.Cancel;
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        [Fact]
+        public void StorFormsOpenFromTheirModulesShowingTheirObject()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            var parameters = TestHost.Instance.Client.GetComponentInfo(ParametersHolder.Key).Get<ParameterHolder>();
+            parameters.SetLocalParameter("CURRENT_STORAGE", new ConstOperand(InvoiceTests.MainStorage));
+            parameters.SendLocalParametersToServer(true);
+
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var opened = new List<object>();
+                try
+                {
+                    var storage = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)InvoiceTests.MainStorage);
+                    var storageForm = Open(storage, StorageClientModule.Context);
+                    Assert.IsType<StorageForm>(storageForm);
+                    Assert.Contains(All((Control)storageForm), c => c.Name == "NameDbcTextBox" && c.Text == storage.Name.Value);
+                    opened.Add(storageForm);
+
+                    var contract = SUPPLIER_CONTRACT.GetInstance();
+                    var contractForm = Open(contract, "Contract");
+                    Assert.IsType<SupplierContractForm>(contractForm);
+                    opened.Add(contractForm);
+
+                    var invoice = STORAGE_INVOICE_ADD.GetInstance();
+                    var invoiceForm = Open(invoice, StorageClientModule.Context);
+                    Assert.IsType<InvoiceAddForm>(invoiceForm);
+                    opened.Add(invoiceForm);
+                    var preview = ((Control)invoiceForm).Controls.Find("SiPreviewForm", true).OfType<StorageInvoicePreviewForm>().SingleOrDefault();
+                    Assert.NotNull(preview);
+                    Assert.Same(invoice, preview.Data);
+
+                    foreach (var (entity, context, formType) in new[]
+                    {
+                        (PAYMENT_TYPE._Entity, "Contract", typeof(PaymentTypeForm)),
+                        (ISSUE_PLACE.sigClassName, StorageClientModule.Context, typeof(IssuePlaceForm)),
+                        (SUPPLIER_APPLICATION.sigClassName, StorageClientModule.Context, typeof(SupplierApplicationForm)),
+                        (INVOICE_WRITE_OFF_BETWEEN_STORAGE.sigClassName, StorageClientModule.Context, typeof(InvoiceBetweenStorageForm)),
+                    })
+                    {
+                        var form = Open(BaseObject.GetInstance(entity, true), context);
+                        opened.Add(form);
+                        Assert.IsType(formType, form);
+                    }
+
+                    var closing = PERIOD_CLOSING.GetInstance();
+                    var closingForm = (PeriodClosingForm)Open(closing, "Close");
+                    opened.Add(closingForm);
+                    Assert.Equal(InvoiceTests.MainStorage, closing.Storage?.StorageID.Value);
+
+                    // The closing date is required: the save is refused and the user is told.
+                    bool saved = true;
+                    var messages = ClosingModals(() => saved = closingForm.DoSave());
+                    Assert.False(saved);
+                    Assert.NotEmpty(messages);
+                    Assert.True(closing.IsNew);
+                }
+                finally
+                {
+                    foreach (var form in opened)
+                        FormsHost.Close(form, true);
+                }
+            }
+        }
+    }
+}
