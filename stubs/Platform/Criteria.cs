@@ -242,8 +242,11 @@ namespace GEst.Expression
             var (outer, outerOd) = context.Level(1);
             var owner = context.Operand(new Path(steps.Take(steps.Length - 1).ToArray()) { OwnerQueryLevel = 1 });
             var ownerOd = outerOd;
-            foreach (var s in steps.Take(steps.Length - 1).OfType<StepString>())
-                ownerOd = ObjectDescriptions.Get(ownerOd.GetAttribute(s.Name).Entity);
+            foreach (var s in steps.Take(steps.Length - 1))
+                if (s is StepAs cast)
+                    ownerOd = ObjectDescriptions.Get(cast.EntityName);
+                else if (s is StepString link)
+                    ownerOd = ObjectDescriptions.Get(ownerOd.GetAttribute(link.Name).Entity);
             var backLink = ownerOd.GetAttribute(child.Name).BackLink;
             return $"{alias}.{backLink.ToLowerInvariant()} = {owner} AND ";
         }

@@ -410,5 +410,26 @@ namespace GEst.Controls.SimpleControls
 
         [DefaultValue(null)]
         public ImageList HeaderImages { get; set; }
+
+        private VirtualItemCollection virtualItems;
+
+        /// <summary>The items. A virtual list's Clear() clears nothing, as on .NET (Mono refuses it in virtual mode).</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public new ListViewItemCollection Items => VirtualMode ? virtualItems ?? (virtualItems = new VirtualItemCollection(this, base.Items)) : base.Items;
+
+        private sealed class VirtualItemCollection : ListViewItemCollection
+        {
+            private readonly ListView owner;
+            private readonly ListViewItemCollection inner;
+
+            public VirtualItemCollection(ListView owner, ListViewItemCollection inner) : base(owner) { this.owner = owner; this.inner = inner; }
+
+            public override void Clear()
+            {
+                if (!owner.VirtualMode) inner.Clear();
+            }
+
+            public override ListViewItem this[int index] { get => inner[index]; set => inner[index] = value; }
+        }
     }
 }
