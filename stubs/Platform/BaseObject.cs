@@ -274,7 +274,16 @@ namespace GEst.Common
                 Apartment.Reload(this, !refresh);
         }
 
-        public void Fetch(bool refresh, bool withChildren) => Fetch(refresh);
+        /// <summary>Reads the object again; withChildren: its children too (the ones the apartment already holds keep
+        /// their instances, so they are read again as well).</summary>
+        public void Fetch(bool refresh, bool withChildren)
+        {
+            Fetch(refresh);
+            if (!withChildren || IsNew) return;
+            foreach (var list in FieldMap.Values.OfType<ChildList>().ToList())
+                foreach (var child in list.Cast<BaseObject>().ToList())
+                    child.Fetch(refresh, true);
+        }
 
         /// <summary>The required attributes of an entity in a context (from a prototype of its class).</summary>
         public static PathsCollection GetRequiredAttributes(string entityName, RequiredAttributeContext context) =>

@@ -1,16 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GEst.Client;
 using GEst.Client.Holders;
 using GEst.Common;
 using GEst.Common.Holders;
 using GEst.Expression;
+using GEst.Processes.UI;
+using STOR.Client;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
 
 namespace STOR.Tests
 {
-    /// <summary>Inventory (job 13) and period closing (job 14) on the main storage, on the server side.</summary>
+    /// <summary>
+    /// Inventory (job 13) and period closing (job 14) on the main storage, as the user does them: through the
+    /// client modules, their forms and the forms' buttons.
+    /// </summary>
     public class InventoryTests
     {
         public InventoryTests()
@@ -25,70 +34,198 @@ namespace STOR.Tests
             new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
                 .Run().Cast<REMAINS>().ToArray();
 
+        /// <summary>The open form (non-modal) showing an object of that class, as the shell shows it.</summary>
+        private static T Shown<T>(Func<T, bool> match = null) where T : class
+        {
+            var found = FormsHost.OpenForms.Where(o => o.form is T t && (match == null || match(t))).ToList();
+            Assert.True(found.Count == 1, typeof(T).Name + ": " + found.Count + " forms open");
+            Assert.True(found[0].window.Visible, typeof(T).Name + ": the window is not shown");
+            return (T)found[0].form;
+        }
+
+        private static TC Find<TC>(Control form, string name) where TC : Control
+        {
+            var found = form.Controls.Find(name, true);
+            Assert.True(found.Length == 1, name + ": " + found.Length + " controls");
+            return Assert.IsAssignableFrom<TC>(found[0]);
+        }
+
+        /// <summary>A click on an enabled, shown button (its Click handlers run).</summary>
+        private static void Click(Button button)
+        {
+            Assert.True(button.Enabled && button.Visible, button.Name + " is not enabled or not shown");
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Runs action while a timer handles any modal window it shows: onModal may take it (true: handled),
+        /// else (a message box) it is closed and its text given.</summary>
+        private static List<string> ClosingModals(Action action, Func<Form, bool> onModal = null)
+        {
+            var texts = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        if (f.IsDisposed || onModal != null && onModal(f)) continue;
+                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
+                        f.DialogResult = DialogResult.Cancel;
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
         [Fact]
         public void HoldingACountBelowTheRestWritesTheShortageOff()
         {
+            // A posted receipt of 2 boxes (40 pieces) on its own contract.
+            STORAGE_INVOICE_ADD receipt;
+            REMAINS remains;
             using (TestHost.Instance.Server.Enter())
             {
-                // A posted receipt of 2 boxes (40 pieces) on its own contract.
-                var receipt = InvoiceTests.Receipt(2);
+                receipt = InvoiceTests.Receipt(2);
                 new Process("SpendInvoiceProcess", receipt).Run();
-                var remains = RemainsOf(receipt).Single();
+                remains = RemainsOf(receipt).Single();
                 Assert.Equal(40, remains.Amount.Value);
+            }
+            var contract = SUPPLIER_CONTRACT.GetInstance(receipt.SupplierContract.PrimaryKey, new Apartment());
 
-                // The document for the main storage and the receipt's contract, filled from the rest on day.
-                var document = INVENTORY_DOCUMENT.GetInstance();
-                document.Number.Value = "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-                document.Date.Value = DateTime.Today;
-                document.Storage = STORAGE.GetInstance(InvoiceTests.MainStorage, document.Apartment);
-                document.SupplierContract = SUPPLIER_CONTRACT.GetInstance(receipt.SupplierContract.PrimaryKey, document.Apartment);
-                document.Status.Value = (int)StatesInventoryDocument.Builded;
-                document.Save();
-                new Process("FillInventoryDocumentProcess", document).Run();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var opened = new List<object>();
+                try
+                {
+                    // A new document of the list "Документы инвентаризации", opened in its form: the current
+                    // storage and today are filled in.
+                    var document = INVENTORY_DOCUMENT.GetInstance();
+                    OpenFormProcess.Run(document, false, StorageClientModule.Context);
+                    var form = Shown<InventoryDocumentForm>(f => ReferenceEquals(f.Data, document));
+                    opened.Add(form);
+                    Assert.Equal(InvoiceTests.MainStorage, document.Storage?.StorageID.Value);
+                    Assert.Equal(DateTime.Today, document.Date.Value);
 
-                document = INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment());
-                var element = document.InventoryElementss.Cast<INVENTORY_ELEMENTS>().Single();
-                Assert.Equal(2, element.AccountingNumberPrice.Value);
-                Assert.Equal(2, element.ActualAmount.Value);
+                    // The number typed, the contract picked by its number (the form saves the document then).
+                    Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    var messages = ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "ContractLinkBox").Pick(contract.Number.Value));
+                    Assert.Empty(messages);
+                    Assert.Equal(contract.PrimaryKey, document.SupplierContract?.PrimaryKey);
+                    Assert.False(document.IsNew, "the document was not saved when its contract was picked");
 
-                // Counted: 1 box of the remains found instead of 2.
-                var counted = (INVENTORY_ELEMENTS_REMAINS)element.InventoryElementsRemainss.AddNewChild();
-                counted.Remains = REMAINS.GetInstance(remains.PrimaryKey, counted.Apartment);
-                counted.Amount.Value = 1;
-                counted.SpecifiedQuantity.Value = 1;
-                element.ActualAmount.Value = 1;
-                document.Save();
+                    // "Получить остатки со склада": the document is filled from the rest on day.
+                    messages = ClosingModals(() => Click(Find<Button>(form, "RemainsButton")));
+                    Assert.Empty(messages);
+                    var data = (INVENTORY_DOCUMENT)form.Data;
+                    var element = data.InventoryElementss.Cast<INVENTORY_ELEMENTS>().Single();
+                    Assert.Equal(2, element.AccountingNumberPrice.Value);
+                    Assert.Equal(2, element.ActualAmount.Value);
 
-                // Holding: Builded -> Formed, then Formed -> Held with a shortage write-off of 1 box.
-                new Process("SpendInventoryDocument", document).Run();
-                Assert.Equal((int)StatesInventoryDocument.Formed, INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).Status.Value);
-                new Process("SpendInventoryDocument", INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment())).Run();
+                    // The element opened from the document's list, in InventoryElementsForm.
+                    var list = Find<GEst.UI.DbcListView2>(form, "PreparatListView");
+                    list.SelectedObject = element;
+                    Assert.Same(element, list.SelectedObject);
+                    messages = ClosingModals(() => list.OpenObject());
+                    Assert.Empty(messages);
+                    var elementForm = Shown<InventoryElementsForm>();
+                    opened.Add(elementForm);
+                    var counted = (INVENTORY_ELEMENTS)elementForm.Data;
+                    Assert.Equal(element.PrimaryKey, counted.PrimaryKey);
 
-                var held = INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment());
-                Assert.Equal((int)StatesInventoryDocument.Held, held.Status.Value);
-                var writeOff = Assert.IsAssignableFrom<INVOICE_WRITE_OFF>(held.StorageInvoices.Cast<STORAGE_INVOICE>().Single());
-                Assert.Equal((int)REASON_FOR_INVOICE_WRITE_OFF.InventoryDocument, writeOff.Reason.Value);
-                var item = writeOff.InvoiceItems.Cast<INVOICE_ITEM>().Single();
-                Assert.Equal(1, item.Amount.Value);
+                    // "Добавить остатки": the remains of the element, at their rest on day (2 boxes).
+                    var addRemains = Find<LinkLabel>(elementForm, "FindRemainsLinkLabel");
+                    Assert.True(addRemains.Enabled && addRemains.Visible, "\"Добавить остатки\" is not offered");
+                    typeof(InventoryElementsForm).GetMethod("FindRemainsLinkLabel_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(elementForm, new object[] { addRemains, new LinkLabelLinkClickedEventArgs(null) });
+                    var row = counted.InventoryElementsRemainss.Cast<INVENTORY_ELEMENTS_REMAINS>().Single();
+                    Assert.Equal(remains.PrimaryKey, row.Remains?.PrimaryKey);
+                    Assert.Equal(2, row.Amount.Value);
 
-                // Posting the write-off takes the shortage (1 box, 20 pieces) from the remains.
-                new Process("SpendInvoiceProcess", writeOff).Run();
-                Assert.Equal(20, REMAINS.GetInstance(remains.PrimaryKey, new Apartment()).Amount.Value);
+                    // Counted: 1 box found instead of 2, typed into the row's "Кол-во" cell.
+                    var grid = Find<GEst.UI.DbcDataGridView>(elementForm, "RemainsDbcDataGridView");
+                    Assert.Equal(1, grid.Rows.Count);
+                    grid.CurrentCell = grid.Rows[0].Cells[1];
+                    Assert.True(grid.BeginEdit(true), "the count cell cannot be edited");
+                    var box = Assert.IsType<GEst.UI.STORNumBox>(grid.EditingControl);
+                    box.Text = "1";
+                    Assert.True(grid.EndEdit(), "the count was not taken");
+                    Assert.Equal(1, row.SpecifiedQuantity.Value);
+                    Assert.Equal(1, row.Amount.Value);
+                    Assert.Equal(1, counted.ActualAmount.Value);
+
+                    // The element saved and closed, the document shown again.
+                    Assert.True(elementForm.DoSave(), "the element was not saved");
+                    var stored = INVENTORY_ELEMENTS.GetInstance(element.PrimaryKey, new Apartment());
+                    Assert.Equal(1, stored.ActualAmount.Value);
+                    Assert.Equal(1, stored.InventoryElementsRemainss.Count);
+                    FormsHost.Close(elementForm, true);
+                    opened.Remove(elementForm);
+                    form.DoRefresh();
+                    data = (INVENTORY_DOCUMENT)form.Data;
+                    Assert.Equal(1, data.InventoryElementss.Cast<INVENTORY_ELEMENTS>().Single().ActualAmount.Value);
+
+                    // The form's button, twice: Builded -> Formed, then Formed -> Held with a shortage write-off of 1 box.
+                    var hold = Find<Button>(form, "SetInventarisationButton");
+                    messages = ClosingModals(() => Click(hold));
+                    Assert.Empty(messages);
+                    Assert.Equal((int)StatesInventoryDocument.Formed, INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).Status.Value);
+                    Assert.Equal("Провести инвентаризацию", hold.Text);
+                    messages = ClosingModals(() => Click(hold));
+                    Assert.Empty(messages);
+
+                    var held = INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment());
+                    Assert.Equal((int)StatesInventoryDocument.Held, held.Status.Value);
+                    var writeOff = Assert.IsAssignableFrom<INVOICE_WRITE_OFF>(held.StorageInvoices.Cast<STORAGE_INVOICE>().Single());
+                    Assert.Equal((int)REASON_FOR_INVOICE_WRITE_OFF.InventoryDocument, writeOff.Reason.Value);
+                    var item = writeOff.InvoiceItems.Cast<INVOICE_ITEM>().Single();
+                    Assert.Equal(1, item.Amount.Value);
+
+                    // Posting the write-off takes the shortage (1 box, 20 pieces) from the remains.
+                    using (TestHost.Instance.Server.Enter())
+                        new Process("SpendInvoiceProcess", writeOff).Run();
+                    Assert.Equal(20, REMAINS.GetInstance(remains.PrimaryKey, new Apartment()).Amount.Value);
+                }
+                finally
+                {
+                    foreach (var f in opened)
+                        if (FormsHost.OpenForms.Any(o => ReferenceEquals(o.form, f)))
+                            FormsHost.Close(f, true);
+                }
             }
         }
 
         [Fact]
-        public void SavingAPeriodClosingStampsItsCreateDate()
+        public void ClosingAPeriodFromTheToolbarSavesItWithItsCreateDate()
         {
-            using (TestHost.Instance.Server.Enter())
+            using (var mainForm = TestHost.Instance.CreateMainForm())
             {
-                // What ClosePeriod opens (a new PERIOD_CLOSING in PeriodClosingForm, storage from the
-                // current one), filled and saved.
-                var period = (PERIOD_CLOSING)BaseObject.GetInstance(PERIOD_CLOSING._Entity, true);
-                period.Storage = STORAGE.GetInstance(InvoiceTests.MainStorage, period.Apartment);
-                period.CloseDate.Value = new DateTime(2026, 1, 31);
-                period.ActualDate.Value = new DateTime(2026, 1, 20);
-                period.Save();
+                // "Закрытие периода" on the storage toolbar (ClosePeriod): a new PERIOD_CLOSING in PeriodClosingForm,
+                // shown modally; the dates are typed and the window's OK pressed (the timer does it inside the dialog).
+                var command = mainForm.ToolBars.Values.SelectMany(b => b.Items.OfType<ToolStripButton>())
+                    .Single(i => i.Text == "Закрытие периода");
+                PERIOD_CLOSING period = null;
+                bool filled = false;
+                var messages = ClosingModals(() => command.PerformClick(), window =>
+                {
+                    var closingForm = window.Controls.OfType<PeriodClosingForm>().SingleOrDefault();
+                    if (closingForm == null) return false;
+                    // Once filled, the window is left to close with OK; still open otherwise (not saved), it is cancelled.
+                    if (filled) return window.DialogResult == DialogResult.OK;
+                    filled = true;
+                    period = (PERIOD_CLOSING)closingForm.Data;
+                    Find<GEst.UI.VCLibDateBox>(closingForm, "CloseDateBox").Text = "31.01.2026";
+                    Find<GEst.UI.VCLibDateBox>(closingForm, "ActualDateBox").Text = "20.01.2026";
+                    window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();
+                    return true;
+                });
+                Assert.True(filled, "PeriodClosingForm was not shown");
+                Assert.Empty(messages);
+                Assert.NotNull(period);
+                Assert.Equal(InvoiceTests.MainStorage, period.Storage?.StorageID.Value);
+                Assert.False(period.IsNew, "the period closing was not saved");
 
                 var saved = PERIOD_CLOSING.GetInstance(period.PrimaryKey, new Apartment());
                 Assert.Equal(DateTime.Today, saved.CreateDate.Value);

@@ -59,6 +59,8 @@ namespace STOR.Tests
             return texts;
         }
 
+        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
         private static decimal[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
             new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
                 .Run().Cast<REMAINS>().Select(r => r.Amount.Value).OrderBy(a => a).ToArray();
@@ -144,6 +146,19 @@ namespace STOR.Tests
                     Assert.Equal(new decimal[] { 40, 60 }, RemainsOf(invoice));
                     using (new ApartmentContext(true))
                         Assert.Equal(1, STORAGE_INVOICE.GetInstance(invoice.PrimaryKey).State.Value);
+
+                    // Job 11: the toolbar's "Товарные запасы" (OpenRemains, non-modal) lists the receipt's remains.
+                    mainForm.Commands.GetCollection("ТулбарДляСклада").OfType<ProcessCommand>().Single(c => c.Name == "Товарные запасы").Execute();
+                    var remainsForm = FormsHost.OpenForms.Select(o => o.form).OfType<OpenRemainsForm>().Single();
+                    opened.Add(remainsForm);
+                    Assert.True(FormsHost.WindowOf(remainsForm).Visible, "the remains window is not shown");
+                    var list = All(remainsForm).OfType<GEst.UI.StandardListForm>().Single();
+                    foreach (ListViewItem row in list.ListView.Items)
+                        row.Selected = true;
+                    var listed = list.GetSelectedObjects(false).Cast<REMAINS>().Select(r => r.PrimaryKey).ToList();
+                    var expected = new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice))).Run().Cast<REMAINS>().Select(r => r.PrimaryKey).ToList();
+                    Assert.Equal(2, expected.Count);
+                    Assert.All(expected, k => Assert.Contains(k, listed));
                 }
                 finally
                 {

@@ -1,23 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GEst.Client;
 using GEst.Client.Holders;
 using GEst.Common;
 using GEst.Common.Holders;
 using GEst.Expression;
+using GEst.Processes.UI;
+using STOR.Client;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
 
 namespace STOR.Tests
 {
+    /// <summary>Job 8 as a user does it: a transfer entered in its form and posted, then received by the other storage.</summary>
     public class TransferTests
     {
         private static readonly Guid SecondStorage = new Guid("c2000000-0000-4000-8000-000000000002");
-
-        public TransferTests()
-        {
-            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
-        }
 
         private static void SetCurrentStorage(Guid storage)
         {
@@ -30,65 +32,145 @@ namespace STOR.Tests
             new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
                 .Run().Cast<REMAINS>().ToArray();
 
-        [Fact]
-        public void ATransferTakesRemainsFromTheSenderAndItsReceiptAddsThemToTheReceiver()
+        /// <summary>Opens the object's form non-modally, as a list's "open" does, and gives the form the shell shows for it.</summary>
+        private static T Open<T>(BaseObject bo, string context) where T : class
         {
-            using (TestHost.Instance.Server.Enter())
+            OpenFormProcess.Run(bo, false, context);
+            var found = FormsHost.OpenForms.Where(o => ReferenceEquals((o.form as GEst.UI.Common.IForm)?.Data, bo)).ToList();
+            Assert.True(found.Count == 1, bo.DataName + ": no form was opened");
+            Assert.True(found[0].window.Visible, bo.DataName + ": the window is not shown");
+            return Assert.IsType<T>(found[0].form);
+        }
+
+        private static TC Find<TC>(Control form, string name) where TC : Control
+        {
+            var found = form.Controls.Find(name, true);
+            Assert.True(found.Length == 1, name + ": " + found.Length + " controls");
+            return Assert.IsAssignableFrom<TC>(found[0]);
+        }
+
+        /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
+        private static List<string> ClosingModals(Action action)
+        {
+            var texts = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
             {
-                SetCurrentStorage(InvoiceTests.MainStorage);
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
+                        f.DialogResult = DialogResult.Cancel;
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        private static object Call(object target, Type type, string method, params object[] args) =>
+            type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+
+        /// <summary>Posts an invoice with its form's spend button; only the button's closing message is shown.</summary>
+        private static void Spend(StorageInvoiceHeaderForm form)
+        {
+            var spend = Find<Button>(form, "SpendButton");
+            Assert.Equal("Провести накладную", spend.Text);
+            var messages = ClosingModals(() => Call(form, typeof(StorageInvoiceHeaderForm), "SpendButton_Click", spend, EventArgs.Empty));
+            Assert.Equal(new[] { "Обработка накладной" }, messages.Select(m => m.Split(':')[0]).ToArray());
+        }
+
+        private static IEnumerable<Command> AllCommands(CommandCollection c) => c.Concat(c.Collections.SelectMany(AllCommands));
+
+        [Fact]
+        public void ATransferEnteredInItsFormIsPostedAndTheReceiverTakesItIn()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var opened = new List<object>();
                 try
                 {
-                    Transfer();
+                    // The sender's stock: a posted receipt of three boxes (20 pieces each), as job 7 makes it.
+                    var receipt = InvoiceTests.Receipt(3);
+                    new Process("SpendInvoiceProcess", receipt).Run();
+                    Assert.Equal(60, RemainsOf(receipt).Single().Amount.Value);
+
+                    // A new transfer in its form: number and receiver typed in the header.
+                    var transfer = INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance();
+                    var form = Open<InvoiceBetweenStorageForm>(transfer, StorageClientModule.Context);
+                    opened.Add(form);
+                    var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+                    var number = "П-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = number;
+                    var receiverName = ((STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)SecondStorage)).Name.Value;
+                    Find<GEst.UI.VCLibLinkBox>(form, "ConsumerVCLibLinkBox").Pick(receiverName);
+                    Assert.Equal(number, transfer.Number.Value);
+                    Assert.Equal(SecondStorage, transfer.Consumer?.StorageID.Value);
+                    Assert.Equal(InvoiceTests.MainStorage, transfer.Storage?.StorageID.Value);
+                    Assert.True(preview.SaveInvoice(), "the new transfer was not saved");
+
+                    // Filled from the sender's remains (the preview's fill, FillInvoiceFromRemainsProcess: no amounts,
+                    // no cleaning, no marking question), kept to this receipt's remains.
+                    var condition = new Criteria();
+                    condition.Add(new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(receipt)));
+                    Call(preview, typeof(StorageInvoicePreviewForm), "FillInvoice", false, false, false, condition);
+                    var row = Assert.Single(preview.ItemsIniList.Values);
+
+                    // The line's amount, one box of the three, set in its item form.
+                    var item = (INVOICE_ITEM)BaseObject.GetInstance(INVOICE_ITEM.EntityName, (object)row.InviceItemId);
+                    var itemForm = Open<InvoiceItemForm>(item, "Invoice");
+                    opened.Add(itemForm);
+                    Assert.Equal(RemainsOf(receipt).Single().PrimaryKey, item.PrepareRemains?.PrimaryKey);
+                    item.Amount.Value = 1;
+                    item.RecalculateItem();
+                    itemForm.RefreshData();
+                    Assert.True(itemForm.DoSave(), "the line was not saved");
+                    FormsHost.Close(itemForm, true);
+                    opened.Remove(itemForm);
+                    preview.AddNewInviceItemListItem(item, true, false, true);
+
+                    Assert.True(form.DoSave(), "the transfer was not saved");
+                    Spend(form);
+                    Assert.Equal(40, RemainsOf(receipt).Single().Amount.Value);
+                    FormsHost.Close(form, true);
+                    opened.Remove(form);
+
+                    // The receiver: "Прием из другого склада" lists the transfer; opening it (ProcessInvoice) makes the
+                    // incoming receipt (CreateInvoiceAdd) and opens it, and it is posted with its button.
+                    SetCurrentStorage(SecondStorage);
+                    AllCommands(mainForm.Commands).Single(c => c.Name == "Прием из другого склада").Execute();
+                    var listWindow = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Прием из другого склада");
+                    opened.Add(listWindow);
+                    listWindow.List.GoToObject(transfer);
+                    var selected = Assert.Single(listWindow.List.GetSelectedObjects(false).Cast<BaseObject>());
+                    Assert.Equal(transfer.PrimaryKey, selected.PrimaryKey);
+                    var open = listWindow.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject);
+                    var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                    Assert.Empty(ClosingModals(() => listWindow.List.ExecCommand(open)));
+                    var incomingForm = Assert.IsType<InvoiceAddForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    opened.Add(incomingForm);
+                    var incoming = (STORAGE_INVOICE_ADD)((GEst.UI.Common.IForm)incomingForm).Data;
+                    Assert.False(incoming.IsNew);
+                    Spend(incomingForm);
+
+                    var received = RemainsOf(incoming).Single();
+                    Assert.Equal(20, received.Amount.Value);
+                    Assert.Equal(SecondStorage, received.Storage.StorageID.Value);
+                    Assert.Equal(40, RemainsOf(receipt).Single().Amount.Value);
                 }
                 finally
                 {
+                    foreach (var f in opened)
+                        if (f is Form w) w.Close();
+                        else if (FormsHost.OpenForms.Any(o => ReferenceEquals(o.form, f)))
+                            FormsHost.Close(f, true);
                     SetCurrentStorage(InvoiceTests.MainStorage);
                 }
             }
-        }
-
-        private static void Transfer()
-        {
-            var receipt = InvoiceTests.Receipt(3);
-            new Process("SpendInvoiceProcess", receipt).Run();
-            var source = RemainsOf(receipt).Single();
-            Assert.Equal(60, source.Amount.Value);
-
-            // A transfer of one box of the three, its item taken from the receipt's remains.
-            var transfer = INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance();
-            transfer.Number.Value = "П-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            transfer.Consumer = STORAGE.GetInstance(SecondStorage, transfer.Apartment);
-            var rem = REMAINS.GetInstance(source.PrimaryKey, transfer.Apartment);
-            var item = (INVOICE_ITEM)transfer.InvoiceItems.AddNewChild();
-            item.BillOfGoods = rem.BillOfGoods;
-            item.Series.Value = rem.Series.Value;
-            item.ExpirationDate.Value = rem.ExpirationDate.Value;
-            item.Price.Value = rem.Price.Value;
-            item.VAT.Value = rem.VAT.Value;
-            item.Amount.Value = 1;
-            item.PackageType = ((REMAINS_LINK_PACKAGE_TYPE)rem.GetAttribute(REMAINS.sipcUnitPrice)).PackageType;
-            item.SupplierContract = rem.SupplierContract;
-            item.SupplierContractAbr = rem.SupplierContractAbr;
-            item.StorageInvoiceAdd = rem.StorageInvoiceAdd;
-            item.PrepareRemains = rem;
-            item.ConversionId.Value = rem.ConversionId.Value;
-            item.QuantityInPackage.Value = rem.QuantityInPackage.Value;
-            item.OrdinalNumber.Value = 1;
-            item.RecalculateItem();
-            transfer.Save();
-
-            new Process("SpendInvoiceProcess", transfer).Run();
-            Assert.Equal(40, RemainsOf(receipt).Single().Amount.Value);
-
-            // The receiver's side: the incoming receipt made from the transfer, posted as the second storage.
-            var create = new Process("CreateInvoiceAdd", transfer);
-            var incoming = (STORAGE_INVOICE_ADD)create.Run()[create];
-            Assert.NotNull(incoming);
-            SetCurrentStorage(SecondStorage);
-            new Process("SpendInvoiceProcess", incoming).Run();
-            var received = RemainsOf(incoming).Single();
-            Assert.Equal(20, received.Amount.Value);
-            Assert.Equal(SecondStorage, received.Storage.StorageID.Value);
         }
     }
 }

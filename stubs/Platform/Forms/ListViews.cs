@@ -301,15 +301,17 @@ namespace GEst.UI
             }
         }
 
-        /// <summary>Opens the selected object: OnOpen, else its form (modally), then the list is shown again.</summary>
+        /// <summary>Opens the selected object: OnOpen (a handler takes the open over), else its form (modally), then the
+        /// list is shown again.</summary>
         public void OpenObject()
         {
             var selected = SelectedObject;
             var args = new DbcListViewEventArgs(SelectedObjects);
             try
             {
-                OnOpen?.Invoke(this, args);
-                if (args.Handled || selected == null || !CanOpenObjects) return;
+                var handler = OnOpen;
+                handler?.Invoke(this, args);
+                if (handler != null || args.Handled || selected == null || !CanOpenObjects) return;
                 var result = GEst.Processes.UI.OpenFormProcess.Run(selected, true, FormContext);
                 if (result != null) Changed();
                 RefreshData();
