@@ -9,6 +9,7 @@ using GEst.Expression;
 using GEst.Processes.UI;
 using STOR.Client;
 using STOR.Entities;
+using VCLib.Common;
 using Xunit;
 
 namespace STOR.Tests
@@ -81,15 +82,52 @@ namespace STOR.Tests
                     Assert.NotNull(preview);
                     Assert.Same(invoice, preview.Data);
 
-                    foreach (var (entity, context, formType) in new[]
+                    // A posted receipt gives the rows of the remains views (posting runs on the server side).
+                    STORAGE_INVOICE_ADD receipt;
+                    using (TestHost.Instance.Server.Enter())
                     {
-                        (PAYMENT_TYPE._Entity, "Contract", typeof(PaymentTypeForm)),
-                        (ISSUE_PLACE.sigClassName, StorageClientModule.Context, typeof(IssuePlaceForm)),
-                        (SUPPLIER_APPLICATION.sigClassName, StorageClientModule.Context, typeof(SupplierApplicationForm)),
-                        (INVOICE_WRITE_OFF_BETWEEN_STORAGE.sigClassName, StorageClientModule.Context, typeof(InvoiceBetweenStorageForm)),
+                        receipt = InvoiceTests.Receipt(2);
+                        new Process("SpendInvoiceProcess", receipt).Run();
+                    }
+                    BaseObject New(string entity) => BaseObject.GetInstance(entity, true);
+                    BaseObject Row(string entity) => new Query(entity).Run().Cast<BaseObject>().First();
+                    BaseObject Element()
+                    {
+                        var element = CONTRACT_ELEMENTS.GetInstance();
+                        element.SupplierContract = receipt.SupplierContract;
+                        return element;
+                    }
+
+                    foreach (var (make, context, formType) in new (System.Func<BaseObject>, string, System.Type)[]
+                    {
+                        (() => New(PAYMENT_TYPE._Entity), "Contract", typeof(PaymentTypeForm)),
+                        (() => New(SUPPLIER_CONTRACT_ABR._Entity), "Contract", typeof(SupplierContractAbrForm)),
+                        (() => New(SUPPLIER_CONTRACT_GROUP._Entity), "Contract", typeof(SupplierContractGroupForm)),
+                        (Element, "Contract", typeof(ContractElementsForm)),
+                        (Element, StorageClientModule.Context, typeof(ContractElementsForm)),
+                        (() => New(ISSUE_PLACE.sigClassName), StorageClientModule.Context, typeof(IssuePlaceForm)),
+                        (() => New(SUPPLIER_APPLICATION.sigClassName), StorageClientModule.Context, typeof(SupplierApplicationForm)),
+                        (() => New(INVOICE_WRITE_OFF_BETWEEN_STORAGE.sigClassName), StorageClientModule.Context, typeof(InvoiceBetweenStorageForm)),
+                        (() => New(CONSUMER.sigClassName), StorageClientModule.Context, typeof(ConsumerForm)),
+                        (() => New(SUPPLIER.sigClassName), StorageClientModule.Context, typeof(SupplierForm)),
+                        (() => New(POST.sigClassName), StorageClientModule.Context, typeof(PostForm)),
+                        (() => New(GOODS_SUPPLIER.sigClassName), StorageClientModule.Context, typeof(GoodsSupplierForm)),
+                        (() => New(INVOICE_WRITE_OFF.sigClassName), StorageClientModule.Context, typeof(InvoiceWriteOffForm)),
+                        (() => New(INVOICE_OF_DESTRUCTION.sigClassName), StorageClientModule.Context, typeof(InvoiceOfDestructionForm)),
+                        (() => New(DEFECT_STORAGE_INVOICE.sigClassName), StorageClientModule.Context, typeof(DefectStorageInvoiceForm)),
+                        (() => New(STORAGE_APPLICATION.sigClassName), StorageClientModule.Context, typeof(StorageApplicationForm)),
+                        (() => New(SUPPLIER_APPLICATION_ITEMS.sigClassName), StorageClientModule.Context, typeof(SupplierApplicationItemsForm)),
+                        (() => New(INVENTORY_DOCUMENT.sigClassName), StorageClientModule.Context, typeof(InventoryDocumentForm)),
+                        (() => New(KKM_SETTINGS.sigClassName), StorageClientModule.Context, typeof(KkmSettingsForm)),
+                        (() => Row(REMAINS.sigClassName), StorageClientModule.Context, typeof(RemainsForm)),
+                        (() => Row(GROUPED_REMAINS.sigClassName), StorageClientModule.Context, typeof(GroupedRemainsForm)),
+                        (() => Row(STORAGE_REST_ON_DAY.sigClassName), StorageClientModule.Context, typeof(StorageRestOnDayForm)),
+                        (() => Row(GROUPED_INVOICE_ITEM.sigClassName), StorageClientModule.Context, typeof(GroupedInvoiceItemForm)),
+                        (() => New(ACCOUNTING_SYSTEM._Entity), "Mark", typeof(AccountingSystemForm)),
+                        (() => New(WRITE_OFF_REGISTRATORS_DICTIONARY._Entity), "Mark", typeof(WriteOffRegistratorsDictionaryForm)),
                     })
                     {
-                        var form = Open(BaseObject.GetInstance(entity, true), context);
+                        var form = Open(make(), context);
                         opened.Add(form);
                         Assert.IsType(formType, form);
                     }
