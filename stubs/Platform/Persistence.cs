@@ -163,19 +163,7 @@ namespace GEst.Common.Database
                     bo.Fields[bo.Description.Key].Value = Convert.ToInt32(Db.Scalar($"SELECT coalesce(max({bo.Description.Key.ToLowerInvariant()}), 0) + 1 FROM {root.Table}"));
                 }
                 foreach (var od in ((ObjectDescription)bo.Description).Chain())
-                {
-                    var values = od.OwnAttributes.Where(a => a.Stored && a.Name != bo.Description.Key)
-                        .ToDictionary(a => a.Column, a => bo.Fields[a.Name].StoredValue);
-                    if (od.Base == null && !od.IsView)
-                        values["objecttype"] = bo.DataName;
-                    values["key"] = bo.PrimaryKey;
-                    var keyColumn = bo.Description.Key.ToLowerInvariant();
-                    var columns = values.Keys.Where(k => k != "key").ToList();
-                    if (bo.IsNew)
-                        Db.Execute($"INSERT INTO {od.Table} ({string.Join(", ", new[] { keyColumn }.Concat(columns))}) VALUES ({string.Join(", ", new[] { "@key" }.Concat(columns.Select(c => "@" + c)))})", values);
-                    else if (columns.Count > 0)
-                        Db.Execute($"UPDATE {od.Table} SET {string.Join(", ", columns.Select(c => c + " = @" + c))} WHERE {keyColumn} = @key", values);
-                }
+                    WriteRow(bo, od, bo.IsNew);
             }
             foreach (var list in bo.Fields.OfType<ChildList>().Where(l => l.Loaded))
             {
@@ -186,6 +174,24 @@ namespace GEst.Common.Database
                     Write(child, written);
             }
             bo.Saved();
+        }
+
+        /// <summary>
+        /// Inserts the object's own columns of one table of its chain, or updates them; gives the rows the statement
+        /// touched, or -1 where an update had no column to write.
+        /// </summary>
+        public static int WriteRow(BaseObject bo, IObjectDescription od, bool insert)
+        {
+            var values = od.OwnAttributes.Where(a => a.Stored && a.Name != bo.Description.Key)
+                .ToDictionary(a => a.Column, a => bo.Fields[a.Name].StoredValue);
+            if (od.Base == null && !od.IsView)
+                values["objecttype"] = bo.DataName;
+            var columns = values.Keys.ToList();
+            values["key"] = bo.PrimaryKey;
+            var keyColumn = bo.Description.Key.ToLowerInvariant();
+            if (insert)
+                return Db.Execute($"INSERT INTO {od.Table} ({string.Join(", ", new[] { keyColumn }.Concat(columns))}) VALUES ({string.Join(", ", new[] { "@key" }.Concat(columns.Select(c => "@" + c)))})", values);
+            return columns.Count == 0 ? -1 : Db.Execute($"UPDATE {od.Table} SET {string.Join(", ", columns.Select(c => c + " = @" + c))} WHERE {keyColumn} = @key", values);
         }
 
         public static void Delete(BaseObject bo)

@@ -91,16 +91,6 @@ namespace GEst.Processes.LowLevel
 
         protected BaseObject BO => (BaseObject)Object;
 
-        /// <summary>The stored values of the object's own attributes in a table of its chain, by column.</summary>
-        internal static Dictionary<string, object> Values(BaseObject bo, IObjectDescription od)
-        {
-            var values = od.OwnAttributes.Where(a => a.Stored && a.Name != bo.Description.Key)
-                .ToDictionary(a => a.Column, a => bo.Fields[a.Name].StoredValue);
-            if (od.Base == null && !od.IsView)
-                values["objecttype"] = bo.DataName;
-            return values;
-        }
-
         internal static IEnumerable<IObjectDescription> Chain(BaseObject bo) => ((ObjectDescription)bo.Description).Chain();
 
         internal static string KeyColumn(BaseObject bo) => bo.Description.Key.ToLowerInvariant();
@@ -120,17 +110,10 @@ namespace GEst.Processes.LowLevel
             var bo = BO;
             if (bo.PrimaryKey == null)
                 throw new InvalidOperationException($"{bo.DataName}: the object has no key to insert.");
-            var keyColumn = KeyColumn(bo);
             using (var tx = GEst.Common.Database.Db.Transaction())
             {
                 foreach (var od in Chain(bo))
-                {
-                    var values = Values(bo, od);
-                    var columns = values.Keys.ToList();
-                    values["key"] = bo.PrimaryKey;
-                    GEst.Common.Database.Db.Execute($"INSERT INTO {od.Table} ({string.Join(", ", new[] { keyColumn }.Concat(columns))}) " +
-                               $"VALUES ({string.Join(", ", new[] { "@key" }.Concat(columns.Select(c => "@" + c)))})", values);
-                }
+                    Persistence.WriteRow(bo, od, true);
                 tx.Complete();
             }
             bo.Saved();
@@ -154,13 +137,9 @@ namespace GEst.Processes.LowLevel
             {
                 foreach (var od in Chain(bo))
                 {
-                    var values = Values(bo, od);
-                    var columns = values.Keys.ToList();
-                    values["key"] = bo.PrimaryKey;
-                    var sql = columns.Count > 0
-                        ? $"UPDATE {od.Table} SET {string.Join(", ", columns.Select(c => c + " = @" + c))} WHERE {keyColumn} = @key"
-                        : $"SELECT 1 FROM {od.Table} WHERE {keyColumn} = @key";
-                    int rows = columns.Count > 0 ? GEst.Common.Database.Db.Execute(sql, values) : GEst.Common.Database.Db.Query(sql, values).Count;
+                    int rows = Persistence.WriteRow(bo, od, false);
+                    if (rows == -1)
+                        rows = GEst.Common.Database.Db.Query($"SELECT 1 FROM {od.Table} WHERE {keyColumn} = @key", new Dictionary<string, object> { ["key"] = bo.PrimaryKey }).Count;
                     if (rows == 0)
                         throw new InvalidOperationException($"{bo.DataName} {bo.PrimaryKey}: there is no row to update in {od.Table}.");
                 }
