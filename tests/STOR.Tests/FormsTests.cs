@@ -30,7 +30,7 @@ namespace STOR.Tests
         private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
-        private static List<string> ClosingModals(System.Action action)
+        private static List<string> ClosingModals(System.Action action, System.Func<Form, bool> onModal = null)
         {
             var texts = new List<string>();
             using (var timer = new Timer { Interval = 200 })
@@ -39,6 +39,7 @@ namespace STOR.Tests
                 {
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
+                        if (f.IsDisposed || onModal != null && onModal(f)) continue;
                         texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
                         f.DialogResult = DialogResult.Cancel;
                         f.Close();
@@ -48,6 +49,51 @@ namespace STOR.Tests
                 action();
             }
             return texts;
+        }
+
+        [Fact]
+        public void FormsWithImageListsOpenFromTheirCommands()
+        {
+            var parameters = TestHost.Instance.Client.GetComponentInfo(ParametersHolder.Key).Get<ParameterHolder>();
+            parameters.SetLocalParameter("CURRENT_STORAGE", new ConstOperand(InvoiceTests.MainStorage));
+            parameters.SendLocalParametersToServer(true);
+
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                IEnumerable<ToolStripItem> Items(ToolStripItem i) =>
+                    new[] { i }.Concat((i as ToolStripDropDownItem)?.DropDownItems.Cast<ToolStripItem>().SelectMany(Items) ?? Enumerable.Empty<ToolStripItem>());
+                var commands = mainForm.Menu.Items.Cast<ToolStripItem>()
+                    .Concat(mainForm.ToolBars.Values.SelectMany(b => b.Items.Cast<ToolStripItem>())).SelectMany(Items).ToList();
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // The import forms, the MDLP documents and the cash desk read their image lists from their .resx.
+                    foreach (var text in new[] { "Загрузка накладных", "Загрузка гос. контрактов", "Документы МДЛП", "Кассовые операции" })
+                        Assert.Empty(ClosingModals(() => commands.First(i => i.Text == text).PerformClick()));
+                    var opened = FormsHost.OpenForms.Select(o => o.form).Except(before).ToList();
+                    foreach (var type in new[] { typeof(ImportInvoiceForm), typeof(ImportContractForm), typeof(DocumentsForm), typeof(CashTransactionsForm) })
+                        Assert.Contains(opened, f => f.GetType() == type);
+                    Assert.All(opened.OfType<Control>().SelectMany(All).OfType<ListView>().Where(l => l.SmallImageList != null),
+                        l => Assert.Equal(2, l.SmallImageList.Images.Count));
+
+                    // A stored message opens modally in XmlViewForm.
+                    var schema = MARK_SCHEMES.GetInstance();
+                    schema.Save();
+                    var message = MARK_MESSAGE.GetInstance();
+                    message.Schema = schema;
+                    message.Message.Value = "<?xml version=\"1.0\"?><documents/>";
+                    message.Save();
+                    XmlViewForm shown = null;
+                    ClosingModals(() => new Process("OpenDocumentProcess", message).Run(),
+                        window => { shown = shown ?? window.Controls.OfType<XmlViewForm>().FirstOrDefault(); return false; });
+                    Assert.NotNull(shown);
+                }
+                finally
+                {
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
         }
 
         [Fact]
