@@ -51,6 +51,138 @@ namespace STOR.Tests
             return texts;
         }
 
+        private static IEnumerable<ToolStripItem> MenuItems(ToolStripItem i) =>
+            new[] { i }.Concat((i as ToolStripDropDownItem)?.DropDownItems.Cast<ToolStripItem>().SelectMany(MenuItems) ?? Enumerable.Empty<ToolStripItem>());
+
+        private static ToolStripItem MenuItem(VCLib.Client.MainForm mainForm, string text) =>
+            mainForm.Menu.Items.Cast<ToolStripItem>().SelectMany(MenuItems).First(i => i.Text == text);
+
+        /// <summary>In a modal list, goes to the object and presses "Выбрать" (a list where that chooses nothing is cancelled).</summary>
+        private static bool Choose(Form window, string caption, BaseObject bo)
+        {
+            if (!(window is GEst.UI.ListWindow list) || list.Parameters.Caption != caption) return false;
+            list.List.GoToObject(bo);
+            All(list).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
+            return list.DialogResult == DialogResult.OK;
+        }
+
+        [Fact]
+        public void TheStorageChosenInSettingsIsKeptForTheNextStart()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            var main = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)InvoiceTests.MainStorage);
+            var second = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)TransferTests.SecondStorage);
+            try
+            {
+                using (var mainForm = TestHost.Instance.CreateMainForm())
+                {
+                    int offered = 0;
+                    var messages = ClosingModals(() => MenuItem(mainForm, "Установить склад").PerformClick(), window =>
+                    {
+                        if (window is GEst.UI.ListWindow list) offered = list.List.ListView.Items.Count;
+                        return Choose(window, "Выберите склад", second);
+                    });
+                    Assert.Empty(messages);
+                    var links = new Query(USER_STORAGE_LINK._Entity, new Criterion(new Path(USER_STORAGE_LINK.sipUsers), new BaseObjectOperand(LocalConfiguration.CurrentUser))).Run();
+                    Assert.Equal(links.Count, offered); // the storages linked to the user
+                    Assert.Equal(TransferTests.SecondStorage, LocalConfiguration.Storage.StorageID.Value);
+                }
+                // The next start reads the choice back from the GUI settings.
+                TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+                using (var mainForm = TestHost.Instance.CreateMainForm())
+                    Assert.Equal(TransferTests.SecondStorage, LocalConfiguration.Storage.StorageID.Value);
+            }
+            finally
+            {
+                using (var mainForm = TestHost.Instance.CreateMainForm())
+                    ClosingModals(() => MenuItem(mainForm, "Установить склад").PerformClick(), window => Choose(window, "Выберите склад", main));
+            }
+        }
+
+        [Fact]
+        public void TheToolbarOpensTheCurrentStorageAndItsInvoiceListsShowItsInvoicesOnly()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
+            var elsewhere = InvoiceTests.Receipt(1);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            var here = InvoiceTests.Receipt(1);
+            Assert.Equal(TransferTests.SecondStorage, elsewhere.Storage.StorageID.Value);
+
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var list = (GEst.UI.ListWindow)null;
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Склад").PerformClick();
+                    var storageForm = Assert.IsType<StorageForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    Assert.Equal(InvoiceTests.MainStorage, ((STORAGE)storageForm.Data).StorageID.Value);
+
+                    // Складской учет › Накладные › Приход › "Непроведенные": the receipts of the current storage.
+                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Накладные").GetCollection("Приход")
+                        .Single(c => c.Name == "Непроведенные").Execute();
+                    list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_ADD._Entity && w.Parameters.Caption == "Непроведенные");
+                    list.List.GoToObject(here);
+                    Assert.Equal(here.PrimaryKey, Assert.Single(list.List.GetSelectedObjects(false).Cast<BaseObject>()).PrimaryKey);
+                    list.List.ClearSelection();
+                    list.List.GoToObject(elsewhere);
+                    Assert.Empty(list.List.GetSelectedObjects(false));
+                }
+                finally
+                {
+                    list?.Close();
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void AStorageEnteredFromItsListIsRefusedWithoutARequiredValueThenSavedAndListed()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var list = (GEst.UI.ListWindow)null;
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    MenuItem(mainForm, "Склады").PerformClick();
+                    list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Склады");
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    var form = Assert.IsType<StorageForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var storage = (STORAGE)form.Data;
+                    var name = "Склад " + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+                    All(form).Single(c => c.Name == "NameDbcTextBox").Text = name;
+                    // The user who enters it is linked through the users list and its picker.
+                    var users = All(form).OfType<GEst.UI.VCLibListView>().Single(c => c.Name == "UsersListView");
+                    Assert.Empty(ClosingModals(() => users.AddObject(), window => Choose(window, "Выберите пользователя", LocalConfiguration.CurrentUser)));
+                    Assert.Single(storage.UserStorageLinks);
+
+                    // Write-off type 2 needs the registrators' dictionary: the save is refused and the user told.
+                    storage.WriteOffType.Value = 2;
+                    bool saved = true;
+                    Assert.NotEmpty(ClosingModals(() => saved = form.DoSave()));
+                    Assert.False(saved);
+                    Assert.True(storage.IsNew);
+
+                    storage.WriteOffType.Value = 0;
+                    Assert.True(form.DoSave(), "the storage was not saved");
+                    list.List.RefreshList(false, false);
+                    Assert.Contains(list.List.ListView.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(x => x.Text == name));
+                }
+                finally
+                {
+                    list?.Close();
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
+        }
+
         [Fact]
         public void FormsWithImageListsOpenFromTheirCommands()
         {
@@ -60,10 +192,8 @@ namespace STOR.Tests
 
             using (var mainForm = TestHost.Instance.CreateMainForm())
             {
-                IEnumerable<ToolStripItem> Items(ToolStripItem i) =>
-                    new[] { i }.Concat((i as ToolStripDropDownItem)?.DropDownItems.Cast<ToolStripItem>().SelectMany(Items) ?? Enumerable.Empty<ToolStripItem>());
                 var commands = mainForm.Menu.Items.Cast<ToolStripItem>()
-                    .Concat(mainForm.ToolBars.Values.SelectMany(b => b.Items.Cast<ToolStripItem>())).SelectMany(Items).ToList();
+                    .Concat(mainForm.ToolBars.Values.SelectMany(b => b.Items.Cast<ToolStripItem>())).SelectMany(MenuItems).ToList();
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {

@@ -19,9 +19,9 @@ namespace STOR.Tests
     /// <summary>Job 8 as a user does it: a transfer entered in its form and posted, then received by the other storage.</summary>
     public class TransferTests
     {
-        private static readonly Guid SecondStorage = new Guid("c2000000-0000-4000-8000-000000000002");
+        internal static readonly Guid SecondStorage = new Guid("c2000000-0000-4000-8000-000000000002");
 
-        private static void SetCurrentStorage(Guid storage)
+        internal static void SetCurrentStorage(Guid storage)
         {
             var parameters = TestHost.Instance.Client.GetComponentInfo(ParametersHolder.Key).Get<ParameterHolder>();
             parameters.SetLocalParameter("CURRENT_STORAGE", new ConstOperand(storage));
