@@ -8,6 +8,7 @@ using GEst.Common.Holders;
 using GEst.Expression;
 using GEst.Processes.UI;
 using STOR.Client;
+using PHARM.Entities;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
@@ -40,7 +41,7 @@ namespace STOR.Tests
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         if (f.IsDisposed || onModal != null && onModal(f)) continue;
-                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
+                        texts.Add(f.Text + ": " + string.Join(" ", All(f).Select(c => c.Text)));
                         f.DialogResult = DialogResult.Cancel;
                         f.Close();
                     }
@@ -227,7 +228,7 @@ namespace STOR.Tests
         }
 
         [Fact]
-        public void StorFormsOpenFromTheirModulesShowingTheirObject()
+        public void StorFormsOpenFromTheirModulesShowingTheirObjectAndSave()
         {
             SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
             var parameters = TestHost.Instance.Client.GetComponentInfo(ParametersHolder.Key).Get<ParameterHolder>();
@@ -244,11 +245,6 @@ namespace STOR.Tests
                     Assert.IsType<StorageForm>(storageForm);
                     Assert.Contains(All((Control)storageForm), c => c.Name == "NameDbcTextBox" && c.Text == storage.Name.Value);
                     opened.Add(storageForm);
-
-                    var contract = SUPPLIER_CONTRACT.GetInstance();
-                    var contractForm = Open(contract, "Contract");
-                    Assert.IsType<SupplierContractForm>(contractForm);
-                    opened.Add(contractForm);
 
                     var invoice = STORAGE_INVOICE_ADD.GetInstance();
                     var invoiceForm = Open(invoice, StorageClientModule.Context);
@@ -274,8 +270,17 @@ namespace STOR.Tests
                         return element;
                     }
 
+                    BaseObject Defect()
+                    {
+                        // Made with its number by the import (the form only shows it).
+                        var defect = (DEFECT_STORAGE_INVOICE)New(DEFECT_STORAGE_INVOICE.sigClassName);
+                        defect.Number.Value = "Б-1";
+                        return defect;
+                    }
+
                     foreach (var (make, context, formType) in new (System.Func<BaseObject>, string, System.Type)[]
                     {
+                        (() => New(SUPPLIER_CONTRACT._Entity), "Contract", typeof(SupplierContractForm)),
                         (() => New(PAYMENT_TYPE._Entity), "Contract", typeof(PaymentTypeForm)),
                         (() => New(SUPPLIER_CONTRACT_ABR._Entity), "Contract", typeof(SupplierContractAbrForm)),
                         (() => New(SUPPLIER_CONTRACT_GROUP._Entity), "Contract", typeof(SupplierContractGroupForm)),
@@ -290,7 +295,7 @@ namespace STOR.Tests
                         (() => New(GOODS_SUPPLIER.sigClassName), StorageClientModule.Context, typeof(GoodsSupplierForm)),
                         (() => New(INVOICE_WRITE_OFF.sigClassName), StorageClientModule.Context, typeof(InvoiceWriteOffForm)),
                         (() => New(INVOICE_OF_DESTRUCTION.sigClassName), StorageClientModule.Context, typeof(InvoiceOfDestructionForm)),
-                        (() => New(DEFECT_STORAGE_INVOICE.sigClassName), StorageClientModule.Context, typeof(DefectStorageInvoiceForm)),
+                        (Defect, StorageClientModule.Context, typeof(DefectStorageInvoiceForm)),
                         (() => New(STORAGE_APPLICATION.sigClassName), StorageClientModule.Context, typeof(StorageApplicationForm)),
                         (() => New(SUPPLIER_APPLICATION_ITEMS.sigClassName), StorageClientModule.Context, typeof(SupplierApplicationItemsForm)),
                         (() => New(INVENTORY_DOCUMENT.sigClassName), StorageClientModule.Context, typeof(InventoryDocumentForm)),
@@ -306,6 +311,19 @@ namespace STOR.Tests
                         var form = Open(make(), context);
                         opened.Add(form);
                         Assert.IsType(formType, form);
+                        // What the user enters before saving: a new invoice's or contract's number, an application's declared goods.
+                        var number = All((Control)form).FirstOrDefault(c => c.Name == "NumberDbcTextBox");
+                        if (number != null && number.Text == "") number.Text = "Т-" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+                        if (form is StorageApplicationForm)
+                        {
+                            var item = (STORAGE_APPLICATION_ITEMS)((STORAGE_APPLICATION)((GEst.UI.Common.IForm)form).Data).StorageApplicationItemss.AddNewChild();
+                            item.DeclaredGoods = BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, item.Apartment);
+                            item.DeclaredAmount.Value = 1;
+                            item.DeclaredPackageType = PACKAGE_TYPE.GetInstance(InvoiceTests.Box, item.Apartment);
+                        }
+                        bool formSaved = false;
+                        var told = ClosingModals(() => formSaved = ((VCLib.Client.VCLibDataForm)form).DoSave());
+                        Assert.True(formSaved, formType.Name + " did not save: " + string.Join(" | ", told));
                     }
 
                     var closing = PERIOD_CLOSING.GetInstance();

@@ -14,8 +14,8 @@ namespace STOR.Tests
     public class InvoiceTests
     {
         internal static readonly Guid MainStorage = new Guid("c2000000-0000-4000-8000-000000000001");
-        private static readonly Guid Paracetamol = new Guid("b6000000-0000-4000-8000-000000000001");
-        private static readonly Guid Box = new Guid("b1000000-0000-4000-8000-000000000001");
+        internal static readonly Guid Paracetamol = new Guid("b6000000-0000-4000-8000-000000000001");
+        internal static readonly Guid Box = new Guid("b1000000-0000-4000-8000-000000000001");
 
         public InvoiceTests()
         {
