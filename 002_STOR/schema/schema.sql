@@ -20,6 +20,18 @@ CREATE TABLE IF NOT EXISTS stor.remains_history (
     UNIQUE (remain, date)
 );
 
+-- STOR.REMAINS.PaymentType: a new remains is financed as its contract abbreviation (the payment type the remains are
+-- chosen by for an application or an invoice, and the one an invoice made from them takes).
+CREATE OR REPLACE FUNCTION stor.tr_remains_paymenttype() RETURNS trigger AS $$
+BEGIN
+    IF NEW.paymenttype IS NULL THEN
+        SELECT a.paymenttype INTO NEW.paymenttype FROM stor.supplier_contract_abr a WHERE a.abr = NEW.suppliercontractabr;
+    END IF;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS remains_paymenttype ON stor.remains;
+CREATE TRIGGER remains_paymenttype BEFORE INSERT ON stor.remains FOR EACH ROW EXECUTE FUNCTION stor.tr_remains_paymenttype();
+
 -- STOR.STORAGE_REST_ON_DAY: one row per remains and day with movements: the rest at the start (RestIn) and at the end
 -- (RestOut) of the day, what came in (OverIn) and went out (OverOut). The rests add up to the remains' Amount; a
 -- remains whose Amount is not explained by its movements (made before they were kept) gets an opening row dated
@@ -51,6 +63,32 @@ RETURNS numeric LANGUAGE sql STABLE AS $$
     SELECT coalesce((SELECT d.restout FROM stor.storage_rest_on_day d
                      WHERE d.remain = p_remainsid AND d.date < date_trunc('day', p_date) + interval '1 day'
                      ORDER BY d.date DESC LIMIT 1), 0);
+$$;
+
+-- STOR.REMAINS.cAmount and Sum: the amount in packages (Amount / QuantityInPackage) and what it is worth at the
+-- package price, as the storage application's fill sums them for grouped remains.
+CREATE OR REPLACE FUNCTION stor.remains_camount(p_remainsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT r.amount / coalesce(nullif(r.quantityinpackage, 0), 1) FROM stor.remains r WHERE r.remainsid = p_remainsid;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.remains_sum(p_remainsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT r.amount / coalesce(nullif(r.quantityinpackage, 0), 1) * r.price FROM stor.remains r WHERE r.remainsid = p_remainsid;
+$$;
+
+-- STOR.REMAINS.cUnitPrice and cWriteOff: the package form of a remains flagged as the one its price is for, and the
+-- one it is written off in.
+CREATE OR REPLACE FUNCTION stor.remains_cunitprice(p_remainsid uuid)
+RETURNS uuid LANGUAGE sql STABLE AS $$
+    SELECT l.remainslinkpackagetypeid FROM stor.remains_link_package_type l
+    WHERE l.remains = p_remainsid AND l.unitprice ORDER BY l.ordinalnumber LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.remains_cwriteoff(p_remainsid uuid)
+RETURNS uuid LANGUAGE sql STABLE AS $$
+    SELECT l.remainslinkpackagetypeid FROM stor.remains_link_package_type l
+    WHERE l.remains = p_remainsid AND l.writeoff ORDER BY l.ordinalnumber LIMIT 1;
 $$;
 
 -- Applies a signed change (p_sum) to the Amount of a remains and records it in its history on the day of p_date

@@ -158,7 +158,8 @@ namespace GEst.Expression
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>left operator right; a null right side (or a null constant) compares with IS NULL.</summary>
+    /// <summary>left operator right; a null right side (or a null constant) compares with IS NULL, and the empty
+    /// string with a text that is empty or was never set.</summary>
     public class Criterion : Condition
     {
         public Criterion(ILexem left, ILexem right) : this(left, right, CriterionOperator.Equal) { }
@@ -191,6 +192,8 @@ namespace GEst.Expression
             var left = context.Operand(Left);
             if (Right == null || (Right is Operand o && o.IsNull))
                 return Operator == CriterionOperator.NotEqual ? $"{left} IS NOT NULL" : $"{left} IS NULL";
+            if (Right is ConstOperand c && Equals(c.Value, ""))
+                left = $"coalesce({left}, '')";
             var list = Right is LexemList || Operator == CriterionOperator.In || Operator == CriterionOperator.NotInList;
             var right = context.Operand(Right);
             switch (Operator)

@@ -145,10 +145,7 @@ namespace GEst.Common.Fields
             get
             {
                 if (Attribute.Calculated)
-                {
                     Owner.Calculate(this);
-                    return value;
-                }
                 if (linked == null && value != null)
                     linked = Owner.Apartment.GetInstance(Attribute.Entity, value);
                 return linked;
@@ -166,7 +163,7 @@ namespace GEst.Common.Fields
 
         protected override void Set(object newValue)
         {
-            if (Attribute.Calculated) { value = newValue; return; }
+            if (Attribute.Calculated) { linked = newValue as BaseObject; value = linked?.PrimaryKey ?? newValue; return; }
             var bo = newValue as BaseObject;
             var key = bo?.PrimaryKey ?? (newValue is BaseObject ? null : newValue);
             linked = bo != null ? Owner.Apartment.Adopt(bo) : null;

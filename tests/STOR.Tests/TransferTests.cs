@@ -172,5 +172,78 @@ namespace STOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AStorageApplicationIsSentFilledByItsSupplierAndMadeIntoATransfer()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            var paymentType = PAYMENT_TYPE.GetInstance(9002) ?? PAYMENT_TYPE.GetInstance();
+            if (paymentType.IsNew)
+            {
+                paymentType.Code.Value = 9002;
+                paymentType.Name.Value = "Заявки";
+                paymentType.Save();
+            }
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var opened = new List<object>();
+                try
+                {
+                    // The supplier's stock: two boxes received on the main storage, financed (their contract
+                    // abbreviation's payment type) as the application asks.
+                    SetCurrentStorage(InvoiceTests.MainStorage);
+                    var receipt = InvoiceTests.Receipt(2);
+                    receipt.SupplierContract.SupplierContractAbr.PaymentType = paymentType;
+                    receipt.SupplierContract.SupplierContractAbr.Save();
+                    new Process("SpendInvoiceProcess", receipt).Run();
+
+                    // The second storage asks the main one for a box and sends the application ("Отправить").
+                    SetCurrentStorage(SecondStorage);
+                    var application = STORAGE_APPLICATION.GetInstance();
+                    var form = Open<StorageApplicationForm>(application, StorageClientModule.Context);
+                    opened.Add(form);
+                    application.Supplier = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)InvoiceTests.MainStorage);
+                    application.PaymentType = paymentType;
+                    application.Number.Value = "З-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    var asked = (STORAGE_APPLICATION_ITEMS)application.StorageApplicationItemss.AddNewChild();
+                    asked.DeclaredGoods = PHARM.Entities.BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, asked.Apartment);
+                    asked.DeclaredAmount.Value = 1;
+                    asked.DeclaredPackageType = PHARM.Entities.PACKAGE_TYPE.GetInstance(InvoiceTests.Box, asked.Apartment);
+                    Assert.True(form.DoSave(), "the application was not saved");
+                    Assert.Empty(ClosingModals(() => Find<Button>(form, "SendButton").PerformClick()));
+                    Assert.Equal((int)StatesStorageApp.Send, application.Status.Value);
+                    FormsHost.Close(form, true);
+                    opened.Remove(form);
+
+                    // The supplier fills the issued goods from its stock, gives one box and makes the invoice.
+                    SetCurrentStorage(InvoiceTests.MainStorage);
+                    var received = STORAGE_APPLICATION.GetInstance(application.PrimaryKey, new Apartment());
+                    form = Open<StorageApplicationForm>(received, StorageClientModule.Context);
+                    opened.Add(form);
+                    Assert.Empty(ClosingModals(() => Find<Button>(form, "FillButton").PerformClick()));
+                    var item = (STORAGE_APPLICATION_ITEMS)Assert.Single(received.StorageApplicationItemss.Cast<BaseObject>());
+                    // One row a remains of those goods and payment type on the supplier; the one this receipt made is given.
+                    var issued = item.ApplicationIssuedGoodss.Cast<APPLICATION_ISSUED_GOODS>().Single(g => Equals(g.Remains.StorageInvoiceAdd?.PrimaryKey, receipt.PrimaryKey));
+                    Assert.Equal(2, issued.RemAmount.Value);
+                    issued.Amount.Value = 1;
+                    Assert.True(form.DoSave(), "the issued goods were not saved");
+                    var messages = ClosingModals(() => Find<Button>(form, "ExectButton").PerformClick());
+                    Assert.Equal(new[] { "Создание накладных" }, messages.Select(m => m.Split(':')[0]).ToArray());
+                    opened.Remove(form);
+
+                    var transfer = Assert.IsType<INVOICE_WRITE_OFF_BETWEEN_STORAGE>(Assert.Single(
+                        STORAGE_APPLICATION.GetInstance(application.PrimaryKey, new Apartment()).StorageInvoices.Cast<BaseObject>()));
+                    Assert.Equal(InvoiceTests.MainStorage, transfer.Storage.StorageID.Value);
+                    Assert.Equal(1, Assert.Single(transfer.InvoiceItems.Cast<INVOICE_ITEM>()).Amount.Value);
+                }
+                finally
+                {
+                    foreach (var f in opened)
+                        if (FormsHost.OpenForms.Any(o => ReferenceEquals(o.form, f)))
+                            FormsHost.Close(f, true);
+                    SetCurrentStorage(InvoiceTests.MainStorage);
+                }
+            }
+        }
     }
 }
