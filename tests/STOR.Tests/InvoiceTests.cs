@@ -72,6 +72,27 @@ namespace STOR.Tests
                 PostAndCancel();
         }
 
+        [Fact]
+        public void ALockedStorageRefusesPosting()
+        {
+            using (TestHost.Instance.Server.Enter())
+            {
+                var receipt = Receipt(1);
+                new Process("LockStorage", receipt.Storage).Run();
+                try
+                {
+                    var refused = Assert.Throws<VCLib.Exceptions.ClientInformationException>(() => new Process("SpendInvoiceProcess", receipt).Run());
+                    Assert.StartsWith("Склад заблокирован", refused.Message);
+                    Assert.Empty(RemainsOf(receipt));
+                }
+                finally
+                {
+                    new Process("LockStorage", receipt.Storage).Run();
+                }
+                Assert.False(STORAGE.GetInstance(MainStorage, new Apartment()).Locked.Value);
+            }
+        }
+
         private static void PostAndCancel()
         {
             var invoice = Receipt(2, 3);
