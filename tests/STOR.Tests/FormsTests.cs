@@ -28,10 +28,10 @@ namespace STOR.Tests
         }
 
         /// <summary>The controls of a form, nested ones too.</summary>
-        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        internal static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
-        private static List<string> ClosingModals(System.Action action, System.Func<Form, bool> onModal = null)
+        internal static List<string> ClosingModals(System.Action action, System.Func<Form, bool> onModal = null)
         {
             var texts = new List<string>();
             using (var timer = new Timer { Interval = 200 })

@@ -1,14 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Path = GEst.Expression.Path;
 using System.Text;
 using System.Windows.Forms;
 using GEst.Client;
-using GEst.Client.Holders;
 using GEst.Common;
-using GEst.Common.Holders;
 using GEst.Expression;
 using STOR.Client;
 using STOR.Entities;
@@ -50,50 +47,15 @@ namespace STOR.Tests
             return data.ToArray();
         }
 
-        private static List<string> ClosingModals(Action action, Func<Form, bool> onModal)
-        {
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        if (f.IsDisposed || onModal(f)) continue;
-                        texts.Add(f.Text);
-                        f.DialogResult = DialogResult.Cancel;
-                        f.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
-        }
-
-        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-
         [Fact]
         public void AReceiptFileIsLoadedCheckedAndMadeIntoAReceipt()
         {
             SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
-            var parameters = TestHost.Instance.Client.GetComponentInfo(ParametersHolder.Key).Get<ParameterHolder>();
-            parameters.SetLocalParameter("CURRENT_STORAGE", new ConstOperand(InvoiceTests.MainStorage));
-            parameters.SendLocalParametersToServer(true);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
 
             // The contract the file names (with its source of financing).
-            var abr = SUPPLIER_CONTRACT_ABR.GetInstance("ОМС") ?? SUPPLIER_CONTRACT_ABR.GetInstance();
-            if (abr.IsNew)
-            {
-                abr.Abr.Value = "ОМС";
-                abr.Save();
-            }
             var key = Guid.NewGuid().ToString("N").Substring(0, 6);
-            var contract = SUPPLIER_CONTRACT.GetInstance();
-            contract.Number.Value = "GK-" + key;
-            contract.Date.Value = new DateTime(2026, 1, 1);
-            contract.SupplierContractAbr = abr;
-            contract.Save();
+            var contract = InvoiceTests.Contract("GK-" + key);
 
             var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "receipt-" + key + ".dbf");
             File.WriteAllBytes(file, Dbf(new[] { "NUMBER", "DATE", "STORAGE", "CONTRACT", "GTIN", "AMOUNT", "PRICE", "SERIES", "EXPDATE" },
@@ -108,9 +70,9 @@ namespace STOR.Tests
                     mainForm.Commands.GetCollection("Импорт-Экспорт").First(c => c.Name == "Загрузка накладных").Execute();
                     var form = Assert.IsType<ImportInvoiceForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     bool chosen = false;
-                    var messages = ClosingModals(() => All(form).OfType<Button>().Single(b => b.Name == "ImportInvoiceButton").PerformClick(), window =>
+                    var messages = FormsTests.ClosingModals(() => FormsTests.All(form).OfType<Button>().Single(b => b.Name == "ImportInvoiceButton").PerformClick(), window =>
                     {
-                        var name = All(window).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                        var name = FormsTests.All(window).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                         if (chosen || name == null || window.AcceptButton == null) return false;
                         chosen = true;
                         name.Text = file;
@@ -125,7 +87,7 @@ namespace STOR.Tests
                     Assert.True(line.Error.IsEmpty, line.Error.Value);
 
                     // "Обработать": the staged rows become a receipt on the storage the file names.
-                    Assert.Empty(ClosingModals(() => All(form).OfType<Button>().Single(b => b.Name == "RealImpordInvoiceButton").PerformClick(), w => false));
+                    Assert.Empty(FormsTests.ClosingModals(() => FormsTests.All(form).OfType<Button>().Single(b => b.Name == "RealImpordInvoiceButton").PerformClick()));
                     var receipt = Assert.Single(new Query(STORAGE_INVOICE_ADD._Entity, new Criterion(new Path(STORAGE_INVOICE.siaNumber), new ConstOperand("IN-" + key))).Run().Cast<STORAGE_INVOICE_ADD>());
                     Assert.Equal(InvoiceTests.MainStorage, receipt.Storage.StorageID.Value);
                     Assert.Equal(contract.PrimaryKey, receipt.SupplierContract?.PrimaryKey);

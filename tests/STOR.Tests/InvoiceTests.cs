@@ -25,8 +25,8 @@ namespace STOR.Tests
             parameters.SendLocalParametersToServer(true);
         }
 
-        /// <summary>A saved receipt of the given boxes of paracetamol (20 pieces a box) on a new contract.</summary>
-        internal static STORAGE_INVOICE_ADD Receipt(params decimal[] boxes)
+        /// <summary>A saved supply contract of that number, financed by "ОМС".</summary>
+        internal static SUPPLIER_CONTRACT Contract(string number)
         {
             var abr = SUPPLIER_CONTRACT_ABR.GetInstance("ОМС") ?? SUPPLIER_CONTRACT_ABR.GetInstance();
             if (abr.IsNew)
@@ -35,10 +35,18 @@ namespace STOR.Tests
                 abr.Save();
             }
             var contract = SUPPLIER_CONTRACT.GetInstance();
-            contract.Number.Value = "ГК-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            contract.Number.Value = number;
             contract.Date.Value = new DateTime(2026, 1, 1);
             contract.SupplierContractAbr = abr;
             contract.Save();
+            return contract;
+        }
+
+        /// <summary>A saved receipt of the given boxes of paracetamol (20 pieces a box) on a new contract.</summary>
+        internal static STORAGE_INVOICE_ADD Receipt(params decimal[] boxes)
+        {
+            var contract = Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            var abr = contract.SupplierContractAbr;
 
             var invoice = STORAGE_INVOICE_ADD.GetInstance();
             invoice.Number.Value = contract.Number.Value;

@@ -74,17 +74,8 @@ namespace STOR.Tests
             parameters.SendLocalParametersToServer(true);
 
             // The contract and its source of payment, as job 7 starts (see InvoiceTests.Receipt).
-            var abr = SUPPLIER_CONTRACT_ABR.GetInstance("ОМС") ?? SUPPLIER_CONTRACT_ABR.GetInstance();
-            if (abr.IsNew)
-            {
-                abr.Abr.Value = "ОМС";
-                abr.Save();
-            }
-            var contract = SUPPLIER_CONTRACT.GetInstance();
-            contract.Number.Value = "ГК-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            contract.Date.Value = new DateTime(2026, 1, 1);
-            contract.SupplierContractAbr = abr;
-            contract.Save();
+            var contract = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            var abr = contract.SupplierContractAbr;
 
             using (var mainForm = TestHost.Instance.CreateMainForm())
             {
