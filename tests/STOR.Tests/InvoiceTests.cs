@@ -81,10 +81,14 @@ namespace STOR.Tests
         }
 
         [Fact]
-        public void ALockedStorageRefusesPosting()
+        public void PostingIsRefusedForAnEmptyInvoiceAndOnALockedStorage()
         {
             using (TestHost.Instance.Server.Enter())
             {
+                var empty = Receipt();
+                var noItems = Assert.Throws<VCLib.Exceptions.ClientInformationException>(() => new Process("SpendInvoiceProcess", empty).Run());
+                Assert.Equal("В накладной отсутствуют элементы!", noItems.Message);
+
                 var receipt = Receipt(1);
                 new Process("LockStorage", receipt.Storage).Run();
                 try
