@@ -108,6 +108,12 @@ namespace GEst.Expression
                 return display == null ? $"{alias}.{od.Key.ToLowerInvariant()}::text" : $"{alias}.{display.Column}";
             }
             var a = od.GetAttribute(name) ?? throw new ArgumentException($"{od.Name} has no attribute {name}");
+            if (a.Kind == AttributeKind.Link && a.BackLink != null)
+            {
+                var target = ObjectDescriptions.Get(a.Entity);
+                var b = PathAlias(alias, index);
+                return $"(SELECT {PathSql(b, target, steps, index + 1)} FROM {Persistence.Source(target)} {b} WHERE {b}.{a.BackLink.ToLowerInvariant()} = {alias}.{od.Key.ToLowerInvariant()} LIMIT 1)";
+            }
             if (a.Kind == AttributeKind.Link && index + 1 < steps.Length)
             {
                 var target = ObjectDescriptions.Get(a.Entity);

@@ -36,7 +36,9 @@ namespace GEst.Description
         public Dictionary<int, string> Choices { get; } = new Dictionary<int, string>();
         public IObjectDescription Owner { get; internal set; }
         public string Column => Name.ToLowerInvariant();
-        public bool Stored => !Calculated && Kind != AttributeKind.Child;
+        /// <summary>Kept in a column: not calculated, not a child list, not a reverse link (a link with a backlink: the
+        /// object of its entity whose backlink points here).</summary>
+        public bool Stored => !Calculated && Kind != AttributeKind.Child && !(Kind == AttributeKind.Link && BackLink != null);
     }
 
     public interface IObjectDescription

@@ -146,6 +146,11 @@ namespace GEst.Common.Fields
             {
                 if (Attribute.Calculated)
                     Owner.Calculate(this);
+                else if (Attribute.BackLink != null && !WasEdited && !Owner.IsNew)
+                {
+                    var key = GEst.Common.Database.Persistence.Keys(ObjectDescriptions.Get(Attribute.Entity), Attribute.BackLink, Owner.PrimaryKey).FirstOrDefault();
+                    if (!Equals(key, value)) { value = key; linked = null; }
+                }
                 if (linked == null && value != null)
                     linked = Owner.Apartment.GetInstance(Attribute.Entity, value);
                 return linked;

@@ -157,6 +157,9 @@ namespace STOR.Tests
                     Assert.False(incoming.IsNew);
                     Spend(incomingForm);
 
+                    // The transfer now leads to its receipt, so opening it again opens that receipt.
+                    Assert.Equal(incoming.PrimaryKey, INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance(transfer.PrimaryKey, new Apartment()).StorageInvoiceAdd?.PrimaryKey);
+
                     var received = RemainsOf(incoming).Single();
                     Assert.Equal(20, received.Amount.Value);
                     Assert.Equal(SecondStorage, received.Storage.StorageID.Value);
