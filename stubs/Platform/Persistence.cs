@@ -165,6 +165,9 @@ namespace GEst.Common.Database
                 foreach (var od in ((ObjectDescription)bo.Description).Chain())
                     WriteRow(bo, od, bo.IsNew);
             }
+            // A part set in a reverse link (an object made with this one that links back to it) is written with it.
+            foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.Attribute.BackLink != null && f.WasEdited).Select(f => f.Value).OfType<BaseObject>().ToList())
+                Write(part, written);
             foreach (var list in bo.Fields.OfType<ChildList>().Where(l => l.Loaded))
             {
                 foreach (var removed in list.Removed.ToList())

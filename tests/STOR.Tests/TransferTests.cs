@@ -248,5 +248,37 @@ namespace STOR.Tests
                 }
             }
         }
+        [Fact]
+        public void ADestructionLineEnteredInItsFormKeepsItsDestructionInfo()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var invoice = INVOICE_OF_DESTRUCTION.GetInstance();
+                invoice.Number.Value = "У-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                invoice.Save();
+
+                // A new line opened in its form (the module gives it its destruction info), the destruction type chosen.
+                var item = (INVOICE_ITEM)invoice.InvoiceItems.AddNewChild();
+                item.BillOfGoods = PHARM.Entities.BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, item.Apartment);
+                item.PackageType = PHARM.Entities.PACKAGE_TYPE.GetInstance(InvoiceTests.Box, item.Apartment);
+                item.Amount.Value = 1;
+                var form = Open<InvoiceItemForm>(item, "Invoice");
+                try
+                {
+                    Assert.NotNull(item.DestructionItemInfo);
+                    item.DestructionItemInfo.DestructionType.Value = 1;
+                    item.DestructionItemInfo.DestructionReason.Value = 1;
+                    Assert.Empty(ClosingModals(() => Assert.True(form.DoSave(), "the line was not saved")));
+                }
+                finally
+                {
+                    FormsHost.Close(form, true);
+                }
+                var saved = (INVOICE_ITEM)new Apartment().GetInstance(INVOICE_ITEM.EntityName, item.PrimaryKey);
+                Assert.Equal(1, saved.DestructionItemInfo?.DestructionType.Value);
+            }
+        }
     }
 }
