@@ -12,46 +12,12 @@ using PHARM.Entities;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
+using static STOR.Tests.Ui;
 
 namespace STOR.Tests
 {
     public class FormsTests
     {
-        /// <summary>Opens the object's form non-modally, as a list's "open" does, and gives the form the shell shows for it.</summary>
-        private static object Open(BaseObject bo, string context)
-        {
-            OpenFormProcess.Run(bo, false, context);
-            var found = FormsHost.OpenForms.Where(o => ReferenceEquals((o.form as GEst.UI.Common.IForm)?.Data, bo)).ToList();
-            Assert.True(found.Count == 1, bo.DataName + ": no form was opened");
-            Assert.True(found[0].window.Visible, bo.DataName + ": the window is not shown");
-            return found[0].form;
-        }
-
-        /// <summary>The controls of a form, nested ones too.</summary>
-        internal static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-
-        /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
-        internal static List<string> ClosingModals(System.Action action, System.Func<Form, bool> onModal = null)
-        {
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        if (f.IsDisposed || onModal != null && onModal(f)) continue;
-                        texts.Add(f.Text + ": " + string.Join(" ", All(f).Select(c => c.Text)));
-                        f.DialogResult = DialogResult.Cancel;
-                        f.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
-        }
-
         private static IEnumerable<ToolStripItem> MenuItems(ToolStripItem i) =>
             new[] { i }.Concat((i as ToolStripDropDownItem)?.DropDownItems.Cast<ToolStripItem>().SelectMany(MenuItems) ?? Enumerable.Empty<ToolStripItem>());
 

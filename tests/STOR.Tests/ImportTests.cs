@@ -11,6 +11,7 @@ using STOR.Client;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
+using static STOR.Tests.Ui;
 
 namespace STOR.Tests
 {
@@ -70,9 +71,9 @@ namespace STOR.Tests
                     mainForm.Commands.GetCollection("Импорт-Экспорт").First(c => c.Name == "Загрузка накладных").Execute();
                     var form = Assert.IsType<ImportInvoiceForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     bool chosen = false;
-                    var messages = FormsTests.ClosingModals(() => FormsTests.All(form).OfType<Button>().Single(b => b.Name == "ImportInvoiceButton").PerformClick(), window =>
+                    var messages = ClosingModals(() => All(form).OfType<Button>().Single(b => b.Name == "ImportInvoiceButton").PerformClick(), window =>
                     {
-                        var name = FormsTests.All(window).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                        var name = All(window).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                         if (chosen || name == null || window.AcceptButton == null) return false;
                         chosen = true;
                         name.Text = file;
@@ -87,7 +88,7 @@ namespace STOR.Tests
                     Assert.True(line.Error.IsEmpty, line.Error.Value);
 
                     // "Обработать": the staged rows become a receipt on the storage the file names.
-                    Assert.Empty(FormsTests.ClosingModals(() => FormsTests.All(form).OfType<Button>().Single(b => b.Name == "RealImpordInvoiceButton").PerformClick()));
+                    Assert.Empty(ClosingModals(() => All(form).OfType<Button>().Single(b => b.Name == "RealImpordInvoiceButton").PerformClick()));
                     var receipt = Assert.Single(new Query(STORAGE_INVOICE_ADD._Entity, new Criterion(new Path(STORAGE_INVOICE.siaNumber), new ConstOperand("IN-" + key))).Run().Cast<STORAGE_INVOICE_ADD>());
                     Assert.Equal(InvoiceTests.MainStorage, receipt.Storage.StorageID.Value);
                     Assert.Equal(contract.PrimaryKey, receipt.SupplierContract?.PrimaryKey);

@@ -13,6 +13,7 @@ using STOR.Client;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
+using static STOR.Tests.Ui;
 
 namespace STOR.Tests
 {
@@ -43,41 +44,11 @@ namespace STOR.Tests
             return (T)found[0].form;
         }
 
-        private static TC Find<TC>(Control form, string name) where TC : Control
-        {
-            var found = form.Controls.Find(name, true);
-            Assert.True(found.Length == 1, name + ": " + found.Length + " controls");
-            return Assert.IsAssignableFrom<TC>(found[0]);
-        }
-
         /// <summary>A click on an enabled, shown button (its Click handlers run).</summary>
         private static void Click(Button button)
         {
             Assert.True(button.Enabled && button.Visible, button.Name + " is not enabled or not shown");
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
-        }
-
-        /// <summary>Runs action while a timer handles any modal window it shows: onModal may take it (true: handled),
-        /// else (a message box) it is closed and its text given.</summary>
-        private static List<string> ClosingModals(Action action, Func<Form, bool> onModal = null)
-        {
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        if (f.IsDisposed || onModal != null && onModal(f)) continue;
-                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
-                        f.DialogResult = DialogResult.Cancel;
-                        f.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace STOR.Tests
             return invoice;
         }
 
-        private static decimal[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
+        internal static decimal[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
             new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
                 .Run().Cast<REMAINS>().Select(r => r.Amount.Value).OrderBy(a => a).ToArray();
 

@@ -12,59 +12,13 @@ using PHARM.Entities;
 using STOR.Client;
 using STOR.Entities;
 using Xunit;
+using static STOR.Tests.Ui;
 
 namespace STOR.Tests
 {
     /// <summary>Job 7 as a user does it: a receipt entered in its form, saved and posted with the form's button.</summary>
     public class ReceiptFormTests
     {
-        private static readonly Guid Paracetamol = new Guid("b6000000-0000-4000-8000-000000000001");
-        private static readonly Guid Box = new Guid("b1000000-0000-4000-8000-000000000001");
-
-        /// <summary>Opens the object's form non-modally, as a list's "open" does, and gives the form the shell shows for it.</summary>
-        private static T Open<T>(BaseObject bo, string context) where T : class
-        {
-            OpenFormProcess.Run(bo, false, context);
-            var found = FormsHost.OpenForms.Where(o => ReferenceEquals((o.form as GEst.UI.Common.IForm)?.Data, bo)).ToList();
-            Assert.True(found.Count == 1, bo.DataName + ": no form was opened");
-            Assert.True(found[0].window.Visible, bo.DataName + ": the window is not shown");
-            return Assert.IsType<T>(found[0].form);
-        }
-
-        private static TC Find<TC>(Control form, string name) where TC : Control
-        {
-            var found = form.Controls.Find(name, true);
-            Assert.True(found.Length == 1, name + ": " + found.Length + " controls");
-            return Assert.IsAssignableFrom<TC>(found[0]);
-        }
-
-        /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
-        private static List<string> ClosingModals(Action action)
-        {
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
-                        f.DialogResult = DialogResult.Cancel;
-                        f.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
-        }
-
-        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-
-        private static decimal[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
-            new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
-                .Run().Cast<REMAINS>().Select(r => r.Amount.Value).OrderBy(a => a).ToArray();
-
         [Fact]
         public void AReceiptEnteredInItsFormIsPostedWithItsSpendButton()
         {
@@ -104,8 +58,8 @@ namespace STOR.Tests
                         item.OrdinalNumber.Value = preview.ItemsIniList.Count + 1;
                         var itemForm = Open<InvoiceItemForm>(item, "Invoice");
                         opened.Add(itemForm);
-                        item.BillOfGoods = BILL_OF_GOODS.GetInstance(Paracetamol, item.Apartment);
-                        item.PackageType = PACKAGE_TYPE.GetInstance(Box, item.Apartment);
+                        item.BillOfGoods = BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, item.Apartment);
+                        item.PackageType = PACKAGE_TYPE.GetInstance(InvoiceTests.Box, item.Apartment);
                         item.Amount.Value = amount;
                         item.Price.Value = 100;
                         item.Series.Value = "S-" + amount;
@@ -134,7 +88,7 @@ namespace STOR.Tests
                     // Only the button's closing message ("Обработка накладной"; its text is drawn, not a control), no error.
                     Assert.Equal(new[] { "Обработка накладной" }, messages.Select(m => m.Split(':')[0]).ToArray());
 
-                    Assert.Equal(new decimal[] { 40, 60 }, RemainsOf(invoice));
+                    Assert.Equal(new decimal[] { 40, 60 }, InvoiceTests.RemainsOf(invoice));
                     using (new ApartmentContext(true))
                         Assert.Equal(1, STORAGE_INVOICE.GetInstance(invoice.PrimaryKey).State.Value);
 

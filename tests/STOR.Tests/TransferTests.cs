@@ -13,6 +13,7 @@ using STOR.Client;
 using STOR.Entities;
 using VCLib.Common;
 using Xunit;
+using static STOR.Tests.Ui;
 
 namespace STOR.Tests
 {
@@ -31,44 +32,6 @@ namespace STOR.Tests
         private static REMAINS[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
             new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
                 .Run().Cast<REMAINS>().ToArray();
-
-        /// <summary>Opens the object's form non-modally, as a list's "open" does, and gives the form the shell shows for it.</summary>
-        private static T Open<T>(BaseObject bo, string context) where T : class
-        {
-            OpenFormProcess.Run(bo, false, context);
-            var found = FormsHost.OpenForms.Where(o => ReferenceEquals((o.form as GEst.UI.Common.IForm)?.Data, bo)).ToList();
-            Assert.True(found.Count == 1, bo.DataName + ": no form was opened");
-            Assert.True(found[0].window.Visible, bo.DataName + ": the window is not shown");
-            return Assert.IsType<T>(found[0].form);
-        }
-
-        private static TC Find<TC>(Control form, string name) where TC : Control
-        {
-            var found = form.Controls.Find(name, true);
-            Assert.True(found.Length == 1, name + ": " + found.Length + " controls");
-            return Assert.IsAssignableFrom<TC>(found[0]);
-        }
-
-        /// <summary>Runs action while a timer closes any modal window (a message box) it shows, giving their texts.</summary>
-        private static List<string> ClosingModals(Action action)
-        {
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        texts.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
-                        f.DialogResult = DialogResult.Cancel;
-                        f.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
-        }
 
         private static object Call(object target, Type type, string method, params object[] args) =>
             type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
