@@ -74,7 +74,7 @@ $$;
 
 CREATE OR REPLACE FUNCTION stor.remains_sum(p_remainsid uuid)
 RETURNS numeric LANGUAGE sql STABLE AS $$
-    SELECT r.amount / coalesce(nullif(r.quantityinpackage, 0), 1) * r.price FROM stor.remains r WHERE r.remainsid = p_remainsid;
+    SELECT stor.remains_camount(r.remainsid) * r.price FROM stor.remains r WHERE r.remainsid = p_remainsid;
 $$;
 
 -- STOR.REMAINS.cUnitPrice and cWriteOff: the package form of a remains flagged as the one its price is for, and the
