@@ -114,13 +114,16 @@ namespace GEst.Expression
                 var b = PathAlias(alias, index);
                 return $"(SELECT {PathSql(b, target, steps, index + 1)} FROM {Persistence.Source(target)} {b} WHERE {b}.{a.BackLink.ToLowerInvariant()} = {alias}.{od.Key.ToLowerInvariant()} LIMIT 1)";
             }
+            // A calculated attribute is the database function the objects compute it with: <table>_<attribute>(key, parameters...).
+            var column = !a.Calculated ? $"{alias}.{a.Column}"
+                : $"{((ObjectDescription)od).Chain().First(o => o.Base == null).Table}_{a.Column}({string.Join(", ", new[] { $"{alias}.{od.Key.ToLowerInvariant()}" }.Concat(((StepString)step).Parameters.Select(Operand)))})";
             if (a.Kind == AttributeKind.Link && index + 1 < steps.Length)
             {
                 var target = ObjectDescriptions.Get(a.Entity);
                 var b = PathAlias(alias, index);
-                return $"(SELECT {PathSql(b, target, steps, index + 1)} FROM {Persistence.Source(target)} {b} WHERE {b}.{target.Key.ToLowerInvariant()} = {alias}.{a.Column})";
+                return $"(SELECT {PathSql(b, target, steps, index + 1)} FROM {Persistence.Source(target)} {b} WHERE {b}.{target.Key.ToLowerInvariant()} = {column})";
             }
-            return $"{alias}.{a.Column}";
+            return column;
         }
     }
 

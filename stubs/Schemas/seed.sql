@@ -1,4 +1,5 @@
--- Stand-in of the platform's sibling schemas (not STOR's code): a seed of their rows, so that STOR's jobs have input.
+-- Stand-in of the platform's sibling schemas (not STOR's code): a seed of their rows, so that STOR's jobs have input,
+-- and the database function of their calculated attribute.
 -- Idempotent (fixed ids, ON CONFLICT DO NOTHING). Needs the tables of stubs/Schemas/entities.xml, which the host
 -- makes at its start (ObjectDescriptions.TablesSql). STOR's own rows (posts, storages, the user's storage links ...)
 -- are not here.
@@ -13,6 +14,14 @@
 --   goods 3 Шприц 5 мл      b6000000-0000-4000-8000-000000000003  шт. only; a medical device, no MNN
 --   series "BLOCK-001"      b8000000-0000-4000-8000-000000000001  of goods 1, active and expired: blocked
 BEGIN;
+
+-- PHARM.BILL_OF_GOODS.CDisplayName: the name, the medication form and the dose, the empty ones left out.
+CREATE OR REPLACE FUNCTION pharm.bill_of_goods_cdisplayname(p_billofgoodsid uuid)
+RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT concat_ws(', ', nullif(b.name, ''), nullif(m.name, ''), nullif(b.doseview, ''))
+    FROM pharm.bill_of_goods b LEFT JOIN pharm.medication_forms m ON m.medicationformsid = b.medicationforms
+    WHERE b.billofgoodsid = p_billofgoodsid;
+$$;
 
 INSERT INTO vclib.identity (identityid, objecttype, identityname) VALUES
   ('a2000000-0000-4000-8000-000000000001', 'VCLib.IDENTITY', 'admin')

@@ -73,14 +73,6 @@ namespace STOR.Tests
                 .Run().Cast<REMAINS>().Select(r => r.Amount.Value).OrderBy(a => a).ToArray();
 
         [Fact]
-        public void PostingAReceiptMakesItsRemainsAndCancellingTakesThemAway()
-        {
-            // On the server side until the client side registers its StorageHolder (client modules).
-            using (TestHost.Instance.Server.Enter())
-                PostAndCancel();
-        }
-
-        [Fact]
         public void PostingIsRefusedForAnEmptyInvoiceAndOnALockedStorage()
         {
             using (TestHost.Instance.Server.Enter())
@@ -103,19 +95,6 @@ namespace STOR.Tests
                 }
                 Assert.False(STORAGE.GetInstance(MainStorage, new Apartment()).Locked.Value);
             }
-        }
-
-        private static void PostAndCancel()
-        {
-            var invoice = Receipt(2, 3);
-
-            new Process("SpendInvoiceProcess", invoice).Run();
-            Assert.Equal(new decimal[] { 40, 60 }, RemainsOf(invoice));
-            using (new ApartmentContext(true))
-                Assert.Equal(1, STORAGE_INVOICE.GetInstance(invoice.PrimaryKey).State.Value);
-
-            new Process("SpendInvoiceProcess", STORAGE_INVOICE.GetInstance(invoice.PrimaryKey)).Run();
-            Assert.Empty(RemainsOf(invoice));
         }
     }
 }

@@ -179,7 +179,7 @@ namespace PHARM.Entities
         }
 
         /// <summary>
-        /// CDisplayName: the name, the medication form and the dose, the empty ones left out.
+        /// CDisplayName: in the database (pharm.bill_of_goods_cdisplayname in seed.sql), so that lists search it too.
         /// cUnitPrice / cWriteOff: the first product form flagged UnitPrice / WriteOff, null if none is.
         /// PackageCoefficient(start, end): how many of one package level make the other, the product of the Amounts of the
         /// levels above the lower one up to the higher one; 1 without parameters, for equal levels or a level the goods lack.
@@ -190,10 +190,6 @@ namespace PHARM.Entities
         {
             switch (of.Description.Name)
             {
-                case aCDisplayName:
-                    of.Value = string.Join(", ", new[] { Name.Value, MedicationForms == null ? null : MedicationForms.DisplayName, DoseView.Value }
-                        .Where(s => !string.IsNullOrEmpty(s)));
-                    break;
                 case pcUnitPrice:
                     of.Value = ProductForms.Cast<PRODUCT_FORM>().FirstOrDefault(pf => pf.UnitPrice.Value);
                     break;

@@ -52,7 +52,6 @@ namespace STOR.Client
             ItemsListView.ForceReadOnly = true;
             ItemsListView.CanAddObjects = false;
             ItemsListView.CanDeleteObjects = false;
-            ItemsListView.CanOpenObjects = false;
             Connect(ItemsListView);
         }
 

@@ -92,6 +92,9 @@ namespace STOR.Client
                 GenerateSgtinsList();
             }
             bool readOnly = ForceReadOnly;
+            AddItemLinkLabel.Enabled = !readOnly;
+            FillItemsLinkLabel.Enabled = !readOnly;
+            FillItemsLinkLabel.Text = Invoice is STORAGE_INVOICE_ADD ? "Заполнить из договора" : "Заполнить из остатков";
             FillSgtinslinkLabel.Enabled = !readOnly;
             FillFromMdlpLinkLabe.Enabled = !readOnly;
             FillSSCCinkLabel.Enabled = !readOnly;
@@ -432,6 +435,59 @@ namespace STOR.Client
             }
         }
 
+        /// <summary>
+        /// Opens a new line of the invoice in its form (modal): the module numbers it and, on a destruction invoice,
+        /// gives it its destruction info. The saved line joins the list.
+        /// </summary>
+        private void AddNewItem()
+        {
+            if (ForceReadOnly || !SaveInvoice())
+            {
+                return;
+            }
+            INVOICE_ITEM ii = (INVOICE_ITEM)((STORAGE_INVOICE)Invoice.Clone()).InvoiceItems.AddNewChild();
+            var p = GEst.Processes.UI.OpenFormProcess.Create(ii, true, "Invoice");
+            p.SetParameterValue("ListSgtins", SgtinsItemsIniList);
+            ii = p.Run()[p] as INVOICE_ITEM;
+            if (ii != null && !ii.IsNew)
+            {
+                AddNewInviceItemListItem(ii, false, false, true);
+            }
+        }
+
+        /// <summary>
+        /// Fills the invoice on the server: a receipt from its contract's positions (FillInvoiceFromContractProcess),
+        /// the other invoices from the storage's remains with their amounts (FillInvoice, which asks which goods).
+        /// </summary>
+        private void FillItemsLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            if (!SaveInvoice())
+            {
+                return;
+            }
+            if (!(Invoice is STORAGE_INVOICE_ADD))
+            {
+                FillInvoice(true, true, true, null);
+                return;
+            }
+            try
+            {
+                VCLib.Common.Process p = new VCLib.Common.Process("FillInvoiceFromContractProcess", Invoice);
+                p.NeedReturn = false;
+                p.Run();
+            }
+            finally
+            {
+                base.DoRefresh();
+                GenerateList();
+            }
+        }
+
+        private void AddItemLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            AddNewItem();
+        }
+
         /// <summary>Deletes the selected lines (after confirmation) and rebuilds the list.</summary>
         private void DeleteSelectedItems()
         {
@@ -476,6 +532,7 @@ namespace STOR.Client
                     return;
                 case Keys.Insert:
                     e.Handled = true;
+                    AddNewItem();
                     return;
             }
         }
@@ -523,6 +580,8 @@ namespace STOR.Client
             this.SearchPanel = new System.Windows.Forms.Panel();
             this.SearchtextBox = new System.Windows.Forms.TextBox();
             this.SearchLabel = new System.Windows.Forms.Label();
+            this.AddItemLinkLabel = new System.Windows.Forms.LinkLabel();
+            this.FillItemsLinkLabel = new System.Windows.Forms.LinkLabel();
             this.SgtinsTabPage = new System.Windows.Forms.TabPage();
             this.SgtinsListView = new GEst.Controls.SimpleControls.SmartListView();
             this.SgtinsPanel = new System.Windows.Forms.Panel();
@@ -612,6 +671,8 @@ namespace STOR.Client
             //
             this.SearchPanel.Controls.Add(this.SearchtextBox);
             this.SearchPanel.Controls.Add(this.SearchLabel);
+            this.SearchPanel.Controls.Add(this.AddItemLinkLabel);
+            this.SearchPanel.Controls.Add(this.FillItemsLinkLabel);
             this.SearchPanel.Dock = System.Windows.Forms.DockStyle.Top;
             this.SearchPanel.Location = new System.Drawing.Point(0, 0);
             this.SearchPanel.Name = "SearchPanel";
@@ -633,9 +694,31 @@ namespace STOR.Client
             | System.Windows.Forms.AnchorStyles.Right)));
             this.SearchtextBox.Location = new System.Drawing.Point(52, 4);
             this.SearchtextBox.Name = "SearchtextBox";
-            this.SearchtextBox.Size = new System.Drawing.Size(656, 20);
+            this.SearchtextBox.Size = new System.Drawing.Size(436, 20);
             this.SearchtextBox.TabIndex = 1;
             this.SearchtextBox.TextChanged += new System.EventHandler(this.SearchtextBox_TextChanged);
+            //
+            // AddItemLinkLabel
+            //
+            this.AddItemLinkLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.AddItemLinkLabel.AutoSize = true;
+            this.AddItemLinkLabel.Location = new System.Drawing.Point(494, 7);
+            this.AddItemLinkLabel.Name = "AddItemLinkLabel";
+            this.AddItemLinkLabel.TabIndex = 2;
+            this.AddItemLinkLabel.TabStop = true;
+            this.AddItemLinkLabel.Text = "Добавить";
+            this.AddItemLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.AddItemLinkLabel_LinkClicked);
+            //
+            // FillItemsLinkLabel
+            //
+            this.FillItemsLinkLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.FillItemsLinkLabel.AutoSize = true;
+            this.FillItemsLinkLabel.Location = new System.Drawing.Point(560, 7);
+            this.FillItemsLinkLabel.Name = "FillItemsLinkLabel";
+            this.FillItemsLinkLabel.TabIndex = 3;
+            this.FillItemsLinkLabel.TabStop = true;
+            this.FillItemsLinkLabel.Text = "Заполнить из остатков";
+            this.FillItemsLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.FillItemsLinkLabel_LinkClicked);
             //
             // SgtinsTabPage
             //
@@ -870,6 +953,8 @@ namespace STOR.Client
         protected System.Windows.Forms.Panel SearchPanel;
         protected System.Windows.Forms.TextBox SearchtextBox;
         protected System.Windows.Forms.Label SearchLabel;
+        protected System.Windows.Forms.LinkLabel AddItemLinkLabel;
+        protected System.Windows.Forms.LinkLabel FillItemsLinkLabel;
         protected GEst.Controls.SimpleControls.SmartListView SgtinsListView;
         protected System.Windows.Forms.Panel SgtinsPanel;
         protected System.Windows.Forms.LinkLabel FillSgtinslinkLabel;
