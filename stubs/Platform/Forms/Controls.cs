@@ -312,9 +312,25 @@ namespace GEst.UI
 
         public void Commit() { }
 
+        private bool clicking;
+
+        /// <summary>A click is written into the object after the control's Click handlers have run.</summary>
+        protected override void OnClick(EventArgs e)
+        {
+            clicking = true;
+            try { base.OnClick(e); }
+            finally { clicking = false; }
+            WriteChecked();
+        }
+
         protected override void OnCheckedChanged(EventArgs e)
         {
             base.OnCheckedChanged(e);
+            if (!clicking) WriteChecked();
+        }
+
+        private void WriteChecked()
+        {
             if (refreshing || binding.DataPath == null || !AutoCheck) return;
             if (binding.Write(Checked))
                 OnEdited?.Invoke(this, EventArgs.Empty);

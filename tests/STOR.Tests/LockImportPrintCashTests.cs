@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GEst.Client;
+using GEst.Common;
+using GEst.Processes.UI;
+using STOR.Client;
+using STOR.Entities;
+using VCLib.Common;
+using Xunit;
+using static STOR.Tests.Ui;
+
+namespace STOR.Tests
+{
+    /// <summary>Issue 13 as a user does it: the storage lock on its card, the import windows, printed forms, the cash
+    /// desk and a storage application's grid.</summary>
+    public class LockImportPrintCashTests
+    {
+        private static void Click(Control control) =>
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+
+        /// <summary>Answers "Да" to the question of the message box with that caption.</summary>
+        private static Func<Form, bool> Yes(string caption) => window =>
+        {
+            if (window.Text != caption) return false;
+            window.DialogResult = DialogResult.Yes;
+            return true;
+        };
+
+        private static bool Locked() => STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment()).Locked.Value;
+
+        [Fact]
+        public void TheStorageIsLockedAndUnlockedFromItsCard()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Склад").PerformClick();
+                    var form = Assert.IsType<StorageForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var lockBox = Find<CheckBox>(form, "LockCheckBox");
+                    Assert.False(Locked());
+
+                    Assert.Empty(ClosingModals(() => Click(lockBox), Yes("Изменение состояния склада!")));
+                    Assert.True(Locked());
+                    Assert.True(lockBox.Checked);
+
+                    Assert.Empty(ClosingModals(() => Click(lockBox), Yes("Изменение состояния склада!")));
+                    Assert.False(Locked());
+                    Assert.False(lockBox.Checked);
+                }
+                finally
+                {
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                    if (Locked()) new Process("LockStorage", STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment())).Run();
+                }
+            }
+        }
+    }
+}
