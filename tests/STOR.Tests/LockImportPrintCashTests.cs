@@ -61,5 +61,34 @@ namespace STOR.Tests
                 }
             }
         }
+    
+
+        [Fact]
+        public void TheImportWindowsCloseWithOKAndCancel()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    foreach (var (menu, button) in new[] { ("Загрузка гос. контрактов", "OK"), ("Загрузка накладных", "Отмена") })
+                    {
+                        mainForm.Commands.GetCollection("Импорт-Экспорт").First(c => c.Name == menu).Execute();
+                        var form = Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before));
+                        var window = FormsHost.WindowOf(form);
+                        Assert.Empty(ClosingModals(() => All(window).OfType<Button>().Single(b => b.Text == button).PerformClick()));
+                        Assert.True(window.IsDisposed, menu + ": the window stays open after " + button);
+                        Assert.Empty(FormsHost.OpenForms.Select(o => o.form).Except(before));
+                    }
+                }
+                finally
+                {
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
+        }
     }
 }

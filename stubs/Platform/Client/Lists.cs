@@ -546,7 +546,7 @@ namespace GEst.UI
         }
 
         /// <summary>
-        /// Runs a command on the selection: "new" makes an object of the list's entity (COMMAND_CREATE) and opens
+        /// Runs a command: the window's OK and Отмена close the window the list is in; "new" makes an object of the list's entity (COMMAND_CREATE) and opens
         /// it; a process made for an object runs (for each selected object, where several are selected and the
         /// object's commands have one of that name); a process by name runs for the selected object, or for several
         /// as the children of a GROUP process. Errors are shown to the user. Gives the process's result, if any.
@@ -560,6 +560,10 @@ namespace GEst.UI
                 var selected = GetSelectedObjects(true).ToList();
                 switch (command)
                 {
+                    case GEst.UI.Common.FormCommand fc when fc.Id == GEst.UI.Common.FormCommand.OK || fc.Id == GEst.UI.Common.FormCommand.Cancel:
+                        // The window's OK and Отмена close the window the list is in (Отмена drops the changes).
+                        GEst.Processes.UI.CloseFormProcess.Run(FindForm(), fc.Id == GEst.UI.Common.FormCommand.Cancel);
+                        return null;
                     case ProcessCommand pc when pc.ProcessName == ObjectCommandFactory.NewObjectProcedureName:
                         result = CreateNew();
                         break;
