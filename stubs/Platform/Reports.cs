@@ -1,5 +1,5 @@
 // Stand-in of the host platform (not STOR's code): the report renderer. CREATE_DOCUMENT writes the data of the
-// object (its attributes and the rows of its child lists) for the template named in reports.config to an HTML file.
+// object (its attributes and the rows of its child lists) for the template named in reports.config to an HTML file; Utils.OpenFile opens it.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -27,10 +27,21 @@ namespace VCLib.Client
 {
     public static class Utils
     {
-        /// <summary>Opens a rendered report with the program the system has for it.</summary>
+        /// <summary>Opens a rendered report with the program the system has for it; where there is none, the user
+        /// is told where the file was written.</summary>
         public static void OpenFile(VCLib.Common.Collections.ReportResult result, bool wait = false)
         {
-            var process = global::System.Diagnostics.Process.Start(result.FileName);
+            global::System.Diagnostics.Process process;
+            try
+            {
+                process = global::System.Diagnostics.Process.Start(result.FileName);
+            }
+            catch (global::System.ComponentModel.Win32Exception)
+            {
+                GEst.Common.UI.MessageBox.Show("Нет программы, открывающей файл отчёта. Отчёт записан в файл:\n" + result.FileName, "Отчёт",
+                    global::System.Windows.Forms.MessageBoxButtons.OK, GEst.Common.UI.MessageBoxIcon.Information);
+                return;
+            }
             if (wait) process?.WaitForExit();
         }
     }

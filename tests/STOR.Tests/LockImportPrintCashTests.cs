@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -82,6 +83,39 @@ namespace STOR.Tests
                         Assert.True(window.IsDisposed, menu + ": the window stays open after " + button);
                         Assert.Empty(FormsHost.OpenForms.Select(o => o.form).Except(before));
                     }
+                }
+                finally
+                {
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
+        }
+    
+
+        [Fact]
+        public void AnInventoryDocumentIsPrintedAndItsFileOpenedOrNamed()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var document = INVENTORY_DOCUMENT.GetInstance();
+                    var form = Open<InventoryDocumentForm>(document, StorageClientModule.Context);
+                    var number = "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = number;
+                    Assert.Empty(ClosingModals(() => All(FormsHost.WindowOf(form)).OfType<Button>().Single(b => b.Text == "Сохранить").PerformClick()));
+                    Assert.False(document.IsNew, "the document was not saved");
+
+                    var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "InventoryDocument-" + document.PrimaryKeyAsString + ".html");
+                    File.Delete(file);
+                    var messages = ClosingModals(() => Click(Find<Button>(form, "PrintButton")));
+                    Assert.Contains(number, System.Net.WebUtility.HtmlDecode(File.ReadAllText(file)));
+                    // Opened by the system's program for HTML files, or (where there is none) the file is named in a message.
+                    Assert.True(messages.Count == 0 || messages.Single().StartsWith("Отчёт:"), string.Join("; ", messages));
                 }
                 finally
                 {
