@@ -91,6 +91,14 @@ RETURNS uuid LANGUAGE sql STABLE AS $$
     WHERE l.remains = p_remainsid AND l.writeoff ORDER BY l.ordinalnumber LIMIT 1;
 $$;
 
+-- STOR.INVOICE_ITEM.TotalAmount ("Итого"): the line's quantity in the package its price is for (the count in the
+-- write-off package / QuantityInPackage, as REMAINS.cAmount counts it), the amount where no write-off count is set.
+CREATE OR REPLACE FUNCTION stor.element_totalamount(p_elementid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT coalesce(e.totalapplicationcount / coalesce(nullif(i.quantityinpackage, 0), 1), e.amount)
+    FROM stor.element e JOIN stor.invoice_item i ON i.elementid = e.elementid WHERE e.elementid = p_elementid;
+$$;
+
 -- Applies a signed change (p_sum) to the Amount of a remains and records it in its history on the day of p_date
 -- (p_currentdate, else today, when p_date is empty). p_delete = true takes back a change recorded earlier with the
 -- same date and sum. Refuses a change that would leave the remains, now or on any day from p_date on, below zero.

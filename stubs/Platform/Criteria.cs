@@ -14,10 +14,10 @@ namespace GEst.Expression
 
     public enum CriterionOperator
     {
-        Equal, EQ = Equal, oE = Equal,
+        Equal, EQ = Equal,
         NotEqual, NotEq = NotEqual, matNotEqual = NotEqual,
         Greater, GT = Greater, GreaterThan = Greater, MoreThan = Greater, mtMore = Greater,
-        GreaterOrEqual, MoreOrEqual = GreaterOrEqual,
+        GreaterOrEqual, MoreOrEqual = GreaterOrEqual, oE = GreaterOrEqual,
         Less, LessThan = Less, oL = Less,
         LessOrEqual, LessThanOrEqual = LessOrEqual,
         In, IN = In, IsOneOf = In, Including = In,

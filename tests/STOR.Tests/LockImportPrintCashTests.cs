@@ -8,6 +8,9 @@ using GEst.Common;
 using GEst.Processes.UI;
 using STOR.Client;
 using STOR.Entities;
+using GEst.Expression;
+using Path = GEst.Expression.Path;
+using VCLib.Client.KkmIntegration;
 using VCLib.Common;
 using Xunit;
 using static STOR.Tests.Ui;
@@ -123,6 +126,125 @@ namespace STOR.Tests
                         FormsHost.Close(form, true);
                 }
             }
+        }
+    
+
+        /// <summary>A cash register of the main storage, linked to the current post.</summary>
+        private static KKM_SETTINGS Register(string name)
+        {
+            var register = KKM_SETTINGS.GetInstance();
+            register.KkmName.Value = name;
+            register.Storage = LocalConfiguration.Storage;
+            var link = (KKM_POST_LINK)register.KkmPostLinks.AddNewChild();
+            link.Post = LocalConfiguration.CurrentPost;
+            register.Save();
+            return register;
+        }
+
+        [Fact]
+        public void APaymentIsPaidWithACheckOnTheChosenRegisterAndTheShiftClosedThere()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var key = Guid.NewGuid().ToString("N").Substring(0, 6);
+                    Register("Касса 1-" + key);
+                    var chosen = Register("Касса 2-" + key);
+
+                    // The selling program's part: a posted sale (a write-off of one box from stock, at 150 a box)
+                    // and a new payment of it, opened in its form through the module.
+                    var receipt = InvoiceTests.Receipt(2);
+                    new Process("SpendInvoiceProcess", receipt).Run();
+                    var remains = new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(receipt))).Run().Cast<REMAINS>().Single();
+                    var sale = INVOICE_WRITE_OFF.GetInstance();
+                    sale.Number.Value = "ПР-" + key;
+                    var line = (INVOICE_ITEM)sale.InvoiceItems.AddNewChild();
+                    line.Amount.Value = 1;
+                    line.PackageType = PHARM.Entities.PACKAGE_TYPE.GetInstance(InvoiceTests.Box, sale.Apartment);
+                    INVOICE_ITEM.FillInvoisItem(line, remains);
+                    line.Remains = remains;
+                    line.SellingPrice.Value = 150;
+                    line.RecalculateItem();
+                    sale.Save();
+                    new Process("SpendInvoiceProcess", sale).Run();
+
+                    var payment = PAYMENT.GetInstance();
+                    payment.StorageInvoice = sale;
+                    payment.Cost.Value = 150;
+
+                    // Two registers: KkmSelectForm asks which one, and the second is chosen.
+                    PaymentForm form = null;
+                    Assert.Empty(ClosingModals(() => form = Open<PaymentForm>(payment, StorageClientModule.Context), window =>
+                    {
+                        var select = window.Controls.OfType<KkmSelectForm>().SingleOrDefault();
+                        if (select == null) return false;
+                        var list = Find<ListView>(select, "KkmListView");
+                        list.SelectedItems.Clear();
+                        list.Items.Cast<ListViewItem>().Single(i => ((BaseObject)i.Tag).Equals(chosen)).Selected = true;
+                        All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                        return true;
+                    }));
+                    Assert.Equal(chosen.PrimaryKey, payment.KkmSettings?.PrimaryKey);
+
+                    // "Провести оплату": saved first (asked), the check registered, the state shown as registered.
+                    string shown = null;
+                    var messages = ClosingModals(() => Click(Find<Button>(form, "MakePaymentButton")), window =>
+                    {
+                        if (window.Text == "Оплата") { window.DialogResult = DialogResult.Yes; return true; }
+                        if (window.Text != "Ответ от ккм") return false;
+                        shown = Find<Button>(form, "MakePaymentButton").Text + ", " + Find<Control>(form, "StateDbcComboBoxTbl").Text;
+                        window.DialogResult = DialogResult.OK;
+                        return true;
+                    });
+                    Assert.Empty(messages);
+                    Assert.Equal("Обработана, Готов", shown);
+                    Assert.Equal((int)PaymentStates.Completed, PAYMENT.GetInstance(payment.PrimaryKey, new Apartment()).State.Value);
+                    var check = KkmClient.GetInstance(chosen, "", "").GetStatusOperationFromKkmServer(payment.PaymentID.Value).Data.Checks.Single();
+                    Assert.Equal(1, check.Registers.Single().Quantity);
+                    Assert.Equal(150, check.Registers.Single().Amount);
+
+                    // "Кассовые операции": the register picked in its box, today's payments of it listed, its shift closed.
+                    mainForm.ToolBars["ТулбарДляКассы"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Кассовые операции").PerformClick();
+                    var cash = Assert.IsType<CashTransactionsForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.LinkBox>(cash, "KkmLinkBox").Pick(chosen.KkmName.Value)));
+                    var payments = Find<GEst.UI.StandardListForm>(cash, "PaymentsStandardListForm");
+                    payments.GoToObject(payment);
+                    Assert.Equal(payment.PrimaryKey, Assert.Single(payments.GetSelectedObjects(false).Cast<BaseObject>()).PrimaryKey);
+                    Assert.Empty(ClosingModals(() => Click(Find<Button>(cash, "CloseShiftButton"))));
+                    Click(Find<Button>(cash, "RefreshButton"));
+                    Assert.EndsWith("закрыта", Find<TextBox>(cash, "KkmStatusTextBox").Text);
+                }
+                finally
+                {
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
+        }
+    
+
+        [Fact]
+        public void APaymentInErrorIsSentAgainAndARegisteredOneIsNotChanged()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            var payment = PAYMENT.GetInstance();
+            payment.StorageInvoice = InvoiceTests.Receipt(1);
+            payment.Cost.Value = 100;
+            payment.Save();
+            // As PaymentForm writes them: an error (2), sent again (1), registered (3).
+            foreach (var state in new[] { 2, 1, 3 })
+            {
+                payment.State.Value = state;
+                payment.Save();
+            }
+            payment.Cost.Value = 90;
+            var refused = Assert.Throws<VCLib.Exceptions.ClientInformationException>(() => payment.Save());
+            Assert.Equal("Квитанция была уже обработана. Изменения запрещены!", refused.Message);
         }
     }
 }

@@ -1053,11 +1053,11 @@ namespace STOR.Entities
 			/// </summary>
 			public const int _1 = 1;
 			/// <summary>
-			/// Готов
+			/// Ошибка
 			/// </summary>
 			public const int _2 = 2;
 			/// <summary>
-			/// Ошибка
+			/// Готов
 			/// </summary>
 			public const int _3 = 3;
 		}

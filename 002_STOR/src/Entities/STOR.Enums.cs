@@ -248,8 +248,8 @@ namespace STOR.Entities
 	/// <summary>States of a payment (PAYMENT.State).</summary>
 	public enum PaymentStates
 	{
-		Completed = PAYMENT._State._2,
-		ErrorDuringProcessing = PAYMENT._State._3,
+		Completed = PAYMENT._State._3,
+		ErrorDuringProcessing = PAYMENT._State._2,
 	}
 
 	/// <summary>How an inventory element was made (INVENTORY_ELEMENTS.CreateType): filled from the rest (Old) or added by the user (New).</summary>

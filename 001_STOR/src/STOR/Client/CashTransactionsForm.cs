@@ -52,12 +52,10 @@ namespace STOR.Client
             {
                 kkmSettings = queryResult[0] as KKM_SETTINGS;
                 this.KkmLinkBox.SelectedObject = kkmSettings;
-
-                // Edits in the register box only re-filter the list and switch the register client
-                // once this flag is cleared, which happens only here, when exactly one register
-                // matched.
-                this.firstRefresh = false;
             }
+            // Edits in the register box re-filter the list and switch the register client once
+            // the box has been set up here.
+            this.firstRefresh = false;
 
 
             GEst.Common.UI.StandardListFormParameters standardListFormParameters = new GEst.Common.UI.StandardListFormParameters();
