@@ -65,7 +65,6 @@ namespace STOR.Tests
                 }
             }
         }
-    
 
         [Fact]
         public void TheImportWindowsCloseWithOKAndCancel()
@@ -94,7 +93,6 @@ namespace STOR.Tests
                 }
             }
         }
-    
 
         [Fact]
         public void AnInventoryDocumentIsPrintedAndItsFileOpenedOrNamed()
@@ -127,7 +125,6 @@ namespace STOR.Tests
                 }
             }
         }
-    
 
         /// <summary>A cash register of the main storage, linked to the current post.</summary>
         private static KKM_SETTINGS Register(string name)
@@ -225,7 +222,6 @@ namespace STOR.Tests
                 }
             }
         }
-    
 
         [Fact]
         public void APaymentInErrorIsSentAgainAndARegisteredOneIsNotChanged()
@@ -245,6 +241,77 @@ namespace STOR.Tests
             payment.Cost.Value = 90;
             var refused = Assert.Throws<VCLib.Exceptions.ClientInformationException>(() => payment.Save());
             Assert.Equal("Квитанция была уже обработана. Изменения запрещены!", refused.Message);
+        }
+    
+
+        [Fact]
+        public void IssuedQuantitiesTypedIntoAStorageApplicationsGridAreSavedEveryRowKept()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            var paymentType = PAYMENT_TYPE.GetInstance(9002) ?? PAYMENT_TYPE.GetInstance();
+            if (paymentType.IsNew)
+            {
+                paymentType.Code.Value = 9002;
+                paymentType.Name.Value = "Заявки";
+                paymentType.Save();
+            }
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // Two receipts on the main storage, financed as the application asks: two remains to issue from.
+                    var receipts = new[] { InvoiceTests.Receipt(2), InvoiceTests.Receipt(3) };
+                    foreach (var receipt in receipts)
+                    {
+                        receipt.SupplierContract.SupplierContractAbr.PaymentType = paymentType;
+                        receipt.SupplierContract.SupplierContractAbr.Save();
+                        new Process("SpendInvoiceProcess", receipt).Run();
+                    }
+                    var application = STORAGE_APPLICATION.GetInstance();
+                    application.Storage = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)TransferTests.SecondStorage);
+                    application.Supplier = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)InvoiceTests.MainStorage);
+                    application.PaymentType = paymentType;
+                    application.Number.Value = "З-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    var asked = (STORAGE_APPLICATION_ITEMS)application.StorageApplicationItemss.AddNewChild();
+                    asked.DeclaredGoods = PHARM.Entities.BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, asked.Apartment);
+                    asked.DeclaredAmount.Value = 2;
+                    asked.DeclaredPackageType = PHARM.Entities.PACKAGE_TYPE.GetInstance(InvoiceTests.Box, asked.Apartment);
+                    application.Status.Value = (int)StatesStorageApp.Send;
+                    application.Save();
+
+                    // The supplier fills the issued goods and types a box into each receipt's row, then "Сохранить".
+                    var form = Open<StorageApplicationForm>(application, StorageClientModule.Context);
+                    Assert.Empty(ClosingModals(() => Find<Button>(form, "FillButton").PerformClick()));
+                    var grid = Find<GEst.UI.DbcDataGridView>(form, "IssuedGoodsDataGrid");
+                    var amount = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Кол-во").Index;
+                    foreach (var receipt in receipts)
+                    {
+                        var row = grid.Rows.Cast<DataGridViewRow>().Single(r => Equals(((APPLICATION_ISSUED_GOODS)r.Tag).Remains.StorageInvoiceAdd?.PrimaryKey, receipt.PrimaryKey));
+                        grid.CurrentCell = row.Cells[amount];
+                        Assert.True(grid.BeginEdit(true));
+                        grid.EditingControl.Text = "1";
+                    }
+                    Assert.Empty(ClosingModals(() => All(FormsHost.WindowOf(form)).OfType<Button>().Single(b => b.Text == "Сохранить").PerformClick()));
+
+                    var stored = STORAGE_APPLICATION.GetInstance(application.PrimaryKey, new Apartment());
+                    var issued = ((STORAGE_APPLICATION_ITEMS)stored.StorageApplicationItemss.Cast<BaseObject>().Single()).ApplicationIssuedGoodss.Cast<APPLICATION_ISSUED_GOODS>();
+                    foreach (var receipt in receipts)
+                        Assert.Equal(1, issued.Single(g => Equals(g.Remains.StorageInvoiceAdd?.PrimaryKey, receipt.PrimaryKey)).Amount.Value);
+
+                    // "Обработать": the transfer takes both rows.
+                    var messages = ClosingModals(() => Find<Button>(form, "ExectButton").PerformClick());
+                    Assert.Equal(new[] { "Создание накладных" }, messages.Select(m => m.Split(':')[0]).ToArray());
+                    var transfer = Assert.Single(STORAGE_APPLICATION.GetInstance(application.PrimaryKey, new Apartment()).StorageInvoices.Cast<STORAGE_INVOICE>());
+                    Assert.Equal(2, transfer.InvoiceItems.Count);
+                }
+                finally
+                {
+                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(form, true);
+                }
+            }
         }
     }
 }

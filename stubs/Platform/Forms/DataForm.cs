@@ -412,7 +412,8 @@ namespace VCLib.Client
             }
         }
 
-        protected internal override bool AcceptChanges() => ForceReadOnly || (!IsDirty && !IsNewObject) || DoSave();
+        /// <summary>Saves a changed or new object; a read-only form is changed only by its forced-editable controls.</summary>
+        protected internal override bool AcceptChanges() => !IsDirty && (ForceReadOnly || !IsNewObject) || DoSave();
 
         private bool IsNewObject => DataObjectAtPath?.IsNew == true;
 
@@ -420,7 +421,7 @@ namespace VCLib.Client
         public override bool CanClose(bool discardData)
         {
             CommitControls();
-            if (ForceReadOnly || !IsDirty)
+            if (!IsDirty)
                 return true;
             if (discardData || FormSaveBehaviour == SaveBehaviour.WithDontTouchData)
             {
