@@ -242,7 +242,6 @@ namespace STOR.Tests
             var refused = Assert.Throws<VCLib.Exceptions.ClientInformationException>(() => payment.Save());
             Assert.Equal("Квитанция была уже обработана. Изменения запрещены!", refused.Message);
         }
-    
 
         [Fact]
         public void IssuedQuantitiesTypedIntoAStorageApplicationsGridAreSavedEveryRowKept()
