@@ -248,13 +248,7 @@ namespace STOR.Tests
         {
             SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
             TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
-            var paymentType = PAYMENT_TYPE.GetInstance(9002) ?? PAYMENT_TYPE.GetInstance();
-            if (paymentType.IsNew)
-            {
-                paymentType.Code.Value = 9002;
-                paymentType.Name.Value = "Заявки";
-                paymentType.Save();
-            }
+            var paymentType = TransferTests.ApplicationPaymentType();
             using (var mainForm = TestHost.Instance.CreateMainForm())
             {
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();

@@ -29,10 +29,9 @@ namespace STOR.Tests
             parameters.SendLocalParametersToServer(true);
         }
 
-        [Fact]
-        public void AStorageApplicationIsSentFilledByItsSupplierAndMadeIntoATransfer()
+        /// <summary>The payment type "Заявки" (code 9002) the applications of the tests are financed by.</summary>
+        internal static PAYMENT_TYPE ApplicationPaymentType()
         {
-            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
             var paymentType = PAYMENT_TYPE.GetInstance(9002) ?? PAYMENT_TYPE.GetInstance();
             if (paymentType.IsNew)
             {
@@ -40,6 +39,14 @@ namespace STOR.Tests
                 paymentType.Name.Value = "Заявки";
                 paymentType.Save();
             }
+            return paymentType;
+        }
+
+        [Fact]
+        public void AStorageApplicationIsSentFilledByItsSupplierAndMadeIntoATransfer()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            var paymentType = ApplicationPaymentType();
             using (var mainForm = TestHost.Instance.CreateMainForm())
             {
                 var opened = new List<object>();
