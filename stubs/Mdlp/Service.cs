@@ -1,0 +1,102 @@
+// Stand-in of the drug-marking service (МДЛП): the calls, their routes and the token check.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json;
+using STOR.MarkServiceType;
+
+namespace Mdlp
+{
+    /// <summary>
+    /// Answers each call by its route (method and path under the service's address) with the handler's reply as JSON.
+    /// A route that needs a token is answered only for a live token in "Authorization: token …". A refusal is an HTTP
+    /// status with its reason as text, as MarkProcessHolder.CheckError reads them. Each topic adds its routes
+    /// (Service.Auth.cs: sign-in).
+    /// </summary>
+    public partial class Service
+    {
+        private readonly string basePath;
+        private readonly Seed seed;
+        private readonly Store store;
+        private readonly Dictionary<string, (bool needsToken, Func<Call, object> handler)> routes = new Dictionary<string, (bool, Func<Call, object>)>();
+
+        public Service(string basePath, Seed seed, Store store)
+        {
+            this.basePath = basePath.TrimEnd('/');
+            this.seed = seed;
+            this.store = store;
+            AddAuthRoutes();
+        }
+
+        private void Add(string method, string path, bool needsToken, Func<Call, object> handler) => routes[method + " " + path] = (needsToken, handler);
+
+        public void Answer(HttpListenerContext context)
+        {
+            var request = context.Request;
+            var route = request.HttpMethod + " " + request.Url.AbsolutePath.Substring(basePath.Length);
+            int status = 200;
+            string body;
+            try
+            {
+                if (!routes.TryGetValue(route, out var found))
+                    throw new Refused(HttpStatusCode.NotFound, "Нет такого запроса: " + route);
+                string text;
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                    text = reader.ReadToEnd();
+                var reply = found.handler(new Call(text, found.needsToken ? LiveToken(request) : null));
+                body = reply == null ? "" : JsonConvert.SerializeObject(reply);
+            }
+            catch (Refused e) { status = (int)e.Status; body = e.Message; }
+            catch (JsonException e) { status = (int)HttpStatusCode.BadRequest; body = e.Message; }
+            catch (Exception e) { status = (int)HttpStatusCode.InternalServerError; body = e.Message; }
+            Console.WriteLine("Mdlp: {0} {1}", route, status);
+            var bytes = Encoding.UTF8.GetBytes(body);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = (status == 200 ? "application/json" : "text/plain") + "; charset=utf-8";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        /// <summary>The live token the call carries ("Authorization: token …"); else the call is refused (401).</summary>
+        private ResponseToken LiveToken(HttpListenerRequest request)
+        {
+            var header = request.Headers["Authorization"] ?? "";
+            ResponseToken token = null;
+            if (header.StartsWith("token ") && Guid.TryParse(header.Substring("token ".Length), out var id))
+                token = store.Get<ResponseToken>("tokens", id);
+            if (token == null || token.time_start.AddMinutes(token.life_time) <= DateTime.Now)
+                throw new Refused(HttpStatusCode.Unauthorized, "Токен не найден или истек");
+            return token;
+        }
+    }
+
+    /// <summary>A call: its body and, on a route that needs one, its live token.</summary>
+    public class Call
+    {
+        public Call(string body, ResponseToken token)
+        {
+            Body = body;
+            Token = token;
+        }
+
+        public string Body { get; }
+        public ResponseToken Token { get; }
+
+        /// <summary>The body as a request of type T (400 when it is none).</summary>
+        public T Read<T>() => JsonConvert.DeserializeObject<T>(Body) ?? throw new Refused(HttpStatusCode.BadRequest, "Пустой запрос");
+    }
+
+    /// <summary>A call refused with an HTTP status and its reason.</summary>
+    public class Refused : Exception
+    {
+        public Refused(HttpStatusCode status, string reason) : base(reason)
+        {
+            Status = status;
+        }
+
+        public HttpStatusCode Status { get; }
+    }
+}
