@@ -1,11 +1,12 @@
 #!/usr/bin/env bash
-# Starts STOR: makes sure PostgreSQL runs with the stor database (db.sh), builds, starts the marking service's stand-in
-# (Mdlp.exe), then runs the host (the platform stand-in) under Mono, under xvfb-run where there is no display; the
-# stand-in is ended when the host ends.
+# Starts STOR: makes sure PostgreSQL runs with the stor database (db.sh), builds, puts a test certificate into the user's
+# store (for signing in to marking), starts the marking service's stand-in (Mdlp.exe), then runs the host (the platform
+# stand-in) under Mono, under xvfb-run where there is no display; the marking stand-in is ended when the host ends.
 set -euo pipefail
 cd "$(dirname "$0")"
 ./db.sh
 dotnet build STOR.slnx -v quiet -nologo
+stubs/GostCryptography/make-test-certificate.sh --store
 cd stubs/Host/bin/Debug/net48
 export MONO_IOMAP=all
 mono Mdlp.exe "$@" &

@@ -13,6 +13,7 @@ namespace STOR.Tests
     {
         private static readonly Lazy<Host.Host> host = new Lazy<Host.Host>(() =>
         {
+            PutTestCertificateIntoStore();
             StartMarkingService();
             var h = new Host.Host(GEst.Configuration.HostSettings.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.settings.xml")));
             h.Start();
@@ -20,6 +21,17 @@ namespace STOR.Tests
         });
 
         public static Host.Host Instance => host.Value;
+
+        /// <summary>The test certificate with its key in the user's store, where SelectCertificateForm reads it, as the
+        /// start command puts it there (make-test-certificate.sh beside the tests).</summary>
+        private static void PutTestCertificateIntoStore()
+        {
+            using (var script = Process.Start(new ProcessStartInfo("bash", "make-test-certificate.sh --store") { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false }))
+            {
+                script.WaitForExit();
+                if (script.ExitCode != 0) throw new InvalidOperationException("make-test-certificate.sh --store: exit code " + script.ExitCode);
+            }
+        }
 
         /// <summary>The marking service's stand-in (Mdlp.exe beside the tests), started before the host as the start
         /// command starts it, and ended with the tests.</summary>
