@@ -20,3 +20,13 @@ INSERT INTO stor.user_storage_link (userstoragelinkid, objecttype, users, storag
   ('c3000000-0000-4000-8000-000000000001', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000001'),
   ('c3000000-0000-4000-8000-000000000002', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002')
 ON CONFLICT DO NOTHING;
+
+-- Marking (МДЛП): the accounting system the storages sign in with (the client id and secret that the marking service's
+-- stand-in knows, stubs/Mdlp/seed.json) and the storages' marking ids (their places in the marking register), INN and
+-- KPP. Set only where not set yet.
+INSERT INTO stor.accounting_system (accountingsystemid, objecttype, name, clientid, secretcode) VALUES
+  ('c5000000-0000-4000-8000-000000000001', 'STOR.ACCOUNTING_SYSTEM', 'Учетная система STOR', 'c5000000-0000-4000-8000-0000000000c1', 'stor-secret-1')
+ON CONFLICT DO NOTHING;
+UPDATE stor.storage SET accountingsystem = 'c5000000-0000-4000-8000-000000000001', inn = '7701000001', kpp = '770101001',
+  markid = CASE storageid WHEN 'c2000000-0000-4000-8000-000000000001' THEN 'c6000000-0000-4000-8000-000000000001' ELSE 'c6000000-0000-4000-8000-000000000002' END
+WHERE storageid IN ('c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002') AND markid IS NULL;
