@@ -53,7 +53,7 @@ namespace STOR.Client
             Criteria criteria = new Criteria(ConditionType.And);
             criteria.Add(new Criterion(
                 new Path(BILL_OF_GOODS.sipCTrn, C_TRN.sipCMnn),
-                new BaseObjectOperand("PHARM.C_MNN")));
+                new BaseObjectOperand("PHARM.C_MNN"), true));
             criteria.Add(
                 new Criterion(
                 new Path(BILL_OF_GOODS.sipCTrn, C_TRN.sipCMnn, C_MNN.siaActive),
