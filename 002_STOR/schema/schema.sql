@@ -576,6 +576,77 @@ BEGIN
 END $$;
 
 ------------------------------------------------------------------------------------------------------------------------
+-- Contracts and supplier applications: their calculated values
+------------------------------------------------------------------------------------------------------------------------
+
+-- Helper: how much of a contract position's goods the contract's posted invoices of one kind moved, in the position's
+-- package: the lines linked to the position, or else of its contract and goods. p_return: the write-offs to the
+-- supplier (a write-off with its supplier set); otherwise the receipts from the supplier (not made from a transfer).
+CREATE OR REPLACE FUNCTION stor.fn_contract_elements_moved(p_contractelementsid uuid, p_return boolean)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT coalesce(sum(CASE WHEN e.packagetype = ce.packagetype THEN e.amount
+                             ELSE stor.fn_bg_amount(ce.billofgoods, e.amount, e.packagetype, ce.packagetype) END), 0)
+    FROM stor.contract_elements ce
+    JOIN stor.invoice_item i ON i.contractelements = ce.contractelementsid
+                             OR (i.contractelements IS NULL AND i.suppliercontract = ce.suppliercontract)
+    JOIN stor.element e ON e.elementid = i.elementid AND e.billofgoods = ce.billofgoods
+    JOIN stor.storage_invoice s ON s.invoiceid = i.storageinvoice AND s.state = 1
+    LEFT JOIN stor.storage_invoice_add a ON a.invoiceid = s.invoiceid
+    LEFT JOIN stor.invoice_write_off w ON w.invoiceid = s.invoiceid
+    WHERE ce.contractelementsid = p_contractelementsid
+      AND CASE WHEN p_return THEN w.goodssupplier IS NOT NULL
+               ELSE a.invoiceid IS NOT NULL AND a.invoicewriteoffbetweenstorage IS NULL END;
+$$;
+
+-- STOR.CONTRACT_ELEMENTS.ComeGoods, Return and Balance: what came of a position, what went back to the supplier, and
+-- what is still to come (Amount - ComeGoods + Return: 0 all came, below 0 more came than agreed).
+CREATE OR REPLACE FUNCTION stor.contract_elements_comegoods(p_contractelementsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT stor.fn_contract_elements_moved(p_contractelementsid, false);
+$$;
+
+CREATE OR REPLACE FUNCTION stor.contract_elements_return(p_contractelementsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT stor.fn_contract_elements_moved(p_contractelementsid, true);
+$$;
+
+CREATE OR REPLACE FUNCTION stor.contract_elements_balance(p_contractelementsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT coalesce(ce.amount, 0) - stor.contract_elements_comegoods(ce.contractelementsid)
+           + stor.contract_elements_return(ce.contractelementsid)
+    FROM stor.contract_elements ce WHERE ce.contractelementsid = p_contractelementsid;
+$$;
+
+-- STOR.SUPPLIER_CONTRACT.Amount and TotalSum: the quantity and the sum of its positions.
+CREATE OR REPLACE FUNCTION stor.supplier_contract_amount(p_suppliercontractid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT sum(ce.amount) FROM stor.contract_elements ce WHERE ce.suppliercontract = p_suppliercontractid;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.supplier_contract_totalsum(p_suppliercontractid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT sum(ce.sum) FROM stor.contract_elements ce WHERE ce.suppliercontract = p_suppliercontractid;
+$$;
+
+-- STOR.SUPPLIER_APPLICATION_ITEMS.Sum (Amount * Price), and SUPPLIER_APPLICATION.Sum and Amount: its items' sums and
+-- amounts.
+CREATE OR REPLACE FUNCTION stor.supplier_application_items_sum(p_supplierapplicationitemsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT i.amount * i.price FROM stor.supplier_application_items i WHERE i.supplierapplicationitemsid = p_supplierapplicationitemsid;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.supplier_application_sum(p_supplierapplicationid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT sum(stor.supplier_application_items_sum(i.supplierapplicationitemsid)) FROM stor.supplier_application_items i
+    WHERE i.supplierapplication = p_supplierapplicationid;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.supplier_application_amount(p_supplierapplicationid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT sum(i.amount) FROM stor.supplier_application_items i WHERE i.supplierapplication = p_supplierapplicationid;
+$$;
+
+------------------------------------------------------------------------------------------------------------------------
 -- Import of supply contracts and receipts from DBF files
 ------------------------------------------------------------------------------------------------------------------------
 -- The import forms send DBF files (cp866 unless the file names its code page); the server loads them into
@@ -931,10 +1002,10 @@ BEGIN
             CONTINUE;
         END IF;
 
-        INSERT INTO stor.supplier_contract (suppliercontractid, objecttype, date, number, comment, otherid, amount, sum,
-                                            totalsum, typeofcontract, paymenttype, goodssupplier, suppliercontractabr)
+        INSERT INTO stor.supplier_contract (suppliercontractid, objecttype, date, number, comment, otherid, sum,
+                                            typeofcontract, paymenttype, goodssupplier, suppliercontractabr)
         SELECT g.id, 'STOR.SUPPLIER_CONTRACT', min(c.date), min(c.number), min(c.comment), min(c.otherid),
-               sum(c.amount), sum(c.sum), sum(c.sum), 0,
+               sum(c.sum), 0,
                (array_agg(c.paymenttype) FILTER (WHERE c.paymenttype IS NOT NULL))[1],
                (array_agg(c.goodssupplier) FILTER (WHERE c.goodssupplier IS NOT NULL))[1],
                (array_agg(c.abr) FILTER (WHERE c.abr IS NOT NULL))[1]

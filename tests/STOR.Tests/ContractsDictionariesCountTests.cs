@@ -47,7 +47,7 @@ namespace STOR.Tests
             window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();
 
         [Fact]
-        public void AContractPositionTakesItsGoodsFromThePicker()
+        public void AContractPositionTakesItsGoodsFromThePickerAndWhatCameOfItOnAPostedReceipt()
         {
             var receipt = InvoiceTests.Receipt(2, 1);
             var contract = receipt.SupplierContract;
@@ -100,6 +100,95 @@ namespace STOR.Tests
                     Assert.Equal(InvoiceTests.Box, element.PackageType?.PackageTypeID.Value);
                     Assert.Equal(300, element.Sum.Value);
                     Assert.True(form.DoSave(), "the contract was not saved");
+
+                    // The contract shows its positions' quantity and sum; all 3 boxes are still to come.
+                    Assert.Equal("3", Find<GEst.UI.DbcNumBox>(form, "AmountNumBox").Text);
+                    Assert.Equal("300", Find<GEst.UI.DbcTextBox>(form, "TotalSumTextBox").Text);
+                    element = (CONTRACT_ELEMENTS)((SUPPLIER_CONTRACT)form.Data).ContractElementss[0];
+                    Assert.Equal(3m, element.GetAttribute(CONTRACT_ELEMENTS.siaBalance));
+
+                    // The contract's receipt (2 + 1 boxes) posted: the position's goods came, none is left to come, and
+                    // its row turns green.
+                    using (TestHost.Instance.Server.Enter())
+                        new Process("SpendInvoiceProcess", receipt).Run();
+                    form.DoRefresh();
+                    element = (CONTRACT_ELEMENTS)((SUPPLIER_CONTRACT)form.Data).ContractElementss[0];
+                    Assert.Equal(3m, element.GetAttribute(CONTRACT_ELEMENTS.siaComeGoods));
+                    Assert.Equal(0m, element.GetAttribute(CONTRACT_ELEMENTS.siaReturn));
+                    Assert.Equal(0m, element.GetAttribute(CONTRACT_ELEMENTS.siaBalance));
+                    var row = Assert.Single(Find<GEst.UI.DbcListView2>(form, "PreparatListView").Items.Cast<ListViewItem>());
+                    Assert.Equal(System.Drawing.Color.Green, row.ForeColor);
+                }
+                finally
+                {
+                    list.Close();
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(f, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void ASupplierApplicationShowsTheSumsOfItsItems()
+        {
+            // A contract with one position: paracetamol at 100 a box.
+            var contract = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            var position = (CONTRACT_ELEMENTS)contract.ContractElementss.AddNewChild();
+            position.BillOfGoods = BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, contract.Apartment);
+            position.PackageType = PACKAGE_TYPE.GetInstance(InvoiceTests.Box, contract.Apartment);
+            position.SupplierContractAbr = contract.SupplierContractAbr;
+            position.Amount.Value = 10;
+            position.Price.Value = 100;
+            contract.Save();
+
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                var list = OpenList(mainForm, "Заявки поставщику");
+                try
+                {
+                    // "Новый" in the list: the application's form, its number typed.
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    var form = Assert.IsType<SupplierApplicationForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = "З-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+                    // Two items, each added in its form (modal): the contract picked by number, its position chosen in
+                    // the positions' list (goods and price come from it), the amount typed, OK.
+                    foreach (var amount in new[] { "2", "3" })
+                    {
+                        bool filled = false, done = false;
+                        var messages = ClosingModals(() => Find<Button>(form, "AddButton").PerformClick(), window =>
+                        {
+                            if (window is GEst.UI.ListWindow positions && positions.Parameters.Entity == CONTRACT_ELEMENTS._Entity)
+                            {
+                                positions.List.GoToObject(position);
+                                All(positions).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
+                                return positions.DialogResult == DialogResult.OK;
+                            }
+                            var itemForm = window.Controls.OfType<SupplierApplicationItemsForm>().SingleOrDefault();
+                            if (itemForm == null) return false;
+                            if (filled) return !done || window.DialogResult == DialogResult.OK;
+                            filled = true;
+                            window.BeginInvoke(new Action(() =>
+                            {
+                                Find<GEst.UI.VCLibLinkBox>(itemForm, "ContractVCLibLinkBox").Pick(contract.Number.Value);
+                                Find<GEst.UI.LinkBox>(itemForm, "ElementsLinkBox").Pick(null);
+                                Type(Find<GEst.UI.STORNumBox>(itemForm, "AmountSTORNumBox"), amount);
+                                done = true;
+                                PressOk(window);
+                            }));
+                            return true;
+                        });
+                        Assert.True(filled, "SupplierApplicationItemsForm was not shown");
+                        Assert.Empty(messages);
+                    }
+
+                    // Saved: the items' sums (amount * price) and the application's sum and amount are shown.
+                    Assert.True(form.DoSave(), "the application was not saved");
+                    var items = Find<GEst.UI.VCLibListView>(form, "ItemsListView").Items.Cast<ListViewItem>();
+                    Assert.Equal(new[] { "200", "300" }, items.Select(i => i.SubItems[4].Text).ToArray());
+                    Assert.Equal("500", Find<GEst.UI.DbcNumBox>(form, "SumDbcNumBox").Text);
+                    Assert.Equal("5", Find<GEst.UI.DbcNumBox>(form, "AmountDbcNumBox").Text);
                 }
                 finally
                 {
