@@ -403,7 +403,8 @@ namespace GEst.Common
             return bo;
         }
 
-        /// <summary>The object of the entity with that key, read from the database; null if there is no such row.</summary>
+        /// <summary>The object of the entity with that key, read from the database; a key with no row gives a new object
+        /// of that key (not stored yet; the caller fills it in).</summary>
         public BaseObject GetInstance(string entityName, object primaryKey)
         {
             if (primaryKey == null || primaryKey is DBNull) return null;
@@ -411,7 +412,12 @@ namespace GEst.Common
             if (objects.TryGetValue((Root(od), primaryKey), out var known))
                 return known;
             var row = Persistence.Load(od, primaryKey);
-            if (row == null) return null;
+            if (row == null)
+            {
+                var created = BaseObject.Create(od, this, primaryKey);
+                created.IsNew = true;
+                return objects[(Root(od), primaryKey)] = created;
+            }
             var actual = row.TryGetValue("objecttype", out var t) && t is string s && ObjectDescriptions.Exists(s) ? ObjectDescriptions.Get(s) : od;
             if (actual != od && !actual.IsKindOf(od.Name)) actual = od;
             if (actual != od) row = Persistence.Load(actual, primaryKey);

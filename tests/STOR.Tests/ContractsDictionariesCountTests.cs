@@ -198,5 +198,63 @@ namespace STOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void APaymentTypeAnAbbreviationAndAContractGroupAreCreatedFromTheirLists()
+        {
+            var suffix = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var code = new Random().Next(100000, 999999);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                var lists = new List<Form>();
+                try
+                {
+                    // Справочники › Виды оплаты › "Источники финансирования", "Новый": the form opens editable (the
+                    // feature EditStorDictionary is on); code and name typed, then OK.
+                    var list = OpenList(mainForm, "Источники финансирования");
+                    lists.Add(list);
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    var paymentForm = Assert.IsType<PaymentTypeForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    Type(Find<GEst.UI.DbcNumBox>(paymentForm, "CodeDbcNumBox"), code.ToString());
+                    Type(Find<GEst.UI.DbcTextBox>(paymentForm, "NameDbcTextBox"), "Бюджет " + suffix);
+                    Assert.Empty(ClosingModals(() => PressOk(FormsHost.WindowOf(paymentForm))));
+                    Assert.False(PAYMENT_TYPE.GetInstance(code, new Apartment()).IsNew, "the payment type was not saved");
+
+                    // "Аббревиатура договора" and "Группировка договоров", "Новый": each in its form (modal), typed
+                    // (the abbreviation financed by the new payment type) and made with "Создать".
+                    foreach (var (caption, entity) in new[] { ("Аббревиатура договора", SUPPLIER_CONTRACT_ABR._Entity), ("Группировка договоров", SUPPLIER_CONTRACT_GROUP._Entity) })
+                    {
+                        list = OpenList(mainForm, caption);
+                        lists.Add(list);
+                        bool filled = false;
+                        var messages = ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName)), window =>
+                        {
+                            var form = window.Controls.OfType<STORDataForm>().SingleOrDefault(f => f is SupplierContractAbrForm || f is SupplierContractGroupForm);
+                            if (form == null) return false;
+                            if (filled) return false;
+                            filled = true;
+                            var abrForm = form as SupplierContractAbrForm;
+                            Type(Find<GEst.UI.DbcTextBox>(form, abrForm != null ? "AbrDbcTextBox" : "AliasDbcTextBox"), caption.Substring(0, 3) + suffix);
+                            abrForm?.Controls.Find("PaymentTypeVCLibLinkBox", true).OfType<GEst.UI.VCLibLinkBox>().Single().Pick("Бюджет " + suffix);
+                            Find<Button>(form, "CreateButton").PerformClick();
+                            return true;
+                        });
+                        Assert.True(filled, caption + ": no form was shown");
+                        Assert.Empty(messages);
+                        var created = Apartment.Default.GetInstance(entity, caption.Substring(0, 3) + suffix);
+                        Assert.False(created.IsNew, caption + ": not saved");
+                        if (created is SUPPLIER_CONTRACT_ABR abr)
+                            Assert.Equal(code, abr.PaymentType?.Code.Value);
+                    }
+                }
+                finally
+                {
+                    foreach (var l in lists) l.Close();
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(f, true);
+                }
+            }
+        }
     }
 }

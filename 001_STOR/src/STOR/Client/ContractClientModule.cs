@@ -172,18 +172,16 @@ namespace STOR.Client {
 							break;
 						case SUPPLIER_CONTRACT_ABR._DataName :
 							form = new SupplierContractAbrForm();
-							// The flag read from features is passed straight into ForceReadOnly,
-							// so these dictionary forms open read-only exactly when
-							// EditStorDictionary is set.
-							form.ForceReadOnly = ContractClientModule.EditStorDictionary;
+							// These dictionary forms open read-only unless EditStorDictionary is set.
+							form.ForceReadOnly = !ContractClientModule.EditStorDictionary;
 							break;
 						case PAYMENT_TYPE._DataName :
 							form = new PaymentTypeForm();
-							form.ForceReadOnly = ContractClientModule.EditStorDictionary;
+							form.ForceReadOnly = !ContractClientModule.EditStorDictionary;
 							break;
 						case SUPPLIER_CONTRACT_GROUP._DataName :
 							form = new SupplierContractGroupForm();
-							form.ForceReadOnly = ContractClientModule.EditStorDictionary;
+							form.ForceReadOnly = !ContractClientModule.EditStorDictionary;
 							break;
 					}
 					// Entities not listed in the switch leave form null and open nothing, though
