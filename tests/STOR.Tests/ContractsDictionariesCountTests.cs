@@ -27,6 +27,7 @@ namespace STOR.Tests
         private static readonly Guid Syringe = new Guid("b6000000-0000-4000-8000-000000000003");
 
         private static IEnumerable<Command> AllCommands(CommandCollection c) => c.Concat(c.Collections.SelectMany(AllCommands));
+        private static IEnumerable<CommandCollection> AllCollections(CommandCollection c) => new[] { c }.Concat(c.Collections.SelectMany(AllCollections));
 
         /// <summary>Runs the menu command and gives the list window it opened.</summary>
         private static GEst.UI.ListWindow OpenList(VCLib.Client.MainForm mainForm, string caption)
@@ -251,6 +252,101 @@ namespace STOR.Tests
                 finally
                 {
                     foreach (var l in lists) l.Close();
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
+                        FormsHost.Close(f, true);
+                }
+            }
+        }
+
+        /// <summary>A row of a list as the screen shows it: how many of its pixels are dark (its text drawn).</summary>
+        private static int DarkPixels(ListView list, ListViewItem row)
+        {
+            Application.DoEvents();
+            var bounds = list.RectangleToScreen(row.Bounds);
+            using (var shot = new System.Drawing.Bitmap(bounds.Width, bounds.Height))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(shot))
+                    g.CopyFromScreen(bounds.Location, System.Drawing.Point.Empty, bounds.Size);
+                int dark = 0;
+                for (int x = 0; x < shot.Width; x++)
+                    for (int y = 0; y < shot.Height; y++)
+                        if (shot.GetPixel(x, y).GetBrightness() < 0.4) dark++;
+                return dark;
+            }
+        }
+
+        [Fact]
+        public void AnInventoryCountIsEnteredForItsElementsAndHeldIntoASurplusReceiptAndAShortageWriteOff()
+        {
+            // The stock: a posted receipt of 2 and 3 boxes (two remains, series S-2 and S-3) on its own contract.
+            var receipt = InvoiceTests.Receipt(2, 3);
+            using (TestHost.Instance.Server.Enter())
+                new Process("SpendInvoiceProcess", receipt).Run();
+            var contract = receipt.SupplierContract;
+
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                GEst.UI.ListWindow list = null;
+                try
+                {
+                    // Документы инвентаризации › "Открытые", "Новый": the number typed, the contract picked (the form
+                    // saves the document), "Получить остатки со склада".
+                    AllCollections(mainForm.Commands).Single(c => c.Name == "Документы инвентаризации").Single(c => c.Name == "Открытые").Execute();
+                    list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == INVENTORY_DOCUMENT._Entity);
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    var form = Assert.IsType<InventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var document = (INVENTORY_DOCUMENT)form.Data;
+                    Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "ContractLinkBox").Pick(contract.Number.Value)));
+                    Assert.Empty(ClosingModals(() => Find<Button>(form, "RemainsButton").PerformClick()));
+                    var status = Find<GEst.UI.DbcComboBoxTbl>(form, "StatusComboBoxTbl");
+                    Assert.Equal("Создан", status.Text);
+
+                    // The elements' list shows its rows; each element opened from it (its activation) in
+                    // InventoryElementsForm: "Добавить остатки", then counted one box short for S-2 and one over for S-3.
+                    var elements = Find<GEst.UI.DbcListView2>(form, "PreparatListView");
+                    var listed = elements.Items.Cast<ListViewItem>().Select(r => (BaseObject)r.Tag).ToList();
+                    Assert.Equal(2, listed.Count);
+                    foreach (var element in listed)
+                    {
+                        elements.SelectedObject = element;
+                        Assert.True(DarkPixels(elements, elements.SelectedItems[0]) > 0, "the element's row is not drawn");
+                        var shown = FormsHost.OpenForms.Select(o => o.form).ToList();
+                        Assert.Empty(ClosingModals(() => elements.OpenObject()));
+                        var elementForm = Assert.IsType<InventoryElementsForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(shown)));
+                        typeof(InventoryElementsForm).GetMethod("FindRemainsLinkLabel_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(elementForm, new object[] { Find<LinkLabel>(elementForm, "FindRemainsLinkLabel"), new LinkLabelLinkClickedEventArgs(null) });
+                        var grid = Find<GEst.UI.DbcDataGridView>(elementForm, "RemainsDbcDataGridView");
+                        foreach (DataGridViewRow gridRow in grid.Rows)
+                        {
+                            var counted = (INVENTORY_ELEMENTS_REMAINS)gridRow.Tag;
+                            grid.CurrentCell = gridRow.Cells[1];
+                            Assert.True(grid.BeginEdit(true), "the count cell cannot be edited");
+                            Assert.IsType<GEst.UI.STORNumBox>(grid.EditingControl).Text = counted.Remains.Series.Value == "S-2" ? "1" : "4";
+                            Assert.True(grid.EndEdit(), "the count was not taken");
+                        }
+                        Assert.True(elementForm.DoSave(), "the element was not saved");
+                        FormsHost.Close(elementForm, true);
+                        form.DoRefresh();
+                    }
+
+                    // The form's button, twice: closed ("Закрыт"), then held ("Проведен") into a receipt of the surplus
+                    // and a write-off of the shortage, one box each.
+                    var hold = Find<Button>(form, "SetInventarisationButton");
+                    Assert.Empty(ClosingModals(() => hold.PerformClick()));
+                    Assert.Equal("Закрыт", status.Text);
+                    Assert.Empty(ClosingModals(() => hold.PerformClick()));
+                    Assert.Equal("Проведен", status.Text);
+                    var invoices = INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).StorageInvoices.Cast<STORAGE_INVOICE>().ToList();
+                    var surplus = Assert.Single(invoices.OfType<STORAGE_INVOICE_ADD>());
+                    var shortage = Assert.Single(invoices.OfType<INVOICE_WRITE_OFF>());
+                    Assert.Equal(1, Assert.Single(surplus.InvoiceItems.Cast<INVOICE_ITEM>()).Amount.Value);
+                    Assert.Equal(1, Assert.Single(shortage.InvoiceItems.Cast<INVOICE_ITEM>()).Amount.Value);
+                }
+                finally
+                {
+                    list?.Close();
                     foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
                         FormsHost.Close(f, true);
                 }
