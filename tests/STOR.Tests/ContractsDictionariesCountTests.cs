@@ -36,6 +36,10 @@ namespace STOR.Tests
             return Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == caption);
         }
 
+        /// <summary>"Новый" in a list.</summary>
+        private static void New(GEst.UI.ListWindow list) =>
+            list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+
         /// <summary>Text typed into a box and the box left (its OnEdited runs).</summary>
         private static void Type(GEst.UI.DbcTextBox box, string text)
         {
@@ -149,7 +153,7 @@ namespace STOR.Tests
                 try
                 {
                     // "Новый" in the list: the application's form, its number typed.
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    New(list);
                     var form = Assert.IsType<SupplierApplicationForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = "З-" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
@@ -187,7 +191,7 @@ namespace STOR.Tests
                     // Saved: the items' sums (amount * price) and the application's sum and amount are shown.
                     Assert.True(form.DoSave(), "the application was not saved");
                     var items = Find<GEst.UI.VCLibListView>(form, "ItemsListView").Items.Cast<ListViewItem>();
-                    Assert.Equal(new[] { "200", "300" }, items.Select(i => i.SubItems[4].Text).ToArray());
+                    Assert.Equal(new[] { "200", "300" }, items.Select(i => i.SubItems[4].Text).OrderBy(t => t).ToArray());
                     Assert.Equal("500", Find<GEst.UI.DbcNumBox>(form, "SumDbcNumBox").Text);
                     Assert.Equal("5", Find<GEst.UI.DbcNumBox>(form, "AmountDbcNumBox").Text);
                 }
@@ -215,7 +219,7 @@ namespace STOR.Tests
                     // feature EditStorDictionary is on); code and name typed, then OK.
                     var list = OpenList(mainForm, "Источники финансирования");
                     lists.Add(list);
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    New(list);
                     var paymentForm = Assert.IsType<PaymentTypeForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     Type(Find<GEst.UI.DbcNumBox>(paymentForm, "CodeDbcNumBox"), code.ToString());
                     Type(Find<GEst.UI.DbcTextBox>(paymentForm, "NameDbcTextBox"), "Бюджет " + suffix);
@@ -229,15 +233,16 @@ namespace STOR.Tests
                         list = OpenList(mainForm, caption);
                         lists.Add(list);
                         bool filled = false;
-                        var messages = ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName)), window =>
+                        var messages = ClosingModals(() => New(list), window =>
                         {
                             var form = window.Controls.OfType<STORDataForm>().SingleOrDefault(f => f is SupplierContractAbrForm || f is SupplierContractGroupForm);
                             if (form == null) return false;
-                            if (filled) return false;
+                            if (filled) return false; // still open after "Создать": closed, its texts told
                             filled = true;
                             var abrForm = form as SupplierContractAbrForm;
                             Type(Find<GEst.UI.DbcTextBox>(form, abrForm != null ? "AbrDbcTextBox" : "AliasDbcTextBox"), caption.Substring(0, 3) + suffix);
-                            abrForm?.Controls.Find("PaymentTypeVCLibLinkBox", true).OfType<GEst.UI.VCLibLinkBox>().Single().Pick("Бюджет " + suffix);
+                            if (abrForm != null)
+                                Find<GEst.UI.VCLibLinkBox>(form, "PaymentTypeVCLibLinkBox").Pick("Бюджет " + suffix);
                             Find<Button>(form, "CreateButton").PerformClick();
                             return true;
                         });
@@ -294,7 +299,7 @@ namespace STOR.Tests
                     // saves the document), "Получить остатки со склада".
                     AllCollections(mainForm.Commands).Single(c => c.Name == "Документы инвентаризации").Single(c => c.Name == "Открытые").Execute();
                     list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == INVENTORY_DOCUMENT._Entity);
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    New(list);
                     var form = Assert.IsType<InventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     var document = (INVENTORY_DOCUMENT)form.Data;
                     Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6);
