@@ -20,3 +20,11 @@ INSERT INTO stor.user_storage_link (userstoragelinkid, objecttype, users, storag
   ('c3000000-0000-4000-8000-000000000001', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000001'),
   ('c3000000-0000-4000-8000-000000000002', 'STOR.USER_STORAGE_LINK', 'a1000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002')
 ON CONFLICT DO NOTHING;
+
+-- The disposal registrator (РВ) of the main storage: the stand-in stubs/Registrator, with the port, login, password
+-- and device id of its registrator.settings.xml.
+INSERT INTO stor.write_off_registrators_dictionary (writeoffregistratorsdictionaryid, objecttype, name, adress, port, login, password, deviceid) VALUES
+  ('c5000000-0000-4000-8000-000000000001', 'STOR.WRITE_OFF_REGISTRATORS_DICTIONARY', 'Регистратор выбытия', 'localhost', 8092, 'rv', 'rv-password', 'RV-0001')
+ON CONFLICT DO NOTHING;
+UPDATE stor.storage SET writeoffregistratorsdictionary = 'c5000000-0000-4000-8000-000000000001'
+WHERE storageid = 'c2000000-0000-4000-8000-000000000001' AND writeoffregistratorsdictionary IS NULL;

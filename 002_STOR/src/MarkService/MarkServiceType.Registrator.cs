@@ -135,7 +135,9 @@ namespace STOR.MarkServiceType
     public enum Task_Status_Enum
     {
         ERROR,
-        SUCCESS
+        SUCCESS,
+        /// <summary>Not done yet: the message stays waiting for processing.</summary>
+        IN_PROGRESS
     }
 
     [JsonConverter(typeof(StringEnumConverter))]

@@ -1,34 +1,23 @@
 using System;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using GEst.Common;
-using GEst.Expression;
-using GEst.Processes.UI;
 using GEst.UI.Common;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using STOR.Entities;
 using Process = VCLib.Common.Process;
 
 namespace STOR.Client
 {
     /// <summary>
-    /// Management of the write-off registrators (РВ), opened modally by MarkClientModule's
-    /// ManageRVUserProcess. The user picks a registrator (the storage's own is preselected),
-    /// asks the device for its state, settings or device information (GetRVStatusProcess,
-    /// GetRVSettingsProcess, GetInformationRvProcess; the answer is shown as formatted JSON), or
-    /// opens the registrator's record to change its address and user credentials.
+    /// The users working with the write-off registrators (РВ), opened modally by MarkClientModule's
+    /// ManageRVUserProcess: the senders the server keeps (GetListRVSenderProcess: registrator, user and registrator
+    /// id per row); "Удалить" takes the selected registrator's sender off the list (DeleteRVFromThreadProcess with
+    /// the registrator's id).
     /// </summary>
     public class SendToRvManageFormForm : BaseForm
     {
-        private Label RvLabel;
-        private ComboBox RvComboBox;
-        private Button OpenRvButton;
-        private Button StatusButton;
-        private Button SettingsButton;
-        private Button DeviceInfoButton;
-        private System.Windows.Forms.TextBox ResultTextBox;
+        private ListView SendersListView;
+        private Button RefreshButton;
+        private Button DeleteButton;
 
         public SendToRvManageFormForm()
         {
@@ -37,7 +26,7 @@ namespace STOR.Client
 
         public override string Caption
         {
-            get { return "Управление РВ"; }
+            get { return "Пользователи, работающие с РВ"; }
         }
 
         public override CommandCollection FormCommands
@@ -45,200 +34,77 @@ namespace STOR.Client
             get { return new CommandCollection { FormCommand.CreateDefault("Закрыть", FormCommand.Cancel) }; }
         }
 
-        /// <summary>The registrator chosen in the list, or null.</summary>
-        public WRITE_OFF_REGISTRATORS_DICTIONARY SelectedRegistrator
-        {
-            get
-            {
-                RvItem item = RvComboBox.SelectedItem as RvItem;
-                return item != null ? item.Registrator : null;
-            }
-        }
-
         protected override void CustomInitControls()
         {
-            LoadRegistrators();
+            LoadSenders();
         }
 
-        private sealed class RvItem
+        private void LoadSenders()
         {
-            public RvItem(WRITE_OFF_REGISTRATORS_DICTIONARY rv) { Registrator = rv; }
-            public WRITE_OFF_REGISTRATORS_DICTIONARY Registrator { get; private set; }
-            public override string ToString()
-            {
-                return Registrator.Name.IsNull ? Registrator.DisplayName : Registrator.Name.Value;
-            }
-        }
-
-        private void LoadRegistrators()
-        {
-            RvComboBox.Items.Clear();
+            SendersListView.Items.Clear();
             try
             {
-                Query q = new Query(WRITE_OFF_REGISTRATORS_DICTIONARY.EntityName);
-                foreach (WRITE_OFF_REGISTRATORS_DICTIONARY rv in q.Run().OfType<WRITE_OFF_REGISTRATORS_DICTIONARY>())
+                Process p = new Process("GetListRVSenderProcess", null);
+                string[,] senders = p.Run()[p] as string[,];
+                for (int i = 0; senders != null && i < senders.GetLength(0); i++)
                 {
-                    RvComboBox.Items.Add(new RvItem(rv));
+                    ListViewItem item = new ListViewItem(new[] { senders[i, 0], senders[i, 1] });
+                    item.Tag = new Guid(senders[i, 2]);
+                    SendersListView.Items.Add(item);
                 }
-                WRITE_OFF_REGISTRATORS_DICTIONARY own = LocalConfiguration.Storage != null
-                    ? LocalConfiguration.Storage.WriteOffRegistratorsDictionary
-                    : null;
-                int index = 0;
-                for (int i = 0; i < RvComboBox.Items.Count; i++)
+            }
+            catch (Exception ex)
+            {
+                GEst.Client.ExceptionHandler.Catch(ex);
+            }
+        }
+
+        private void RefreshButton_Click(object sender, EventArgs e)
+        {
+            LoadSenders();
+        }
+
+        private void DeleteButton_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                foreach (ListViewItem item in SendersListView.SelectedItems)
                 {
-                    if (own != null && ((RvItem)RvComboBox.Items[i]).Registrator.Equals(own))
-                    {
-                        index = i;
-                        break;
-                    }
+                    new Process("DeleteRVFromThreadProcess", item.Tag).Run();
                 }
-                if (RvComboBox.Items.Count > 0) RvComboBox.SelectedIndex = index;
             }
             catch (Exception ex)
             {
                 GEst.Client.ExceptionHandler.Catch(ex);
             }
-            UpdateButtons();
-        }
-
-        private void UpdateButtons()
-        {
-            bool has = SelectedRegistrator != null;
-            OpenRvButton.Enabled = has;
-            StatusButton.Enabled = has;
-            SettingsButton.Enabled = has;
-            DeviceInfoButton.Enabled = has;
-        }
-
-        /// <summary>Asks the registrator through a MarkClientModule process and shows its answer.</summary>
-        private void Ask(string processName)
-        {
-            WRITE_OFF_REGISTRATORS_DICTIONARY rv = SelectedRegistrator;
-            if (rv == null) return;
-            Cursor = Cursors.WaitCursor;
-            try
-            {
-                Process p = new Process(processName, rv);
-                VCLib.Common.ProcessOutput output = p.Run();
-                string message = output != null ? output["message"] as string : null;
-                ResultTextBox.Text = Beautify(message);
-            }
-            catch (Exception ex)
-            {
-                ResultTextBox.Text = string.Empty;
-                GEst.Client.ExceptionHandler.Catch(ex);
-            }
-            finally
-            {
-                Cursor = Cursors.Default;
-            }
-        }
-
-        /// <summary>Indents a JSON answer; any other text is shown as it is.</summary>
-        private static string Beautify(string message)
-        {
-            if (string.IsNullOrEmpty(message)) return string.Empty;
-            try
-            {
-                return JToken.Parse(message).ToString(Formatting.Indented).Replace("\n", Environment.NewLine).Replace("\r\r", "\r");
-            }
-            catch (JsonException)
-            {
-                return message;
-            }
-        }
-
-        private void RvComboBox_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            ResultTextBox.Text = string.Empty;
-            UpdateButtons();
-        }
-
-        private void OpenRvButton_Click(object sender, EventArgs e)
-        {
-            WRITE_OFF_REGISTRATORS_DICTIONARY rv = SelectedRegistrator;
-            if (rv == null) return;
-            try
-            {
-                OpenFormProcess.Run(rv, true);
-            }
-            catch (Exception ex)
-            {
-                GEst.Client.ExceptionHandler.Catch(ex);
-            }
-            RvComboBox.Refresh();
-        }
-
-        private void StatusButton_Click(object sender, EventArgs e)
-        {
-            Ask("GetRVStatusProcess");
-        }
-
-        private void SettingsButton_Click(object sender, EventArgs e)
-        {
-            Ask("GetRVSettingsProcess");
-        }
-
-        private void DeviceInfoButton_Click(object sender, EventArgs e)
-        {
-            Ask("GetInformationRvProcess");
-        }
-
-        private static Button NewButton(string name, string text, int x, int y, int width, EventHandler click)
-        {
-            Button b = new Button
-            {
-                Location = new Point(x, y),
-                Name = name,
-                Size = new Size(width, 23),
-                Text = text,
-                UseVisualStyleBackColor = true,
-            };
-            b.Click += click;
-            return b;
+            LoadSenders();
         }
 
         private void InitializeComponent()
         {
-            RvLabel = new Label { AutoSize = true, Location = new Point(8, 11), Name = "RvLabel", Text = "РВ:" };
-            RvComboBox = new ComboBox
-            {
-                DropDownStyle = ComboBoxStyle.DropDownList,
-                Location = new Point(40, 8),
-                Name = "RvComboBox",
-                Size = new Size(360, 21),
-                TabIndex = 0,
-            };
-            RvComboBox.SelectedIndexChanged += new EventHandler(RvComboBox_SelectedIndexChanged);
-            OpenRvButton = NewButton("OpenRvButton", "Открыть РВ", 408, 7, 110, OpenRvButton_Click);
-            StatusButton = NewButton("StatusButton", "Статус", 8, 38, 110, StatusButton_Click);
-            SettingsButton = NewButton("SettingsButton", "Настройки", 124, 38, 110, SettingsButton_Click);
-            DeviceInfoButton = NewButton("DeviceInfoButton", "Об устройстве", 240, 38, 110, DeviceInfoButton_Click);
-            ResultTextBox = new System.Windows.Forms.TextBox
+            SendersListView = new ListView
             {
                 Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right,
-                Font = new Font(FontFamily.GenericMonospace, 9F),
-                Location = new Point(8, 68),
-                Multiline = true,
-                Name = "ResultTextBox",
-                ReadOnly = true,
-                ScrollBars = ScrollBars.Both,
-                Size = new Size(510, 260),
-                TabIndex = 4,
-                WordWrap = false,
+                FullRowSelect = true,
+                HideSelection = false,
+                Location = new Point(8, 8),
+                Name = "SendersListView",
+                Size = new Size(380, 300),
+                View = View.Details,
             };
+            SendersListView.Columns.Add("РВ", 180);
+            SendersListView.Columns.Add("Пользователь", 180);
+            RefreshButton = new Button { Anchor = AnchorStyles.Top | AnchorStyles.Right, Location = new Point(396, 8), Name = "RefreshButton", Size = new Size(110, 23), Text = "Обновить" };
+            RefreshButton.Click += new EventHandler(RefreshButton_Click);
+            DeleteButton = new Button { Anchor = AnchorStyles.Top | AnchorStyles.Right, Location = new Point(396, 37), Name = "DeleteButton", Size = new Size(110, 23), Text = "Удалить" };
+            DeleteButton.Click += new EventHandler(DeleteButton_Click);
             SuspendLayout();
-            Controls.Add(RvLabel);
-            Controls.Add(RvComboBox);
-            Controls.Add(OpenRvButton);
-            Controls.Add(StatusButton);
-            Controls.Add(SettingsButton);
-            Controls.Add(DeviceInfoButton);
-            Controls.Add(ResultTextBox);
-            MinimumSize = new Size(526, 336);
+            Controls.Add(SendersListView);
+            Controls.Add(RefreshButton);
+            Controls.Add(DeleteButton);
+            MinimumSize = new Size(514, 316);
             Name = "SendToRvManageFormForm";
-            Size = new Size(526, 336);
-            Text = "Управление РВ";
+            Size = new Size(514, 316);
             ResumeLayout(false);
             PerformLayout();
         }
