@@ -145,14 +145,16 @@ namespace GEst.Common
         public static BaseObject GetInstance(string entityName, bool isNew) => Apartment.Default.GetInstance(entityName, isNew);
         public static BaseObject GetInstance(string entityName, object primaryKey) => Apartment.Default.GetInstance(entityName, primaryKey);
 
-        /// <summary>The same object in another apartment (or the default one).</summary>
+        /// <summary>The same object in another apartment (or the default one); a new object, not stored yet, with its values.</summary>
         public T GetTheSame<T>(PathsCollection fetchAttributes = null, Apartment apartment = null) where T : BaseObject =>
-            (T)(apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey);
+            (T)(IsNew ? CopyInto(apartment ?? Apartment.Default) : (apartment ?? Apartment.Default).GetInstance(DataName, PrimaryKey));
 
         /// <summary>A copy of the object (same key and values) in a new apartment, detached from this one.</summary>
-        public BaseObject Clone()
+        public BaseObject Clone() => CopyInto(new Apartment());
+
+        private BaseObject CopyInto(Apartment apartment)
         {
-            var copy = Create(Description, new Apartment(), PrimaryKey);
+            var copy = Create(Description, apartment, PrimaryKey);
             copy.IsNew = IsNew;
             foreach (var f in FieldMap.Values.Where(f => f.Attribute.Stored))
                 copy.FieldMap[f.Attribute.Name].Load(f.StoredValue);

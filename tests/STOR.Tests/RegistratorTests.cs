@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
@@ -10,6 +8,7 @@ using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
 using GEst.Common.UI;
+using GEst.Expression;
 using GEst.Processes.UI;
 using STOR.Client;
 using STOR.Entities;
@@ -38,8 +37,21 @@ namespace STOR.Tests
             return Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == WRITE_OFF_REGISTRATORS_DICTIONARY.EntityName);
         }
 
-        private static List<string> Run(GEst.UI.ListWindow list, string command) =>
-            ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == command)));
+        /// <summary>Runs the list's command on its selected object; gives the windows shown (but those onWindow takes), each with its texts (a
+        /// message box's own text too: it is no control's).</summary>
+        private static List<string> Run(GEst.UI.ListWindow list, string command, Func<Form, bool> onWindow = null)
+        {
+            var shown = new List<string>();
+            ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == command)), window =>
+            {
+                if (onWindow != null && onWindow(window)) return true;
+                shown.Add(window.Text + ": " + window.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(window)
+                    + string.Join(" ", All(window).Select(c => c.Text)));
+                window.Close();
+                return true;
+            });
+            return shown;
+        }
 
         [Fact]
         public void TheRegistratorsStateSettingsAndDeviceInfoAreShownByItsCommands()
@@ -83,19 +95,79 @@ namespace STOR.Tests
 
                     list.List.RefreshList(true, true);
                     list.List.GoToObject(entered);
-                    // The generic error box of the platform: the message is the box's text, not a control's.
-                    var shown = new List<string>();
-                    ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == "Запросить статус")), box =>
-                    {
-                        shown.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box));
-                        box.Close();
-                        return true;
-                    });
-                    Assert.Contains("(401) Unauthorized", Assert.Single(shown));
+                    Assert.Contains("(401) Unauthorized", Assert.Single(Run(list, "Запросить статус")));
                 }
                 finally
                 {
                     list.Close();
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                }
+            }
+        }
+
+        /// <summary>A posted medical-use invoice of two marked boxes from the main storage's stock, as the schema that
+        /// writes these invoices makes it (no STOR form enters one).</summary>
+        private static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice()
+        {
+            var receipt = InvoiceTests.Receipt(1, 1);
+            new Process("SpendInvoiceProcess", receipt).Run();
+            var invoice = STORAGE_INVOICE_FOR_MEDICAL_USE.GetInstance();
+            invoice.Number.Value = "МП-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            invoice.Date.Value = DateTime.Today;
+            foreach (REMAINS remains in new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(receipt))).Run())
+            {
+                var item = (INVOICE_ITEM)invoice.InvoiceItems.AddNewChild();
+                item.BillOfGoods = remains.BillOfGoods;
+                item.PackageType = remains.PackageType;
+                item.Remains = remains;
+                item.Amount.Value = 1;
+                item.GTINSerialNumber.Value = "04601234567890" + Guid.NewGuid().ToString("N").Substring(0, 13);
+                item.Barcode.Value = "01" + item.GTINSerialNumber.Value.Substring(0, 14) + "21" + item.GTINSerialNumber.Value.Substring(14) + (char)29 + "91EE06" + (char)29 + "92abc";
+            }
+            invoice.Save();
+            return invoice;
+        }
+
+        private static REGISTRATOR_MESSAGE MessageOf(BaseObject invoice) =>
+            new Query(REGISTRATOR_MESSAGE.EntityName, new Criterion(new Path(REGISTRATOR_MESSAGE.siaObjId), new ConstOperand(invoice.PrimaryKey))).Run().Cast<REGISTRATOR_MESSAGE>().Single();
+
+        [Fact]
+        public void AMessageForAMedicalUseInvoiceIsCreatedSentAndCancelled()
+        {
+            var invoice = MedicalUseInvoice();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // "Создать сообщение в РВ" on the invoice: the message opens in its form and is kept with OK.
+                    OpenListProcess.Run(new StandardListFormParameters { Entity = STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName, Context = "CreateNewRvMessage" }, false);
+                    var invoices = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName);
+                    invoices.List.GoToObject(invoice);
+                    Assert.Empty(Run(invoices, "Создать сообщение в РВ", f =>
+                    {
+                        if (!All(f).OfType<RegistratorMessageForm>().Any()) return false;
+                        f.BeginInvoke(new Action(() => All(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick()));
+                        return true;
+                    }));
+                    var message = MessageOf(invoice);
+                    Assert.Equal((int)MdlpMessageStatus.Draft, message.Status.Value);
+                    Assert.Contains("registerMarksByRequisites", message.Request.Value);
+
+                    // Складской учет › Маркировка › "Документы в РВ": sent, asked (the registrator has not checked it yet), cancelled.
+                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в РВ").Execute();
+                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == REGISTRATOR_MESSAGE.EntityName);
+                    list.List.GoToObject(message);
+                    Assert.Empty(Run(list, "Отправить"));
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice).Status.Value);
+                    Assert.Empty(Run(list, "Запросить статус"));
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice).Status.Value);
+                    Assert.Equal("Отмена документа в РВ!", Assert.Single(Run(list, "Отменить")).Split(':')[0]);
+                    Assert.Equal((int)MdlpMessageStatus.Cancel, MessageOf(invoice).Status.Value);
+                }
+                finally
+                {
+                    foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
                     foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
                 }
             }
@@ -110,8 +182,8 @@ namespace STOR.Tests
 
         public RegistratorProgram()
         {
-            string directory = AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "STOR.Tests"), Path.Combine("stubs", "Registrator"));
-            program = System.Diagnostics.Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(directory, "Registrator.exe") + "\"") { UseShellExecute = false });
+            string directory = AppDomain.CurrentDomain.BaseDirectory.Replace(System.IO.Path.Combine("tests", "STOR.Tests"), System.IO.Path.Combine("stubs", "Registrator"));
+            program = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(directory, "Registrator.exe") + "\"") { UseShellExecute = false });
             for (int i = 0; i < 100; i++, Thread.Sleep(200))
             {
                 try { using (new TcpClient("127.0.0.1", 8092)) return; }

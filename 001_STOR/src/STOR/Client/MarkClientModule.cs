@@ -589,7 +589,7 @@ namespace STOR.Client
 								@"POST", 
 								obj1.WriteOffRegistratorsDictionary.Login.Value,
 								obj1.WriteOffRegistratorsDictionary.Password.Value
-							);
+							).Close();
 							obj1.SendDateTime.Value = LocalConfiguration.GetDateTime();
 							obj1.Status.Value = (int) MdlpMessageStatus.WaitingForProcessing;
 							obj1.Save();
@@ -1309,7 +1309,7 @@ namespace STOR.Client
                     RequestToRv(null, url, @"DELETE",
                         rm.WriteOffRegistratorsDictionary.Login.Value,
                         rm.WriteOffRegistratorsDictionary.Password.Value
-                    );
+                    ).Close();
                     rm.Status.Value = (int) MdlpMessageStatus.Cancel; // статус ”Отменен”
                     rm.Save();
                     break;
