@@ -128,8 +128,24 @@ namespace STOR.Tests
             return invoice;
         }
 
-        private static REGISTRATOR_MESSAGE MessageOf(BaseObject invoice) =>
-            new Query(REGISTRATOR_MESSAGE.EntityName, new Criterion(new Path(REGISTRATOR_MESSAGE.siaObjId), new ConstOperand(invoice.PrimaryKey))).Run().Cast<REGISTRATOR_MESSAGE>().Single();
+        private static REGISTRATOR_MESSAGE MessageOf(object invoiceKey) =>
+            new Query(REGISTRATOR_MESSAGE.EntityName, new Criterion(new Path(REGISTRATOR_MESSAGE.siaObjId), new ConstOperand(invoiceKey))).Run().Cast<REGISTRATOR_MESSAGE>().Single();
+
+        /// <summary>"Создать сообщение в РВ" on the invoice in its list: the message opens in its form and is kept with OK.</summary>
+        private static REGISTRATOR_MESSAGE CreateMessage(STORAGE_INVOICE_FOR_MEDICAL_USE invoice)
+        {
+            OpenListProcess.Run(new StandardListFormParameters { Entity = STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName, Context = "CreateNewRvMessage" }, false);
+            var invoices = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName);
+            invoices.List.GoToObject(invoice);
+            Assert.Empty(Run(invoices, "Создать сообщение в РВ", f =>
+            {
+                if (!All(f).OfType<RegistratorMessageForm>().Any()) return false;
+                f.BeginInvoke(new Action(() => All(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick()));
+                return true;
+            }));
+            invoices.Close();
+            return MessageOf(invoice.PrimaryKey);
+        }
 
         [Fact]
         public void AMessageForAMedicalUseInvoiceIsCreatedSentAndCancelled()
@@ -140,17 +156,7 @@ namespace STOR.Tests
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {
-                    // "Создать сообщение в РВ" on the invoice: the message opens in its form and is kept with OK.
-                    OpenListProcess.Run(new StandardListFormParameters { Entity = STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName, Context = "CreateNewRvMessage" }, false);
-                    var invoices = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName);
-                    invoices.List.GoToObject(invoice);
-                    Assert.Empty(Run(invoices, "Создать сообщение в РВ", f =>
-                    {
-                        if (!All(f).OfType<RegistratorMessageForm>().Any()) return false;
-                        f.BeginInvoke(new Action(() => All(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick()));
-                        return true;
-                    }));
-                    var message = MessageOf(invoice);
+                    var message = CreateMessage(invoice);
                     Assert.Equal((int)MdlpMessageStatus.Draft, message.Status.Value);
                     Assert.Contains("registerMarksByRequisites", message.Request.Value);
 
@@ -159,15 +165,60 @@ namespace STOR.Tests
                     var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == REGISTRATOR_MESSAGE.EntityName);
                     list.List.GoToObject(message);
                     Assert.Empty(Run(list, "Отправить"));
-                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice).Status.Value);
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice.PrimaryKey).Status.Value);
                     Assert.Empty(Run(list, "Запросить статус"));
-                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice).Status.Value);
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice.PrimaryKey).Status.Value);
                     Assert.Equal("Отмена документа в РВ!", Assert.Single(Run(list, "Отменить")).Split(':')[0]);
-                    Assert.Equal((int)MdlpMessageStatus.Cancel, MessageOf(invoice).Status.Value);
+                    Assert.Equal((int)MdlpMessageStatus.Cancel, MessageOf(invoice.PrimaryKey).Status.Value);
                 }
                 finally
                 {
                     foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheStoragesRegistratorIsSentToByTheTimersOfItsSenderAndLeftFreeAfterEachRun()
+        {
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var message = CreateMessage(MedicalUseInvoice());
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                var form = (SendToRvDocumentForm)null;
+                try
+                {
+                    // Настройки › "Отправка сообщений на РВ": the storage's unsent messages; "Запустить" registers the user as the
+                    // registrator's sender (StartClientThreadRVProcess), and the timers' first run, allowed (CanSendRVMessageProcess),
+                    // sends the waiting messages and then leaves the registrator free (StopClientThreadRVProcess).
+                    mainForm.Commands.GetCollection("Настройки").Single(c => c.Name == "Отправка сообщений на РВ").Execute();
+                    form = Assert.IsType<SendToRvDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    Assert.Contains(Find<ListView>(form, "MessagesListView").Items.Cast<ListViewItem>(), i => ((REGISTRATOR_MESSAGE)i.Tag).Equals(message));
+                    Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
+                    Assert.Equal("Автоматическая отправка запущена", Find<Label>(form, "AutoStateLabel").Text);
+                    var sent = MessageOf(message.ObjId.Value);
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, sent.Status.Value);
+                    Assert.False(sent.SendDateTime.IsNull);
+
+                    // The users working with registrators (ManageRVUserProcess): nobody holds it between the timers' runs.
+                    int senders = -1;
+                    Assert.Empty(ClosingModals(() => new Process("ManageRVUserProcess").Run(), f =>
+                    {
+                        var list = All(f).OfType<SendToRvManageFormForm>().SingleOrDefault();
+                        if (list == null) return false;
+                        senders = Find<ListView>(list, "SendersListView").Items.Count;
+                        f.Close();
+                        return true;
+                    }));
+                    Assert.Equal(0, senders);
+
+                    Find<Button>(form, "StopButton").PerformClick();
+                    Assert.Equal("Автоматическая отправка остановлена", Find<Label>(form, "AutoStateLabel").Text);
+                }
+                finally
+                {
+                    if (form != null && Find<Button>(form, "StopButton").Enabled) Find<Button>(form, "StopButton").PerformClick();
                     foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
                 }
             }

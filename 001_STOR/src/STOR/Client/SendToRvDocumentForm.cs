@@ -276,7 +276,7 @@ namespace STOR.Client
         {
             try
             {
-                Process p = new Process("StopAutoSendRVMessageProcess");
+                Process p = new Process("StopAutoSendRVMessageProcess", Registrator);
                 p.Run();
             }
             catch (Exception ex)
