@@ -105,11 +105,11 @@ namespace STOR.Tests
             }
         }
 
-        /// <summary>A posted medical-use invoice of two marked boxes from the main storage's stock, as the schema that
+        /// <summary>A medical-use invoice of two marked boxes from the main storage's stock, as the schema that
         /// writes these invoices makes it (no STOR form enters one).</summary>
         private static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice()
         {
-            var receipt = InvoiceTests.Receipt(1, 1);
+            var receipt = InvoiceTests.Receipt(1, 2);
             new Process("SpendInvoiceProcess", receipt).Run();
             var invoice = STORAGE_INVOICE_FOR_MEDICAL_USE.GetInstance();
             invoice.Number.Value = "МП-" + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -121,6 +121,7 @@ namespace STOR.Tests
                 item.PackageType = remains.PackageType;
                 item.Remains = remains;
                 item.Amount.Value = 1;
+                item.RecalculateItem();
                 item.GTINSerialNumber.Value = "04601234567890" + Guid.NewGuid().ToString("N").Substring(0, 13);
                 item.Barcode.Value = "01" + item.GTINSerialNumber.Value.Substring(0, 14) + "21" + item.GTINSerialNumber.Value.Substring(14) + (char)29 + "91EE06" + (char)29 + "92abc";
             }
@@ -158,7 +159,9 @@ namespace STOR.Tests
                 {
                     var message = CreateMessage(invoice);
                     Assert.Equal((int)MdlpMessageStatus.Draft, message.Status.Value);
-                    Assert.Contains("registerMarksByRequisites", message.Request.Value);
+                    var request = Newtonsoft.Json.Linq.JObject.Parse(message.Request.Value)["request"];
+                    Assert.Equal("registerMarksByRequisites", (string)request["type"]);
+                    Assert.Equal(2, request["marks"].Count());
 
                     // Складской учет › Маркировка › "Документы в РВ": sent, asked (the registrator has not checked it yet), cancelled.
                     mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в РВ").Execute();
