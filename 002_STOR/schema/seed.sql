@@ -30,3 +30,10 @@ ON CONFLICT DO NOTHING;
 UPDATE stor.storage SET accountingsystem = 'c5000000-0000-4000-8000-000000000001', inn = '7701000001', kpp = '770101001',
   markid = CASE storageid WHEN 'c2000000-0000-4000-8000-000000000001' THEN 'c6000000-0000-4000-8000-000000000001' ELSE 'c6000000-0000-4000-8000-000000000002' END
 WHERE storageid IN ('c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002') AND markid IS NULL;
+-- The disposal registrator (РВ) of the main storage: the stand-in stubs/Registrator, with the port, login, password
+-- and device id of its registrator.settings.xml.
+INSERT INTO stor.write_off_registrators_dictionary (writeoffregistratorsdictionaryid, objecttype, name, adress, port, login, password, deviceid) VALUES
+  ('c7000000-0000-4000-8000-000000000001', 'STOR.WRITE_OFF_REGISTRATORS_DICTIONARY', 'Регистратор выбытия', 'localhost', 8092, 'rv', 'rv-password', 'RV-0001')
+ON CONFLICT DO NOTHING;
+UPDATE stor.storage SET writeoffregistratorsdictionary = 'c7000000-0000-4000-8000-000000000001'
+WHERE storageid = 'c2000000-0000-4000-8000-000000000001' AND writeoffregistratorsdictionary IS NULL;
