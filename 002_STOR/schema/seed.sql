@@ -30,3 +30,20 @@ ON CONFLICT DO NOTHING;
 UPDATE stor.storage SET accountingsystem = 'c5000000-0000-4000-8000-000000000001', inn = '7701000001', kpp = '770101001',
   markid = CASE storageid WHEN 'c2000000-0000-4000-8000-000000000001' THEN 'c6000000-0000-4000-8000-000000000001' ELSE 'c6000000-0000-4000-8000-000000000002' END
 WHERE storageid IN ('c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002') AND markid IS NULL;
+
+-- Marking (МДЛП): the schemes of the documents the storages send and get (the code is the document's action) and the
+-- schemes of the transfers between the two storages: the main storage ships to the second one with a move order (415),
+-- which the second one gets as its notification (601). They take effect for a storage with marking (storage.mark).
+INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
+  (252, 'STOR.MARK_SCHEMES', 'Отказ получателя от приемки', 0),
+  (391, 'STOR.MARK_SCHEMES', 'Возврат в оборот', 2),
+  (415, 'STOR.MARK_SCHEMES', 'Перемещение на другой склад (прямой порядок)', 2),
+  (552, 'STOR.MARK_SCHEMES', 'Вывод из оборота', 1),
+  (601, 'STOR.MARK_SCHEMES', 'Уведомление о перемещении (прямой порядок)', 0)
+ON CONFLICT DO NOTHING;
+INSERT INTO stor.consumer (consumerid, objecttype, dependentstorage, writeofftype, storage, consumer, markschemes) VALUES
+  ('c7000000-0000-4000-8000-000000000001', 'STOR.CONSUMER', false, 0, 'c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002', 415)
+ON CONFLICT DO NOTHING;
+INSERT INTO stor.supplier (supplierid, objecttype, mainsupplier, storage, supplier, markschemes) VALUES
+  ('c8000000-0000-4000-8000-000000000001', 'STOR.SUPPLIER', true, 'c2000000-0000-4000-8000-000000000002', 'c2000000-0000-4000-8000-000000000001', 601)
+ON CONFLICT DO NOTHING;

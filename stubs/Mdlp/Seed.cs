@@ -6,10 +6,13 @@ using Newtonsoft.Json;
 
 namespace Mdlp
 {
-    /// <summary>The seed: the accounting systems registered in the service.</summary>
+    /// <summary>The seed: the accounting systems registered in the service and the registry of marked goods as it
+    /// starts (what it is sent changes it; the changed codes are kept in the store, Service.Documents.cs).</summary>
     public class Seed
     {
         public List<AccountingSystem> accounting_systems { get; set; } = new List<AccountingSystem>();
+        public List<Sgtin> sgtins { get; set; } = new List<Sgtin>();
+        public List<Container> containers { get; set; } = new List<Container>();
 
         public static Seed Load(string path) => JsonConvert.DeserializeObject<Seed>(File.ReadAllText(path));
     }
@@ -20,5 +23,32 @@ namespace Mdlp
         public string name { get; set; }
         public Guid client_id { get; set; }
         public string client_secret { get; set; }
+    }
+}
+
+namespace Mdlp
+{
+    /// <summary>A pack in the registry: its code (GTIN and serial), batch, expiry, status and the place that owns it.</summary>
+    public class Sgtin
+    {
+        public string sgtin { get; set; }
+        public string gtin { get; set; }
+        public string batch { get; set; }
+        public string expiration_date { get; set; }
+        public string status { get; set; }
+        public string owner { get; set; }
+    }
+
+    /// <summary>A shipping container in the registry: its code, the GTIN, batch and expiry of its packs, status, owner
+    /// and the packs in it.</summary>
+    public class Container
+    {
+        public string sscc { get; set; }
+        public string gtin { get; set; }
+        public string batch { get; set; }
+        public string expiration_date { get; set; }
+        public string status { get; set; }
+        public string owner { get; set; }
+        public List<string> sgtins { get; set; } = new List<string>();
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using Newtonsoft.Json;
@@ -13,7 +14,8 @@ namespace Mdlp
     /// Answers each call by its route (method and path under the service's address) with the handler's reply as JSON.
     /// A route that needs a token is answered only for a live token in "Authorization: token …". A refusal is an HTTP
     /// status with its reason as text, as MarkProcessHolder.CheckError reads them. Each topic adds its routes
-    /// (Service.Auth.cs: sign-in).
+    /// (Service.Auth.cs: sign-in; Service.Documents.cs: documents); a route's "{}" segment takes any value, which the
+    /// call carries (Call.Part), a route without one goes first.
     /// </summary>
     public partial class Service
     {
@@ -28,6 +30,7 @@ namespace Mdlp
             this.seed = seed;
             this.store = store;
             AddAuthRoutes();
+            AddDocumentRoutes();
         }
 
         private void Add(string method, string path, bool needsToken, Func<Call, object> handler) => routes[method + " " + path] = (needsToken, handler);
@@ -40,13 +43,21 @@ namespace Mdlp
             string body;
             try
             {
+                string part = null;
                 if (!routes.TryGetValue(route, out var found))
-                    throw new Refused(HttpStatusCode.NotFound, "Нет такого запроса: " + route);
+                {
+                    var key = routes.Keys.FirstOrDefault(k => k.Contains("{}") && Matches(k, route));
+                    if (key == null)
+                        throw new Refused(HttpStatusCode.NotFound, "Нет такого запроса: " + route);
+                    found = routes[key];
+                    part = route.Split('/')[Array.IndexOf(key.Split('/'), "{}")];
+                }
                 string text;
                 using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                     text = reader.ReadToEnd();
-                var reply = found.handler(new Call(text, found.needsToken ? LiveToken(request) : null));
-                body = reply == null ? "" : JsonConvert.SerializeObject(reply);
+                var address = request.Url.GetLeftPart(UriPartial.Authority) + basePath;
+                var reply = found.handler(new Call(text, found.needsToken ? LiveToken(request) : null, part, address));
+                body = reply == null ? "" : reply as string ?? JsonConvert.SerializeObject(reply);
             }
             catch (Refused e) { status = (int)e.Status; body = e.Message; }
             catch (JsonException e) { status = (int)HttpStatusCode.BadRequest; body = e.Message; }
@@ -58,6 +69,14 @@ namespace Mdlp
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
+        }
+
+        /// <summary>Whether a route with "{}" segments matches a method and path.</summary>
+        private static bool Matches(string key, string route)
+        {
+            var keyParts = key.Split('/');
+            var routeParts = route.Split('/');
+            return keyParts.Length == routeParts.Length && keyParts.Zip(routeParts, (k, r) => k == "{}" || k == r).All(same => same);
         }
 
         /// <summary>The live token the call carries ("Authorization: token …"); else the call is refused (401).</summary>
@@ -73,17 +92,22 @@ namespace Mdlp
         }
     }
 
-    /// <summary>A call: its body and, on a route that needs one, its live token.</summary>
+    /// <summary>A call: its body, on a route that needs one its live token, the value of the route's "{}" segment and
+    /// the service's address (as the caller reached it).</summary>
     public class Call
     {
-        public Call(string body, ResponseToken token)
+        public Call(string body, ResponseToken token, string part = null, string address = null)
         {
             Body = body;
             Token = token;
+            Part = part;
+            Address = address;
         }
 
         public string Body { get; }
         public ResponseToken Token { get; }
+        public string Part { get; }
+        public string Address { get; }
 
         /// <summary>The body as a request of type T (400 when it is none).</summary>
         public T Read<T>() => JsonConvert.DeserializeObject<T>(Body) ?? throw new Refused(HttpStatusCode.BadRequest, "Пустой запрос");

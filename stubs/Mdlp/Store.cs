@@ -1,5 +1,7 @@
 // Stand-in of the drug-marking service (МДЛП): what it was sent, kept on disk.
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace Mdlp
@@ -26,6 +28,12 @@ namespace Mdlp
             var file = FileOf(kind, id);
             return File.Exists(file) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(file)) : null;
         }
+
+        /// <summary>All records of a kind.</summary>
+        public List<T> All<T>(string kind) =>
+            Directory.Exists(Path.Combine(folder, kind))
+                ? Directory.GetFiles(Path.Combine(folder, kind), "*.json").Select(f => JsonConvert.DeserializeObject<T>(File.ReadAllText(f))).ToList()
+                : new List<T>();
 
         public void Delete(string kind, object id) => File.Delete(FileOf(kind, id));
 

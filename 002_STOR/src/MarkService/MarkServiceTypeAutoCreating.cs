@@ -65,7 +65,8 @@ namespace STOR.MarkServiceTypeAutoCreating
     [Serializable]
     public enum operation_result_type_enum
     {
-        Completed
+        Completed,
+        Rejected
     }
 
     /// <summary>Reply to query_kiz_info: whether the code was found and, for an SSCC, the tree of what it holds.</summary>
