@@ -32,6 +32,32 @@ END $$ LANGUAGE plpgsql;
 DROP TRIGGER IF EXISTS remains_paymenttype ON stor.remains;
 CREATE TRIGGER remains_paymenttype BEFORE INSERT ON stor.remains FOR EACH ROW EXECUTE FUNCTION stor.tr_remains_paymenttype();
 
+-- STOR.STORAGE_INVOICE.OutMarkMessage and IncMarkMessage: the invoice's latest outgoing and incoming marking document
+-- (the messages made for it or from which it was made name it by their ObjId).
+CREATE OR REPLACE FUNCTION stor.storage_invoice_outmarkmessage(p_invoiceid uuid)
+RETURNS uuid LANGUAGE sql STABLE AS $$
+    SELECT m.markmessageid FROM stor.mark_message m WHERE m.objid = p_invoiceid AND m.messagetype = 0
+    ORDER BY m.createdate DESC LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.storage_invoice_incmarkmessage(p_invoiceid uuid)
+RETURNS uuid LANGUAGE sql STABLE AS $$
+    SELECT m.markmessageid FROM stor.mark_message m WHERE m.objid = p_invoiceid AND m.messagetype = 1
+    ORDER BY m.createdate DESC LIMIT 1;
+$$;
+
+-- STOR.INVOICE_ITEM.Sum: a line written without its sum (filled from remains, entered by hand) gets its amount at its
+-- price, the line sum that the marking documents cost an item by.
+CREATE OR REPLACE FUNCTION stor.tr_invoice_item_sum() RETURNS trigger AS $$
+BEGIN
+    IF NEW.sum IS NULL THEN
+        SELECT e.amount * e.price INTO NEW.sum FROM stor.element e WHERE e.elementid = NEW.elementid;
+    END IF;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS invoice_item_sum ON stor.invoice_item;
+CREATE TRIGGER invoice_item_sum BEFORE INSERT OR UPDATE ON stor.invoice_item FOR EACH ROW EXECUTE FUNCTION stor.tr_invoice_item_sum();
+
 -- STOR.STORAGE_REST_ON_DAY: one row per remains and day with movements: the rest at the start (RestIn) and at the end
 -- (RestOut) of the day, what came in (OverIn) and went out (OverOut). The rests add up to the remains' Amount; a
 -- remains whose Amount is not explained by its movements (made before they were kept) gets an opening row dated

@@ -37,7 +37,7 @@ WHERE storageid IN ('c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-
 INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
   (252, 'STOR.MARK_SCHEMES', 'Отказ получателя от приемки', 0),
   (391, 'STOR.MARK_SCHEMES', 'Возврат в оборот', 2),
-  (415, 'STOR.MARK_SCHEMES', 'Перемещение на другой склад (прямой порядок)', 2),
+  (415, 'STOR.MARK_SCHEMES', 'Перемещение на другой склад (прямой порядок)', 1),
   (552, 'STOR.MARK_SCHEMES', 'Вывод из оборота', 1),
   (601, 'STOR.MARK_SCHEMES', 'Уведомление о перемещении (прямой порядок)', 0)
 ON CONFLICT DO NOTHING;

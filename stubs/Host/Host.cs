@@ -31,6 +31,8 @@ namespace Host
 
         public void Start()
         {
+            // The program runs in the Russian culture it is made for (dates as dd.MM.yyyy, as the marking documents write them).
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("ru-RU");
             UpdateDatabase();
             Server = StartSide(true, Settings.ServerAssemblies);
             ProcessPipeline.Server = Server;

@@ -205,6 +205,10 @@ namespace GEst.Expression
                 left = $"coalesce({left}, '')";
             var list = Right is LexemList || Operator == CriterionOperator.In || Operator == CriterionOperator.NotInList;
             var right = context.Operand(Right);
+            // A Guid attribute compared with a key given as text is compared with the key (as the platform's
+            // database converts it).
+            if (Right is ConstOperand text && text.Value is string s && context.TypeOf(Left) == "Guid" && Guid.TryParse(s, out var key))
+                right = context.Operand(new ConstOperand(key));
             switch (Operator)
             {
                 case CriterionOperator.NotEqual: return $"{left} IS DISTINCT FROM {right}";

@@ -80,7 +80,7 @@ namespace STOR.Tests
             return Assert.IsType<T>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
         }
 
-        private static void CloseAll(IEnumerable<object> before)
+        internal static void CloseAll(IEnumerable<object> before)
         {
             foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
             foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
@@ -205,7 +205,7 @@ namespace STOR.Tests
         }
 
         /// <summary>A new invoice of the form's kind on the main storage, its number typed and its contract picked.</summary>
-        private static (T form, StorageInvoicePreviewForm preview) NewInvoice<T>(STORAGE_INVOICE invoice, SUPPLIER_CONTRACT contract) where T : StorageInvoiceHeaderForm
+        internal static (T form, StorageInvoicePreviewForm preview) NewInvoice<T>(STORAGE_INVOICE invoice, SUPPLIER_CONTRACT contract) where T : StorageInvoiceHeaderForm
         {
             var form = Open<T>(invoice, StorageClientModule.Context);
             Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox").Text = "Н-" + Guid.NewGuid().ToString("N").Substring(0, 6);

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using GEst.Client;
+using GEst.Common;
+using GEst.Expression;
+using GEst.Processes.UI;
+using STOR.Client;
+using STOR.Entities;
+using VCLib.Common;
+using Xunit;
+using static STOR.Tests.Ui;
+
+namespace STOR.Tests
+{
+    /// <summary>Drug marking documents as the storages send and get them through the marking service's stand-in
+    /// (Mdlp.exe), which checks them against its registry of marked goods (its seed: packs of paracetamol owned by the
+    /// seed's storages).</summary>
+    public class MarkDocumentsTests : IDisposable
+    {
+        public MarkDocumentsTests()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            // The registry as its seed has it (what earlier runs' documents changed forgotten), the storages marking.
+            foreach (var kind in new[] { "sgtins", "containers" })
+            {
+                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+            SetMark(true);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+        }
+
+        public void Dispose()
+        {
+            SetMark(false);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+        }
+
+        private static void SetMark(bool mark)
+        {
+            foreach (var id in new[] { InvoiceTests.MainStorage, TransferTests.SecondStorage })
+            {
+                var storage = STORAGE.GetInstance(id, new Apartment());
+                storage.Mark.Value = mark;
+                storage.Save();
+            }
+        }
+
+        /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
+        private static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
+
+        /// <summary>A posted receipt on the current storage of one box a code, on a contract the marking documents name
+        /// (a supply contract, 1, paid after delivery, 5).</summary>
+        private static STORAGE_INVOICE_ADD Stock(params string[] sgtins)
+        {
+            var receipt = InvoiceTests.Receipt(sgtins.Select(s => 1m).ToArray());
+            receipt.SupplierContract.ContractType.Value = 1;
+            ((GEst.Common.Fields.ChoiceField)receipt.SupplierContract.Fields["MdlpPaymentType"]).Value = 5;
+            receipt.SupplierContract.Save();
+            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+            var items = receipt.InvoiceItems.Cast<INVOICE_ITEM>().ToList();
+            for (int i = 0; i < sgtins.Length; i++)
+                items[i].GTINSerialNumber.Value = sgtins[i];
+            receipt.Save();
+            new Process("SpendInvoiceProcess", receipt).Run();
+            return receipt;
+        }
+
+        /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one and answering
+        /// "Да" to a question; other windows are closed and their texts given.</summary>
+        private static List<string> Signing(Action action) => ClosingModals(action, window =>
+        {
+            if (window is SelectCertificateForm)
+            {
+                var certificates = Find<ListView>(window, "CertificatesListView");
+                certificates.SelectedItems.Clear();
+                certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
+                Find<Button>(window, "OkButton").PerformClick();
+                return true;
+            }
+            if (!All(window).OfType<Button>().Any(b => b.Text == "&Да" || b.Text == "Да" || b.Text == "&Yes" || b.Text == "Yes"))
+                return false;
+            window.DialogResult = DialogResult.Yes;
+            window.Close();
+            return true;
+        });
+
+        /// <summary>A button's click handler of an invoice form.</summary>
+        private static void Invoke(StorageInvoiceHeaderForm form, string handler) =>
+            typeof(StorageInvoiceHeaderForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+
+        /// <summary>The transfer of the codes' boxes from the main storage to the second one, made in its form (number,
+        /// contract, receiver; its marking scheme the receiver's on the storage card: 415), filled from the marked
+        /// remains, posted and sent to marking with the form's button "Подписать и отправить в МДЛП". Gives the
+        /// transfer and its outgoing document.</summary>
+        private static (INVOICE_WRITE_OFF_BETWEEN_STORAGE transfer, MARK_MESSAGE sent, List<string> messages) SendTransfer(STORAGE_INVOICE_ADD receipt)
+        {
+            var transfer = INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance();
+            var (form, preview) = InvoiceLinesTests.NewInvoice<InvoiceBetweenStorageForm>(transfer, receipt.SupplierContract);
+            var receiverName = ((STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)TransferTests.SecondStorage)).Name.Value;
+            Find<GEst.UI.VCLibLinkBox>(form, "ConsumerVCLibLinkBox").Pick(receiverName);
+            // The scheme is the receiver's as the storage card gives it (the registrar's box set and cleared).
+            var rv = Find<CheckBox>(form, "RVCheckBox");
+            rv.Checked = true;
+            rv.Checked = false;
+            transfer.MdlpPaymentType.Value = 5;
+            Assert.Equal(415, transfer.MarkSchemes.Code.Value);
+            // "Заполнить из остатков", marked goods ("Да").
+            Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillItemsLinkLabel"))));
+            InvoiceLinesTests.Spend(form, "Провести накладную");
+            // Opened again (its marking tab is there for an invoice of a marking storage).
+            FormsHost.Close(form, true);
+            form = Open<InvoiceBetweenStorageForm>(INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance(transfer.PrimaryKey, new Apartment()), StorageClientModule.Context);
+            // The button is on the tab "МДЛП документы", not the one shown: its handler, as its click runs it.
+            Assert.True(Find<Button>(form, "MarkButton").Enabled);
+            var messages = Signing(() => Invoke(form, "MarkButton_Click"));
+            transfer = INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance(transfer.PrimaryKey, new Apartment());
+            return (transfer, transfer.GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE, messages);
+        }
+
+        [Fact]
+        public void ATransfersMoveDocumentIsAcceptedAndArrivesAtTheOtherStorageWhichMakesItsReceiptFromIt()
+        {
+            var receipt = Stock(Sgtin(1));
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (transfer, sent, messages) = SendTransfer(receipt);
+                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+                    Assert.NotNull(sent);
+                    Assert.Equal(1, sent.Status.Value);
+
+                    // The receiver: toolbar "Документы МДЛП", incoming documents asked for; the move's notification
+                    // is there, and "Создать накладную" makes the receipt from it (the transfer's own receipt).
+                    TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
+                    mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
+                    var documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+                    Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
+                    var notification = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
+                        .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + transfer.Number.Value + "</doc_num>"));
+                    Assert.Equal(601, notification.Schema.Code.Value);
+                    var list = All(documents).OfType<GEst.UI.StandardListForm>().Single();
+                    list.GoToObject(notification);
+                    Assert.Empty(Signing(() => Find<Button>(documents, "CreateObjButton").PerformClick()));
+                    var made = INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance(transfer.PrimaryKey, new Apartment()).StorageInvoiceAdd;
+                    Assert.NotNull(made);
+                    Assert.Equal(TransferTests.SecondStorage, made.Storage.StorageID.Value);
+                    Assert.Equal(Sgtin(1), Assert.Single(made.InvoiceItems.Cast<INVOICE_ITEM>()).GTINSerialNumber.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+    }
+}
