@@ -23,9 +23,11 @@ namespace GEst.Common.Holders
         private static readonly Dictionary<string, ILexem> serverParameters = new Dictionary<string, ILexem>();
         protected readonly Dictionary<string, ILexem> localParameters = new Dictionary<string, ILexem>();
 
-        /// <summary>A local parameter of the session (ParamHolderParam reads it): the client's own, on the server the ones sent to it.</summary>
+        /// <summary>A local parameter of the session (ParamHolderParam reads it): the client's own, on the server the ones
+        /// sent to it; CURRENT_USER, the platform's own, is the signed-in user.</summary>
         public ILexem GetLocalParameter(string name) =>
-            (CI.Provider.IsServerSide ? serverParameters : localParameters).TryGetValue(name, out var value) ? value : null;
+            (CI.Provider.IsServerSide ? serverParameters : localParameters).TryGetValue(name, out var value) ? value
+            : name == "CURRENT_USER" && currentUser is BaseObject user ? new ConstOperand(user.PrimaryKey) : null;
 
         protected static void SendToServer(Dictionary<string, ILexem> parameters, bool replace)
         {

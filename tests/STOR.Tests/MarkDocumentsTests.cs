@@ -160,5 +160,40 @@ namespace STOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ADocumentWithACodeTheSenderDoesNotOwnGetsAnErrorTicketShownFromTheDocumentsList()
+        {
+            // The second storage's pack, wrongly on the main storage's stock.
+            var receipt = Stock(Sgtin(3));
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (_, sent, _) = SendTransfer(receipt);
+                    Assert.Equal(1, sent.Status.Value);
+
+                    // Складской учет › Маркировка › "Документы в МДЛП": the document's status, then its ticket.
+                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в МДЛП").Execute();
+                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Документы в МДЛП");
+                    list.List.GoToObject(sent);
+                    List<string> Command(string name) => Signing(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == name)));
+                    Assert.StartsWith("Информация о статусе документа:", Assert.Single(Command("Получить статус документа в МДЛП")));
+                    var refused = MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment());
+                    // 6: FAILED_RESULT_READY ("Ошибка обработки, ответ подготовлен").
+                    Assert.Equal(6, refused.MarkStatus.Value);
+                    var ticket = Assert.Single(Command("Получить квитанцию"));
+                    Assert.Contains("<operation_result>Rejected</operation_result>", ticket);
+                    Assert.Contains("<error_desc>Код принадлежит другому участнику</error_desc>", ticket);
+                    Assert.Contains("<object_id>" + Sgtin(3) + "</object_id>", ticket);
+                    Assert.True(refused.TiketError.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
     }
 }
