@@ -165,8 +165,10 @@ namespace GEst.Common.Database
                 foreach (var od in ((ObjectDescription)bo.Description).Chain())
                     WriteRow(bo, od, bo.IsNew);
             }
-            // A part set in a reverse link (an object made with this one that links back to it) is written with it.
-            foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.Attribute.BackLink != null && f.WasEdited).Select(f => f.Value).OfType<BaseObject>().ToList())
+            // A part set in a reverse link (an object made with this one that links back to it), or a new object set in
+            // a link (not the one being written), is written with it.
+            foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.WasEdited && (f.Attribute.BackLink != null || f.Value is BaseObject o && o.IsNew))
+                         .Select(f => f.Value).OfType<BaseObject>().Where(o => !written.Any(w => ReferenceEquals(w.Item1, o))).ToList())
                 Write(part, written);
             foreach (var list in bo.Fields.OfType<ChildList>().Where(l => l.Loaded))
             {

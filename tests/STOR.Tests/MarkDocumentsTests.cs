@@ -73,8 +73,10 @@ namespace STOR.Tests
 
         /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one and answering
         /// "Да" to a question; other windows are closed and their texts given.</summary>
-        private static List<string> Signing(Action action) => ClosingModals(action, window =>
+        private static List<string> Signing(Action action, Func<Form, bool> onModal = null) => ClosingModals(action, window =>
         {
+            if (onModal != null && onModal(window))
+                return true;
             if (window is SelectCertificateForm)
             {
                 var certificates = Find<ListView>(window, "CertificatesListView");
@@ -123,6 +125,31 @@ namespace STOR.Tests
             return (transfer, transfer.GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE, messages);
         }
 
+        /// <summary>The receiver (the second storage made current): toolbar "Документы МДЛП", incoming documents asked
+        /// for; the transfer's notification (601) is among them. Gives the form and the notification.</summary>
+        private static (DocumentsForm documents, MARK_MESSAGE notification) Receive(VCLib.Client.MainForm mainForm, INVOICE_WRITE_OFF_BETWEEN_STORAGE transfer)
+        {
+            TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
+            mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
+            var documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+            Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
+            var notification = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
+                .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + transfer.Number.Value + "</doc_num>"));
+            Assert.Equal(601, notification.Schema.Code.Value);
+            return (documents, notification);
+        }
+
+        /// <summary>Складской учет › Маркировка › "Документы в МДЛП", the message in it: runs a command of its context
+        /// menu, with onModal for the windows it opens; gives the other windows' texts.</summary>
+        private static List<string> FromDocumentsList(VCLib.Client.MainForm mainForm, MARK_MESSAGE message, string command, Func<Form, bool> onModal = null)
+        {
+            mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в МДЛП").Execute();
+            var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Last(w => w.Parameters.Caption == "Документы в МДЛП");
+            list.List.ListView.SelectedItems.Clear();
+            list.List.GoToObject(message);
+            return Signing(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == command)), onModal);
+        }
+
         [Fact]
         public void ATransfersMoveDocumentIsAcceptedAndArrivesAtTheOtherStorageWhichMakesItsReceiptFromIt()
         {
@@ -137,15 +164,8 @@ namespace STOR.Tests
                     Assert.NotNull(sent);
                     Assert.Equal(1, sent.Status.Value);
 
-                    // The receiver: toolbar "Документы МДЛП", incoming documents asked for; the move's notification
-                    // is there, and "Создать накладную" makes the receipt from it (the transfer's own receipt).
-                    TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
-                    mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
-                    var documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
-                    Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
-                    var notification = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
-                        .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + transfer.Number.Value + "</doc_num>"));
-                    Assert.Equal(601, notification.Schema.Code.Value);
+                    // "Создать накладную" makes the receipt from the notification (the transfer's own receipt).
+                    var (documents, notification) = Receive(mainForm, transfer);
                     var list = All(documents).OfType<GEst.UI.StandardListForm>().Single();
                     list.GoToObject(notification);
                     Assert.Empty(Signing(() => Find<Button>(documents, "CreateObjButton").PerformClick()));
@@ -174,20 +194,76 @@ namespace STOR.Tests
                     var (_, sent, _) = SendTransfer(receipt);
                     Assert.Equal(1, sent.Status.Value);
 
-                    // Складской учет › Маркировка › "Документы в МДЛП": the document's status, then its ticket.
-                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в МДЛП").Execute();
-                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Документы в МДЛП");
-                    list.List.GoToObject(sent);
-                    List<string> Command(string name) => Signing(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == name)));
-                    Assert.StartsWith("Информация о статусе документа:", Assert.Single(Command("Получить статус документа в МДЛП")));
+                    // "Документы в МДЛП": the document's status, then its ticket.
+                    Assert.StartsWith("Информация о статусе документа:", Assert.Single(FromDocumentsList(mainForm, sent, "Получить статус документа в МДЛП")));
                     var refused = MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment());
                     // 6: FAILED_RESULT_READY ("Ошибка обработки, ответ подготовлен").
                     Assert.Equal(6, refused.MarkStatus.Value);
-                    var ticket = Assert.Single(Command("Получить квитанцию"));
+                    var ticket = Assert.Single(FromDocumentsList(mainForm, sent, "Получить квитанцию"));
                     Assert.Contains("<operation_result>Rejected</operation_result>", ticket);
                     Assert.Contains("<error_desc>Код принадлежит другому участнику</error_desc>", ticket);
                     Assert.Contains("<object_id>" + Sgtin(3) + "</object_id>", ticket);
                     Assert.True(refused.TiketError.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void ASentDocumentCancelledBeforeTheServiceProcessedItIsNotProcessed()
+        {
+            var receipt = Stock(Sgtin(2));
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (_, sent, _) = SendTransfer(receipt);
+                    // The cancel the program runs when a large document's upload fails (CancelSendDocument).
+                    var cancel = new Process("CancelSendDocument", sent);
+                    cancel.Run();
+                    Assert.Equal(3, MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment()).Status.Value);
+                    Assert.False(System.IO.File.Exists(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "documents", sent.IdDoc.Value + ".json")));
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheReceiverRefusesAnIncomingMoveFromTheDocumentsListAndTheRefusalIsAccepted()
+        {
+            var receipt = Stock(Sgtin(5));
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (transfer, _, _) = SendTransfer(receipt);
+                    var (_, notification) = Receive(mainForm, transfer);
+
+                    // "Документы в МДЛП": "Отказ получателя от приемки лекарственных препаратов", its reason in DeleteReasonForm.
+                    var messages = FromDocumentsList(mainForm, notification, "Отказ получателя от приемки лекарственных препаратов", window =>
+                    {
+                        if (!(window is DeleteReasonForm reason)) return false;
+                        reason.ReasonTextBox.Text = "Товар поврежден";
+                        reason.DialogResult = DialogResult.OK;
+                        reason.Close();
+                        return true;
+                    });
+                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+                    var refusal = MARK_MESSAGE.GetInstance(notification.MarkMessageID.Value, new Apartment()).MarkMessage;
+                    Assert.Equal(252, refusal.Schema.Code.Value);
+                    Assert.Single(FromDocumentsList(mainForm, refusal, "Получить статус документа в МДЛП"));
+                    refusal = MARK_MESSAGE.GetInstance(refusal.MarkMessageID.Value, new Apartment());
+                    // 4: PROCESSED_DOCUMENT; the ticket without errors.
+                    Assert.Equal(4, refusal.MarkStatus.Value);
+                    Assert.False(refusal.TiketError.Value);
                 }
                 finally
                 {
