@@ -164,8 +164,10 @@ namespace STOR.Tests
                     Assert.NotNull(sent);
                     Assert.Equal(1, sent.Status.Value);
 
-                    // "Создать накладную" makes the receipt from the notification (the transfer's own receipt).
+                    // The notification downloaded, opened from "Документы в МДЛП" ("Открыть документ": XmlViewForm); in
+                    // DocumentsForm "Создать накладную" makes the receipt from it (the transfer's own receipt).
                     var (documents, notification) = Receive(mainForm, transfer);
+                    Assert.Contains("<move_order_notification action_id=\"601\">", Assert.Single(FromDocumentsList(mainForm, notification, "Открыть документ")));
                     var list = All(documents).OfType<GEst.UI.StandardListForm>().Single();
                     list.GoToObject(notification);
                     Assert.Empty(Signing(() => Find<Button>(documents, "CreateObjButton").PerformClick()));
