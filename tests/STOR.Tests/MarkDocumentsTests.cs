@@ -110,6 +110,7 @@ namespace STOR.Tests
             var rv = Find<CheckBox>(form, "RVCheckBox");
             rv.Checked = true;
             rv.Checked = false;
+            // Its source of financing in marking (the form shows it, from the invoice where its payment type has none).
             transfer.MdlpPaymentType.Value = 5;
             Assert.Equal(415, transfer.MarkSchemes.Code.Value);
             // "Заполнить из остатков", marked goods ("Да").
