@@ -37,7 +37,8 @@ namespace Mdlp
         }
 
         /// <summary>POST /token: the code, used once, and its detached signature, checked with the certificate inside it,
-        /// which must be the user's the code was asked for and valid now; a token with its life back.</summary>
+        /// which must be the user's the code was asked for and valid now; a token with its life back (the user kept with
+        /// it: the documents sent with it must be signed by that user).</summary>
         private object Token(Call call)
         {
             var request = call.Read<RequestToken>();
@@ -50,6 +51,7 @@ namespace Mdlp
                 throw new Refused(HttpStatusCode.Unauthorized, "Подпись кода не прошла проверку");
             var token = new ResponseToken { token = Guid.NewGuid(), time_start = DateTime.Now, life_time = TokenLifeTime };
             store.Put("tokens", token.token, token);
+            store.Put("signers", token.token, asked.user_id);
             return token;
         }
 
@@ -57,6 +59,7 @@ namespace Mdlp
         private object Logout(Call call)
         {
             store.Delete("tokens", call.Token.token);
+            store.Delete("signers", call.Token.token);
             return null;
         }
 

@@ -41,12 +41,12 @@ namespace Mdlp
         }
 
         /// <summary>POST /documents/send: the document (Base64 XML) and its detached signature, checked with the
-        /// certificate inside it; filed as outgoing, to be processed (ProcessWaiting).</summary>
+        /// certificate inside it, which must be the token's user's; filed as outgoing, to be processed (ProcessWaiting).</summary>
         private object Send(Call call)
         {
             var request = call.Read<RequestDocument>();
             var xml = Encoding.UTF8.GetString(Convert.FromBase64String(request.document));
-            if (SignerThumbprint(request.sign, xml) == null)
+            if (!SignedByTheUser(call, request.sign, xml))
                 throw new Refused(HttpStatusCode.BadRequest, "Подпись документа не прошла проверку");
             var document = File(request.request_id, xml);
             return new ResponseDocument { document_id = Guid.Parse(document.info.document_id) };
@@ -87,7 +87,7 @@ namespace Mdlp
             var hash = new byte[digest.GetDigestSize()];
             digest.BlockUpdate(bytes, 0, bytes.Length);
             digest.DoFinal(hash, 0);
-            if (Convert.ToBase64String(hash) != document.hash_sum || SignerThumbprint(document.sign, document.xml) == null)
+            if (Convert.ToBase64String(hash) != document.hash_sum || !SignedByTheUser(call, document.sign, document.xml))
                 throw new Refused(HttpStatusCode.BadRequest, "Хэш или подпись документа не прошли проверку");
             document.info.doc_status = "PROCESSING_DOCUMENT";
             store.Put("documents", document.info.document_id, document);
@@ -144,6 +144,13 @@ namespace Mdlp
             if (what == "ticket" && document.ticket == null)
                 throw new Refused(HttpStatusCode.NotFound, "Квитанция еще не готова");
             return new LinkTiket { link = call.Address + "/documents/files/" + document.info.document_id + "/" + what };
+        }
+
+        /// <summary>Whether the signature of the content is the call's token's user's (as sign-in checks the code's).</summary>
+        private bool SignedByTheUser(Call call, string signature, string content)
+        {
+            var signer = SignerThumbprint(signature, content);
+            return signer != null && string.Equals(signer, store.Get<string>("signers", call.Token.token), StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>A new document filed as the sender's outgoing one (its XML null while being uploaded).</summary>
