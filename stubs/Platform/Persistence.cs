@@ -153,6 +153,9 @@ namespace GEst.Common.Database
 
         private static void Write(BaseObject bo, List<(BaseObject, bool)> written)
         {
+            // Written once, though it may be reached again (a new object set in a link of its own child).
+            if (written.Any(w => ReferenceEquals(w.Item1, bo)))
+                return;
             if (bo.IsNew || bo.IsDirty)
             {
                 written.Add((bo, bo.IsNew));
@@ -168,7 +171,7 @@ namespace GEst.Common.Database
             // A part set in a reverse link (an object made with this one that links back to it), or a new object set in
             // a link (not the one being written), is written with it.
             foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.WasEdited && (f.Attribute.BackLink != null || f.Value is BaseObject o && o.IsNew))
-                         .Select(f => f.Value).OfType<BaseObject>().Where(o => !written.Any(w => ReferenceEquals(w.Item1, o))).ToList())
+                         .Select(f => f.Value).OfType<BaseObject>().ToList())
                 Write(part, written);
             foreach (var list in bo.Fields.OfType<ChildList>().Where(l => l.Loaded))
             {
