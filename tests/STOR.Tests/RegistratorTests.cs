@@ -107,7 +107,7 @@ namespace STOR.Tests
 
         /// <summary>A medical-use invoice of two marked boxes from the main storage's stock, as the schema that
         /// writes these invoices makes it (no STOR form enters one).</summary>
-        private static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice()
+        internal static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice()
         {
             var receipt = InvoiceTests.Receipt(1, 2);
             new Process("SpendInvoiceProcess", receipt).Run();
@@ -129,11 +129,11 @@ namespace STOR.Tests
             return invoice;
         }
 
-        private static REGISTRATOR_MESSAGE MessageOf(object invoiceKey) =>
+        internal static REGISTRATOR_MESSAGE MessageOf(object invoiceKey) =>
             new Query(REGISTRATOR_MESSAGE.EntityName, new Criterion(new Path(REGISTRATOR_MESSAGE.siaObjId), new ConstOperand(invoiceKey))).Run().Cast<REGISTRATOR_MESSAGE>().Single();
 
         /// <summary>"Создать сообщение в РВ" on the invoice in its list: the message opens in its form and is kept with OK.</summary>
-        private static REGISTRATOR_MESSAGE CreateMessage(STORAGE_INVOICE_FOR_MEDICAL_USE invoice)
+        internal static REGISTRATOR_MESSAGE CreateMessage(STORAGE_INVOICE_FOR_MEDICAL_USE invoice)
         {
             OpenListProcess.Run(new StandardListFormParameters { Entity = STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName, Context = "CreateNewRvMessage" }, false);
             var invoices = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName);

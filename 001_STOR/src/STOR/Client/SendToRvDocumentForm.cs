@@ -19,7 +19,8 @@ namespace STOR.Client
     /// user's STORAGE in the "RVMessages" context. It lists the REGISTRATOR_MESSAGE records of the
     /// storage's registrator (only the unsent ones unless asked otherwise), sends the selected
     /// ones (SendMessageToRvProcess), asks their status (GetMessageStatusFromRvProcess), opens
-    /// them, and starts or stops the automatic sending (StartAutoSendRVMessageProcess with Period
+    /// them, gives the selected one's commands in the "EditMessage" context (with "Изменить ID
+    /// сообщения") in its context menu, and starts or stops the automatic sending (StartAutoSendRVMessageProcess with Period
     /// in minutes and Count of messages per run, StopAutoSendRVMessageProcess).
     /// </summary>
     public class SendToRvDocumentForm : STORDataForm
@@ -33,6 +34,7 @@ namespace STOR.Client
         private DbcLabel RvDbcLabel;
         private CheckBox UnsentOnlyCheckBox;
         private ListView MessagesListView;
+        private GEst.Client.UI.ContextMenuStrip MessagesMenu;
         private Button RefreshButton;
         private Button SendButton;
         private Button StatusButton;
@@ -232,6 +234,31 @@ namespace STOR.Client
             OpenSelected();
         }
 
+        /// <summary>The selected message's commands as MarkClientModule gives them in the "EditMessage" context.</summary>
+        private void MessagesMenu_Opening(object sender, CancelEventArgs e)
+        {
+            List<REGISTRATOR_MESSAGE> selected = SelectedMessages();
+            CommandCollection commands = new CommandCollection();
+            if (selected.Count == 1)
+            {
+                ((MarkClientModule)SchemaComponent).DefineCommands(commands, selected[0], "EditMessage", GEst.CommandsRequestType.Default);
+            }
+            MessagesMenu.Fill(commands, command =>
+            {
+                try
+                {
+                    Process p = new Process(((ProcessCommand)command).ProcessName, selected[0]);
+                    p.Run();
+                }
+                catch (Exception ex)
+                {
+                    GEst.Client.ExceptionHandler.Catch(ex);
+                }
+                LoadMessages();
+            });
+            e.Cancel = commands.Count == 0;
+        }
+
         private void MessagesListView_SelectedIndexChanged(object sender, EventArgs e)
         {
             UpdateButtons();
@@ -333,6 +360,9 @@ namespace STOR.Client
             MessagesListView.View = View.Details;
             MessagesListView.DoubleClick += new EventHandler(MessagesListView_DoubleClick);
             MessagesListView.SelectedIndexChanged += new EventHandler(MessagesListView_SelectedIndexChanged);
+            MessagesMenu = new GEst.Client.UI.ContextMenuStrip { Name = "MessagesMenu" };
+            MessagesMenu.Opening += new CancelEventHandler(MessagesMenu_Opening);
+            MessagesListView.ContextMenuStrip = MessagesMenu;
 
             RefreshButton = NewButton("RefreshButton", "Обновить", 636, 74, 120, RefreshButton_Click);
             SendButton = NewButton("SendButton", "Отправить", 636, 103, 120, SendButton_Click);
