@@ -32,6 +32,18 @@ END $$ LANGUAGE plpgsql;
 DROP TRIGGER IF EXISTS remains_paymenttype ON stor.remains;
 CREATE TRIGGER remains_paymenttype BEFORE INSERT ON stor.remains FOR EACH ROW EXECUTE FUNCTION stor.tr_remains_paymenttype();
 
+-- STOR.REGISTRATOR_MESSAGE.Invoice: the invoice a message was made for (its ObjId, which is all CreateDocumentForRVProcess
+-- writes), by which the invoice form lists the invoice's messages (STORAGE_INVOICE.RegistratorMessages).
+CREATE OR REPLACE FUNCTION stor.tr_registrator_message_invoice() RETURNS trigger AS $$
+BEGIN
+    IF NEW.invoice IS NULL THEN
+        SELECT i.invoiceid INTO NEW.invoice FROM stor.storage_invoice i WHERE i.invoiceid = NEW.objid;
+    END IF;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS registrator_message_invoice ON stor.registrator_message;
+CREATE TRIGGER registrator_message_invoice BEFORE INSERT ON stor.registrator_message FOR EACH ROW EXECUTE FUNCTION stor.tr_registrator_message_invoice();
+
 -- STOR.STORAGE_REST_ON_DAY: one row per remains and day with movements: the rest at the start (RestIn) and at the end
 -- (RestOut) of the day, what came in (OverIn) and went out (OverOut). The rests add up to the remains' Amount; a
 -- remains whose Amount is not explained by its movements (made before they were kept) gets an opening row dated

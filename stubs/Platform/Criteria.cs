@@ -201,6 +201,9 @@ namespace GEst.Expression
             var left = context.Operand(Left);
             if (Right == null || (Right is Operand o && o.IsNull))
                 return Operator == CriterionOperator.NotEqual ? $"{left} IS NOT NULL" : $"{left} IS NULL";
+            // A text value is compared with the column's text (a key given as a string: PrimaryKeyAsString).
+            if (Right is ConstOperand t && t.Value is string)
+                left = $"{left}::text";
             if (Right is ConstOperand c && Equals(c.Value, ""))
                 left = $"coalesce({left}, '')";
             var list = Right is LexemList || Operator == CriterionOperator.In || Operator == CriterionOperator.NotInList;

@@ -1,7 +1,9 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GEst.Client;
+using GEst.Common;
 using STOR.Client;
 using STOR.Entities;
 using Xunit;
@@ -57,6 +59,49 @@ namespace STOR.Tests
                 finally
                 {
                     foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                }
+            }
+        }
+        [Fact]
+        public void AWriteOffsMessageIsCreatedSentAndCancelledFromItsInvoiceForm()
+        {
+            // The main storage marks its goods and writes them off through its registrator (write-off type 2), for this test.
+            var storage = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)InvoiceTests.MainStorage);
+            storage.Mark.Value = true;
+            storage.WriteOffType.Value = 2;
+            storage.Save();
+            var writeOff = INVOICE_WRITE_OFF.GetInstance();
+            writeOff.Reason.Value = 1;
+            RegistratorTests.MarkedInvoice(writeOff);
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // "РВ" checked, the marking button makes the invoice's message.
+                    var form = Open<InvoiceWriteOffForm>(writeOff, StorageClientModule.Context);
+                    Find<CheckBox>(form, "RVCheckBox").Checked = true;
+                    // (The marking scheme the form would give it is not in the dictionary: the form says so first.)
+                    var shown = ClosingModals(() => Find<Button>(form, "MarkButton").PerformClick());
+                    Assert.Equal("Сообщение", shown.Last().Split(':')[0]);
+                    FormsHost.Close(form, true);
+
+                    // Opened again: its "РВ документы" tab lists the message, sent, asked and cancelled from the tab's menu.
+                    form = Open<InvoiceWriteOffForm>(BaseObject.GetInstance(INVOICE_WRITE_OFF.EntityName, writeOff.PrimaryKey), StorageClientModule.Context);
+                    var messages = Find<GEst.UI.VCLibListView>(form, "RVListView");
+                    messages.SelectedObject = RegistratorTests.MessageOf(writeOff.PrimaryKey);
+                    Assert.Empty(ClosingModals(() => ClickMenu(messages, "Отправить")));
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, RegistratorTests.MessageOf(writeOff.PrimaryKey).Status.Value);
+                    Assert.Empty(ClosingModals(() => ClickMenu(messages, "Запросить статус")));
+                    Assert.Equal("Отмена документа в РВ!", Assert.Single(ClosingModals(() => ClickMenu(messages, "Отменить"))).Split(':')[0]);
+                    Assert.Equal((int)MdlpMessageStatus.Cancel, RegistratorTests.MessageOf(writeOff.PrimaryKey).Status.Value);
+                }
+                finally
+                {
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    storage.Mark.Value = false;
+                    storage.WriteOffType.Value = 0;
+                    storage.Save();
                 }
             }
         }

@@ -107,11 +107,13 @@ namespace STOR.Tests
 
         /// <summary>A medical-use invoice of two marked boxes from the main storage's stock, as the schema that
         /// writes these invoices makes it (no STOR form enters one).</summary>
-        internal static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice()
+        internal static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice() => MarkedInvoice(STORAGE_INVOICE_FOR_MEDICAL_USE.GetInstance());
+
+        /// <summary>The new invoice with two marked boxes from the main storage's stock, saved.</summary>
+        internal static T MarkedInvoice<T>(T invoice) where T : STORAGE_INVOICE
         {
             var receipt = InvoiceTests.Receipt(1, 2);
             new Process("SpendInvoiceProcess", receipt).Run();
-            var invoice = STORAGE_INVOICE_FOR_MEDICAL_USE.GetInstance();
             invoice.Number.Value = "МП-" + Guid.NewGuid().ToString("N").Substring(0, 6);
             invoice.Date.Value = DateTime.Today;
             foreach (REMAINS remains in new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(receipt))).Run())
