@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
+using VCLib.Common;
 using STOR.Client;
 using STOR.Entities;
 using Xunit;
@@ -102,6 +103,50 @@ namespace STOR.Tests
                     storage.Mark.Value = false;
                     storage.WriteOffType.Value = 0;
                     storage.Save();
+                }
+            }
+        }
+        [Fact]
+        public void ASenderTakenOffTheListIsRefusedUntilItRegistersAgain()
+        {
+            var registrator = WRITE_OFF_REGISTRATORS_DICTIONARY.GetInstance(RegistratorTests.SeededRegistrator, new Apartment());
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var message = RegistratorTests.CreateMessage(RegistratorTests.MedicalUseInvoice());
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                var form = (SendToRvDocumentForm)null;
+                try
+                {
+                    // The user holds the registrator, as during a timers' run, and is taken off the senders' list with "Удалить".
+                    new Process("StartClientThreadRVProcess", registrator).Run();
+                    var senders = new System.Collections.Generic.List<string>();
+                    Assert.Empty(ClosingModals(() => new Process("ManageRVUserProcess").Run(), f =>
+                    {
+                        var list = All(f).OfType<SendToRvManageFormForm>().SingleOrDefault();
+                        if (list == null) return false;
+                        var rows = Find<ListView>(list, "SendersListView");
+                        senders.AddRange(rows.Items.Cast<ListViewItem>().Select(i => i.SubItems[0].Text + ", " + i.SubItems[1].Text));
+                        rows.Items[0].Selected = true;
+                        Find<Button>(list, "DeleteButton").PerformClick();
+                        senders.Add(rows.Items.Count.ToString());
+                        f.Close();
+                        return true;
+                    }));
+                    Assert.Equal(new[] { "Регистратор выбытия, admin", "0" }, senders);
+                    var canSend = new Process("CanSendRVMessageProcess", registrator);
+                    Assert.False((bool)canSend.Run()[canSend]);
+
+                    // Настройки › "Отправка сообщений на РВ" › "Запустить": registered again, the waiting message is sent.
+                    mainForm.Commands.GetCollection("Настройки").Single(c => c.Name == "Отправка сообщений на РВ").Execute();
+                    form = Assert.IsType<SendToRvDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
+                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, RegistratorTests.MessageOf(message.ObjId.Value).Status.Value);
+                }
+                finally
+                {
+                    if (form != null && Find<Button>(form, "StopButton").Enabled) Find<Button>(form, "StopButton").PerformClick();
+                    new Process("StopClientThreadRVProcess", null).Run();
+                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
                 }
             }
         }

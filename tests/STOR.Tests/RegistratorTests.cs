@@ -22,7 +22,7 @@ namespace STOR.Tests
     /// start.sh starts it) asked from the registrators' list, and the senders registered for it.</summary>
     public class RegistratorTests : IClassFixture<RegistratorProgram>
     {
-        private static readonly Guid SeededRegistrator = new Guid("c7000000-0000-4000-8000-000000000001");
+        internal static readonly Guid SeededRegistrator = new Guid("c7000000-0000-4000-8000-000000000001");
 
         public RegistratorTests(RegistratorProgram registrator)
         {
