@@ -4,9 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
-using VCLib.Common;
 using STOR.Client;
 using STOR.Entities;
+using VCLib.Common;
 using Xunit;
 using static STOR.Tests.Ui;
 
@@ -63,6 +63,7 @@ namespace STOR.Tests
                 }
             }
         }
+
         [Fact]
         public void AWriteOffsMessageIsCreatedSentAndCancelledFromItsInvoiceForm()
         {
@@ -106,6 +107,7 @@ namespace STOR.Tests
                 }
             }
         }
+
         [Fact]
         public void ASenderTakenOffTheListIsRefusedUntilItRegistersAgain()
         {

@@ -20,8 +20,9 @@ namespace STOR.Client
     /// storage's registrator (only the unsent ones unless asked otherwise), sends the selected
     /// ones (SendMessageToRvProcess), asks their status (GetMessageStatusFromRvProcess), opens
     /// them, gives the selected one's commands in the "EditMessage" context (with "Изменить ID
-    /// сообщения") in its context menu, and starts or stops the automatic sending (StartAutoSendRVMessageProcess with Period
-    /// in minutes and Count of messages per run, StopAutoSendRVMessageProcess).
+    /// сообщения") in its context menu, and starts or stops the automatic sending
+    /// (StartAutoSendRVMessageProcess with Period in minutes and Count of messages per run,
+    /// StopAutoSendRVMessageProcess).
     /// </summary>
     public class SendToRvDocumentForm : STORDataForm
     {
