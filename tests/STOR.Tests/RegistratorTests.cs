@@ -22,7 +22,7 @@ namespace STOR.Tests
     /// start.sh starts it) asked from the registrators' list, and the senders registered for it.</summary>
     public class RegistratorTests : IClassFixture<RegistratorProgram>
     {
-        private static readonly Guid SeededRegistrator = new Guid("c7000000-0000-4000-8000-000000000001");
+        internal static readonly Guid SeededRegistrator = new Guid("c7000000-0000-4000-8000-000000000001");
 
         public RegistratorTests(RegistratorProgram registrator)
         {
@@ -107,11 +107,13 @@ namespace STOR.Tests
 
         /// <summary>A medical-use invoice of two marked boxes from the main storage's stock, as the schema that
         /// writes these invoices makes it (no STOR form enters one).</summary>
-        private static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice()
+        internal static STORAGE_INVOICE_FOR_MEDICAL_USE MedicalUseInvoice() => MarkedInvoice(STORAGE_INVOICE_FOR_MEDICAL_USE.GetInstance());
+
+        /// <summary>The new invoice with two marked boxes from the main storage's stock, saved.</summary>
+        internal static T MarkedInvoice<T>(T invoice) where T : STORAGE_INVOICE
         {
             var receipt = InvoiceTests.Receipt(1, 2);
             new Process("SpendInvoiceProcess", receipt).Run();
-            var invoice = STORAGE_INVOICE_FOR_MEDICAL_USE.GetInstance();
             invoice.Number.Value = "МП-" + Guid.NewGuid().ToString("N").Substring(0, 6);
             invoice.Date.Value = DateTime.Today;
             foreach (REMAINS remains in new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(receipt))).Run())
@@ -129,11 +131,11 @@ namespace STOR.Tests
             return invoice;
         }
 
-        private static REGISTRATOR_MESSAGE MessageOf(object invoiceKey) =>
+        internal static REGISTRATOR_MESSAGE MessageOf(object invoiceKey) =>
             new Query(REGISTRATOR_MESSAGE.EntityName, new Criterion(new Path(REGISTRATOR_MESSAGE.siaObjId), new ConstOperand(invoiceKey))).Run().Cast<REGISTRATOR_MESSAGE>().Single();
 
         /// <summary>"Создать сообщение в РВ" on the invoice in its list: the message opens in its form and is kept with OK.</summary>
-        private static REGISTRATOR_MESSAGE CreateMessage(STORAGE_INVOICE_FOR_MEDICAL_USE invoice)
+        internal static REGISTRATOR_MESSAGE CreateMessage(STORAGE_INVOICE_FOR_MEDICAL_USE invoice)
         {
             OpenListProcess.Run(new StandardListFormParameters { Entity = STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName, Context = "CreateNewRvMessage" }, false);
             var invoices = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_FOR_MEDICAL_USE.EntityName);
