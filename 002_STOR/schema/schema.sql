@@ -46,6 +46,14 @@ RETURNS uuid LANGUAGE sql STABLE AS $$
     ORDER BY m.createdate DESC LIMIT 1;
 $$;
 
+-- STOR.SHIPPING_CONTAINER.InfoSSCCMarkMessage: the container's latest query of its composition (210 query_kiz_info,
+-- 220 query_hierarchy_info) made for it (naming it by its ObjId), whose ticket is the marking register's answer.
+CREATE OR REPLACE FUNCTION stor.shipping_container_infossccmarkmessage(p_shippingcontainerid uuid)
+RETURNS uuid LANGUAGE sql STABLE AS $$
+    SELECT m.markmessageid FROM stor.mark_message m WHERE m.objid = p_shippingcontainerid AND m.schema IN (210, 220)
+    ORDER BY m.createdate DESC LIMIT 1;
+$$;
+
 -- STOR.INVOICE_ITEM.Sum: a line written without its sum (filled from remains, entered by hand) gets its amount at its
 -- price, the line sum that the marking documents cost an item by.
 CREATE OR REPLACE FUNCTION stor.tr_invoice_item_sum() RETURNS trigger AS $$

@@ -47,3 +47,9 @@ ON CONFLICT DO NOTHING;
 INSERT INTO stor.supplier (supplierid, objecttype, mainsupplier, storage, supplier, markschemes) VALUES
   ('c8000000-0000-4000-8000-000000000001', 'STOR.SUPPLIER', true, 'c2000000-0000-4000-8000-000000000002', 'c2000000-0000-4000-8000-000000000001', 601)
 ON CONFLICT DO NOTHING;
+
+-- Marking (МДЛП): the queries of a shipping container's composition (the SSCC tab's "Получить информацию").
+INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
+  (210, 'STOR.MARK_SCHEMES', 'Запрос информации о КИЗ', 0),
+  (220, 'STOR.MARK_SCHEMES', 'Запрос иерархии вложенности', 0)
+ON CONFLICT DO NOTHING;

@@ -182,6 +182,11 @@ namespace Mdlp
             info.receiver = (string)action.Element("receiver_id") ?? (string)action.Element("shipper_id");
             info.doc_type = int.TryParse(actionId, out var type) ? type : 0;
             info.doc_num = (string)action.Element("doc_num");
+            if (actionId == "210" || actionId == "220")
+            {
+                Answer(document, action, actionId);
+                return;
+            }
             var codes = action.Descendants().Where(e => e.Name == "sgtin" || e.Name == "ki_kitu_id" || e.Name == "sscc").Select(e => e.Value).ToList();
             var errors = new List<(string code, string text)>();
             if (!Actions.TryGetValue(actionId ?? "", out var rule))

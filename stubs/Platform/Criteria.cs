@@ -376,19 +376,22 @@ namespace GEst.Expression
         {
             var context = new SqlContext();
             var sql = Select(context);
-            return new QueryValueResult(GEst.Common.Database.Db.Query(sql, context.Parameters).Select(r => r.Values.ToArray()).ToList());
+            return new QueryValueResult(GEst.Common.Database.Db.Query(sql, context.Parameters).Select(r => r.Values.ToArray()).ToList(), Value is LexemList);
         }
     }
 
     /// <summary>The rows of a QueryValue, each the array of its column values: [row][column] or [row, column].
-    /// Enumerated, each row comes as a table of one row (object[][]).</summary>
+    /// Enumerated, each row comes as its values (object[]), or, for a LexemList of values, as a table of one row
+    /// (object[][]).</summary>
     public class QueryValueResult : List<object[]>
     {
-        internal QueryValueResult(List<object[]> rows) : base(rows) { }
+        private readonly bool tables;
+
+        internal QueryValueResult(List<object[]> rows, bool tables) : base(rows) { this.tables = tables; }
 
         public object this[int row, int column] => this[row][column];
 
-        public new IEnumerator<object[][]> GetEnumerator() => this.Select(row => new[] { row }).ToList().GetEnumerator();
+        public new IEnumerator<object> GetEnumerator() => this.Select(row => tables ? new[] { row } : (object)row).ToList().GetEnumerator();
     }
 
     /// <summary>An aggregate over the rows of a query: the name is the SQL function.</summary>

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using GEst.Client;
+using GEst.Common;
+using PHARM.Entities;
+using STOR.Client;
+using STOR.Entities;
+using VCLib.Common;
+using Xunit;
+using static STOR.Tests.Ui;
+
+namespace STOR.Tests
+{
+    /// <summary>The marking service's registry (its stand-in, Mdlp.exe; its seed: packs of paracetamol and a container
+    /// of two of them, 146070012345600017, owned by the main storage) as the program asks it: a container's composition
+    /// and its unpacking into an invoice's lines, a container's check, an MDLP inventory of the storage's remains.</summary>
+    public class MarkRegistryTests : IDisposable
+    {
+        private const string SeedContainer = "146070012345600017";
+
+        public MarkRegistryTests()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            // The registry as its seed has it (what earlier runs' documents changed forgotten), the storage marking.
+            foreach (var kind in new[] { "sgtins", "containers" })
+            {
+                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+            SetMark(true);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+        }
+
+        public void Dispose() => SetMark(false);
+
+        private static void SetMark(bool mark)
+        {
+            var storage = STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment());
+            storage.Mark.Value = mark;
+            storage.Save();
+        }
+
+        /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
+        private static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
+
+        /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one; other windows
+        /// are closed and their texts given.</summary>
+        private static List<string> Signing(Action action) => ClosingModals(action, window =>
+        {
+            if (!(window is SelectCertificateForm)) return false;
+            var certificates = Find<ListView>(window, "CertificatesListView");
+            certificates.SelectedItems.Clear();
+            certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
+            Find<Button>(window, "OkButton").PerformClick();
+            return true;
+        });
+
+        /// <summary>A receipt with a container, as one made from the marking document of its delivery has it (the
+        /// container's code, price, VAT and contract; Складской учет › Маркировка, "Создать накладную"), opened in its
+        /// form. The contract has a position of paracetamol boxes at 100.</summary>
+        private static (InvoiceAddForm form, StorageInvoicePreviewForm preview, STORAGE_INVOICE_ADD receipt) ReceiptWithContainer(string sscc)
+        {
+            var contract = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            contract.TypeOfContract.Value = 1;
+            var position = (CONTRACT_ELEMENTS)contract.ContractElementss.AddNewChild();
+            position.BillOfGoods = BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, contract.Apartment);
+            position.PackageType = PACKAGE_TYPE.GetInstance(InvoiceTests.Box, contract.Apartment);
+            position.SupplierContractAbr = contract.SupplierContractAbr;
+            position.Amount.Value = 10;
+            position.Price.Value = 100;
+            contract.Save();
+            var receipt = STORAGE_INVOICE_ADD.GetInstance();
+            receipt.Number.Value = contract.Number.Value;
+            receipt.SupplierContract = contract;
+            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+            var container = (SHIPPING_CONTAINER)receipt.ShippingContainers.AddNewChild();
+            container.SSCC.Value = sscc;
+            container.OrdinalNumber.Value = 1;
+            container.Price.Value = 100;
+            container.Vat_Value.Value = 10;
+            container.SupplierContract = contract;
+            container.SupplierContractAbr = contract.SupplierContractAbr;
+            receipt.Save();
+            receipt = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment());
+            var form = Open<InvoiceAddForm>(receipt, StorageClientModule.Context);
+            var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+            var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
+            containers.SelectedObject = containers.Items.Cast<ListViewItem>().Select(i => i.Tag).OfType<SHIPPING_CONTAINER>().Single();
+            return (form, preview, receipt);
+        }
+
+        [Fact]
+        public void AContainerOfTheRegistryIsUnpackedIntoTheReceiptsLinesWithTheirSgtins()
+        {
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (_, preview, receipt) = ReceiptWithContainer(SeedContainer);
+                    // The SSCC tab's "Заполнить выделенные": the container's form, given the contract's position, its
+                    // series and expiry, closed with OK.
+                    var handled = new HashSet<Form>();
+                    Assert.Empty(ClosingModals(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), window =>
+                    {
+                        var container = All(window).OfType<ShippingContainerForm>().SingleOrDefault();
+                        if (container == null) return false;
+                        // Filled after the timer's tick, so that a window the filling opens is handled in turn.
+                        if (handled.Add(window))
+                            window.BeginInvoke(new Action(() =>
+                            {
+                                Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
+                                InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
+                                InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
+                                All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                            }));
+                        return true;
+                    }));
+                    // The SSCC tab's "Получить информацию": the container's query of its composition (220) sent to marking;
+                    // "Расформировать все": its answer unpacked into the lines.
+                    Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
+                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "UnPackAllSSCCLinkLabel"))));
+
+                    Assert.Equal(new[] { Sgtin(5), Sgtin(6) }, preview.ItemsIniList.Values.Select(i => i.Sgtin).OrderBy(s => s).ToArray());
+                    Assert.All(preview.ItemsIniList.Values, i => Assert.Equal(SeedContainer, i.SSCC));
+                    var container = SHIPPING_CONTAINER.GetInstance(receipt.ShippingContainers.Cast<SHIPPING_CONTAINER>().Single().PrimaryKey, new Apartment());
+                    Assert.True(container.Disbanded.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AContainerTheRegistryDoesNotKnowIsReportedByItsCheck()
+        {
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (_, preview, _) = ReceiptWithContainer("146070012345699999");
+                    // The SSCC tab's context menu "Проверить существование SSCC" on the selected container.
+                    var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
+                    var check = containers.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "ExistsSSCCInfoToolStripMenuItem");
+                    var shown = Assert.Single(Signing(() => check.PerformClick()));
+                    Assert.StartsWith("Проверка существования SSCC!", shown);
+                    Assert.Contains("Идентификационный код транспортной упаковки: 146070012345699999", shown);
+                    Assert.Contains("Описание ошибки: SSCC не найден в реестре", shown);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+    }
+}
