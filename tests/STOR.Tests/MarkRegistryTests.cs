@@ -47,10 +47,17 @@ namespace STOR.Tests
         /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
         private static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
 
-        /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one; other windows
-        /// are closed and their texts given.</summary>
-        private static List<string> Signing(Action action) => ClosingModals(action, window =>
+        /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one; a message box
+        /// captioned shown is closed and its text (Mono draws it: its form's field) given in text; other windows are
+        /// closed and their texts given.</summary>
+        private static List<string> Signing(Action action, string shown = null, Action<string> text = null) => ClosingModals(action, window =>
         {
+            if (window.Text == shown && shown != null)
+            {
+                text((string)window.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window));
+                window.Close();
+                return true;
+            }
             if (!(window is SelectCertificateForm)) return false;
             var certificates = Find<ListView>(window, "CertificatesListView");
             certificates.SelectedItems.Clear();
@@ -88,8 +95,11 @@ namespace STOR.Tests
             receipt = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment());
             var form = Open<InvoiceAddForm>(receipt, StorageClientModule.Context);
             var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+            // The tab "SSCC", its container selected.
+            Find<TabControl>(preview, "MainTabControl").SelectedTab = Find<TabPage>(preview, "SSCCTabPage");
             var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
             containers.SelectedObject = containers.Items.Cast<ListViewItem>().Select(i => i.Tag).OfType<SHIPPING_CONTAINER>().Single();
+            Assert.NotNull(containers.SelectedObject);
             return (form, preview, receipt);
         }
 
@@ -149,8 +159,10 @@ namespace STOR.Tests
                     // The SSCC tab's context menu "Проверить существование SSCC" on the selected container.
                     var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
                     var check = containers.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "ExistsSSCCInfoToolStripMenuItem");
-                    var shown = Assert.Single(Signing(() => check.PerformClick()));
-                    Assert.StartsWith("Проверка существования SSCC!", shown);
+                    // Its click, as the shown menu runs it.
+                    string shown = null;
+                    Assert.Empty(Signing(() => typeof(ToolStripItem).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(check, new object[] { EventArgs.Empty }), "Проверка существования SSCC!", text => shown = text));
                     Assert.Contains("Идентификационный код транспортной упаковки: 146070012345699999", shown);
                     Assert.Contains("Описание ошибки: SSCC не найден в реестре", shown);
                 }
