@@ -5,6 +5,8 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
+using GEst.Processes.UI;
+using GEst.UI;
 using PHARM.Entities;
 using STOR.Client;
 using STOR.Entities;
@@ -169,6 +171,85 @@ namespace STOR.Tests
                 finally
                 {
                     InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnMdlpInventoryShowsWhichRemainsTheRegistryKnowsAndIsDeleted()
+        {
+            // A storage of its own (so that only its remains are checked), marking with the seed's accounting system, made
+            // current; a posted receipt of two boxes: a pack of the registry and one it does not know.
+            var storage = STORAGE.GetInstance();
+            storage.Name.Value = "Склад " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            ((USER_STORAGE_LINK)storage.UserStorageLinks.AddNewChild()).Users = LocalConfiguration.CurrentUser;
+            storage.AccountingSystem = ACCOUNTING_SYSTEM.GetInstance(new Guid("c5000000-0000-4000-8000-000000000001"), storage.Apartment);
+            storage.MarkID.Value = Guid.NewGuid().ToString();
+            storage.Mark.Value = true;
+            storage.Save();
+            TransferTests.SetCurrentStorage(storage.StorageID.Value);
+            var unknown = "04607001234562STORX" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var receipt = InvoiceTests.Receipt(1, 1);
+            var items = receipt.InvoiceItems.Cast<INVOICE_ITEM>().ToList();
+            items[0].GTINSerialNumber.Value = Sgtin(2);
+            items[1].GTINSerialNumber.Value = unknown;
+            items[1].Series.Value = "S-2";
+            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+            receipt.Save();
+            new Process("SpendInvoiceProcess", receipt).Run();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // Складской учет › Маркировка › "Проверка остатков в реестре КИЗ": a new document, saved, and its
+                    // "Поиск в реестре КИЗ" (the check runs on the server after the answer).
+                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Проверка остатков в реестре КИЗ").Execute();
+                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Проверка остатков в реестре КИЗ");
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    var form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var document = (MDLP_INVENTORY_DOCUMENT)form.Data;
+                    Assert.True(form.DoSave(), "the document was not saved");
+                    var search = Find<Button>(form, "CreateButton");
+                    Assert.Equal("Поиск в реестре КИЗ", search.Text);
+                    Assert.Equal(new[] { "Обработка данных" }, Signing(() => search.PerformClick()).Select(m => m.Split(':')[0]).ToArray());
+                    for (int wait = 0; wait < 300 && MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).Status.Value != 6; wait++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(6, MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).Status.Value);
+
+                    // Opened again from the list: its elements, the pack the registry knows (in circulation, its owner)
+                    // and the one it does not (not found).
+                    FormsHost.Close(form, true);
+                    list.List.RefreshList(false, false);
+                    list.List.GoToObject(document);
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject));
+                    form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var elements = All(form).OfType<StandardListForm>().Single();
+                    // (The list selects one row at a time.)
+                    var byCode = elements.ListView.Items.Cast<ListViewItem>().Select(row =>
+                    {
+                        elements.ClearSelection();
+                        row.Selected = true;
+                        return MDLP_INVENTORY_ELEMENTS.GetInstance(((BaseObject)elements.GetSelectedObjects(false)[0]).PrimaryKey, new Apartment());
+                    }).ToDictionary(e => e.Remains.GTINSerialNumber.Value);
+                    Assert.Equal(2, byCode.Count);
+                    Assert.Equal(0, byCode[Sgtin(2)].Status.Value);
+                    Assert.Equal(MDLP_INVENTORY_ELEMENTS.Get_MdlpStatus("in_circulation"), byCode[Sgtin(2)].MdlpStatus.Value);
+                    Assert.Equal("c6000000-0000-4000-8000-000000000001", byCode[Sgtin(2)].Owner.Value);
+                    Assert.Equal(1, byCode[unknown].Status.Value);
+                    FormsHost.Close(form, true);
+
+                    // Deleted from the list with its "Удалить".
+                    list.List.RefreshList(false, false);
+                    list.List.GoToObject(document);
+                    Assert.Empty(ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.ProcessName == "DeleteMdlpInventoryDocumentProcess")),
+                        window => { window.DialogResult = DialogResult.Yes; window.Close(); return true; }));
+                    Assert.Null(MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()));
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                    TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
                 }
             }
         }

@@ -286,13 +286,15 @@ namespace STOR.Entities
 	/// <summary>States of an MDLP inventory document (MDLP_INVENTORY_DOCUMENT.Status), compared with it as they are.</summary>
 	public static class MDLP_INVENTORY_DOCUMENT_STATES_
 	{
-		/// <summary>Made and not sent yet: it may still be deleted.</summary>
-		public const int PROCESS = MDLP_INVENTORY_DOCUMENT._Status._0;
+		/// <summary>Checked against the marking register to the end (FillMdlpInventoryDocumentProcess): it may be
+		/// deleted; while it is being checked it may not.</summary>
+		public const int PROCESS = MDLP_INVENTORY_DOCUMENT._Status._6;
 	}
 
 	public enum MDLPInventoryDocumentStatus
 	{
-		MDLPStatusSent = MDLP_INVENTORY_DOCUMENT._Status._1,
+		/// <summary>Checked to the end: a storage's accounting system may start another one.</summary>
+		MDLPStatusSent = MDLP_INVENTORY_DOCUMENT._Status._6,
 	}
 
 	/// <summary>Processing states of an MDLP document (MARK_MESSAGE.MarkStatus), compared with it as they are.</summary>
