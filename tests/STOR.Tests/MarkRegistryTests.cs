@@ -179,7 +179,8 @@ namespace STOR.Tests
         public void AnMdlpInventoryShowsWhichRemainsTheRegistryKnowsAndIsDeleted()
         {
             // A storage of its own (so that only its remains are checked), marking with the seed's accounting system, made
-            // current; a posted receipt of two boxes: a pack of the registry and one it does not know.
+            // current with the main window there; a posted receipt of two boxes: a pack of the registry and one it does
+            // not know.
             var storage = STORAGE.GetInstance();
             storage.Name.Value = "Склад " + Guid.NewGuid().ToString("N").Substring(0, 8);
             ((USER_STORAGE_LINK)storage.UserStorageLinks.AddNewChild()).Users = LocalConfiguration.CurrentUser;
@@ -187,21 +188,22 @@ namespace STOR.Tests
             storage.MarkID.Value = Guid.NewGuid().ToString();
             storage.Mark.Value = true;
             storage.Save();
-            TransferTests.SetCurrentStorage(storage.StorageID.Value);
-            var unknown = "04607001234562STORX" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var receipt = InvoiceTests.Receipt(1, 1);
-            var items = receipt.InvoiceItems.Cast<INVOICE_ITEM>().ToList();
-            items[0].GTINSerialNumber.Value = Sgtin(2);
-            items[1].GTINSerialNumber.Value = unknown;
-            items[1].Series.Value = "S-2";
-            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
-            receipt.Save();
-            new Process("SpendInvoiceProcess", receipt).Run();
             using (var mainForm = TestHost.Instance.CreateMainForm())
             {
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {
+                    TransferTests.SetCurrentStorage(storage.StorageID.Value);
+                    var unknown = "04607001234562STORX" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                    var receipt = InvoiceTests.Receipt(1, 1);
+                    var items = receipt.InvoiceItems.Cast<INVOICE_ITEM>().ToList();
+                    items[0].GTINSerialNumber.Value = Sgtin(2);
+                    items[1].GTINSerialNumber.Value = unknown;
+                    items[1].Series.Value = "S-2";
+                    receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+                    receipt.Save();
+                    new Process("SpendInvoiceProcess", receipt).Run();
+
                     // Складской учет › Маркировка › "Проверка остатков в реестре КИЗ": a new document, saved, and its
                     // "Поиск в реестре КИЗ" (the check runs on the server after the answer).
                     mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Проверка остатков в реестре КИЗ").Execute();
@@ -209,6 +211,7 @@ namespace STOR.Tests
                     list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
                     var form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     var document = (MDLP_INVENTORY_DOCUMENT)form.Data;
+                    Assert.Equal(storage.StorageID.Value, document.Storage.StorageID.Value);
                     Assert.True(form.DoSave(), "the document was not saved");
                     var search = Find<Button>(form, "CreateButton");
                     Assert.Equal("Поиск в реестре КИЗ", search.Text);
