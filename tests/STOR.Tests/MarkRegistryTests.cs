@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using GEst.Client;
+using GEst.Common;
+using GEst.Processes.UI;
+using GEst.UI;
+using PHARM.Entities;
+using STOR.Client;
+using STOR.Entities;
+using VCLib.Common;
+using Xunit;
+using static STOR.Tests.Ui;
+
+namespace STOR.Tests
+{
+    /// <summary>The marking service's registry (its stand-in, Mdlp.exe; its seed: packs of paracetamol and a container
+    /// of two of them, 146070012345600017, owned by the main storage) as the program asks it: a container's composition
+    /// and its unpacking into an invoice's lines, a container's check, an MDLP inventory of the storage's remains.</summary>
+    public class MarkRegistryTests : IDisposable
+    {
+        private const string SeedContainer = "146070012345600017";
+
+        public MarkRegistryTests()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            // The registry as its seed has it (what earlier runs' documents changed forgotten), the storage marking.
+            foreach (var kind in new[] { "sgtins", "containers" })
+            {
+                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+            SetMark(true);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+        }
+
+        public void Dispose() => SetMark(false);
+
+        private static void SetMark(bool mark)
+        {
+            var storage = STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment());
+            storage.Mark.Value = mark;
+            storage.Save();
+        }
+
+        /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
+        private static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
+
+        /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one; a message box
+        /// captioned shown is closed and its text (Mono draws it: its form's field) given in text; other windows are
+        /// closed and their texts given.</summary>
+        private static List<string> Signing(Action action, string shown = null, Action<string> text = null) => ClosingModals(action, window =>
+        {
+            if (window.Text == shown && shown != null)
+            {
+                text((string)window.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window));
+                window.Close();
+                return true;
+            }
+            if (!(window is SelectCertificateForm)) return false;
+            var certificates = Find<ListView>(window, "CertificatesListView");
+            certificates.SelectedItems.Clear();
+            certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
+            Find<Button>(window, "OkButton").PerformClick();
+            return true;
+        });
+
+        /// <summary>A receipt with a container, as one made from the marking document of its delivery has it (the
+        /// container's code, price, VAT and contract; Складской учет › Маркировка, "Создать накладную"), opened in its
+        /// form. The contract has a position of paracetamol boxes at 100.</summary>
+        private static (InvoiceAddForm form, StorageInvoicePreviewForm preview, STORAGE_INVOICE_ADD receipt) ReceiptWithContainer(string sscc)
+        {
+            var contract = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            contract.TypeOfContract.Value = 1;
+            var position = (CONTRACT_ELEMENTS)contract.ContractElementss.AddNewChild();
+            position.BillOfGoods = BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, contract.Apartment);
+            position.PackageType = PACKAGE_TYPE.GetInstance(InvoiceTests.Box, contract.Apartment);
+            position.SupplierContractAbr = contract.SupplierContractAbr;
+            position.Amount.Value = 10;
+            position.Price.Value = 100;
+            contract.Save();
+            var receipt = STORAGE_INVOICE_ADD.GetInstance();
+            receipt.Number.Value = contract.Number.Value;
+            receipt.SupplierContract = contract;
+            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+            var container = (SHIPPING_CONTAINER)receipt.ShippingContainers.AddNewChild();
+            container.SSCC.Value = sscc;
+            container.OrdinalNumber.Value = 1;
+            container.Price.Value = 100;
+            container.Vat_Value.Value = 10;
+            container.SupplierContract = contract;
+            container.SupplierContractAbr = contract.SupplierContractAbr;
+            receipt.Save();
+            receipt = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment());
+            var form = Open<InvoiceAddForm>(receipt, StorageClientModule.Context);
+            var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+            // The tab "SSCC", its container selected.
+            Find<TabControl>(preview, "MainTabControl").SelectedTab = Find<TabPage>(preview, "SSCCTabPage");
+            var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
+            containers.SelectedObject = containers.Items.Cast<ListViewItem>().Select(i => i.Tag).OfType<SHIPPING_CONTAINER>().Single();
+            Assert.NotNull(containers.SelectedObject);
+            return (form, preview, receipt);
+        }
+
+        [Fact]
+        public void AContainerOfTheRegistryIsUnpackedIntoTheReceiptsLinesWithTheirSgtins()
+        {
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (_, preview, receipt) = ReceiptWithContainer(SeedContainer);
+                    // The SSCC tab's "Заполнить выделенные": the container's form, given the contract's position, its
+                    // series and expiry, closed with OK.
+                    var handled = new HashSet<Form>();
+                    Assert.Empty(ClosingModals(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), window =>
+                    {
+                        var container = All(window).OfType<ShippingContainerForm>().SingleOrDefault();
+                        if (container == null) return false;
+                        // Filled after the timer's tick, so that a window the filling opens is handled in turn.
+                        if (handled.Add(window))
+                            window.BeginInvoke(new Action(() =>
+                            {
+                                Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
+                                InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
+                                InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
+                                All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                            }));
+                        return true;
+                    }));
+                    // The SSCC tab's "Получить информацию": the container's query of its composition (220) sent to marking;
+                    // "Расформировать все": its answer unpacked into the lines.
+                    Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
+                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "UnPackAllSSCCLinkLabel"))));
+
+                    Assert.Equal(new[] { Sgtin(5), Sgtin(6) }, preview.ItemsIniList.Values.Select(i => i.Sgtin).OrderBy(s => s).ToArray());
+                    Assert.All(preview.ItemsIniList.Values, i => Assert.Equal(SeedContainer, i.SSCC));
+                    var container = SHIPPING_CONTAINER.GetInstance(receipt.ShippingContainers.Cast<SHIPPING_CONTAINER>().Single().PrimaryKey, new Apartment());
+                    Assert.True(container.Disbanded.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AContainerTheRegistryDoesNotKnowIsReportedByItsCheck()
+        {
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var (_, preview, _) = ReceiptWithContainer("146070012345699999");
+                    // The SSCC tab's context menu "Проверить существование SSCC" on the selected container.
+                    var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
+                    var check = containers.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "ExistsSSCCInfoToolStripMenuItem");
+                    // Its click, as the shown menu runs it.
+                    string shown = null;
+                    Assert.Empty(Signing(() => typeof(ToolStripItem).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(check, new object[] { EventArgs.Empty }), "Проверка существования SSCC!", text => shown = text));
+                    Assert.Contains("Идентификационный код транспортной упаковки: 146070012345699999", shown);
+                    Assert.Contains("Описание ошибки: SSCC не найден в реестре", shown);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnMdlpInventoryShowsWhichRemainsTheRegistryKnowsAndIsDeleted()
+        {
+            // A storage of its own (so that only its remains are checked), marking with the seed's accounting system, made
+            // current with the main window there; a posted receipt of two boxes: a pack of the registry and one it does
+            // not know.
+            var storage = STORAGE.GetInstance();
+            storage.Name.Value = "Склад " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            ((USER_STORAGE_LINK)storage.UserStorageLinks.AddNewChild()).Users = LocalConfiguration.CurrentUser;
+            storage.AccountingSystem = ACCOUNTING_SYSTEM.GetInstance(new Guid("c5000000-0000-4000-8000-000000000001"), storage.Apartment);
+            storage.MarkID.Value = Guid.NewGuid().ToString();
+            storage.Mark.Value = true;
+            storage.Save();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    TransferTests.SetCurrentStorage(storage.StorageID.Value);
+                    var unknown = "04607001234562STORX" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                    var receipt = InvoiceTests.Receipt(1, 1);
+                    var items = receipt.InvoiceItems.Cast<INVOICE_ITEM>().ToList();
+                    items[0].GTINSerialNumber.Value = Sgtin(2);
+                    items[1].GTINSerialNumber.Value = unknown;
+                    items[1].Series.Value = "S-2";
+                    receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+                    receipt.Save();
+                    new Process("SpendInvoiceProcess", receipt).Run();
+
+                    // Складской учет › Маркировка › "Проверка остатков в реестре КИЗ": a new document, saved, and its
+                    // "Поиск в реестре КИЗ" (the check runs on the server after the answer).
+                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Проверка остатков в реестре КИЗ").Execute();
+                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Проверка остатков в реестре КИЗ");
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    var form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var document = (MDLP_INVENTORY_DOCUMENT)form.Data;
+                    Assert.Equal(storage.StorageID.Value, document.Storage.StorageID.Value);
+                    Assert.True(form.DoSave(), "the document was not saved");
+                    var search = Find<Button>(form, "CreateButton");
+                    Assert.Equal("Поиск в реестре КИЗ", search.Text);
+                    Assert.Equal(new[] { "Обработка данных" }, Signing(() => search.PerformClick()).Select(m => m.Split(':')[0]).ToArray());
+                    for (int wait = 0; wait < 300 && MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).Status.Value != 6; wait++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(6, MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).Status.Value);
+
+                    // Opened again from the list: its elements, the pack the registry knows (in circulation, its owner)
+                    // and the one it does not (not found).
+                    FormsHost.Close(form, true);
+                    list.List.RefreshList(false, false);
+                    list.List.GoToObject(document);
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject));
+                    form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var elements = All(form).OfType<StandardListForm>().Single();
+                    // (The list selects one row at a time.)
+                    var byCode = elements.ListView.Items.Cast<ListViewItem>().Select(row =>
+                    {
+                        elements.ClearSelection();
+                        row.Selected = true;
+                        return MDLP_INVENTORY_ELEMENTS.GetInstance(((BaseObject)elements.GetSelectedObjects(false)[0]).PrimaryKey, new Apartment());
+                    }).ToDictionary(e => e.Remains.GTINSerialNumber.Value);
+                    Assert.Equal(2, byCode.Count);
+                    Assert.Equal(0, byCode[Sgtin(2)].Status.Value);
+                    Assert.Equal(MDLP_INVENTORY_ELEMENTS.Get_MdlpStatus("in_circulation"), byCode[Sgtin(2)].MdlpStatus.Value);
+                    Assert.Equal("c6000000-0000-4000-8000-000000000001", byCode[Sgtin(2)].Owner.Value);
+                    Assert.Equal(1, byCode[unknown].Status.Value);
+                    FormsHost.Close(form, true);
+
+                    // Deleted from the list with its "Удалить".
+                    list.List.RefreshList(false, false);
+                    list.List.GoToObject(document);
+                    Assert.Empty(ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.ProcessName == "DeleteMdlpInventoryDocumentProcess")),
+                        window => { window.DialogResult = DialogResult.Yes; window.Close(); return true; }));
+                    Assert.Null(MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()));
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                    TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+                }
+            }
+        }
+    }
+}
