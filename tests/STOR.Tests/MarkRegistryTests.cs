@@ -247,7 +247,7 @@ namespace STOR.Tests
                     list.List.GoToObject(document);
                     Assert.Empty(ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.ProcessName == "DeleteMdlpInventoryDocumentProcess")),
                         window => { window.DialogResult = DialogResult.Yes; window.Close(); return true; }));
-                    Assert.Null(MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()));
+                    Assert.True(MDLP_INVENTORY_DOCUMENT.GetInstance(document.PrimaryKey, new Apartment()).IsNew, "the document is still stored");
                 }
                 finally
                 {
