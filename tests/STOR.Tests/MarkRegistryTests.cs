@@ -256,5 +256,39 @@ namespace STOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AnInvoiceLinesSgtinAndGtinAreLookedUpInTheRegistryFromItsContextMenu()
+        {
+            var receipt = InvoiceTests.Receipt(1);
+            receipt.InvoiceItems.Cast<INVOICE_ITEM>().Single().GTINSerialNumber.Value = Sgtin(1);
+            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+            receipt.Save();
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // The receipt's line selected, its context menu's lookups: each answer shown in XmlViewForm.
+                    var form = Open<InvoiceAddForm>(STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()), StorageClientModule.Context);
+                    var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+                    var lines = Find<ListView>(preview, "ItemsView");
+                    lines.SelectedIndices.Add(0);
+                    string Lookup(string item) => Assert.Single(Signing(() => typeof(ToolStripItem).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(lines.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item), new object[] { EventArgs.Empty })));
+                    var full = Lookup("Полная информация по SGTIN");
+                    Assert.Contains("\"sgtin\":\"" + Sgtin(1) + "\"", full.Replace(" ", ""));
+                    Assert.Contains("\"status\":\"in_circulation\"", full.Replace(" ", ""));
+                    var publicInfo = Lookup("Публичная информация по SGTIN");
+                    Assert.Contains("\"branch_id\":\"c6000000-0000-4000-8000-000000000001\"", publicInfo.Replace(" ", ""));
+                    Assert.Contains("\"failed_entries\":[]", publicInfo.Replace(" ", ""));
+                    Assert.Contains("\"gtin\":\"04607001234562\"", Lookup("Полная информация по GTIN").Replace(" ", ""));
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
     }
 }
