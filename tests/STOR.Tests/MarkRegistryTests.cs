@@ -290,5 +290,39 @@ namespace STOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AnInvoicesSgtinsAreFilledFromTheRegistry()
+        {
+            // A receipt's codes as the marking document of its delivery lists them (its SGTINs with price and VAT: a pack
+            // of the registry).
+            var receipt = InvoiceTests.Receipt(1);
+            receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
+            var code = (SGTINS)receipt.Sgtinss.AddNewChild();
+            code.Sgtin.Value = Sgtin(1);
+            code.OrderNumber.Value = 1;
+            code.Price.Value = 100;
+            code.VAT.Value = 1;
+            receipt.Save();
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // The SGTIN tab's "Заполнить из МДЛП": the code's product code, batch and expiry from the registry.
+                    var form = Open<InvoiceAddForm>(STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()), StorageClientModule.Context);
+                    var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillFromMdlpLinkLabe"))));
+                    var filled = SGTINS.GetInstance(code.PrimaryKey, new Apartment());
+                    Assert.Equal("04607001234562", filled.ProductCode.Value);
+                    Assert.Equal("S-1", filled.Serial.Value);
+                    Assert.Equal(new DateTime(2030, 1, 1), filled.ExpirationDate.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
     }
 }
