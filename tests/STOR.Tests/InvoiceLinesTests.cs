@@ -87,7 +87,7 @@ namespace STOR.Tests
         }
 
         /// <summary>A saved state-services contract with one position: paracetamol in boxes at 100, financed as the contract.</summary>
-        private static SUPPLIER_CONTRACT ContractWithPosition()
+        internal static SUPPLIER_CONTRACT ContractWithPosition()
         {
             var contract = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             contract.TypeOfContract.Value = 1;

@@ -25,12 +25,7 @@ namespace STOR.Tests
         {
             SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
             // The registry as its seed has it (what earlier runs' documents changed forgotten), the storages marking.
-            foreach (var kind in new[] { "sgtins", "containers" })
-            {
-                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
-                if (System.IO.Directory.Exists(folder))
-                    System.IO.Directory.Delete(folder, true);
-            }
+            ResetRegistry();
             SetMark(true);
             TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
         }
@@ -39,6 +34,17 @@ namespace STOR.Tests
         {
             SetMark(false);
             TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+        }
+
+        /// <summary>The marking service's registry as its seed has it: what earlier runs' documents changed forgotten.</summary>
+        internal static void ResetRegistry()
+        {
+            foreach (var kind in new[] { "sgtins", "containers" })
+            {
+                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
         }
 
         private static void SetMark(bool mark)
@@ -52,7 +58,7 @@ namespace STOR.Tests
         }
 
         /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
-        private static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
+        internal static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
 
         /// <summary>A posted receipt on the current storage of one box a code, on a contract the marking documents name
         /// (a supply contract, 1, paid after delivery, 5).</summary>

@@ -27,12 +27,7 @@ namespace STOR.Tests
         {
             SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
             // The registry as its seed has it (what earlier runs' documents changed forgotten), the storage marking.
-            foreach (var kind in new[] { "sgtins", "containers" })
-            {
-                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
-                if (System.IO.Directory.Exists(folder))
-                    System.IO.Directory.Delete(folder, true);
-            }
+            MarkDocumentsTests.ResetRegistry();
             SetMark(true);
             TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
         }
@@ -46,8 +41,7 @@ namespace STOR.Tests
             storage.Save();
         }
 
-        /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
-        private static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
+        private static string Sgtin(int n) => MarkDocumentsTests.Sgtin(n);
 
         /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one; a message box
         /// captioned shown is closed and its text (Mono draws it: its form's field) given in text; other windows are
@@ -73,15 +67,7 @@ namespace STOR.Tests
         /// form. The contract has a position of paracetamol boxes at 100.</summary>
         private static (InvoiceAddForm form, StorageInvoicePreviewForm preview, STORAGE_INVOICE_ADD receipt) ReceiptWithContainer(string sscc)
         {
-            var contract = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            contract.TypeOfContract.Value = 1;
-            var position = (CONTRACT_ELEMENTS)contract.ContractElementss.AddNewChild();
-            position.BillOfGoods = BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, contract.Apartment);
-            position.PackageType = PACKAGE_TYPE.GetInstance(InvoiceTests.Box, contract.Apartment);
-            position.SupplierContractAbr = contract.SupplierContractAbr;
-            position.Amount.Value = 10;
-            position.Price.Value = 100;
-            contract.Save();
+            var contract = InvoiceLinesTests.ContractWithPosition();
             var receipt = STORAGE_INVOICE_ADD.GetInstance();
             receipt.Number.Value = contract.Number.Value;
             receipt.SupplierContract = contract;
