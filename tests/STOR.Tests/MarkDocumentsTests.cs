@@ -36,10 +36,11 @@ namespace STOR.Tests
             TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
         }
 
-        /// <summary>The marking service's registry as its seed has it: what earlier runs' documents changed forgotten.</summary>
+        /// <summary>The marking service's registry as its seed has it: what earlier tests' documents changed, and those it
+        /// has not processed yet (it processes a document when it is first asked about), forgotten.</summary>
         internal static void ResetRegistry()
         {
-            foreach (var kind in new[] { "sgtins", "containers" })
+            foreach (var kind in new[] { "sgtins", "containers", "documents" })
             {
                 var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
                 if (System.IO.Directory.Exists(folder))
