@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
+using Newtonsoft.Json;
 using Org.BouncyCastle.Crypto.Digests;
 using STOR.MarkServiceType;
 
@@ -259,9 +260,12 @@ namespace Mdlp
             return (container?.owner, container?.status);
         }
 
-        private Sgtin SgtinOf(string code) => store.Get<Sgtin>("sgtins", code) ?? seed.sgtins.FirstOrDefault(s => s.sgtin == code);
+        // A code as the store keeps it, else a copy of its seed record (a change is stored, the seed stays as it is).
+        private Sgtin SgtinOf(string code) => store.Get<Sgtin>("sgtins", code) ?? Copy(seed.sgtins.FirstOrDefault(s => s.sgtin == code));
 
-        private Container ContainerOf(string code) => store.Get<Container>("containers", code) ?? seed.containers.FirstOrDefault(c => c.sscc == code);
+        private Container ContainerOf(string code) => store.Get<Container>("containers", code) ?? Copy(seed.containers.FirstOrDefault(c => c.sscc == code));
+
+        private static T Copy<T>(T record) where T : class => record == null ? null : JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(record));
 
         /// <summary>A code's new owner and status (null: kept); a container's packs change with it.</summary>
         private void Change(string code, string owner, string status)
