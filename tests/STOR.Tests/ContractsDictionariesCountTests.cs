@@ -40,13 +40,6 @@ namespace STOR.Tests
         private static void New(GEst.UI.ListWindow list) =>
             list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
 
-        /// <summary>Text typed into a box and the box left (its OnEdited runs).</summary>
-        private static void Type(GEst.UI.DbcTextBox box, string text)
-        {
-            box.Text = text;
-            typeof(Control).GetMethod("OnValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
-        }
-
         /// <summary>The OK button of a modal form's window.</summary>
         private static void PressOk(Form window) =>
             window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();

@@ -53,13 +53,7 @@ namespace STOR.Tests
             });
         }
 
-        /// <summary>Text typed into a box, which the user then leaves (its Validated: the form reacts to the edit).</summary>
-        internal static void Type(Control form, string name, string text)
-        {
-            var box = Find<Control>(form, name);
-            box.Text = text;
-            typeof(Control).GetMethod("OnValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
-        }
+        internal static void Type(Control form, string name, string text) => Ui.Type(Find<Control>(form, name), text);
 
         /// <summary>Posts (or cancels) an invoice with its form's spend button; only the button's closing message shows.</summary>
         internal static void Spend(StorageInvoiceHeaderForm form, string expected)

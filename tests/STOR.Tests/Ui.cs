@@ -32,6 +32,13 @@ namespace STOR.Tests
             return Assert.IsAssignableFrom<TC>(found[0]);
         }
 
+        /// <summary>Text typed into a box, which the user then leaves (its Validated: the form reacts to the edit).</summary>
+        internal static void Type(Control box, string text)
+        {
+            box.Text = text;
+            typeof(Control).GetMethod("OnValidated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
+        }
+
         /// <summary>The controls of a form, nested ones too.</summary>
         internal static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
