@@ -78,6 +78,16 @@ END $$ LANGUAGE plpgsql;
 DROP TRIGGER IF EXISTS registrator_message_invoice ON stor.registrator_message;
 CREATE TRIGGER registrator_message_invoice BEFORE INSERT ON stor.registrator_message FOR EACH ROW EXECUTE FUNCTION stor.tr_registrator_message_invoice();
 
+-- STOR.REGISTRATOR_MESSAGE.IncomeMarkMessage: the marking document filed for a registrator's disposal report, once
+-- downloaded (LinkRVMessageWithMarkMessageProcess finds it by the report's id, MarkId, which is its document id).
+CREATE OR REPLACE FUNCTION stor.tr_mark_message_registrator() RETURNS trigger AS $$
+BEGIN
+    UPDATE stor.registrator_message SET incomemarkmessage = NEW.markmessageid WHERE markid = NEW.iddoc AND incomemarkmessage IS NULL;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS mark_message_registrator ON stor.mark_message;
+CREATE TRIGGER mark_message_registrator AFTER INSERT ON stor.mark_message FOR EACH ROW EXECUTE FUNCTION stor.tr_mark_message_registrator();
+
 -- STOR.STORAGE_REST_ON_DAY: one row per remains and day with movements: the rest at the start (RestIn) and at the end
 -- (RestOut) of the day, what came in (OverIn) and went out (OverOut). The rests add up to the remains' Amount; a
 -- remains whose Amount is not explained by its movements (made before they were kept) gets an opening row dated

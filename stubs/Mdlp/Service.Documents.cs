@@ -118,9 +118,10 @@ namespace Mdlp
             var found = store.All<Document>("documents").Where(d => incoming == null || d.incoming == incoming).Select(d => d.info).Where(i =>
                     i.doc_status != "UPLOADING_DOCUMENT"
                     && (filter.doc_type == null || i.doc_type == filter.doc_type)
-                    && (filter.doc_status == null || i.doc_status == filter.doc_status)
+                    && (filter.doc_status == null || SameStatus(filter.doc_status, i.doc_status))
                     && (filter.document_id == null || i.document_id == filter.document_id)
                     && (filter.request_id == null || i.request_id == filter.request_id)
+                    && (filter.skzkm_report_id == null || i.request_id == filter.skzkm_report_id)
                     && (filter.sender_id == null || i.sender == filter.sender_id)
                     && (filter.receiver_id == null || i.receiver == filter.receiver_id)
                     && (filter.doc_num == null || i.doc_num == filter.doc_num)

@@ -14,7 +14,7 @@ namespace Mdlp
     /// Answers each call by its route (method and path under the service's address) with the handler's reply as JSON.
     /// A route that needs a token is answered only for a live token in "Authorization: token …". A refusal is an HTTP
     /// status with its reason as text, as MarkProcessHolder.CheckError reads them. Each topic adds its routes
-    /// (Service.Auth.cs: sign-in; Service.Documents.cs: documents; Service.Registry.cs: registry lookups); a route's "{}" segment takes any value, which the
+    /// (Service.Auth.cs: sign-in; Service.Documents.cs: documents; Service.Registry.cs: registry lookups; Service.Registrator.cs: the disposal registrator's); a route's "{}" segment takes any value, which the
     /// call carries (Call.Part), a route without one goes first.
     /// </summary>
     public partial class Service
@@ -32,6 +32,7 @@ namespace Mdlp
             AddAuthRoutes();
             AddDocumentRoutes();
             AddRegistryRoutes();
+            AddRegistratorRoutes();
         }
 
         private void Add(string method, string path, bool needsToken, Func<Call, object> handler) => routes[method + " " + path] = (needsToken, handler);

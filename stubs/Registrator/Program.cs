@@ -2,6 +2,9 @@
 // checks to: a small HTTPS server on 127.0.0.1 (a self-signed certificate made at its start) taking basic
 // authentication with the login and password of registrator.settings.xml. It keeps the tasks it is sent in memory and
 // answers from them: POST /v1/requests, GET and DELETE /v1/requests/{id}, GET /v1/state, /v1/settings, /v1/deviceInfo.
+// A task asked for is checked against the marking service's stand-in (stubs/Mdlp, at MarkProcessHolder's "Adress" of
+// the host settings given as its argument, else stubs/Host/host.settings.xml), and a disposal report that passes is
+// filed there (Service.Registrator.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,15 +35,20 @@ namespace Registrator
         private static string login;
         private static string password;
         private static string deviceId;
+        private static string mdlp;
         private static X509Certificate2 certificate;
         private static readonly DateTime started = DateTime.Now;
 
         /// <summary>The tasks sent, by their rvRequestId.</summary>
         private static readonly Dictionary<string, JObject> requests = new Dictionary<string, JObject>();
 
-        public static void Main()
+        /// <summary>Usage: Registrator.exe [host.settings.xml] (default: stubs/Host/host.settings.xml of the program's tree).</summary>
+        public static void Main(string[] args)
         {
             XElement settings = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registrator.settings.xml"));
+            XElement host = XElement.Load(args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "Host", "host.settings.xml"));
+            mdlp = host.Elements("component").Where(c => (string)c.Attribute("name") == "MarkProcessHolder").Elements("parameter")
+                .Single(p => (string)p.Attribute("name") == "Adress").Attribute("value").Value.TrimEnd('/');
             port = (int)settings.Element("port");
             login = (string)settings.Element("login");
             password = (string)settings.Element("password");
@@ -225,13 +233,66 @@ namespace Registrator
         }
 
         /// <summary>
-        /// The state of a kept task (registerMarksByRequisites or checkMarks): each of its marks checked against the
-        /// marking service's registry, and a disposal report that passes filed there. The marking service's replacement
-        /// is not here yet, so every task stays unchecked ("IN_PROGRESS"); that check goes in this method.
+        /// The state of a kept task (registerMarksByRequisites or checkMarks), made at its first asking and kept: each
+        /// of its marks (a scanned code: GTIN after "01", serial number after "21" up to a group separator) looked up
+        /// in the marking service's registry; a mark fails when the registry does not know its pack, or, for a
+        /// disposal report, when the pack is not in circulation. A disposal report whose marks all pass is filed with
+        /// the marking service as the packs' owner's document (a medical use's for a requisition, a sale's for a
+        /// receipt), its id the result's mdlpRequestId.
         /// </summary>
         private static JObject Check(JObject request)
         {
-            return new JObject { ["status"] = "IN_PROGRESS" };
+            if (request["results"] != null)
+                return (JObject)request["results"];
+            JObject task = (JObject)request["request"];
+            bool disposal = (string)task["type"] == "registerMarksByRequisites";
+            Dictionary<string, string> sgtins = ((JObject)task["marks"]).Properties().ToDictionary(p => p.Name, p =>
+            {
+                string code = Encoding.UTF8.GetString(Convert.FromBase64String((string)p.Value["mark"]));
+                string serial = code.Substring(18).Split((char)29)[0];
+                return code.Substring(2, 14) + serial;
+            });
+            JObject found = Mdlp("/registrator/sgtins-by-list", new JObject { ["filter"] = new JObject { ["sgtins"] = new JArray(sgtins.Values.Distinct()) } });
+            Dictionary<string, JToken> entries = found["entries"].ToDictionary(e => (string)e["sgtin"]);
+            JObject marks = new JObject();
+            bool passed = true;
+            foreach (KeyValuePair<string, string> mark in sgtins)
+            {
+                JToken entry;
+                string error = !entries.TryGetValue(mark.Value, out entry) ? "Код не найден в реестре"
+                    : disposal && (string)entry["status"] != "in_circulation" ? "Статус кода (" + entry["status"] + ") не позволяет выбытие" : null;
+                passed &= error == null;
+                marks[mark.Key] = new JObject { ["deviceError"] = "NGD_NOT_ERROR", ["flcError"] = "NFLC_NOT_ERROR", ["sgtin"] = mark.Value, ["error"] = error };
+            }
+            string reportId = "";
+            if (disposal && passed)
+            {
+                JObject document = (JObject)task["documentOut"];
+                reportId = Guid.NewGuid().ToString();
+                Mdlp("/registrator/reports", new JObject
+                {
+                    ["report_id"] = reportId,
+                    ["type"] = (string)document["type"] == "RECEIPT" ? "skzkm_recipe" : "skzkm_health_care",
+                    ["action_id"] = (string)document["type"] == "RECEIPT" ? 10521 : 10531,
+                    ["subject_id"] = (string)entries.Values.First()["branch_id"],
+                    ["doc_num"] = document["number"],
+                    ["doc_date"] = document["date"],
+                    ["sgtins"] = new JArray(sgtins.Values.Distinct())
+                });
+            }
+            JObject results = new JObject { ["status"] = passed ? "SUCCESS" : "ERROR", ["result"] = new JObject { ["marks"] = marks, ["mdlpRequestId"] = reportId } };
+            request["results"] = results;
+            return results;
+        }
+
+        /// <summary>A call of the marking service's stand-in: the JSON posted to its path, its JSON answer.</summary>
+        private static JObject Mdlp(string path, JObject body)
+        {
+            using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                return JObject.Parse(client.UploadString(mdlp + path, body.ToString()));
+            }
         }
     }
 }

@@ -48,7 +48,7 @@ namespace STOR.Tests
             }
         }
 
-        private static void SetMark(bool mark)
+        internal static void SetMark(bool mark)
         {
             foreach (var id in new[] { InvoiceTests.MainStorage, TransferTests.SecondStorage })
             {
@@ -80,7 +80,7 @@ namespace STOR.Tests
 
         /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one and answering
         /// "Да" to a question; other windows are closed and their texts given.</summary>
-        private static List<string> Signing(Action action, Func<Form, bool> onModal = null) => ClosingModals(action, window =>
+        internal static List<string> Signing(Action action, Func<Form, bool> onModal = null) => ClosingModals(action, window =>
         {
             if (onModal != null && onModal(window))
                 return true;

@@ -138,11 +138,11 @@ namespace STOR.Tests
                     var canSend = new Process("CanSendRVMessageProcess", registrator);
                     Assert.False((bool)canSend.Run()[canSend]);
 
-                    // Настройки › "Отправка сообщений на РВ" › "Запустить": registered again, the waiting message is sent.
+                    // Настройки › "Отправка сообщений на РВ" › "Запустить": registered again, the waiting message is sent and answered (its codes unknown to the registry).
                     mainForm.Commands.GetCollection("Настройки").Single(c => c.Name == "Отправка сообщений на РВ").Execute();
                     form = Assert.IsType<SendToRvDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
-                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, RegistratorTests.MessageOf(message.ObjId.Value).Status.Value);
+                    Assert.Equal((int)MdlpMessageStatus.ProcessedWithErrors, RegistratorTests.MessageOf(message.ObjId.Value).Status.Value);
                 }
                 finally
                 {

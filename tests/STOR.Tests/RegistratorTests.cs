@@ -39,7 +39,7 @@ namespace STOR.Tests
 
         /// <summary>Runs the list's command on its selected object; gives the windows shown (but those onWindow takes), each with its texts (a
         /// message box's own text too: it is no control's).</summary>
-        private static List<string> Run(GEst.UI.ListWindow list, string command, Func<Form, bool> onWindow = null)
+        internal static List<string> Run(GEst.UI.ListWindow list, string command, Func<Form, bool> onWindow = null)
         {
             var shown = new List<string>();
             ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == command)), window =>
@@ -165,14 +165,14 @@ namespace STOR.Tests
                     Assert.Equal("registerMarksByRequisites", (string)request["type"]);
                     Assert.Equal(2, request["marks"].Count());
 
-                    // Складской учет › Маркировка › "Документы в РВ": sent, asked (the registrator has not checked it yet), cancelled.
+                    // Складской учет › Маркировка › "Документы в РВ": sent, asked (the registrator finds its codes unknown to the registry), cancelled.
                     mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в РВ").Execute();
                     var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == REGISTRATOR_MESSAGE.EntityName);
                     list.List.GoToObject(message);
                     Assert.Empty(Run(list, "Отправить"));
                     Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice.PrimaryKey).Status.Value);
                     Assert.Empty(Run(list, "Запросить статус"));
-                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, MessageOf(invoice.PrimaryKey).Status.Value);
+                    Assert.Equal((int)MdlpMessageStatus.ProcessedWithErrors, MessageOf(invoice.PrimaryKey).Status.Value);
                     Assert.Equal("Отмена документа в РВ!", Assert.Single(Run(list, "Отменить")).Split(':')[0]);
                     Assert.Equal((int)MdlpMessageStatus.Cancel, MessageOf(invoice.PrimaryKey).Status.Value);
                 }
@@ -196,14 +196,15 @@ namespace STOR.Tests
                 {
                     // Настройки › "Отправка сообщений на РВ": the storage's unsent messages; "Запустить" registers the user as the
                     // registrator's sender (StartClientThreadRVProcess), and the timers' first run, allowed (CanSendRVMessageProcess),
-                    // sends the waiting messages and then leaves the registrator free (StopClientThreadRVProcess).
+                    // sends the waiting messages, asks their status (their codes unknown to the registry) and then leaves the registrator free
+                    // (StopClientThreadRVProcess).
                     mainForm.Commands.GetCollection("Настройки").Single(c => c.Name == "Отправка сообщений на РВ").Execute();
                     form = Assert.IsType<SendToRvDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     Assert.Contains(Find<ListView>(form, "MessagesListView").Items.Cast<ListViewItem>(), i => ((REGISTRATOR_MESSAGE)i.Tag).Equals(message));
                     Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
                     Assert.Equal("Автоматическая отправка запущена", Find<Label>(form, "AutoStateLabel").Text);
                     var sent = MessageOf(message.ObjId.Value);
-                    Assert.Equal((int)MdlpMessageStatus.WaitingForProcessing, sent.Status.Value);
+                    Assert.Equal((int)MdlpMessageStatus.ProcessedWithErrors, sent.Status.Value);
                     Assert.False(sent.SendDateTime.IsNull);
 
                     // The users working with registrators (ManageRVUserProcess): nobody holds it between the timers' runs.
