@@ -31,9 +31,9 @@ namespace STOR.Tests
         [Fact]
         public void AMedicalUseInvoicesReportIsAnsweredWithItsResultAndMarkingDocument()
         {
-            // Its two boxes are packs 1 and 2 of the registry's seed, the main storage's, in circulation.
+            // Its two boxes are packs 7 and 8 of the registry's seed, the main storage's, in circulation (no other test's).
             var invoice = RegistratorTests.MedicalUseInvoice();
-            int n = 1;
+            int n = 7;
             foreach (INVOICE_ITEM item in invoice.InvoiceItems)
             {
                 item.GTINSerialNumber.Value = "04607001234562STOR" + (n++).ToString("D9");
@@ -57,14 +57,14 @@ namespace STOR.Tests
                     Assert.Equal((int)MdlpMessageStatus.WaitingForReslt, answered.Status.Value);
                     var result = Newtonsoft.Json.Linq.JObject.Parse(answered.Response.Value)["results"];
                     Assert.Equal("SUCCESS", (string)result["status"]);
-                    Assert.Equal(new[] { "04607001234562STOR000000001", "04607001234562STOR000000002" }, result["result"]["marks"].Children<Newtonsoft.Json.Linq.JProperty>().Select(m => (string)m.Value["sgtin"]).ToArray());
+                    Assert.Equal(new[] { "04607001234562STOR000000007", "04607001234562STOR000000008" }, result["result"]["marks"].Children<Newtonsoft.Json.Linq.JProperty>().Select(m => (string)m.Value["sgtin"]).ToArray());
                     Assert.Equal(answered.MarkId.Value.ToString(), (string)result["result"]["mdlpRequestId"]);
 
                     // "Открыть документ из МДЛП" (signing in to marking): the report filed as a prescription's with its codes; "Открыть квитанцию …": accepted.
                     list.List.GoToObject(answered);
                     var document = Assert.Single(MarkDocumentsTests.Signing(() => list.List.ExecCommand(list.List.ContextCommands.OfType<GEst.Common.ProcessCommand>().Single(c => c.Name == "Открыть документ из МДЛП"))));
                     Assert.Contains("skzkm_recipe", document);
-                    Assert.Contains("04607001234562STOR000000002", document);
+                    Assert.Contains("04607001234562STOR000000008", document);
                     Assert.Contains("Completed", Assert.Single(RegistratorTests.Run(list, "Открыть квитанцию документа из МДЛП")));
                 }
                 finally
