@@ -60,6 +60,11 @@ namespace STOR.Tests
                     Assert.Equal(new[] { "04607001234562STOR000000007", "04607001234562STOR000000008" }, result["result"]["marks"].Children<Newtonsoft.Json.Linq.JProperty>().Select(m => (string)m.Value["sgtin"]).ToArray());
                     Assert.Equal(answered.MarkId.Value.ToString(), (string)result["result"]["mdlpRequestId"]);
 
+                    // The message opened from the list (RegistratorMessageForm): its tab "Ответ" shows that answer.
+                    list.List.ExecCommand(list.List.ContextCommands.OfType<GEst.Common.ProcessCommand>().First(c => c.Purpose == GEst.Common.ProcessCommandPurpose.Main || c.Purpose == GEst.Common.ProcessCommandPurpose.ViewObject));
+                    var shown = Ui.Find<Control>(FormsHost.OpenForms.Select(o => o.form).OfType<STOR.Client.RegistratorMessageForm>().Single(), "ResponceDbcTextBox").Text;
+                    Assert.Contains("\"SUCCESS\"", shown);
+
                     // "Открыть документ из МДЛП" (signing in to marking): the report filed as a prescription's with its codes; "Открыть квитанцию …": accepted.
                     list.List.GoToObject(answered);
                     var document = Assert.Single(MarkDocumentsTests.Signing(() => list.List.ExecCommand(list.List.ContextCommands.OfType<GEst.Common.ProcessCommand>().Single(c => c.Name == "Открыть документ из МДЛП"))));
