@@ -237,8 +237,8 @@ namespace Registrator
         /// of its marks (a scanned code: GTIN after "01", serial number after "21" up to a group separator) looked up
         /// in the marking service's registry; a mark fails when the registry does not know its pack, or, for a
         /// disposal report, when the pack is not in circulation. A disposal report whose marks all pass is filed with
-        /// the marking service as the packs' owner's document (a medical use's for a requisition, a sale's for a
-        /// receipt), its id the result's mdlpRequestId.
+        /// the marking service as the packs' owner's document (a prescription's for a receipt, a medical use's for a
+        /// requisition), its id the result's mdlpRequestId.
         /// </summary>
         private static JObject Check(JObject request)
         {
