@@ -59,6 +59,8 @@ namespace STOR.Tests
                 }
                 finally
                 {
+                    // Cancelled ("Отменить"): no draft left for a later test's send timer.
+                    ClosingModals(() => new Process("UndoSendMessageToRvProcess", RegistratorTests.MessageOf(invoice.PrimaryKey)).Run());
                     foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
                 }
             }
@@ -141,7 +143,7 @@ namespace STOR.Tests
                     // Настройки › "Отправка сообщений на РВ" › "Запустить": registered again, the waiting message is sent and answered (its codes unknown to the registry).
                     mainForm.Commands.GetCollection("Настройки").Single(c => c.Name == "Отправка сообщений на РВ").Execute();
                     form = Assert.IsType<SendToRvDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
-                    Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
+                    RegistratorTests.StartSending(form);
                     Assert.Equal((int)MdlpMessageStatus.ProcessedWithErrors, RegistratorTests.MessageOf(message.ObjId.Value).Status.Value);
                 }
                 finally

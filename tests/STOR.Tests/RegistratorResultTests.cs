@@ -16,12 +16,7 @@ namespace STOR.Tests
         {
             SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
             // The registry as its seed has it (what earlier runs' documents changed forgotten), the storages marking.
-            foreach (var kind in new[] { "sgtins", "containers" })
-            {
-                var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", kind);
-                if (System.IO.Directory.Exists(folder))
-                    System.IO.Directory.Delete(folder, true);
-            }
+            MarkDocumentsTests.ResetRegistry();
             MarkDocumentsTests.SetMark(true);
             TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
         }

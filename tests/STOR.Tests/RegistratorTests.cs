@@ -184,6 +184,15 @@ namespace STOR.Tests
             }
         }
 
+        /// <summary>"Запустить" in "Отправка сообщений на РВ", with as many messages a run as its box takes: the messages other
+        /// tests or runs left waiting (the oldest go first) are sent and asked in the same run.</summary>
+        internal static void StartSending(SendToRvDocumentForm form)
+        {
+            var count = Find<NumericUpDown>(form, "CountNumericUpDown");
+            count.Value = count.Maximum;
+            Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
+        }
+
         [Fact]
         public void TheStoragesRegistratorIsSentToByTheTimersOfItsSenderAndLeftFreeAfterEachRun()
         {
@@ -201,7 +210,7 @@ namespace STOR.Tests
                     mainForm.Commands.GetCollection("Настройки").Single(c => c.Name == "Отправка сообщений на РВ").Execute();
                     form = Assert.IsType<SendToRvDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     Assert.Contains(Find<ListView>(form, "MessagesListView").Items.Cast<ListViewItem>(), i => ((REGISTRATOR_MESSAGE)i.Tag).Equals(message));
-                    Assert.Empty(ClosingModals(() => Find<Button>(form, "StartButton").PerformClick()));
+                    StartSending(form);
                     Assert.Equal("Автоматическая отправка запущена", Find<Label>(form, "AutoStateLabel").Text);
                     var sent = MessageOf(message.ObjId.Value);
                     Assert.Equal((int)MdlpMessageStatus.ProcessedWithErrors, sent.Status.Value);
@@ -251,7 +260,9 @@ namespace STOR.Tests
 
         public void Dispose()
         {
+            // Gone before the next tests' program takes the port.
             if (!program.HasExited) program.Kill();
+            program.WaitForExit();
         }
     }
 }
