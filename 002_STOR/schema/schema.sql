@@ -78,6 +78,18 @@ END $$ LANGUAGE plpgsql;
 DROP TRIGGER IF EXISTS registrator_message_invoice ON stor.registrator_message;
 CREATE TRIGGER registrator_message_invoice BEFORE INSERT ON stor.registrator_message FOR EACH ROW EXECUTE FUNCTION stor.tr_registrator_message_invoice();
 
+-- STOR.MARK_MESSAGE.StorageInvoice: the invoice a marking document was made for or made into (its ObjId, which is all
+-- the processes write), by which the invoice form lists the invoice's documents (STORAGE_INVOICE.MarkMessages).
+CREATE OR REPLACE FUNCTION stor.tr_mark_message_storageinvoice() RETURNS trigger AS $$
+BEGIN
+    IF NEW.storageinvoice IS NULL THEN
+        SELECT i.invoiceid INTO NEW.storageinvoice FROM stor.storage_invoice i WHERE i.invoiceid = NEW.objid;
+    END IF;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS mark_message_storageinvoice ON stor.mark_message;
+CREATE TRIGGER mark_message_storageinvoice BEFORE INSERT OR UPDATE ON stor.mark_message FOR EACH ROW EXECUTE FUNCTION stor.tr_mark_message_storageinvoice();
+
 -- STOR.STORAGE_REST_ON_DAY: one row per remains and day with movements: the rest at the start (RestIn) and at the end
 -- (RestOut) of the day, what came in (OverIn) and went out (OverOut). The rests add up to the remains' Amount; a
 -- remains whose Amount is not explained by its movements (made before they were kept) gets an opening row dated

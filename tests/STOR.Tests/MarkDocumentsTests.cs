@@ -153,6 +153,8 @@ namespace STOR.Tests
         {
             mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Документы в МДЛП").Execute();
             var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Last(w => w.Parameters.Caption == "Документы в МДЛП");
+            // An open list is brought up as it is: read again, as F5 does.
+            list.List.RefreshList(false, false);
             list.List.ListView.SelectedItems.Clear();
             list.List.GoToObject(message);
             return Signing(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == command)), onModal);
@@ -192,7 +194,7 @@ namespace STOR.Tests
         }
 
         [Fact]
-        public void ADocumentWithACodeTheSenderDoesNotOwnGetsAnErrorTicketShownFromTheDocumentsList()
+        public void ADocumentWithACodeTheSenderDoesNotOwnGetsAnErrorTicketShownFromTheDocumentsListAndIsDeleted()
         {
             // The second storage's pack, wrongly on the main storage's stock.
             var receipt = Stock(Sgtin(3));
@@ -201,7 +203,7 @@ namespace STOR.Tests
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {
-                    var (_, sent, _) = SendTransfer(receipt);
+                    var (transfer, sent, _) = SendTransfer(receipt);
                     Assert.Equal(1, sent.Status.Value);
 
                     // "Документы в МДЛП": the document's status, then its ticket.
@@ -214,6 +216,17 @@ namespace STOR.Tests
                     Assert.Contains("<error_desc>Код принадлежит другому участнику</error_desc>", ticket);
                     Assert.Contains("<object_id>" + Sgtin(3) + "</object_id>", ticket);
                     Assert.True(refused.TiketError.Value);
+
+                    // The message with an error ticket deleted from the transfer form (opened again) on its tab "МДЛП
+                    // документы", menu "Удалить".
+                    FormsHost.Close(FormsHost.OpenForms.Select(o => o.form).OfType<InvoiceBetweenStorageForm>().Single(), true);
+                    var form = Open<InvoiceBetweenStorageForm>(INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance(transfer.PrimaryKey, new Apartment()), StorageClientModule.Context);
+                    var documents = Find<GEst.UI.VCLibListView>(form, "MarkDocsListView");
+                    var tab = (TabPage)documents.Parent;
+                    ((TabControl)tab.Parent).SelectedTab = tab;
+                    documents.Items.Cast<ListViewItem>().Single(i => ((BaseObject)i.Tag).PrimaryKey.Equals(sent.PrimaryKey)).Selected = true;
+                    Assert.Empty(ClosingModals(() => documents.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Удалить").PerformClick()));
+                    Assert.Empty(new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaMarkMessageID), new ConstOperand(sent.MarkMessageID.Value))).Run());
                 }
                 finally
                 {
@@ -274,6 +287,56 @@ namespace STOR.Tests
                     // 4: PROCESSED_DOCUMENT; the ticket without errors.
                     Assert.Equal(4, refusal.MarkStatus.Value);
                     Assert.False(refusal.TiketError.Value);
+                }
+                finally
+                {
+                    InvoiceLinesTests.CloseAll(before);
+                }
+            }
+        }
+            [Fact]
+        public void AWithdrawalOfAWriteOffIsAcceptedAndItsCodesReturnedToCirculation()
+        {
+            var receipt = Stock(Sgtin(1));
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // The write-off made in its form (reason "Списание из клиники на исследования", scheme 552
+                    // "Вывод из оборота"), filled from the marked remains, posted, and its withdrawal sent.
+                    var writeOff = INVOICE_WRITE_OFF.GetInstance();
+                    var (form, preview) = InvoiceLinesTests.NewInvoice<InvoiceWriteOffForm>(writeOff, receipt.SupplierContract);
+                    var reason = Find<GEst.UI.DbcComboBoxTbl>(form, "ReasonDbcComboBoxTbl");
+                    reason.SelectedIndex = reason.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "Списание из клиники на исследования");
+                    Find<GEst.UI.VCLibLinkBox>(form, "SchemaLinkBox").Pick("Вывод из оборота");
+                    Assert.Equal(552, writeOff.MarkSchemes.Code.Value);
+                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillItemsLinkLabel"))));
+                    InvoiceLinesTests.Spend(form, "Провести накладную");
+                    form = Open<InvoiceWriteOffForm>(INVOICE_WRITE_OFF.GetInstance(writeOff.PrimaryKey, new Apartment()), StorageClientModule.Context);
+                    var messages = Signing(() => Invoke(form, "MarkButton_Click"));
+                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+                    var withdrawal = INVOICE_WRITE_OFF.GetInstance(writeOff.PrimaryKey, new Apartment()).GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE;
+                    Assert.Single(FromDocumentsList(mainForm, withdrawal, "Получить статус документа в МДЛП"));
+                    Assert.Equal(4, MARK_MESSAGE.GetInstance(withdrawal.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
+                    Assert.Contains("\"withdrawn\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(1) + ".json")));
+
+                    // "Отменить списание" (ReintroductionDrugProcess; offered in the list context "CancelWriteOff", which
+                    // nothing opens): its withdrawal reason preset from the write-off's in SelectWithdrawalReasonForm.
+                    messages = Signing(() => new Process("ReintroductionDrugProcess", withdrawal).Run(), window =>
+                    {
+                        var select = All(window).OfType<SelectWithdrawalReasonForm>().SingleOrDefault();
+                        if (select == null) return false;
+                        Assert.Equal(3, select.WithdrawalReasonComboBox.SelectedIndex);
+                        window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();
+                        return true;
+                    });
+                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+                    var returned = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaObjId), new ConstOperand(writeOff.InvoiceID.Value)))
+                        .Run().Cast<MARK_MESSAGE>().Single(m => m.Schema != null && m.Schema.Code.Value == 391);
+                    Assert.Single(FromDocumentsList(mainForm, returned, "Получить статус документа в МДЛП"));
+                    Assert.Equal(4, MARK_MESSAGE.GetInstance(returned.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
+                    Assert.Contains("\"in_circulation\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(1) + ".json")));
                 }
                 finally
                 {
