@@ -26,23 +26,7 @@ namespace STOR.Tests
 
         private static readonly Guid Syringe = new Guid("b6000000-0000-4000-8000-000000000003");
 
-        private static IEnumerable<Command> AllCommands(CommandCollection c) => c.Concat(c.Collections.SelectMany(AllCommands));
         private static IEnumerable<CommandCollection> AllCollections(CommandCollection c) => new[] { c }.Concat(c.Collections.SelectMany(AllCollections));
-
-        /// <summary>Runs the menu command and gives the list window it opened.</summary>
-        private static GEst.UI.ListWindow OpenList(VCLib.Client.MainForm mainForm, string caption)
-        {
-            AllCommands(mainForm.Commands).Single(c => c.Name == caption).Execute();
-            return Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == caption);
-        }
-
-        /// <summary>"Новый" in a list.</summary>
-        private static void New(GEst.UI.ListWindow list) =>
-            list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
-
-        /// <summary>The OK button of a modal form's window.</summary>
-        private static void PressOk(Form window) =>
-            window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();
 
         [Fact]
         public void AContractPositionTakesItsGoodsFromThePickerAndWhatCameOfItOnAPostedReceipt()
@@ -57,7 +41,7 @@ namespace STOR.Tests
                 {
                     // The contract opened from Складской учет › "Договоры".
                     list.List.GoToObject(contract);
-                    var open = list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject);
+                    var open = OpenCommand(list);
                     Assert.Empty(ClosingModals(() => list.List.ExecCommand(open)));
                     var form = Assert.IsType<SupplierContractForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     var shown = (SUPPLIER_CONTRACT)form.Data;
@@ -120,8 +104,7 @@ namespace STOR.Tests
                 finally
                 {
                     list.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -191,8 +174,7 @@ namespace STOR.Tests
                 finally
                 {
                     list.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -250,8 +232,7 @@ namespace STOR.Tests
                 finally
                 {
                     foreach (var l in lists) l.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -345,8 +326,7 @@ namespace STOR.Tests
                 finally
                 {
                     list?.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }

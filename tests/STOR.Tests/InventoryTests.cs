@@ -31,7 +31,7 @@ namespace STOR.Tests
             parameters.SendLocalParametersToServer(true);
         }
 
-        private static REMAINS[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
+        internal static REMAINS[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
             new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice)))
                 .Run().Cast<REMAINS>().ToArray();
 

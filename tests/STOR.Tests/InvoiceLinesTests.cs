@@ -65,19 +65,11 @@ namespace STOR.Tests
             Assert.Equal(new[] { "Обработка накладной" }, messages.Select(m => m.Split(':')[0]).ToArray());
         }
 
-        private static IEnumerable<Command> AllCommands(CommandCollection c) => c.Concat(c.Collections.SelectMany(AllCommands));
-
         private static T Opened<T>(Action open) where T : class
         {
             var before = FormsHost.OpenForms.Select(o => o.form).ToList();
             open();
             return Assert.IsType<T>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
-        }
-
-        internal static void CloseAll(IEnumerable<object> before)
-        {
-            foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
-            foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
         }
 
         /// <summary>A saved state-services contract with one position: paracetamol in boxes at 100, financed as the contract.</summary>
@@ -159,7 +151,7 @@ namespace STOR.Tests
                         r => Assert.Contains(r.PrimaryKey, listed));
 
                     // Opened again from the list (posting closed its form) and cancelled with the same button: the remains go.
-                    var open = list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject);
+                    var open = OpenCommand(list);
                     Spend(Opened<InvoiceAddForm>(() => list.List.ExecCommand(open)), "Отменить проводку");
                     Assert.Empty(InvoiceTests.RemainsOf(invoice));
                 }
@@ -242,19 +234,18 @@ namespace STOR.Tests
                     Assert.Equal(1, Assert.Single(preview.ItemsIniList.Values).Amount);
 
                     Spend(form, "Провести накладную");
-                    Assert.Equal(40, RemainsOf(receipt).Single().Amount.Value);
+                    Assert.Equal(40, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
                     FormsHost.Close(form, true);
 
                     // The receiver's "Прием из другого склада": opening the transfer makes the incoming receipt.
                     TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
-                    AllCommands(mainForm.Commands).Single(c => c.Name == "Прием из другого склада").Execute();
-                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Прием из другого склада");
+                    var list = OpenList(mainForm, "Прием из другого склада");
                     list.List.GoToObject(transfer);
-                    var open = list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject);
+                    var open = OpenCommand(list);
                     var incomingForm = Opened<InvoiceAddForm>(() => Assert.Empty(ClosingModals(() => list.List.ExecCommand(open))));
                     var incoming = (STORAGE_INVOICE_ADD)((GEst.UI.Common.IForm)incomingForm).Data;
                     Spend(incomingForm, "Провести накладную");
-                    var received = RemainsOf(incoming).Single();
+                    var received = InventoryTests.RemainsOf(incoming).Single();
                     Assert.Equal(20, received.Amount.Value);
                     Assert.Equal(TransferTests.SecondStorage, received.Storage.StorageID.Value);
                 }
@@ -265,9 +256,6 @@ namespace STOR.Tests
                 }
             }
         }
-
-        private static REMAINS[] RemainsOf(STORAGE_INVOICE_ADD invoice) =>
-            new Query(REMAINS._Entity, new Criterion(new Path(REMAINS.sipStorageInvoiceAdd), new BaseObjectOperand(invoice))).Run().Cast<REMAINS>().ToArray();
 
         [Fact]
         public void AWriteOffWithItsReasonIsFilledFromRemainsAndPosted()
@@ -287,7 +275,7 @@ namespace STOR.Tests
                     FillFromRemains(preview);
                     Assert.Equal(2, Assert.Single(preview.ItemsIniList.Values).Amount);
                     Spend(form, "Провести накладную");
-                    Assert.Equal(0, RemainsOf(receipt).Single().Amount.Value);
+                    Assert.Equal(0, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
                 }
                 finally
                 {
@@ -325,7 +313,7 @@ namespace STOR.Tests
                     FillFromRemains(preview);
                     Assert.Equal(1, Assert.Single(preview.ItemsIniList.Values).Amount);
                     Spend(form, "Провести накладную");
-                    Assert.Equal(0, RemainsOf(receipt).Single().Amount.Value);
+                    Assert.Equal(0, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
 
                     // "Акт уничтожения" in the posted invoice opened again (posting closed its form): the act form opens and
                     // its act is saved with OK.

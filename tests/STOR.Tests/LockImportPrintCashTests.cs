@@ -59,8 +59,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(form, true);
+                    CloseFormsOpenedSince(before);
                     if (Locked()) new Process("LockStorage", STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment())).Run();
                 }
             }
@@ -88,8 +87,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(form, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -120,8 +118,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(form, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -217,8 +214,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(form, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -301,8 +297,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(form, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }

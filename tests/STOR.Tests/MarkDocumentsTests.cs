@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
@@ -86,10 +85,7 @@ namespace STOR.Tests
                 return true;
             if (window is SelectCertificateForm)
             {
-                var certificates = Find<ListView>(window, "CertificatesListView");
-                certificates.SelectedItems.Clear();
-                certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
-                Find<Button>(window, "OkButton").PerformClick();
+                ChooseTestCertificate(window);
                 return true;
             }
             if (!All(window).OfType<Button>().Any(b => b.Text == "&Да" || b.Text == "Да" || b.Text == "&Yes" || b.Text == "Yes"))
@@ -188,7 +184,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -230,7 +226,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -253,7 +249,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -290,7 +286,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -328,7 +324,7 @@ namespace STOR.Tests
                         var select = All(window).OfType<SelectWithdrawalReasonForm>().SingleOrDefault();
                         if (select == null) return false;
                         Assert.Equal(3, select.WithdrawalReasonComboBox.SelectedIndex);
-                        window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();
+                        PressOk(window);
                         return true;
                     });
                     Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
@@ -340,7 +336,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }

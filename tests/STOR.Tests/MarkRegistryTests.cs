@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
@@ -55,10 +54,7 @@ namespace STOR.Tests
                 return true;
             }
             if (!(window is SelectCertificateForm)) return false;
-            var certificates = Find<ListView>(window, "CertificatesListView");
-            certificates.SelectedItems.Clear();
-            certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
-            Find<Button>(window, "OkButton").PerformClick();
+            ChooseTestCertificate(window);
             return true;
         });
 
@@ -130,7 +126,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -156,7 +152,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -194,7 +190,7 @@ namespace STOR.Tests
                     // "Поиск в реестре КИЗ" (the check runs on the server after the answer).
                     mainForm.Commands.GetCollection("Складской учет").GetCollection("Маркировка").Single(c => c.Name == "Проверка остатков в реестре КИЗ").Execute();
                     var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == "Проверка остатков в реестре КИЗ");
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    New(list);
                     var form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     var document = (MDLP_INVENTORY_DOCUMENT)form.Data;
                     Assert.Equal(storage.StorageID.Value, document.Storage.StorageID.Value);
@@ -211,7 +207,7 @@ namespace STOR.Tests
                     FormsHost.Close(form, true);
                     list.List.RefreshList(false, false);
                     list.List.GoToObject(document);
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject));
+                    list.List.ExecCommand(OpenCommand(list));
                     form = Assert.IsType<MdlpInventoryDocumentForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     var elements = All(form).OfType<StandardListForm>().Single();
                     // (The list selects one row at a time.)
@@ -237,7 +233,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                     TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
                 }
             }
@@ -272,7 +268,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }
@@ -306,7 +302,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    InvoiceLinesTests.CloseAll(before);
+                    CloseAll(before);
                 }
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
@@ -55,10 +54,7 @@ namespace STOR.Tests
             {
                 if (!(window is SelectCertificateForm)) return false;
                 asked++;
-                var certificates = Find<ListView>(window, "CertificatesListView");
-                certificates.SelectedItems.Clear();
-                certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
-                Find<Button>(window, "OkButton").PerformClick();
+                ChooseTestCertificate(window);
                 return true;
             });
             Assert.Empty(messages);
@@ -121,8 +117,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var form in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList())
-                        FormsHost.Close(form, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }

@@ -61,7 +61,7 @@ namespace STOR.Tests
                 {
                     // Cancelled ("Отменить"): no draft left for a later test's send timer.
                     ClosingModals(() => new Process("UndoSendMessageToRvProcess", RegistratorTests.MessageOf(invoice.PrimaryKey)).Run());
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -102,7 +102,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                     storage.Mark.Value = false;
                     storage.WriteOffType.Value = 0;
                     storage.Save();
@@ -150,7 +150,7 @@ namespace STOR.Tests
                 {
                     if (form != null && Find<Button>(form, "StopButton").Enabled) Find<Button>(form, "StopButton").PerformClick();
                     new Process("StopClientThreadRVProcess", null).Run();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }

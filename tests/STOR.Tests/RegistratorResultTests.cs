@@ -56,7 +56,7 @@ namespace STOR.Tests
                     Assert.Equal(answered.MarkId.Value.ToString(), (string)result["result"]["mdlpRequestId"]);
 
                     // The message opened from the list (RegistratorMessageForm): its tab "Ответ" shows that answer.
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<GEst.Common.ProcessCommand>().First(c => c.Purpose == GEst.Common.ProcessCommandPurpose.Main || c.Purpose == GEst.Common.ProcessCommandPurpose.ViewObject));
+                    list.List.ExecCommand(Ui.OpenCommand(list));
                     var shown = Ui.Find<Control>(FormsHost.OpenForms.Select(o => o.form).OfType<STOR.Client.RegistratorMessageForm>().Single(), "ResponceDbcTextBox").Text;
                     Assert.Contains("\"SUCCESS\"", shown);
 
@@ -69,8 +69,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    Ui.CloseAll(before);
                 }
             }
         }

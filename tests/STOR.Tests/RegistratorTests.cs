@@ -82,7 +82,7 @@ namespace STOR.Tests
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {
-                    list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+                    New(list);
                     var form = Assert.IsType<WriteOffRegistratorsDictionaryForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
                     var entered = (WRITE_OFF_REGISTRATORS_DICTIONARY)form.Data;
                     InvoiceLinesTests.Type(form, "NameDbcTextBox", "РВ " + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -100,7 +100,7 @@ namespace STOR.Tests
                 finally
                 {
                     list.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }
@@ -178,8 +178,7 @@ namespace STOR.Tests
                 }
                 finally
                 {
-                    foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    CloseAll(before);
                 }
             }
         }
@@ -234,7 +233,7 @@ namespace STOR.Tests
                 finally
                 {
                     if (form != null && Find<Button>(form, "StopButton").Enabled) Find<Button>(form, "StopButton").PerformClick();
-                    foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+                    CloseFormsOpenedSince(before);
                 }
             }
         }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
 using GEst.Processes.UI;
+using STOR.Client;
+using VCLib.Common;
 using Xunit;
 
 namespace STOR.Tests
@@ -41,6 +44,49 @@ namespace STOR.Tests
 
         /// <summary>The controls of a form, nested ones too.</summary>
         internal static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        private static IEnumerable<Command> AllCommands(CommandCollection c) => c.Concat(c.Collections.SelectMany(AllCommands));
+
+        /// <summary>Runs the menu command and gives the list window it opened.</summary>
+        internal static GEst.UI.ListWindow OpenList(VCLib.Client.MainForm mainForm, string caption)
+        {
+            AllCommands(mainForm.Commands).Single(c => c.Name == caption).Execute();
+            return Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Caption == caption);
+        }
+
+        /// <summary>"Новый" in a list.</summary>
+        internal static void New(GEst.UI.ListWindow list) =>
+            list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.ProcessName == ObjectCommandFactory.NewObjectProcedureName));
+
+        /// <summary>A list's command that opens its chosen object.</summary>
+        internal static ProcessCommand OpenCommand(GEst.UI.ListWindow list) =>
+            list.List.ContextCommands.OfType<ProcessCommand>().First(c => c.Purpose == ProcessCommandPurpose.Main || c.Purpose == ProcessCommandPurpose.ViewObject);
+
+        /// <summary>The OK button of a modal form's window.</summary>
+        internal static void PressOk(Form window) =>
+            window.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "OK").PerformClick();
+
+        /// <summary>The test certificate chosen in SelectCertificateForm, when signing in to marking asks for one.</summary>
+        internal static void ChooseTestCertificate(Form window)
+        {
+            var certificates = Find<ListView>(window, "CertificatesListView");
+            certificates.SelectedItems.Clear();
+            certificates.Items.Cast<ListViewItem>().First(i => ((X509Certificate2)i.Tag).Subject.Contains("CN=STOR test signer")).Selected = true;
+            Find<Button>(window, "OkButton").PerformClick();
+        }
+
+        /// <summary>The forms opened since before closed (unsaved).</summary>
+        internal static void CloseFormsOpenedSince(IEnumerable<object> before)
+        {
+            foreach (var f in FormsHost.OpenForms.Select(o => o.form).Except(before).ToList()) FormsHost.Close(f, true);
+        }
+
+        /// <summary>The list windows and the forms opened since before closed.</summary>
+        internal static void CloseAll(IEnumerable<object> before)
+        {
+            foreach (var w in Application.OpenForms.OfType<GEst.UI.ListWindow>().ToList()) w.Close();
+            CloseFormsOpenedSince(before);
+        }
 
         /// <summary>Runs action while a timer handles any modal window it shows: onModal may take it (true: handled),
         /// else (a message box) it is closed and its texts given.</summary>
