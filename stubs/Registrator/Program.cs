@@ -17,6 +17,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using GEst.Configuration;
 using Newtonsoft.Json.Linq;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -26,6 +27,7 @@ using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
+using VCLib.Common;
 
 namespace Registrator
 {
@@ -46,9 +48,8 @@ namespace Registrator
         public static void Main(string[] args)
         {
             XElement settings = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registrator.settings.xml"));
-            XElement host = XElement.Load(args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "Host", "host.settings.xml"));
-            mdlp = host.Elements("component").Where(c => (string)c.Attribute("name") == "MarkProcessHolder").Elements("parameter")
-                .Single(p => (string)p.Attribute("name") == "Adress").Attribute("value").Value.TrimEnd('/');
+            HostSettings host = HostSettings.Load(args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "Host", "host.settings.xml"));
+            mdlp = host.GetComponentParameter(new ComponentKey("STOR", "MarkProcessHolder"), "Adress").TrimEnd('/');
             port = (int)settings.Element("port");
             login = (string)settings.Element("login");
             password = (string)settings.Element("password");
