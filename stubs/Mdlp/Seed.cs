@@ -24,10 +24,7 @@ namespace Mdlp
         public Guid client_id { get; set; }
         public string client_secret { get; set; }
     }
-}
 
-namespace Mdlp
-{
     /// <summary>A pack in the registry: its code (GTIN and serial), batch, expiry, status and the place that owns it.</summary>
     public class Sgtin
     {

@@ -221,14 +221,20 @@ namespace Mdlp
             }
             info.processed_date = DateTime.Now;
             info.doc_status = errors.Count == 0 ? "PROCESSED_DOCUMENT" : "FAILED_RESULT_READY";
-            document.ticket = new XDocument(new XElement("documents", new XAttribute("version", "1.38"),
-                new XElement("result", new XAttribute("action_id", "200"),
-                    new XElement("operation", actionId),
-                    new XElement("operation_id", info.document_id),
-                    new XElement("operation_result", errors.Count == 0 ? "Completed" : "Rejected"),
-                    errors.Select(e => new XElement("errors", new XElement("error_desc", e.text), new XElement("object_id", e.code)))))).ToString();
+            document.ticket = Envelope(Result(actionId, info.document_id, errors));
             store.Put("documents", info.document_id, document);
         }
+
+        /// <summary>A document's XML: the content in the service's envelope (documents, version 1.38).</summary>
+        private static string Envelope(XElement content) => new XDocument(new XElement("documents", new XAttribute("version", "1.38"), content)).ToString();
+
+        /// <summary>The result of an operation (action 200), its ticket's content: accepted, or rejected with each code's error.</summary>
+        private static XElement Result(string operation, string operationId, List<(string code, string text)> errors) =>
+            new XElement("result", new XAttribute("action_id", "200"),
+                new XElement("operation", operation),
+                new XElement("operation_id", operationId),
+                new XElement("operation_result", errors.Count == 0 ? "Completed" : "Rejected"),
+                errors.Select(e => new XElement("errors", new XElement("error_desc", e.text), new XElement("object_id", e.code))));
 
         /// <summary>The receiver's incoming copy of an accepted document: the same content as the notification's
         /// action (doc_type), the sender's operation date and kind of turnover left out.</summary>
@@ -245,7 +251,7 @@ namespace Mdlp
                     doc_status = "PROCESSED_DOCUMENT", doc_num = sent.info.doc_num
                 },
                 incoming = true,
-                xml = new XDocument(new XElement("documents", new XAttribute("version", "1.38"), content)).ToString()
+                xml = Envelope(content)
             };
             store.Put("documents", document.info.document_id, document);
         }

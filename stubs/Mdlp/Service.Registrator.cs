@@ -4,6 +4,7 @@
 // /reestr/sgtin/public/sgtins-by-list) and the filing of a disposal report that passed its check as the registrator's
 // outgoing document (its packs withdrawn), filed under the report's id, by which STOR finds it (skzkm_report_id).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using STOR.MarkServiceType;
@@ -41,10 +42,8 @@ namespace Mdlp
                     request_id = report.report_id, document_id = report.report_id, date = DateTime.Now, processed_date = DateTime.Now,
                     sender = report.subject_id, sys_id = report.subject_id, doc_type = report.action_id, doc_status = "PROCESSED_DOCUMENT", doc_num = report.doc_num
                 },
-                xml = new XDocument(new XElement("documents", new XAttribute("version", "1.38"), content)).ToString(),
-                ticket = new XDocument(new XElement("documents", new XAttribute("version", "1.38"),
-                    new XElement("result", new XAttribute("action_id", "200"), new XElement("operation", report.action_id),
-                        new XElement("operation_id", report.report_id), new XElement("operation_result", "Completed")))).ToString()
+                xml = Envelope(content),
+                ticket = Envelope(Result(report.action_id.ToString(), report.report_id, new List<(string, string)>()))
             };
             store.Put("documents", report.report_id, document);
             return new { document_id = report.report_id };

@@ -94,12 +94,10 @@ namespace Mdlp
                 answer = new XElement("hierarchy_info", new XAttribute("action_id", "221"),
                     new XElement("sscc_down", new XElement("sscc_info", new XElement("sscc", container.sscc), new XElement("childs", packs.Select(s => Pack("sgtin_info", s))))));
             else
-                answer = new XElement("result", new XAttribute("action_id", "200"),
-                    new XElement("operation", actionId), new XElement("operation_id", document.info.document_id), new XElement("operation_result", "Rejected"),
-                    new XElement("errors", new XElement("error_desc", "Код не найден в реестре"), new XElement("object_id", sscc)));
+                answer = Result(actionId, document.info.document_id, new List<(string, string)> { (sscc, "Код не найден в реестре") });
             document.info.processed_date = DateTime.Now;
             document.info.doc_status = answer.Name == "result" ? "FAILED_RESULT_READY" : "PROCESSED_DOCUMENT";
-            document.ticket = new XDocument(new XElement("documents", new XAttribute("version", "1.38"), answer)).ToString();
+            document.ticket = Envelope(answer);
             store.Put("documents", document.info.document_id, document);
         }
     }
