@@ -40,8 +40,11 @@ WHERE storageid = 'c2000000-0000-4000-8000-000000000001' AND writeoffregistrator
 
 -- Marking (МДЛП): the schemes of the documents the storages send and get (the code is the document's action) and the
 -- schemes of the transfers between the two storages: the main storage ships to the second one with a move order (415),
--- which the second one gets as its notification (601). They take effect for a storage with marking (storage.mark).
+-- which the second one gets as its notification (601); and the queries of a shipping container's composition (210,
+-- 220: the SSCC tab's "Получить информацию"). They take effect for a storage with marking (storage.mark).
 INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
+  (210, 'STOR.MARK_SCHEMES', 'Запрос информации о КИЗ', 0),
+  (220, 'STOR.MARK_SCHEMES', 'Запрос иерархии вложенности', 0),
   (252, 'STOR.MARK_SCHEMES', 'Отказ получателя от приемки', 0),
   (391, 'STOR.MARK_SCHEMES', 'Возврат в оборот', 2),
   (415, 'STOR.MARK_SCHEMES', 'Перемещение на другой склад (прямой порядок)', 1),
@@ -53,10 +56,4 @@ INSERT INTO stor.consumer (consumerid, objecttype, dependentstorage, writeofftyp
 ON CONFLICT DO NOTHING;
 INSERT INTO stor.supplier (supplierid, objecttype, mainsupplier, storage, supplier, markschemes) VALUES
   ('c8000000-0000-4000-8000-000000000001', 'STOR.SUPPLIER', true, 'c2000000-0000-4000-8000-000000000002', 'c2000000-0000-4000-8000-000000000001', 601)
-ON CONFLICT DO NOTHING;
-
--- Marking (МДЛП): the queries of a shipping container's composition (the SSCC tab's "Получить информацию").
-INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
-  (210, 'STOR.MARK_SCHEMES', 'Запрос информации о КИЗ', 0),
-  (220, 'STOR.MARK_SCHEMES', 'Запрос иерархии вложенности', 0)
 ON CONFLICT DO NOTHING;
