@@ -524,6 +524,7 @@ namespace STOR.Client
 				proc.SetParameterValue("ClientId", LocalConfiguration.Storage.AccountingSystem.ClientId.Value.ToString());
 				proc.NeedReturn = false;
 				proc.Run();
+				this.firstRefresh = true;
 				this.DoRefresh();
 			}
 		}
