@@ -41,16 +41,22 @@ WHERE storageid = 'c2000000-0000-4000-8000-000000000001' AND writeoffregistrator
 -- Marking (МДЛП): the schemes of the documents the storages send and get (the code is the document's action) and the
 -- schemes of the transfers between the two storages: the main storage ships to the second one with a move order (415),
 -- which the second one gets as its notification (601); and the queries of a shipping container's composition (210,
--- 220: the SSCC tab's "Получить информацию"). They take effect for a storage with marking (storage.mark).
+-- 220: the SSCC tab's "Получить информацию"). They take effect for a storage with marking (storage.mark). A receipt
+-- takes 416 (its first marked line typed on "Предзаполнение" sets it) or 702; 416's parent is the sender's notification
+-- (601) that the receipt's incoming marking button looks for. 10531 is the scheme of an invoice with "РВ" ticked.
 INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
   (210, 'STOR.MARK_SCHEMES', 'Запрос информации о КИЗ', 0),
   (220, 'STOR.MARK_SCHEMES', 'Запрос иерархии вложенности', 0),
   (252, 'STOR.MARK_SCHEMES', 'Отказ получателя от приемки', 0),
   (391, 'STOR.MARK_SCHEMES', 'Возврат в оборот', 2),
   (415, 'STOR.MARK_SCHEMES', 'Перемещение на другой склад (прямой порядок)', 1),
+  (416, 'STOR.MARK_SCHEMES', 'Приемка на склад (обратный порядок)', 0),
   (552, 'STOR.MARK_SCHEMES', 'Вывод из оборота', 1),
-  (601, 'STOR.MARK_SCHEMES', 'Уведомление о перемещении (прямой порядок)', 0)
+  (601, 'STOR.MARK_SCHEMES', 'Уведомление о перемещении (прямой порядок)', 0),
+  (702, 'STOR.MARK_SCHEMES', 'Оприходование', 0),
+  (10531, 'STOR.MARK_SCHEMES', 'Отчет РВ о выдаче для медицинского применения', 1)
 ON CONFLICT DO NOTHING;
+UPDATE stor.mark_schemes SET markschemes = 601 WHERE code = 416 AND markschemes IS NULL;
 INSERT INTO stor.consumer (consumerid, objecttype, dependentstorage, writeofftype, storage, consumer, markschemes) VALUES
   ('c7000000-0000-4000-8000-000000000001', 'STOR.CONSUMER', false, 0, 'c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002', 415)
 ON CONFLICT DO NOTHING;

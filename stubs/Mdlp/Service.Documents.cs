@@ -14,15 +14,18 @@ namespace Mdlp
 {
     public partial class Service
     {
-        /// <summary>What an accepted document does to each of its codes, by its action: the status the code must have
-        /// (null: any), the status it gets (null: the same) and the element naming the place that becomes its owner
-        /// (null: the same); and the action of the notification filed for the document's receiver (0: none).</summary>
-        private static readonly Dictionary<string, (string from, string to, string newOwner, int notification)> Actions = new Dictionary<string, (string, string, string, int)>
+        /// <summary>What an accepted document does to each of its codes, by its action: the element naming the place
+        /// that must own the code (the sender, subject_id, but for a receiver's acceptance, 416: its shipper), the status
+        /// the code must have (null: any), the status it gets (null: the same) and the element naming the place that
+        /// becomes its owner (null: the same); and the action of the notification filed for the document's receiver
+        /// (receiver_id, else shipper_id; 0: none).</summary>
+        private static readonly Dictionary<string, (string owner, string from, string to, string newOwner, int notification)> Actions = new Dictionary<string, (string, string, string, string, int)>
         {
-            ["415"] = ("in_circulation", null, "receiver_id", 601),
-            ["252"] = (null, null, "shipper_id", 0),
-            ["552"] = ("in_circulation", "withdrawn", null, 0),
-            ["391"] = ("withdrawn", "in_circulation", null, 0),
+            ["415"] = ("subject_id", "in_circulation", null, "receiver_id", 601),
+            ["416"] = ("shipper_id", "in_circulation", null, "subject_id", 602),
+            ["252"] = ("subject_id", null, null, "shipper_id", 0),
+            ["552"] = ("subject_id", "in_circulation", "withdrawn", null, 0),
+            ["391"] = ("subject_id", "withdrawn", "in_circulation", null, 0),
         };
 
         private void AddDocumentRoutes()
@@ -206,7 +209,7 @@ namespace Mdlp
                     var (owner, status) = RegistryState(code);
                     if (owner == null)
                         errors.Add((code, "Код не найден в реестре"));
-                    else if (owner != info.sender)
+                    else if (owner != (string)action.Element(rule.owner))
                         errors.Add((code, "Код принадлежит другому участнику"));
                     else if (rule.from != null && status != rule.from)
                         errors.Add((code, "Статус кода (" + status + ") не позволяет операцию"));

@@ -751,6 +751,8 @@ namespace STOR.Client
 						if (si.MarkSchemes == null && !ii.GTINSerialNumber.IsEmpty)
 						{
 							si.MarkSchemes = (MARK_SCHEMES)si.Apartment.GetInstance(MARK_SCHEMES.EntityName, 416);
+							// si is a copy of the form's invoice: the form's own, the one saved, takes it too.
+							((STORAGE_INVOICE)form.DataObjectAtPath).MarkSchemes = (MARK_SCHEMES)form.DataObjectAtPath.Apartment.GetInstance(MARK_SCHEMES.EntityName, 416);
 							si.FetchAttributes = new PathsCollection(new Path(STORAGE_INVOICE.sipMarkSchemes, MARK_SCHEMES.siaName));
 							si.FetchAttributes.Add(new Path(STORAGE_INVOICE.sipMarkSchemes, MARK_SCHEMES.sichSchemaType));
 							si.Fetch();
