@@ -300,6 +300,10 @@ namespace STOR.Server
                     string RecipeSerial = process.GetParameter("RecipeSerial") as string;
                     string RecipeNumber = process.GetParameter("RecipeNumber") as string;
 
+                    // The source is the payment type's MarkType where it has one, as the invoice form
+                    // shows it.
+                    if (si.PaymentType != null && si.PaymentType.MarkType.IsNull == false)
+                        si.MdlpPaymentType.Value = si.PaymentType.MarkType.Value;
                     // Payment type is mandatory only for schemes 415 and 416. Other schemes pass a
                     // null source on to SetDopAttrMarkMessage.
                     if (si.MdlpPaymentType.IsNull == true)
