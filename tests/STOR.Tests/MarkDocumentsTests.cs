@@ -60,18 +60,39 @@ namespace STOR.Tests
         /// <summary>A pack of the marking service's seed (GTIN of paracetamol and serial STOR00000000n).</summary>
         internal static string Sgtin(int n) => "04607001234562STOR" + n.ToString("D9");
 
+        /// <summary>The contract abbreviation "ОМС-М", financed by the payment type "ОМС (МДЛП)" (code 9004), whose source
+        /// of financing in marking (MarkType) is 4.</summary>
+        private static SUPPLIER_CONTRACT_ABR MarkedAbr()
+        {
+            var abr = SUPPLIER_CONTRACT_ABR.GetInstance("ОМС-М") ?? SUPPLIER_CONTRACT_ABR.GetInstance();
+            if (abr.IsNew)
+            {
+                abr.Abr.Value = "ОМС-М";
+                abr.PaymentType = PAYMENT_TYPE.GetInstance(9004) ?? PAYMENT_TYPE.GetInstance();
+                abr.PaymentType.Code.Value = 9004;
+                abr.PaymentType.Name.Value = "ОМС (МДЛП)";
+                abr.PaymentType.MarkType.Value = 4;
+                abr.Save();
+            }
+            return abr;
+        }
+
         /// <summary>A posted receipt on the current storage of one box a code, on a contract the marking documents name
-        /// (a supply contract, 1, paid after delivery, 5).</summary>
+        /// (a supply contract, 1, financed as "ОМС-М": its source in marking 4).</summary>
         private static STORAGE_INVOICE_ADD Stock(params string[] sgtins)
         {
             var receipt = InvoiceTests.Receipt(sgtins.Select(s => 1m).ToArray());
             receipt.SupplierContract.ContractType.Value = 1;
-            ((GEst.Common.Fields.ChoiceField)receipt.SupplierContract.Fields["MdlpPaymentType"]).Value = 5;
+            ((GEst.Common.Fields.ChoiceField)receipt.SupplierContract.Fields["MdlpPaymentType"]).Value = 4;
+            receipt.SupplierContract.SupplierContractAbr = MarkedAbr();
             receipt.SupplierContract.Save();
             receipt.MarkSchemes = MARK_SCHEMES.GetInstance(601, receipt.Apartment);
             var items = receipt.InvoiceItems.Cast<INVOICE_ITEM>().ToList();
             for (int i = 0; i < sgtins.Length; i++)
+            {
                 items[i].GTINSerialNumber.Value = sgtins[i];
+                items[i].SupplierContractAbr = receipt.SupplierContract.SupplierContractAbr;
+            }
             receipt.Save();
             new Process("SpendInvoiceProcess", receipt).Run();
             return receipt;
@@ -100,9 +121,9 @@ namespace STOR.Tests
             typeof(StorageInvoiceHeaderForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
 
         /// <summary>The transfer of the codes' boxes from the main storage to the second one, made in its form (number,
-        /// contract, receiver; its marking scheme the receiver's on the storage card: 415), filled from the marked
-        /// remains, posted and sent to marking with the form's button "Подписать и отправить в МДЛП". Gives the
-        /// transfer and its outgoing document.</summary>
+        /// contract, which gives it its payment type; receiver; its marking scheme the receiver's on the storage card:
+        /// 415), filled from the marked remains, posted and sent to marking with the form's button "Подписать и
+        /// отправить в МДЛП". Gives the transfer and its outgoing document.</summary>
         private static (INVOICE_WRITE_OFF_BETWEEN_STORAGE transfer, MARK_MESSAGE sent, List<string> messages) SendTransfer(STORAGE_INVOICE_ADD receipt)
         {
             var transfer = INVOICE_WRITE_OFF_BETWEEN_STORAGE.GetInstance();
@@ -113,8 +134,8 @@ namespace STOR.Tests
             var rv = Find<CheckBox>(form, "RVCheckBox");
             rv.Checked = true;
             rv.Checked = false;
-            // Its source of financing in marking (the form shows it, from the invoice where its payment type has none).
-            transfer.MdlpPaymentType.Value = 5;
+            // Its source of financing in marking as the form shows it: its payment type's.
+            Assert.Equal("_4", Find<Control>(form, "MdlpPayTypeTextBox").Text);
             Assert.Equal(415, transfer.MarkSchemes.Code.Value);
             // "Заполнить из остатков", marked goods ("Да").
             Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillItemsLinkLabel"))));
@@ -169,6 +190,9 @@ namespace STOR.Tests
                     Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
                     Assert.NotNull(sent);
                     Assert.Equal(1, sent.Status.Value);
+                    // Sent with the source of financing of its payment type (no value set on the invoice itself).
+                    Assert.Equal(4, sent.PaymentType.Value);
+                    Assert.Contains("<source>4</source>", sent.Message.Value);
 
                     // The notification downloaded, opened from "Документы в МДЛП" ("Открыть документ": XmlViewForm); in
                     // DocumentsForm "Создать накладную" makes the receipt from it (the transfer's own receipt).
@@ -290,6 +314,68 @@ namespace STOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AReceiptTypedOnItsPrefillTabIsPostedWithScheme416AndItsAcceptanceIsAccepted()
+        {
+            // A supplier with its place in marking, whose packs the marking service's seed holds (21 to 23), on a supply
+            // contract with a position of paracetamol, financed as "ОМС-М".
+            var supplier = GOODS_SUPPLIER.GetInstance();
+            supplier.Name.Value = "Поставщик " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            supplier.MarkID.Value = "c6000000-0000-4000-8000-0000000000a1";
+            supplier.Save();
+            var contract = InvoiceLinesTests.ContractWithPosition();
+            contract.GoodsSupplier = supplier;
+            contract.ContractType.Value = 1;
+            contract.SupplierContractAbr = MarkedAbr();
+            contract.Save();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var receipt = STORAGE_INVOICE_ADD.GetInstance();
+                    var (form, _) = InvoiceLinesTests.NewInvoice<InvoiceAddForm>(receipt, contract);
+                    // Tab "Предзаполнение": typed by hand (not "Сканер"), mode "Добавить", the packs' series and expiry, each
+                    // code typed and added.
+                    var prefill = Find<TabPage>(form, "HelpTabPage");
+                    ((TabControl)prefill.Parent).SelectedTab = prefill;
+                    Find<CheckBox>(form, "ScannerCheckBox").Checked = false;
+                    Find<CheckBox>(form, "AddCheckBox").Checked = true;
+                    Assert.Equal("Добавить", Find<Button>(form, "FindButton").Text);
+                    Find<TextBox>(form, "SerialTextBox").Text = "S-1";
+                    var expiry = Find<DateTimePicker>(form, "ExpirationDateVCLibDateBox");
+                    expiry.Checked = true;
+                    expiry.Value = new DateTime(2030, 1, 1);
+                    foreach (var n in new[] { 21, 22, 23 })
+                    {
+                        Find<TextBox>(form, "MarkTextBox").Text = Sgtin(n);
+                        Assert.Empty(ClosingModals(() => Find<Button>(form, "FindButton").PerformClick()));
+                    }
+                    // The first marked line set the scheme, which its box shows.
+                    Assert.Equal("Приемка на склад (обратный порядок)", Find<GEst.UI.VCLibLinkBox>(form, "SchemaLinkBox").Text);
+                    InvoiceLinesTests.Spend(form, "Провести накладную");
+                    receipt = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment());
+                    Assert.Equal(416, receipt.MarkSchemes.Code.Value);
+                    Assert.Equal(3, receipt.InvoiceItems.Count);
+
+                    // Its acceptance sent with "Подписать и отправить в МДЛП" and accepted: the packs are the storage's.
+                    form = Open<InvoiceAddForm>(receipt, StorageClientModule.Context);
+                    var messages = Signing(() => Invoke(form, "MarkButton_Click"));
+                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+                    var sent = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()).GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE;
+                    Assert.Contains("<receive_order action_id=\"416\">", sent.Message.Value);
+                    Assert.Single(FromDocumentsList(mainForm, sent, "Получить статус документа в МДЛП"));
+                    Assert.Equal(4, MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
+                    Assert.Contains("\"c6000000-0000-4000-8000-000000000001\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(23) + ".json")));
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
             [Fact]
         public void AWithdrawalOfAWriteOffIsAcceptedAndItsCodesReturnedToCirculation()
         {

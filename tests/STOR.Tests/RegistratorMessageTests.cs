@@ -82,12 +82,13 @@ namespace STOR.Tests
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {
-                    // "РВ" checked, the marking button makes the invoice's message.
+                    // "РВ" checked (the scheme of the registrator's report, 10531), the marking button makes the invoice's
+                    // message and says only so.
                     var form = Open<InvoiceWriteOffForm>(writeOff, StorageClientModule.Context);
                     Find<CheckBox>(form, "RVCheckBox").Checked = true;
-                    // (The marking scheme the form would give it is not in the dictionary: the form says so first.)
+                    Assert.Equal(10531, writeOff.MarkSchemes.Code.Value);
                     var shown = ClosingModals(() => Find<Button>(form, "MarkButton").PerformClick());
-                    Assert.Equal("Сообщение", shown.Last().Split(':')[0]);
+                    Assert.Equal(new[] { "Сообщение" }, shown.Select(m => m.Split(':')[0]).ToArray());
                     FormsHost.Close(form, true);
 
                     // Opened again: its "РВ документы" tab lists the message, sent, asked and cancelled from the tab's menu.
