@@ -134,8 +134,8 @@ namespace GEst.UI
         }
     }
 
-    /// <summary>A number box bound to a number attribute, kept within MinValue..MaxValue with at most MaxDecimal
-    /// decimals (-1: any).</summary>
+    /// <summary>A number box bound to a number attribute, kept at or above MinValue with at most MaxDecimal
+    /// decimals (-1: any); MaxValue (the designer's default 100) does not cap typed input.</summary>
     public class DbcNumBox : DbcTextBox
     {
         public DbcNumBox()
@@ -164,20 +164,20 @@ namespace GEst.UI
         {
             value = null;
             if (string.IsNullOrWhiteSpace(text)) return true;
-            if (!DataBinder.TryParseDecimal(text, out var d) || d < MinValue || d > MaxValue) return false;
+            if (!DataBinder.TryParseDecimal(text, out var d) || d < MinValue) return false;
             if (MaxDecimal >= 0) d = Math.Round(d, MaxDecimal);
             value = d;
             return true;
         }
 
-        /// <summary>Leaving the box: a number out of range is brought into it, an unreadable one is undone.</summary>
+        /// <summary>Leaving the box: a number below MinValue is brought up to it, an unreadable one is undone.</summary>
         protected override void EndEdit()
         {
             if (!ReadOnly && !string.IsNullOrWhiteSpace(Text))
             {
                 if (DataBinder.TryParseDecimal(Text, out var d))
                 {
-                    var clamped = Math.Min(MaxValue, Math.Max(MinValue, MaxDecimal >= 0 ? Math.Round(d, MaxDecimal) : d));
+                    var clamped = Math.Max(MinValue, MaxDecimal >= 0 ? Math.Round(d, MaxDecimal) : d);
                     if (clamped != d)
                     {
                         refreshing = true;

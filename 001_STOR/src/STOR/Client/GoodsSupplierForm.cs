@@ -76,8 +76,8 @@ namespace STOR.Client
             // displays the stored code; the form never writes it.
             CodeSTORNumBox.SetDataPath(GOODS_SUPPLIER.siaCode);
             Connect(CodeSTORNumBox);
-            // The ID box is limited to 0..100 by MinValue and MaxValue in InitializeComponent, the
-            // same range as the code box.
+            // The ID box's MinValue and MaxValue in InitializeComponent (0..100) are the designer's
+            // defaults, as the code box's; typed input is not capped at 100.
             OtherIDNumBox.SetDataPath(GOODS_SUPPLIER.siaOtherId);
             Connect(OtherIDNumBox);
             NameDbcTextBox.SetDataPath(GOODS_SUPPLIER.siaName);
