@@ -652,7 +652,7 @@ BEGIN
 END $$;
 
 ------------------------------------------------------------------------------------------------------------------------
--- Contracts and supplier applications: their calculated values
+-- Contracts, supplier applications and inventory documents: their calculated values
 ------------------------------------------------------------------------------------------------------------------------
 
 -- Helper: how much of a contract position's goods the contract's posted invoices of one kind moved, in the position's
@@ -720,6 +720,24 @@ $$;
 CREATE OR REPLACE FUNCTION stor.supplier_application_amount(p_supplierapplicationid uuid)
 RETURNS numeric LANGUAGE sql STABLE AS $$
     SELECT sum(i.amount) FROM stor.supplier_application_items i WHERE i.supplierapplication = p_supplierapplicationid;
+$$;
+
+-- STOR.INVENTORY_ELEMENTS.Sum ("Сумма по учету": the count by the books in its price's package at the price), and
+-- INVENTORY_DOCUMENT.Sum and Amount: its elements' sums and counts by the books.
+CREATE OR REPLACE FUNCTION stor.inventory_elements_sum(p_inventoryelementsid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT e.accountingnumberprice * e.price FROM stor.inventory_elements e WHERE e.inventoryelementsid = p_inventoryelementsid;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.inventory_document_sum(p_inventorydocumentid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT sum(stor.inventory_elements_sum(e.inventoryelementsid)) FROM stor.inventory_elements e
+    WHERE e.inventorydocument = p_inventorydocumentid;
+$$;
+
+CREATE OR REPLACE FUNCTION stor.inventory_document_amount(p_inventorydocumentid uuid)
+RETURNS numeric LANGUAGE sql STABLE AS $$
+    SELECT sum(e.accountingnumberprice) FROM stor.inventory_elements e WHERE e.inventorydocument = p_inventorydocumentid;
 $$;
 
 ------------------------------------------------------------------------------------------------------------------------

@@ -54,6 +54,8 @@ namespace GEst.Description
         string Table { get; }
         IEnumerable<AttributeDescription> OwnAttributes { get; }
         IEnumerable<AttributeDescription> Attributes { get; }
+        /// <summary>The columns of the entity's lists in forms (attribute paths, links' steps joined by dots); null: none named.</summary>
+        string[] ListColumns { get; }
         AttributeDescription GetAttribute(string name);
         bool IsKindOf(string entityName);
     }
@@ -71,6 +73,7 @@ namespace GEst.Description
         public IObjectDescription RootDescription => Base?.RootDescription ?? this;
         public string Index => Name;
         public bool IsView { get; internal set; }
+        public string[] ListColumns { get; internal set; }
         /// <summary>schema.table: the entity name lower-cased ("STOR.POST" gives stor.post).</summary>
         public string Table => Name.ToLowerInvariant();
         public IEnumerable<AttributeDescription> OwnAttributes => own;
@@ -104,7 +107,8 @@ namespace GEst.Description
 
         public static bool Exists(string entityName) => entityName != null && all.ContainsKey(entityName);
 
-        /// <summary>Reads a description file (&lt;entities&gt;&lt;entity name key base caption view&gt; with attribute, choice, link, child).</summary>
+        /// <summary>Reads a description file (&lt;entities&gt;&lt;entity name key base caption view list&gt; with attribute, choice, link,
+        /// child; list: the list columns, separated by blanks).</summary>
         public static void Load(string path)
         {
             foreach (var e in XElement.Load(path).Elements("entity"))
@@ -116,6 +120,7 @@ namespace GEst.Description
                     key = (string)e.Attribute("key"),
                     baseName = (string)e.Attribute("base"),
                     IsView = (bool?)e.Attribute("view") ?? false,
+                    ListColumns = ((string)e.Attribute("list"))?.Split(' '),
                 };
                 foreach (var a in e.Elements())
                 {

@@ -80,9 +80,12 @@ namespace GEst.Reporting
             foreach (var f in fields) html.Append($"<th>{Encode(f.Attribute.Name)}</th>");
             html.Append("</tr>");
             foreach (var row in rows)
-                html.Append("<tr>").Append(string.Concat(fields.Select(f => $"<td>{Encode(row.Fields[f.Attribute.Name].ToString())}</td>"))).Append("</tr>");
+                html.Append("<tr>").Append(string.Concat(fields.Select(f => $"<td>{Encode(Cell(row.Fields[f.Attribute.Name]))}</td>"))).Append("</tr>");
             return html.Append("</table>").ToString();
         }
+
+        /// <summary>A value as text; a date as a date (without a zero time).</summary>
+        private static string Cell(Field field) => field.Value is global::System.DateTime d ? GEst.UI.DataBinder.Format(d) : field.ToString();
 
         private static string Encode(string text) => WebUtility.HtmlEncode(text ?? "");
     }

@@ -31,7 +31,7 @@ namespace STOR.Tests
         [Fact]
         public void AContractPositionTakesItsGoodsFromThePickerAndWhatCameOfItOnAPostedReceipt()
         {
-            var receipt = InvoiceTests.Receipt(2, 1);
+            var receipt = InvoiceTests.Receipt(2, 2);
             var contract = receipt.SupplierContract;
             using (var mainForm = TestHost.Instance.CreateMainForm())
             {
@@ -47,7 +47,7 @@ namespace STOR.Tests
                     var shown = (SUPPLIER_CONTRACT)form.Data;
 
                     // "Добавить" a position: its form, modal; the goods chosen in the picker's list (goods with an
-                    // active MNN: not the syringe), 3 boxes at 100, then OK.
+                    // active MNN: not the syringe), 4 boxes at 250, then OK.
                     bool filled = false, done = false, syringeOffered = true;
                     var messages = ClosingModals(() => Find<GEst.UI.DbcListView2>(form, "PreparatListView").AddObject(), window =>
                     {
@@ -67,8 +67,8 @@ namespace STOR.Tests
                         window.BeginInvoke(new Action(() =>
                         {
                             Find<GEst.UI.VCLibLinkBox>(elementForm, "BillOfGoodsVCLibLinkBox").Pick(null);
-                            Type(Find<GEst.UI.STORNumBox>(elementForm, "AmountSTORNumBox"), "3");
-                            Type(Find<GEst.UI.STORNumBox>(elementForm, "PriceSTORNumBox"), "100");
+                            Type(Find<GEst.UI.STORNumBox>(elementForm, "AmountSTORNumBox"), "4");
+                            Type(Find<GEst.UI.STORNumBox>(elementForm, "PriceSTORNumBox"), "250");
                             done = true;
                             PressOk(window);
                         }));
@@ -80,26 +80,31 @@ namespace STOR.Tests
                     var element = Assert.Single(shown.ContractElementss.Cast<CONTRACT_ELEMENTS>());
                     Assert.Equal(InvoiceTests.Paracetamol, element.BillOfGoods?.BillOfGoodsID.Value);
                     Assert.Equal(InvoiceTests.Box, element.PackageType?.PackageTypeID.Value);
-                    Assert.Equal(300, element.Sum.Value);
+                    Assert.Equal(1000, element.Sum.Value);
                     Assert.True(form.DoSave(), "the contract was not saved");
 
-                    // The contract shows its positions' quantity and sum; all 3 boxes are still to come.
-                    Assert.Equal("3", Find<GEst.UI.DbcNumBox>(form, "AmountNumBox").Text);
-                    Assert.Equal("300", Find<GEst.UI.DbcTextBox>(form, "TotalSumTextBox").Text);
-                    element = (CONTRACT_ELEMENTS)((SUPPLIER_CONTRACT)form.Data).ContractElementss[0];
-                    Assert.Equal(3m, element.GetAttribute(CONTRACT_ELEMENTS.siaBalance));
+                    // The contract shows its positions' quantity and sum; its position's row the goods, 4 boxes at 250,
+                    // all 4 still to come.
+                    Assert.Equal("4", Find<GEst.UI.DbcNumBox>(form, "AmountNumBox").Text);
+                    Assert.Equal("1000", Find<GEst.UI.DbcTextBox>(form, "TotalSumTextBox").Text);
+                    var positions = Find<GEst.UI.DbcListView2>(form, "PreparatListView");
+                    var columns = positions.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToList();
+                    var shownRow = Assert.Single(positions.Items.Cast<ListViewItem>());
+                    Assert.Equal(new[] { element.BillOfGoods.DisplayName, "4", "250", "1000", "4" },
+                        new[] { "BillOfGoods", "Amount", "Price", "Sum", "Balance" }.Select(c => shownRow.SubItems[columns.IndexOf(c)].Text));
 
-                    // The contract's receipt (2 + 1 boxes) posted: the position's goods came, none is left to come, and
+                    // The contract's receipt (2 + 2 boxes) posted: the position's goods came, none is left to come, and
                     // its row turns green.
                     using (TestHost.Instance.Server.Enter())
                         new Process("SpendInvoiceProcess", receipt).Run();
                     form.DoRefresh();
                     element = (CONTRACT_ELEMENTS)((SUPPLIER_CONTRACT)form.Data).ContractElementss[0];
-                    Assert.Equal(3m, element.GetAttribute(CONTRACT_ELEMENTS.siaComeGoods));
+                    Assert.Equal(4m, element.GetAttribute(CONTRACT_ELEMENTS.siaComeGoods));
                     Assert.Equal(0m, element.GetAttribute(CONTRACT_ELEMENTS.siaReturn));
                     Assert.Equal(0m, element.GetAttribute(CONTRACT_ELEMENTS.siaBalance));
                     var row = Assert.Single(Find<GEst.UI.DbcListView2>(form, "PreparatListView").Items.Cast<ListViewItem>());
                     Assert.Equal(System.Drawing.Color.Green, row.ForeColor);
+                    Assert.Equal(new[] { "4", "0" }, new[] { "ComeGoods", "Balance" }.Select(c => row.SubItems[columns.IndexOf(c)].Text));
                 }
                 finally
                 {

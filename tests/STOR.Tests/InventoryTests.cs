@@ -169,6 +169,51 @@ namespace STOR.Tests
         }
 
         [Fact]
+        public void AnInventoryDocumentListsItsElementsWithTheirSumsAndOpensOneRightAfterTheFill()
+        {
+            // A posted receipt of 2 and 3 boxes at 100 on its own contract.
+            var receipt = InvoiceTests.Receipt(2, 3);
+            using (TestHost.Instance.Server.Enter())
+                new Process("SpendInvoiceProcess", receipt).Run();
+            var contract = SUPPLIER_CONTRACT.GetInstance(receipt.SupplierContract.PrimaryKey, new Apartment());
+
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // A new document: its number typed, its contract picked, "Получить остатки со склада".
+                    var form = Open<InventoryDocumentForm>(INVENTORY_DOCUMENT.GetInstance(), StorageClientModule.Context);
+                    Type(Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox"), "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "ContractLinkBox").Pick(contract.Number.Value)));
+                    Assert.Empty(ClosingModals(() => Click(Find<Button>(form, "RemainsButton"))));
+
+                    // The elements' rows show the goods, series, counts, price and sum; the document its sum.
+                    var list = Find<GEst.UI.DbcListView2>(form, "PreparatListView");
+                    var columns = list.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToList();
+                    string Cell(ListViewItem item, string column) => item.SubItems[columns.IndexOf(column)].Text;
+                    Assert.Equal(2, list.Items.Count);
+                    var row = list.Items.Cast<ListViewItem>().Single(i => Cell(i, "Series") == "S-3");
+                    Assert.Equal(InvoiceTests.Paracetamol, ((INVENTORY_ELEMENTS)row.Tag).BillOfGoods.BillOfGoodsID.Value);
+                    Assert.Equal(((INVENTORY_ELEMENTS)row.Tag).BillOfGoods.DisplayName, Cell(row, "BillOfGoods"));
+                    Assert.Equal(new[] { "3", "3", "100", "300" }, new[] { "AccountingNumberPrice", "ActualAmount", "Price", "Sum" }.Select(c => Cell(row, c)));
+                    Assert.Equal("500", Find<GEst.UI.STORNumBox>(form, "SumSTORNumBox").Text);
+
+                    // That row chosen and activated at once: its element in InventoryElementsForm.
+                    row.Selected = true;
+                    var shown = FormsHost.OpenForms.Select(o => o.form).ToList();
+                    Assert.Empty(ClosingModals(() => typeof(ListView).GetMethod("OnItemActivate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty })));
+                    var elementForm = Assert.IsType<InventoryElementsForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(shown)));
+                    Assert.Equal(((BaseObject)row.Tag).PrimaryKey, ((BaseObject)elementForm.Data).PrimaryKey);
+                }
+                finally
+                {
+                    CloseFormsOpenedSince(before);
+                }
+            }
+        }
+
+        [Fact]
         public void ClosingAPeriodFromTheToolbarSavesItWithItsCreateDate()
         {
             using (var mainForm = TestHost.Instance.CreateMainForm())

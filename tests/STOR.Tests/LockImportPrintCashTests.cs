@@ -112,7 +112,11 @@ namespace STOR.Tests
                     var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "InventoryDocument-" + document.PrimaryKeyAsString + ".html");
                     File.Delete(file);
                     var messages = ClosingModals(() => Click(Find<Button>(form, "PrintButton")));
-                    Assert.Contains(number, System.Net.WebUtility.HtmlDecode(File.ReadAllText(file)));
+                    var printed = System.Net.WebUtility.HtmlDecode(File.ReadAllText(file));
+                    Assert.Contains(number, printed);
+                    // Its date written as a date.
+                    Assert.Contains("<td>" + document.Date.Value.ToString("dd.MM.yyyy") + "</td>", printed);
+                    Assert.DoesNotContain("0:00:00", printed);
                     // Opened by the system's program for HTML files, or (where there is none) the file is named in a message.
                     Assert.True(messages.Count == 0 || messages.Single().StartsWith("Отчёт:"), string.Join("; ", messages));
                 }
@@ -133,6 +137,53 @@ namespace STOR.Tests
             link.Post = LocalConfiguration.CurrentPost;
             register.Save();
             return register;
+        }
+
+        /// <summary>The register chosen in KkmSelectForm, where the payment form asks which one.</summary>
+        private static Func<Form, bool> Choose(KKM_SETTINGS register) => window =>
+        {
+            var select = window.Controls.OfType<KkmSelectForm>().SingleOrDefault();
+            if (select == null) return false;
+            var list = Find<ListView>(select, "KkmListView");
+            list.SelectedItems.Clear();
+            list.Items.Cast<ListViewItem>().Single(i => ((BaseObject)i.Tag).Equals(register)).Selected = true;
+            All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            return true;
+        };
+
+        [Fact]
+        public void AMixedPaymentKeepsItsCashPartAndShowsItsCardPart()
+        {
+            SchemaEntities.RegisterObjectTypes(TestHost.Instance.Client);
+            TransferTests.SetCurrentStorage(InvoiceTests.MainStorage);
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var register = Register("Касса 3-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                    var payment = PAYMENT.GetInstance();
+                    payment.StorageInvoice = InvoiceTests.Receipt(1);
+                    payment.Cost.Value = 400;
+
+                    // "Смешанная": 150 typed as the cash part; the card part follows, and the payment is saved so.
+                    PaymentForm form = null;
+                    Assert.Empty(ClosingModals(() => form = Open<PaymentForm>(payment, StorageClientModule.Context), Choose(register)));
+                    Click(Find<Button>(form, "MixPayButton"));
+                    Type(Find<GEst.UI.STORNumBox>(form, "CashCostSTORNumBox"), "150");
+                    Assert.Equal("250", Find<GEst.UI.STORNumBox>(form, "CardMoneyNumBox").Text);
+                    Assert.Empty(ClosingModals(() => All(FormsHost.WindowOf(form)).OfType<Button>().Single(b => b.Text == "Сохранить").PerformClick()));
+
+                    var stored = PAYMENT.GetInstance(payment.PrimaryKey, new Apartment());
+                    Assert.Equal((int)PAYMENT.PaymentTypeRec.MixPayment, stored.PaymentType.Value);
+                    Assert.Equal(150, stored.CashCost.Value);
+                    Assert.Equal(250m, stored.GetAttribute(PAYMENT.siaCardMoney));
+                }
+                finally
+                {
+                    CloseFormsOpenedSince(before);
+                }
+            }
         }
 
         [Fact]
@@ -172,16 +223,7 @@ namespace STOR.Tests
 
                     // Two registers: KkmSelectForm asks which one, and the second is chosen.
                     PaymentForm form = null;
-                    Assert.Empty(ClosingModals(() => form = Open<PaymentForm>(payment, StorageClientModule.Context), window =>
-                    {
-                        var select = window.Controls.OfType<KkmSelectForm>().SingleOrDefault();
-                        if (select == null) return false;
-                        var list = Find<ListView>(select, "KkmListView");
-                        list.SelectedItems.Clear();
-                        list.Items.Cast<ListViewItem>().Single(i => ((BaseObject)i.Tag).Equals(chosen)).Selected = true;
-                        All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                        return true;
-                    }));
+                    Assert.Empty(ClosingModals(() => form = Open<PaymentForm>(payment, StorageClientModule.Context), Choose(chosen)));
                     Assert.Equal(chosen.PrimaryKey, payment.KkmSettings?.PrimaryKey);
 
                     // "Провести оплату": saved first (asked), the check registered, the state shown as registered.

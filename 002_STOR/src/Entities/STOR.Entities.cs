@@ -1377,6 +1377,15 @@ namespace STOR.Entities
 			return requiredAttributes;
 		}
 
+		protected override void CalculateAttribute(IObjectField of, StepString step)
+		{
+			// CardMoney is the part of Cost not paid in cash (none for a cash payment).
+			if (of.Description.Name == aCardMoney)
+				of.Value = PaymentType.Value == (int)PaymentTypeRec.Cash ? 0 : Cost.Value - CashCost.Value;
+			else
+				base.CalculateAttribute(of, step);
+		}
+
 		protected override ValidateErrorsCollection InternalValidate(ValidationContext context)
 		{
 			var ves = base.InternalValidate(context);

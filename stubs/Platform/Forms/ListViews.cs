@@ -188,7 +188,11 @@ namespace GEst.UI
             return DataBinder.GetObjects(root, binding.DataPath).Where(o => ConditionEvaluator.Test(ViewFilter, o)).ToList();
         }
 
-        private List<ILexem> ColumnPaths => attributes != null && attributes.Count > 0 ? attributes.Cast<ILexem>().ToList() : new List<ILexem> { new Path(BaseObject.SSDisplayName) };
+        /// <summary>The Attributes; else the list columns of the objects' description; else the display name.</summary>
+        private List<ILexem> ColumnPaths => attributes != null && attributes.Count > 0 ? attributes.Cast<ILexem>().ToList()
+            : (binding.Root == null || binding.DataPath == null ? null : ChildDescription())?.ListColumns?
+                .Select(c => (ILexem)new Path(c.Split('.').Select(n => (ILexem)new StepString(n)).ToArray())).ToList()
+            ?? new List<ILexem> { new Path(BaseObject.SSDisplayName) };
 
         /// <summary>Reads the objects again and shows them (the selection is kept).</summary>
         public virtual void RefreshData()
@@ -331,7 +335,8 @@ namespace GEst.UI
         protected override void OnItemActivate(EventArgs e)
         {
             base.OnItemActivate(e);
-            OpenObject();
+            // Mono activates a double click on the list's empty space too; an item is activated only when one is selected.
+            if (SelectedItems.Count > 0) OpenObject();
         }
 
         // Owner-drawn (as some designers set it): the list draws its headers and rows itself, the standard way.
