@@ -153,6 +153,10 @@ RETURNS uuid LANGUAGE sql STABLE AS $$
     WHERE l.remains = p_remainsid AND l.unitprice ORDER BY l.ordinalnumber LIMIT 1;
 $$;
 
+-- STOR.REMAINS.UnitPriceProductForm (read by the storage application's fill): the same link as cUnitPrice.
+CREATE OR REPLACE FUNCTION stor.remains_unitpriceproductform(p_remainsid uuid)
+RETURNS uuid LANGUAGE sql STABLE AS $$ SELECT stor.remains_cunitprice(p_remainsid); $$;
+
 CREATE OR REPLACE FUNCTION stor.remains_cwriteoff(p_remainsid uuid)
 RETURNS uuid LANGUAGE sql STABLE AS $$
     SELECT l.remainslinkpackagetypeid FROM stor.remains_link_package_type l

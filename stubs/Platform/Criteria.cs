@@ -359,7 +359,8 @@ namespace GEst.Expression
             try
             {
                 var columns = Value is LexemList list ? list.ToList() : Value is PathsList paths ? paths.Cast<ILexem>().ToList() : new List<ILexem> { Value };
-                var sql = $"SELECT {string.Join(", ", columns.Select(context.Operand))} FROM {Persistence.Source(od)} {alias}"
+                // Each column under its own name (c0, c1, ...): two sums would otherwise come back as one "sum".
+                var sql = $"SELECT {string.Join(", ", columns.Select((l, i) => context.Operand(l) + " AS c" + i))} FROM {Persistence.Source(od)} {alias}"
                     + $" WHERE {(Condition is Condition c ? c.ToSql(context) : "TRUE")}";
                 if (GroupBy != null && GroupBy.Count > 0)
                     sql += " GROUP BY " + string.Join(", ", GroupBy.Select(context.Operand));
