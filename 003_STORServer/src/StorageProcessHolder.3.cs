@@ -1600,6 +1600,15 @@ namespace STOR.Server
                                         else
                                             fillInvoice.Add(KernelUpdateProcess.Create(invoiceItem));
 
+                                        // A line of a destruction invoice carries its destruction info, as a new line
+                                        // gets it in the client module; the user sets basis and reason in the line form.
+                                        if (STORAGE_INVOICE3 is INVOICE_OF_DESTRUCTION && invoiceItem.DestructionItemInfo == null)
+                                        {
+                                            invoiceItem.DestructionItemInfo = DESTRUCTION_ITEM_INFO.GetInstance(true, invoiceItem.Apartment);
+                                            invoiceItem.DestructionItemInfo.InvoiceItem = invoiceItem;
+                                            fillInvoice.Add(KernelInsertProcess.Create(invoiceItem.DestructionItemInfo));
+                                        }
+
                                         ordinalCounter++;
                                     }
                                 }

@@ -160,6 +160,9 @@ namespace GEst.Common.Fields
 
         public override bool IsNull { get => value == null; set { if (value) Set(null); } }
 
+        /// <summary>The linked object where it was already read (not read here).</summary>
+        internal BaseObject Linked => linked;
+
         internal protected override void Load(object stored)
         {
             base.Load(stored);

@@ -168,9 +168,11 @@ namespace GEst.Common.Database
                 foreach (var od in ((ObjectDescription)bo.Description).Chain())
                     WriteRow(bo, od, bo.IsNew);
             }
-            // A part set in a reverse link (an object made with this one that links back to it), or a new object set in
-            // a link (not the one being written), is written with it.
-            foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.WasEdited && (f.Attribute.BackLink != null || f.Value is BaseObject o && o.IsNew))
+            // A part set in a reverse link (an object made with this one that links back to it), or changed through it
+            // (a form's box at a path through the link), or a new object set in a link (not the one being written), is
+            // written with it.
+            foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.WasEdited && (f.Attribute.BackLink != null || f.Value is BaseObject o && o.IsNew)
+                             || f.Attribute.BackLink != null && f.Linked != null && f.Linked.IsModified())
                          .Select(f => f.Value).OfType<BaseObject>().ToList())
                 Write(part, written);
             foreach (var list in bo.Fields.OfType<ChildList>().Where(l => l.Loaded))

@@ -310,8 +310,20 @@ namespace STOR.Tests
                     var added = (INVOICE_ITEM)new Apartment().GetInstance(INVOICE_ITEM.EntityName, Assert.Single(preview.ItemsIniList.Values).InviceItemId);
                     Assert.False(added.DestructionItemInfo.DestructionType.IsNull);
 
+                    // The line filled from remains carries its destruction info: opened (Enter), given basis and reason.
                     FillFromRemains(preview);
-                    Assert.Equal(1, Assert.Single(preview.ItemsIniList.Values).Amount);
+                    var filled = Assert.Single(preview.ItemsIniList.Values);
+                    Assert.Equal(1, filled.Amount);
+                    var items = Find<ListView>(preview, "ItemsView");
+                    items.SelectedIndices.Add(0);
+                    Assert.Empty(WithLineForm(() => typeof(StorageInvoicePreviewForm).GetMethod("ItemsView_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(preview, new object[] { items, new KeyEventArgs(Keys.Return) }), line =>
+                    {
+                        Find<GEst.UI.DbcComboBoxTbl>(line, "DestructionTypeComboBox").SelectedIndex = 1;
+                        Find<GEst.UI.DbcComboBoxTbl>(line, "DestructionReasonComboBox").SelectedIndex = 2;
+                    }));
+                    var info = ((INVOICE_ITEM)new Apartment().GetInstance(INVOICE_ITEM.EntityName, filled.InviceItemId)).DestructionItemInfo;
+                    Assert.Equal(new[] { 1, 2 }, new[] { info.DestructionType.Value, info.DestructionReason.Value });
                     Spend(form, "Провести накладную");
                     Assert.Equal(0, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
 
