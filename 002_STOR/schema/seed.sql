@@ -43,7 +43,8 @@ WHERE storageid = 'c2000000-0000-4000-8000-000000000001' AND writeoffregistrator
 -- which the second one gets as its notification (601); and the queries of a shipping container's composition (210,
 -- 220: the SSCC tab's "Получить информацию"). They take effect for a storage with marking (storage.mark). A receipt
 -- takes 416 (its first marked line typed on "Предзаполнение" sets it) or 702; 416's parent is the sender's notification
--- (601) that the receipt's incoming marking button looks for. 10531 is the scheme of an invoice with "РВ" ticked.
+-- (601) that the receipt's incoming marking button looks for. 10531 is the scheme of an invoice with "РВ" ticked. A
+-- receipt made from a sender's notification takes 601 and is accepted with its parent, the acceptance (701).
 INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
   (210, 'STOR.MARK_SCHEMES', 'Запрос информации о КИЗ', 0),
   (220, 'STOR.MARK_SCHEMES', 'Запрос иерархии вложенности', 0),
@@ -53,13 +54,20 @@ INSERT INTO stor.mark_schemes (code, objecttype, name, schematype) VALUES
   (416, 'STOR.MARK_SCHEMES', 'Приемка на склад (обратный порядок)', 0),
   (552, 'STOR.MARK_SCHEMES', 'Вывод из оборота', 1),
   (601, 'STOR.MARK_SCHEMES', 'Уведомление о перемещении (прямой порядок)', 0),
+  (701, 'STOR.MARK_SCHEMES', 'Приемка (прямой порядок)', 0),
   (702, 'STOR.MARK_SCHEMES', 'Оприходование', 0),
   (10531, 'STOR.MARK_SCHEMES', 'Отчет РВ о выдаче для медицинского применения', 1)
 ON CONFLICT DO NOTHING;
 UPDATE stor.mark_schemes SET markschemes = 601 WHERE code = 416 AND markschemes IS NULL;
+UPDATE stor.mark_schemes SET markschemes = 701 WHERE code = 601 AND markschemes IS NULL;
 INSERT INTO stor.consumer (consumerid, objecttype, dependentstorage, writeofftype, storage, consumer, markschemes) VALUES
   ('c7000000-0000-4000-8000-000000000001', 'STOR.CONSUMER', false, 0, 'c2000000-0000-4000-8000-000000000001', 'c2000000-0000-4000-8000-000000000002', 415)
 ON CONFLICT DO NOTHING;
 INSERT INTO stor.supplier (supplierid, objecttype, mainsupplier, storage, supplier, markschemes) VALUES
   ('c8000000-0000-4000-8000-000000000001', 'STOR.SUPPLIER', true, 'c2000000-0000-4000-8000-000000000002', 'c2000000-0000-4000-8000-000000000001', 601)
+ON CONFLICT DO NOTHING;
+-- A supplier with its place in marking (the marking service's stand-in holds its packs and a container of packs, and
+-- its notification of that container's move to the main storage: stubs/Mdlp/seed.json).
+INSERT INTO stor.goods_supplier (goodssupplierid, objecttype, name, inn, kpp, actual, markid) VALUES
+  ('c9000000-0000-4000-8000-000000000001', 'STOR.GOODS_SUPPLIER', 'ООО "Фармпоставка"', '7702000002', '770201001', true, 'c6000000-0000-4000-8000-0000000000a1')
 ON CONFLICT DO NOTHING;

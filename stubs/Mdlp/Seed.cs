@@ -6,13 +6,16 @@ using Newtonsoft.Json;
 
 namespace Mdlp
 {
-    /// <summary>The seed: the accounting systems registered in the service and the registry of marked goods as it
-    /// starts (what it is sent changes it; the changed codes are kept in the store, Service.Documents.cs).</summary>
+    /// <summary>The seed: the accounting systems registered in the service, the registry of marked goods as it
+    /// starts (what it is sent changes it; the changed codes are kept in the store, Service.Documents.cs) and the
+    /// documents others filed for the storages before (a supplier's notification: filed in the store when it holds
+    /// none of its request id, Service.Documents.cs).</summary>
     public class Seed
     {
         public List<AccountingSystem> accounting_systems { get; set; } = new List<AccountingSystem>();
         public List<Sgtin> sgtins { get; set; } = new List<Sgtin>();
         public List<Container> containers { get; set; } = new List<Container>();
+        public List<Document> documents { get; set; } = new List<Document>();
 
         public static Seed Load(string path) => JsonConvert.DeserializeObject<Seed>(File.ReadAllText(path));
     }

@@ -15,14 +15,15 @@ namespace Mdlp
     public partial class Service
     {
         /// <summary>What an accepted document does to each of its codes, by its action: the element naming the place
-        /// that must own the code (the sender, subject_id, but for a receiver's acceptance, 416: its shipper), the status
-        /// the code must have (null: any), the status it gets (null: the same) and the element naming the place that
-        /// becomes its owner (null: the same); and the action of the notification filed for the document's receiver
-        /// (receiver_id, else shipper_id; 0: none).</summary>
+        /// that must own the code (the sender, subject_id, but for a receiver's acceptance, 416 or 701: its shipper or
+        /// counterparty), the status the code must have (null: any), the status it gets (null: the same) and the element
+        /// naming the place that becomes its owner (null: the same); and the action of the notification filed for the
+        /// document's receiver (receiver_id, else shipper_id; 0: none).</summary>
         private static readonly Dictionary<string, (string owner, string from, string to, string newOwner, int notification)> Actions = new Dictionary<string, (string, string, string, string, int)>
         {
             ["415"] = ("subject_id", "in_circulation", null, "receiver_id", 601),
             ["416"] = ("shipper_id", "in_circulation", null, "subject_id", 602),
+            ["701"] = ("counterparty_id", "in_circulation", null, "subject_id", 0),
             ["252"] = ("subject_id", null, null, "shipper_id", 0),
             ["552"] = ("subject_id", "in_circulation", "withdrawn", null, 0),
             ["391"] = ("subject_id", "withdrawn", "in_circulation", null, 0),
@@ -112,6 +113,7 @@ namespace Mdlp
         /// outgoing that match the request's filter, newest first, from start_from, at most count.</summary>
         private object List(Call call, bool showcase)
         {
+            FileSeeded();
             ProcessWaiting();
             var request = call.Read<RequestDocuments>();
             var filter = request.filter ?? new DocFilter();
@@ -177,6 +179,19 @@ namespace Mdlp
         {
             foreach (var document in store.All<Document>("documents").Where(d => d.info.doc_status == "PROCESSING_DOCUMENT").OrderBy(d => d.info.date))
                 Process(document);
+        }
+
+        /// <summary>The seed's documents (filed by others for the storages) that the store holds no copy of (by request
+        /// id: none yet, or the store emptied) filed there under a new document id, as filed now.</summary>
+        private void FileSeeded()
+        {
+            var filed = store.All<Document>("documents").Select(d => d.info.request_id).ToList();
+            foreach (var document in seed.documents.Where(d => !filed.Contains(d.info.request_id)).Select(Copy))
+            {
+                document.info.document_id = Guid.NewGuid().ToString();
+                document.info.date = document.info.processed_date = DateTime.Now;
+                store.Put("documents", document.info.document_id, document);
+            }
         }
 
         private Document DocumentOf(string id) =>

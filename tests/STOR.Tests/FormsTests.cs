@@ -25,7 +25,7 @@ namespace STOR.Tests
             mainForm.Menu.Items.Cast<ToolStripItem>().SelectMany(MenuItems).First(i => i.Text == text);
 
         /// <summary>In a modal list, goes to the object and presses "Выбрать" (a list where that chooses nothing is cancelled).</summary>
-        private static bool Choose(Form window, string caption, BaseObject bo)
+        internal static bool Choose(Form window, string caption, BaseObject bo)
         {
             if (!(window is GEst.UI.ListWindow list) || list.Parameters.Caption != caption) return false;
             list.List.GoToObject(bo);

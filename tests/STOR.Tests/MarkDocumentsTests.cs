@@ -376,6 +376,87 @@ namespace STOR.Tests
             }
         }
 
+        [Fact]
+        public void AReceiptMadeFromTheSuppliersNotificationIsUnpackedCheckedAndAccepted()
+        {
+            // A supply contract with the seed's supplier (its place in marking: the sender of the marking service's seeded
+            // notification of a container of packs 24 and 25 to the main storage), its position and itself financed as
+            // "ОМС-М" (source 4).
+            var contract = InvoiceLinesTests.ContractWithPosition();
+            contract.GoodsSupplier = GOODS_SUPPLIER.GetInstance(new Guid("c9000000-0000-4000-8000-000000000001"), contract.Apartment);
+            contract.ContractType.Value = 1;
+            ((GEst.Common.Fields.ChoiceField)contract.Fields["MdlpPaymentType"]).Value = 4;
+            contract.SupplierContractAbr = MarkedAbr();
+            contract.ContractElementss.Cast<CONTRACT_ELEMENTS>().Single().SupplierContractAbr = contract.SupplierContractAbr;
+            contract.Save();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // Toolbar "Документы МДЛП", incoming documents asked for: the notification is among them; "Создать
+                    // накладную" (the contract chosen in "Выберите договор") makes the receipt and opens it.
+                    mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
+                    var documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+                    Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
+                    var notification = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000001")))
+                        .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && System.IO.File.Exists(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "documents", m.IdDoc.Value + ".json")));
+                    All(documents).OfType<GEst.UI.StandardListForm>().Single().GoToObject(notification);
+                    Assert.Empty(Signing(() => Find<Button>(documents, "CreateObjButton").PerformClick(), window => FormsTests.Choose(window, "Выберите договор", contract)));
+                    var form = FormsHost.OpenForms.Select(o => o.form).OfType<InvoiceAddForm>().Single();
+                    var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+                    var receipt = (STORAGE_INVOICE_ADD)form.Data;
+                    Assert.Equal(601, receipt.MarkSchemes.Code.Value);
+
+                    // Tab "SSCC": the container given the contract's position, series and expiry in its form ("Заполнить
+                    // выделенные"), its composition asked ("Получить информацию") and unpacked ("Расформировать все").
+                    Find<TabControl>(preview, "MainTabControl").SelectedTab = Find<TabPage>(preview, "SSCCTabPage");
+                    var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
+                    containers.SelectedObject = containers.Items.Cast<ListViewItem>().Select(i => i.Tag).OfType<SHIPPING_CONTAINER>().Single(c => c.SSCC.Value == "146070012345600024");
+                    Assert.Empty(MarkRegistryTests.InContainerForm(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), container =>
+                    {
+                        Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
+                        InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
+                        InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
+                    }));
+                    Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
+                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "UnPackAllSSCCLinkLabel"))));
+                    Assert.Equal(new[] { Sgtin(24), Sgtin(25) }, preview.ItemsIniList.Values.Select(i => i.Sgtin).OrderBy(c => c).ToArray());
+
+                    // The lines are checked against the register (the container's composition), the container against the
+                    // document it came from; the incoming marking button, the document being the receipt's, offers to open it
+                    // ("Да": shown in XmlViewForm). Mono draws the message box: its text is its form's field.
+                    Assert.All(preview.ItemsIniList.Values, i => Assert.True(i.MarkCheck));
+                    string asked = null;
+                    Assert.Empty(Signing(() => Invoke(form, "IncomMarkButton_Click"), window =>
+                    {
+                        asked = window.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(window) as string ?? asked;
+                        return false;
+                    }));
+                    Assert.Equal("Документ уже был получен! Открыть его?", asked);
+                    var viewer = FormsHost.OpenForms.Select(o => o.form).OfType<XmlViewForm>().Single();
+                    Assert.Contains("<sscc>146070012345600024</sscc>", string.Join(" ", All(viewer).Select(c => c.Text)));
+                    var checkedContainer = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()).ShippingContainers.Cast<SHIPPING_CONTAINER>().Single();
+                    Assert.True(checkedContainer.MarkCheck.Value);
+
+                    // Posted, and accepted with "Подписать и отправить в МДЛП" (701): the packs are the storage's.
+                    InvoiceLinesTests.Spend(form, "Провести накладную");
+                    form = Open<InvoiceAddForm>(STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()), StorageClientModule.Context);
+                    var messages = Signing(() => Invoke(form, "MarkButton_Click"));
+                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+                    var sent = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()).GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE;
+                    Assert.Contains("<accept action_id=\"701\">", sent.Message.Value);
+                    Assert.Single(FromDocumentsList(mainForm, sent, "Получить статус документа в МДЛП"));
+                    Assert.Equal(4, MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
+                    Assert.Contains("\"c6000000-0000-4000-8000-000000000001\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(25) + ".json")));
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
             [Fact]
         public void AWithdrawalOfAWriteOffIsAcceptedAndItsCodesReturnedToCirculation()
         {

@@ -87,6 +87,26 @@ namespace STOR.Tests
             return (form, preview, receipt);
         }
 
+        /// <summary>Runs action; the container's form it opens modally (ShippingContainerForm) is filled by fill and
+        /// closed with OK; other windows are closed and their texts given.</summary>
+        internal static List<string> InContainerForm(Action action, Action<ShippingContainerForm> fill)
+        {
+            var handled = new HashSet<Form>();
+            return ClosingModals(action, window =>
+            {
+                var container = All(window).OfType<ShippingContainerForm>().SingleOrDefault();
+                if (container == null) return false;
+                // Filled after the timer's tick, so that a window the filling opens is handled in turn.
+                if (handled.Add(window))
+                    window.BeginInvoke(new Action(() =>
+                    {
+                        fill(container);
+                        All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    }));
+                return true;
+            });
+        }
+
         [Fact]
         public void AContainerOfTheRegistryIsUnpackedIntoTheReceiptsLinesWithTheirSgtins()
         {
@@ -98,21 +118,11 @@ namespace STOR.Tests
                     var (_, preview, receipt) = ReceiptWithContainer(SeedContainer);
                     // The SSCC tab's "Заполнить выделенные": the container's form, given the contract's position, its
                     // series and expiry, closed with OK.
-                    var handled = new HashSet<Form>();
-                    Assert.Empty(ClosingModals(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), window =>
+                    Assert.Empty(InContainerForm(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), container =>
                     {
-                        var container = All(window).OfType<ShippingContainerForm>().SingleOrDefault();
-                        if (container == null) return false;
-                        // Filled after the timer's tick, so that a window the filling opens is handled in turn.
-                        if (handled.Add(window))
-                            window.BeginInvoke(new Action(() =>
-                            {
-                                Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
-                                InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
-                                InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
-                                All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                            }));
-                        return true;
+                        Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
+                        InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
+                        InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
                     }));
                     // The SSCC tab's "Получить информацию": the container's query of its composition (220) sent to marking;
                     // "Расформировать все": its answer unpacked into the lines.
