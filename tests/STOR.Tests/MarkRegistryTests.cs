@@ -88,11 +88,12 @@ namespace STOR.Tests
         }
 
         /// <summary>Runs action; the container's form it opens modally (ShippingContainerForm) is filled by fill and
-        /// closed with OK; other windows are closed and their texts given.</summary>
+        /// closed with OK; other windows are handled as MarkDocumentsTests.Signing does (the certificate chosen, "Да"
+        /// answered) or closed, and their texts given.</summary>
         internal static List<string> InContainerForm(Action action, Action<ShippingContainerForm> fill)
         {
             var handled = new HashSet<Form>();
-            return ClosingModals(action, window =>
+            return MarkDocumentsTests.Signing(action, window =>
             {
                 var container = All(window).OfType<ShippingContainerForm>().SingleOrDefault();
                 if (container == null) return false;
@@ -133,6 +134,41 @@ namespace STOR.Tests
                     Assert.All(preview.ItemsIniList.Values, i => Assert.Equal(SeedContainer, i.SSCC));
                     var container = SHIPPING_CONTAINER.GetInstance(receipt.ShippingContainers.Cast<SHIPPING_CONTAINER>().Single().PrimaryKey, new Apartment());
                     Assert.True(container.Disbanded.Value);
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AContainersFormIsFilledFromTheRegistry()
+        {
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // The container's composition asked ("Получить информацию"), then its form ("Заполнить выделенные"):
+                    // "Заполнить из МДЛП" (the unsaved form saved first: "Да") fills its series, expiry and product code.
+                    var (_, preview, _) = ReceiptWithContainer(SeedContainer);
+                    Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
+                    bool offered = false;
+                    string serial = null, expiry = null, info = null;
+                    Assert.Empty(InContainerForm(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), container =>
+                    {
+                        var fill = Find<LinkLabel>(container, "FillFromMdlpLinkLabe");
+                        offered = fill.Visible && fill.Enabled;
+                        if (offered) InvoiceLinesTests.Click(fill);
+                        serial = Find<Control>(container, "SerialTextBox").Text;
+                        expiry = Find<Control>(container, "ExpirationDateVCLibDateBox").Text;
+                        info = Find<Control>(container, "InfoMdlpTextBox").Text;
+                    }));
+                    Assert.True(offered, "\"Заполнить из МДЛП\" is not offered");
+                    Assert.Equal("S-1", serial);
+                    Assert.Equal("01.01.2030", expiry);
+                    Assert.Contains("Код - 04607001234562", info);
                 }
                 finally
                 {
@@ -284,7 +320,7 @@ namespace STOR.Tests
         }
 
         [Fact]
-        public void AnInvoicesSgtinsAreFilledFromTheRegistry()
+        public void AnInvoicesSgtinsAreFilledFromTheRegistryAndShownAtOnce()
         {
             // A receipt's codes as the marking document of its delivery lists them (its SGTINs with price and VAT: a pack
             // of the registry).
@@ -301,10 +337,14 @@ namespace STOR.Tests
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
                 {
-                    // The SGTIN tab's "Заполнить из МДЛП": the code's product code, batch and expiry from the registry.
+                    // The SGTIN tab's "Заполнить из МДЛП": the code's product code, batch and expiry from the registry,
+                    // shown in the tab's row at once.
                     var form = Open<InvoiceAddForm>(STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()), StorageClientModule.Context);
                     var preview = Find<StorageInvoicePreviewForm>(form, "SiPreviewForm");
+                    Find<TabControl>(preview, "MainTabControl").SelectedTab = Find<TabPage>(preview, "SgtinsTabPage");
                     Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillFromMdlpLinkLabe"))));
+                    var row = Find<ListView>(preview, "SgtinsListView").Items[0];
+                    Assert.Equal(new[] { Sgtin(1), "S-1", "01.01.2030" }, new[] { row.SubItems[3].Text, row.SubItems[6].Text, row.SubItems[7].Text });
                     var filled = SGTINS.GetInstance(code.PrimaryKey, new Apartment());
                     Assert.Equal("04607001234562", filled.ProductCode.Value);
                     Assert.Equal("S-1", filled.Serial.Value);
