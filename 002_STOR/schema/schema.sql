@@ -66,6 +66,30 @@ END $$ LANGUAGE plpgsql;
 DROP TRIGGER IF EXISTS invoice_item_sum ON stor.invoice_item;
 CREATE TRIGGER invoice_item_sum BEFORE INSERT OR UPDATE ON stor.invoice_item FOR EACH ROW EXECUTE FUNCTION stor.tr_invoice_item_sum();
 
+-- STOR.STORAGE_INVOICE.TotalAmount and TotalSum (the lists' quantity and sum): the amounts and sums of its lines, counted
+-- again whenever the invoice or one of its lines is written; an invoice written before its lines (the DBF import) keeps
+-- the totals it is written with until its lines come.
+CREATE OR REPLACE FUNCTION stor.tr_storage_invoice_totals() RETURNS trigger AS $$
+BEGIN
+    IF TG_OP = 'UPDATE' OR EXISTS (SELECT 1 FROM stor.invoice_item ii WHERE ii.storageinvoice = NEW.invoiceid) THEN
+        SELECT sum(e.amount), sum(coalesce(ii.sum, e.amount * e.price)) INTO NEW.totalamount, NEW.totalsum
+        FROM stor.invoice_item ii JOIN stor.element e ON e.elementid = ii.elementid
+        WHERE ii.storageinvoice = NEW.invoiceid;
+    END IF;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS storage_invoice_totals ON stor.storage_invoice;
+CREATE TRIGGER storage_invoice_totals BEFORE INSERT OR UPDATE ON stor.storage_invoice FOR EACH ROW EXECUTE FUNCTION stor.tr_storage_invoice_totals();
+
+CREATE OR REPLACE FUNCTION stor.tr_invoice_item_totals() RETURNS trigger AS $$
+BEGIN
+    UPDATE stor.storage_invoice SET totalamount = NULL
+    WHERE invoiceid IN (CASE WHEN TG_OP <> 'DELETE' THEN NEW.storageinvoice END, CASE WHEN TG_OP <> 'INSERT' THEN OLD.storageinvoice END);
+    RETURN NULL;
+END $$ LANGUAGE plpgsql;
+DROP TRIGGER IF EXISTS invoice_item_totals ON stor.invoice_item;
+CREATE TRIGGER invoice_item_totals AFTER INSERT OR UPDATE OR DELETE ON stor.invoice_item FOR EACH ROW EXECUTE FUNCTION stor.tr_invoice_item_totals();
+
 -- STOR.REGISTRATOR_MESSAGE.Invoice: the invoice a message was made for (its ObjId, which is all CreateDocumentForRVProcess
 -- writes), by which the invoice form lists the invoice's messages (STORAGE_INVOICE.RegistratorMessages).
 CREATE OR REPLACE FUNCTION stor.tr_registrator_message_invoice() RETURNS trigger AS $$

@@ -407,10 +407,13 @@ namespace STOR.Entities
         /// <summary>
         /// Sets TotalPackageType and TotalApplicationCount from Amount and PackageType. Without
         /// PrepareRemains, the target type comes from the goods' "cWriteOff" product form. With
-        /// PrepareRemains, it comes from the remains' "cWriteOff" link.
+        /// PrepareRemains, it comes from the remains' "cWriteOff" link. Sum is Amount at Price, where both are set.
         /// </summary>
         public void RecalculateItem()
         {
+            if (!Amount.IsNull && !Price.IsNull)
+                Fields[aSum].Value = Amount.Value * Price.Value;
+
             if (PrepareRemains == null)
             {
                 // With goods present but no "cWriteOff" form, both totals keep their previous

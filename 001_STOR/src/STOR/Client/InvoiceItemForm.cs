@@ -552,6 +552,7 @@ namespace STOR.Client
 
     private void PriceSTORNumBox_OnEdited(object sender, EventArgs e)
     {
+      InvoiceItem.RecalculateItem();
       SumSTORNumBox.RefreshData();
     }
 
