@@ -138,26 +138,30 @@ namespace GEst.Common.Database
             return Db.Query(sql, context.Parameters).Select(r => r["k"]).ToList();
         }
 
-        /// <summary>Inserts or updates the object and, within the same transaction, its changed and removed children.</summary>
+        /// <summary>
+        /// Inserts or updates the object and, within the same transaction, its changed and removed children;
+        /// beforeWrite is given each object (this one and those written with it) before it is written.
+        /// </summary>
         /// <returns>The objects written, each with true where it was inserted.</returns>
-        public static List<(BaseObject, bool)> Save(BaseObject bo)
+        public static List<(BaseObject, bool)> Save(BaseObject bo, Action<BaseObject> beforeWrite = null)
         {
             var written = new List<(BaseObject, bool)>();
             using (var tx = Db.Transaction())
             {
-                Write(bo, written);
+                Write(bo, written, beforeWrite);
                 tx.Complete();
             }
             return written;
         }
 
-        private static void Write(BaseObject bo, List<(BaseObject, bool)> written)
+        private static void Write(BaseObject bo, List<(BaseObject, bool)> written, Action<BaseObject> beforeWrite)
         {
             // Written once, though it may be reached again (a new object set in a link of its own child).
             if (written.Any(w => ReferenceEquals(w.Item1, bo)))
                 return;
             if (bo.IsNew || bo.IsDirty)
             {
+                beforeWrite?.Invoke(bo);
                 written.Add((bo, bo.IsNew));
                 // A new object with an Int key (no Guid made for it) takes the next number of its root table.
                 if (bo.IsNew && bo.PrimaryKey == null && bo.Description.GetAttribute(bo.Description.Key).Type == "Int")
@@ -172,14 +176,14 @@ namespace GEst.Common.Database
             // a link (not the one being written), is written with it.
             foreach (var part in bo.Fields.OfType<LinkField>().Where(f => f.WasEdited && (f.Attribute.BackLink != null || f.Value is BaseObject o && o.IsNew))
                          .Select(f => f.Value).OfType<BaseObject>().ToList())
-                Write(part, written);
+                Write(part, written, beforeWrite);
             foreach (var list in bo.Fields.OfType<ChildList>().Where(l => l.Loaded))
             {
                 foreach (var removed in list.Removed.ToList())
                     Delete(removed);
                 list.Removed.Clear();
                 foreach (BaseObject child in list)
-                    Write(child, written);
+                    Write(child, written, beforeWrite);
             }
             bo.Saved();
         }

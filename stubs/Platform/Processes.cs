@@ -218,7 +218,13 @@ namespace GEst.Processes
         protected internal override void Perform(ProcessOutput output)
         {
             var bo = (BaseObject)Object;
-            var written = GEst.Common.Database.Persistence.Save(bo);
+            // An object written with this one (a new owner set in a link, a changed child) goes through the save rules
+            // (the server components' Save notifications) as one saved itself, before it is written.
+            var written = GEst.Common.Database.Persistence.Save(bo, part =>
+            {
+                if (!ReferenceEquals(part, bo))
+                    ProcessPipeline.Execute(ServerComponents(), new Process("Save", part), output, new List<Process>());
+            });
             foreach (var (obj, inserted) in written)
                 ProcessPipeline.Execute(ServerComponents(), new Process(inserted ? "KERNEL_INSERT" : "KERNEL_UPDATE", obj), output, new List<Process>());
         }
