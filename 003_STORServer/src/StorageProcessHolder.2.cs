@@ -61,13 +61,13 @@ namespace STOR.Server {
                                         if (sInvoice.IsNew) {
                                             // New numbers always lose trailing spaces. Existing
                                             // invoices are trimmed only when the number was
-                                            // edited. This applies only if Number.Value is not
-                                            // null.
-                                            sInvoice.Number.Value = sInvoice.Number.Value.TrimEnd();
+                                            // edited. A number not set (null) is left as it is.
+                                            if (!sInvoice.Number.IsNull)
+                                                sInvoice.Number.Value = sInvoice.Number.Value.TrimEnd();
                                             sInvoice.Creator = LocalConfiguration.CurrentUser;
                                             sInvoice.CreateDate.Value = LocalConfiguration.GetDateTime();
                                         } else {
-                                            if (sInvoice.Number.WasEdited) {
+                                            if (sInvoice.Number.WasEdited && !sInvoice.Number.IsNull) {
                                                 sInvoice.Number.Value = sInvoice.Number.Value.TrimEnd();
                                             }
 
