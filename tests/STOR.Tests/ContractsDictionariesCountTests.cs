@@ -28,6 +28,40 @@ namespace STOR.Tests
 
         private static IEnumerable<CommandCollection> AllCollections(CommandCollection c) => new[] { c }.Concat(c.Collections.SelectMany(AllCollections));
 
+        /// <summary>"Добавить" a position in the contract's form: its form, modal; paracetamol chosen in the picker's list,
+        /// amount at price typed, then OK. Gives the messages shown, whether the position's form was shown, and whether
+        /// the picker offered the syringe.</summary>
+        private static (List<string>, bool, bool) AddPosition(SupplierContractForm form, string amount, string price)
+        {
+            bool filled = false, done = false, syringeOffered = true;
+            var messages = ClosingModals(() => Find<GEst.UI.DbcListView2>(form, "PreparatListView").AddObject(), window =>
+            {
+                if (window is GEst.UI.ListWindow goods && goods.Parameters.Entity == BILL_OF_GOODS._Entity)
+                {
+                    goods.List.GoToObject(BILL_OF_GOODS.GetInstance(Syringe));
+                    syringeOffered = goods.List.GetSelectedObjects(false).Count > 0;
+                    goods.List.GoToObject(BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol));
+                    All(goods).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
+                    return goods.DialogResult == DialogResult.OK;
+                }
+                var elementForm = window.Controls.OfType<ContractElementsForm>().SingleOrDefault();
+                if (elementForm == null) return false;
+                if (filled) return !done || window.DialogResult == DialogResult.OK;
+                filled = true;
+                // Typed after this tick: the picker's list is a modal window of its own.
+                window.BeginInvoke(new Action(() =>
+                {
+                    Find<GEst.UI.VCLibLinkBox>(elementForm, "BillOfGoodsVCLibLinkBox").Pick(null);
+                    Type(Find<GEst.UI.STORNumBox>(elementForm, "AmountSTORNumBox"), amount);
+                    Type(Find<GEst.UI.STORNumBox>(elementForm, "PriceSTORNumBox"), price);
+                    done = true;
+                    PressOk(window);
+                }));
+                return true;
+            });
+            return (messages, filled, syringeOffered);
+        }
+
         [Fact]
         public void AContractPositionTakesItsGoodsFromThePickerAndWhatCameOfItOnAPostedReceipt()
         {
@@ -48,32 +82,7 @@ namespace STOR.Tests
 
                     // "Добавить" a position: its form, modal; the goods chosen in the picker's list (goods with an
                     // active MNN: not the syringe), 4 boxes at 250, then OK.
-                    bool filled = false, done = false, syringeOffered = true;
-                    var messages = ClosingModals(() => Find<GEst.UI.DbcListView2>(form, "PreparatListView").AddObject(), window =>
-                    {
-                        if (window is GEst.UI.ListWindow goods && goods.Parameters.Entity == BILL_OF_GOODS._Entity)
-                        {
-                            goods.List.GoToObject(BILL_OF_GOODS.GetInstance(Syringe));
-                            syringeOffered = goods.List.GetSelectedObjects(false).Count > 0;
-                            goods.List.GoToObject(BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol));
-                            All(goods).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
-                            return goods.DialogResult == DialogResult.OK;
-                        }
-                        var elementForm = window.Controls.OfType<ContractElementsForm>().SingleOrDefault();
-                        if (elementForm == null) return false;
-                        if (filled) return !done || window.DialogResult == DialogResult.OK;
-                        filled = true;
-                        // Typed after this tick: the picker's list is a modal window of its own.
-                        window.BeginInvoke(new Action(() =>
-                        {
-                            Find<GEst.UI.VCLibLinkBox>(elementForm, "BillOfGoodsVCLibLinkBox").Pick(null);
-                            Type(Find<GEst.UI.STORNumBox>(elementForm, "AmountSTORNumBox"), "4");
-                            Type(Find<GEst.UI.STORNumBox>(elementForm, "PriceSTORNumBox"), "250");
-                            done = true;
-                            PressOk(window);
-                        }));
-                        return true;
-                    });
+                    var (messages, filled, syringeOffered) = AddPosition(form, "4", "250");
                     Assert.True(filled, "ContractElementsForm was not shown");
                     Assert.Empty(messages);
                     Assert.False(syringeOffered, "the picker offers goods without an MNN");
@@ -105,6 +114,43 @@ namespace STOR.Tests
                     var row = Assert.Single(Find<GEst.UI.DbcListView2>(form, "PreparatListView").Items.Cast<ListViewItem>());
                     Assert.Equal(System.Drawing.Color.Green, row.ForeColor);
                     Assert.Equal(new[] { "4", "0" }, new[] { "ComeGoods", "Balance" }.Select(c => row.SubItems[columns.IndexOf(c)].Text));
+                }
+                finally
+                {
+                    list.Close();
+                    CloseFormsOpenedSince(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void ANewContractWrittenWithItsFirstPositionIsStoredWithItsNumberTrimmed()
+        {
+            var abr = InvoiceTests.Contract("ГК-" + Guid.NewGuid().ToString("N").Substring(0, 6)).SupplierContractAbr;
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                var list = OpenList(mainForm, "Договоры");
+                try
+                {
+                    // "Новый": the number typed with trailing blanks, the abbreviation "ОМС" picked (in the list where the
+                    // text names more than one); the first position's OK writes the new contract with it, then the
+                    // contract's own OK.
+                    Assert.Empty(ClosingModals(() => New(list)));
+                    var form = Assert.IsType<SupplierContractForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
+                    var number = "D-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    Type(Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox"), number + "  ");
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "AbrDbcLinkBox").Pick(abr.Abr.Value), window =>
+                    {
+                        if (!(window is GEst.UI.ListWindow abrs)) return false;
+                        abrs.List.GoToObject(abr);
+                        All(abrs).OfType<Button>().Single(b => b.Text == "Выбрать").PerformClick();
+                        return true;
+                    }));
+                    Assert.Empty(AddPosition(form, "1", "10").Item1);
+                    Assert.True(form.DoSave(), "the contract was not saved");
+                    var key = ((SUPPLIER_CONTRACT)form.Data).SupplierContractID.Value;
+                    Assert.Equal(number, SUPPLIER_CONTRACT.GetInstance(key, new Apartment()).Number.Value);
                 }
                 finally
                 {

@@ -162,11 +162,20 @@ namespace STOR.Tests
             }
         }
 
+        /// <summary>The preview's line at index opened with Enter, its line form filled by fill and closed with OK.</summary>
+        internal static List<string> OpenLine(StorageInvoicePreviewForm preview, int index, Action<InvoiceItemForm> fill)
+        {
+            var items = Find<ListView>(preview, "ItemsView");
+            items.SelectedIndices.Add(index);
+            return WithLineForm(() => typeof(StorageInvoicePreviewForm).GetMethod("ItemsView_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(preview, new object[] { items, new KeyEventArgs(Keys.Return) }), fill);
+        }
+
         [Fact]
-        public void AReceiptIsFilledFromItsContractsPositions()
+        public void AReceiptIsFilledFromItsContractsPositionsItsLineGivenItsAmountAndListedWithItsTotals()
         {
             var contract = ContractWithPosition();
-            using (TestHost.Instance.CreateMainForm())
+            using (var mainForm = TestHost.Instance.CreateMainForm())
             {
                 var before = FormsHost.OpenForms.Select(o => o.form).ToList();
                 try
@@ -182,6 +191,45 @@ namespace STOR.Tests
                     var line = Assert.Single(preview.ItemsIniList.Values);
                     Assert.Equal("Парацетамол", line.BgName);
                     Assert.Equal(100, line.Price);
+
+                    // The line (filled with no amount) opened and given 4 boxes: its sum is 4 at the contract's 100.
+                    string sumShown = null;
+                    Assert.Empty(OpenLine(preview, 0, l => { Type(l, "AmountSTORNumBox", "4"); sumShown = Find<GEst.UI.STORNumBox>(l, "SumSTORNumBox").Text; }));
+                    Assert.Equal("400", sumShown);
+                    Assert.Equal(400, Assert.Single(preview.ItemsIniList.Values).Sum);
+
+                    // Приход › "Непроведенные": the invoice's row shows its quantity and sum.
+                    mainForm.Commands.GetCollection("Складской учет").GetCollection("Накладные").GetCollection("Приход")
+                        .Single(c => c.Name == "Непроведенные").Execute();
+                    var list = Application.OpenForms.OfType<GEst.UI.ListWindow>().Single(w => w.Parameters.Entity == STORAGE_INVOICE_ADD._Entity && w.Parameters.Caption == "Непроведенные");
+                    list.List.GoToObject(invoice);
+                    var columns = list.List.ListView.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToList();
+                    var row = Assert.Single(list.List.ListView.SelectedItems.Cast<ListViewItem>());
+                    Assert.Equal(new[] { "4", "400" }, new[] { "TotalAmount", "TotalSum" }.Select(c => row.SubItems[columns.IndexOf(c)].Text));
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AReceiptIsSavedWithNoNumber()
+        {
+            var contract = ContractWithPosition();
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var invoice = STORAGE_INVOICE_ADD.GetInstance();
+                    var form = Open<InvoiceAddForm>(invoice, StorageClientModule.Context);
+                    Find<GEst.UI.VCLibLinkBox>(form, "Contract1VCLibLinkBox").Pick(contract.Number.Value);
+                    var saved = false;
+                    Assert.Empty(ClosingModals(() => saved = form.DoSave()));
+                    Assert.True(saved, "the receipt was not saved");
+                    Assert.False(invoice.IsNew);
                 }
                 finally
                 {
@@ -227,10 +275,7 @@ namespace STOR.Tests
                     Assert.Equal(3, row.Amount);
 
                     // The line opened (Enter) and one box of the three kept.
-                    var items = Find<ListView>(preview, "ItemsView");
-                    items.SelectedIndices.Add(0);
-                    Assert.Empty(WithLineForm(() => typeof(StorageInvoicePreviewForm).GetMethod("ItemsView_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(preview, new object[] { items, new KeyEventArgs(Keys.Return) }), line => Type(line, "AmountSTORNumBox", "1")));
+                    Assert.Empty(OpenLine(preview, 0, line => Type(line, "AmountSTORNumBox", "1")));
                     Assert.Equal(1, Assert.Single(preview.ItemsIniList.Values).Amount);
 
                     Spend(form, "Провести накладную");
