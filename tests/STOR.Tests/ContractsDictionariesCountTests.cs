@@ -242,6 +242,42 @@ namespace STOR.Tests
             }
         }
 
+        [Fact]
+        public void AContractGroupWithAnEmptyNameIsRefused()
+        {
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                var list = OpenList(mainForm, "Группировка договоров");
+                try
+                {
+                    // "Новый", the name left empty, "Создать": refused with the data form's message; the form stays
+                    // open (closed by the timer after the click, its texts told).
+                    int step = 0;
+                    var messages = ClosingModals(() => New(list), window =>
+                    {
+                        var form = window.Controls.OfType<SupplierContractGroupForm>().SingleOrDefault();
+                        if (form == null) return false;
+                        if (step == 0)
+                        {
+                            step = 1;
+                            window.BeginInvoke(new Action(() => { Find<Button>(form, "CreateButton").PerformClick(); step = 2; }));
+                        }
+                        return step < 2;
+                    });
+                    Assert.True(step == 2, "no form was shown");
+                    Assert.Contains(messages, m => m.Contains("Данные не сохранены") && m.Contains("Не заполнено поле"));
+                    Assert.Contains(messages, m => m.Contains("Создать"));
+                    Assert.DoesNotContain(messages, m => m.Contains("Exception"));
+                }
+                finally
+                {
+                    list.Close();
+                    CloseFormsOpenedSince(before);
+                }
+            }
+        }
+
         /// <summary>A row of a list as the screen shows it: how many of its pixels are dark (its text drawn).</summary>
         private static int DarkPixels(ListView list, ListViewItem row)
         {

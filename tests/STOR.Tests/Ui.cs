@@ -100,7 +100,9 @@ namespace STOR.Tests
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         if (f.IsDisposed || onModal != null && onModal(f)) continue;
-                        texts.Add(f.Text + ": " + string.Join(" ", All(f).Select(c => c.Text)));
+                        // A message box's text is drawn by Mono's message box (no control of it holds it).
+                        var message = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f) as string;
+                        texts.Add(f.Text + ": " + string.Join(" ", new[] { message }.Where(t => t != null).Concat(All(f).Select(c => c.Text))));
                         f.DialogResult = DialogResult.Cancel;
                         f.Close();
                     }

@@ -549,6 +549,12 @@ namespace VCLib.Client
             var bo = DataObjectAtPath;
             if (bo == null) return true;
             var errors = bo.Validate();
+            // A new object whose key the user types (a String key: Guid and Int keys are made on save) is refused while
+            // its key is empty and so is a box typed for it (the dictionaries' forms make the key from their name box).
+            if (bo.IsNew && string.IsNullOrEmpty(bo.PrimaryKeyAsString) && bo.Description.GetAttribute(bo.Description.Key).Type == "String")
+                foreach (var box in AllControls().OfType<DbcTextBox>().Where(b => b.DataPath != null && string.IsNullOrWhiteSpace(b.Text)))
+                    if (ReferenceEquals(DataBinder.Target(box.DataObject ?? bo, box.DataPath, out var name), bo))
+                        errors[bo, name] = "Не заполнено поле, из которого берется ключ новой записи.";
             if (errors.Count == 0) return true;
             var unplaced = new List<string>();
             foreach (var error in errors)
