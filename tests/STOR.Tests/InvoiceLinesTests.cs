@@ -58,12 +58,14 @@ namespace STOR.Tests
         /// <summary>Posts (or cancels) an invoice with its form's spend button; only the button's closing message shows.</summary>
         internal static void Spend(StorageInvoiceHeaderForm form, string expected)
         {
-            var spend = Find<Button>(form, "SpendButton");
-            Assert.Equal(expected, spend.Text);
-            var messages = ClosingModals(() => typeof(StorageInvoiceHeaderForm).GetMethod("SpendButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form, new object[] { spend, EventArgs.Empty }));
-            Assert.Equal(new[] { "Обработка накладной" }, messages.Select(m => m.Split(':')[0]).ToArray());
+            Assert.Equal(expected, Find<Button>(form, "SpendButton").Text);
+            Assert.Equal(new[] { "Обработка накладной" }, PressSpend(form).Select(m => m.Split(':')[0]).ToArray());
         }
+
+        /// <summary>The form's spend button pressed; the texts of the windows it showed.</summary>
+        internal static List<string> PressSpend(StorageInvoiceHeaderForm form) =>
+            ClosingModals(() => typeof(StorageInvoiceHeaderForm).GetMethod("SpendButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form, new object[] { Find<Button>(form, "SpendButton"), EventArgs.Empty }));
 
         private static T Opened<T>(Action open) where T : class
         {
@@ -208,6 +210,15 @@ namespace STOR.Tests
             Assert.Equal("Заполнение накладной", Assert.Single(asked).Split(':')[0]);
         }
 
+        /// <summary>The first line opened (Enter) and its amount typed in the line form.</summary>
+        private static void TypeFirstLinesAmount(StorageInvoicePreviewForm preview, string amount)
+        {
+            var items = Find<ListView>(preview, "ItemsView");
+            items.SelectedIndices.Add(0);
+            Assert.Empty(WithLineForm(() => typeof(StorageInvoicePreviewForm).GetMethod("ItemsView_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(preview, new object[] { items, new KeyEventArgs(Keys.Return) }), line => Type(line, "AmountSTORNumBox", amount)));
+        }
+
         [Fact]
         public void ATransferIsFilledFromRemainsPostedAndReceivedOnTheOtherStorage()
         {
@@ -227,10 +238,7 @@ namespace STOR.Tests
                     Assert.Equal(3, row.Amount);
 
                     // The line opened (Enter) and one box of the three kept.
-                    var items = Find<ListView>(preview, "ItemsView");
-                    items.SelectedIndices.Add(0);
-                    Assert.Empty(WithLineForm(() => typeof(StorageInvoicePreviewForm).GetMethod("ItemsView_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(preview, new object[] { items, new KeyEventArgs(Keys.Return) }), line => Type(line, "AmountSTORNumBox", "1")));
+                    TypeFirstLinesAmount(preview, "1");
                     Assert.Equal(1, Assert.Single(preview.ItemsIniList.Values).Amount);
 
                     Spend(form, "Провести накладную");
@@ -276,6 +284,34 @@ namespace STOR.Tests
                     Assert.Equal(2, Assert.Single(preview.ItemsIniList.Values).Amount);
                     Spend(form, "Провести накладную");
                     Assert.Equal(0, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AWriteOffOfMoreThanTheRemainsIsRefusedWithTheProceduresMessage()
+        {
+            var receipt = InvoiceTests.Receipt(2);
+            new Process("SpendInvoiceProcess", receipt).Run();
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // Filled from the remains (2 boxes), its line given 5, then "Провести накладную": the stored
+                    // procedure's refusal is shown as its message alone, and nothing is written off.
+                    var (form, preview) = NewInvoice<InvoiceWriteOffForm>(INVOICE_WRITE_OFF.GetInstance(), receipt.SupplierContract);
+                    Find<GEst.UI.DbcComboBoxTbl>(form, "ReasonDbcComboBoxTbl").SelectedIndex = 1;
+                    FillFromRemains(preview);
+                    TypeFirstLinesAmount(preview, "5");
+                    var message = Assert.Single(PressSpend(form));
+                    Assert.StartsWith("Сообщение: Недостаточно остатка", message);
+                    Assert.DoesNotContain("Exception", message);
+                    Assert.Equal(40, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
                 }
                 finally
                 {

@@ -59,6 +59,13 @@ namespace GEst.Client
                 GEst.Common.UI.MessageBox.Show(Owner(), text, string.IsNullOrEmpty(info.Caption) ? "Сообщение" : info.Caption, MessageBoxButtons.OK, info.Icon);
                 return;
             }
+            // A refusal a stored procedure raises for the user (RAISE EXCEPTION, P0001) is shown as its message alone.
+            var raised = ex as Npgsql.PostgresException ?? FindInner<Npgsql.PostgresException>(ex);
+            if (raised != null && raised.SqlState == "P0001")
+            {
+                GEst.Common.UI.MessageBox.Show(Owner(), raised.MessageText, "Сообщение", MessageBoxButtons.OK, GEst.Common.UI.MessageBoxIcon.Warning);
+                return;
+            }
             Console.Error.WriteLine(ex);
             global::System.Windows.Forms.MessageBox.Show(Owner(), ex.Message + Environment.NewLine + Environment.NewLine + ex, "Ошибка",
                 MessageBoxButtons.OK, global::System.Windows.Forms.MessageBoxIcon.Error);
