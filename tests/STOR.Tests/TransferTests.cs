@@ -68,10 +68,20 @@ namespace STOR.Tests
                     application.Supplier = (STORAGE)BaseObject.GetInstance(STORAGE._Entity, (object)InvoiceTests.MainStorage);
                     application.PaymentType = paymentType;
                     application.Number.Value = "З-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-                    var asked = (STORAGE_APPLICATION_ITEMS)application.StorageApplicationItemss.AddNewChild();
-                    asked.DeclaredGoods = PHARM.Entities.BILL_OF_GOODS.GetInstance(InvoiceTests.Paracetamol, asked.Apartment);
-                    asked.DeclaredAmount.Value = 1;
-                    asked.DeclaredPackageType = PHARM.Entities.PACKAGE_TYPE.GetInstance(InvoiceTests.Box, asked.Apartment);
+                    // Its line typed in the grid: a row added, the goods picked in their cell (the form gives the line
+                    // their package type), one asked.
+                    var grid = Find<GEst.UI.DbcDataGridView>(form, "ElementsDataGrid");
+                    Assert.Empty(ClosingModals(() =>
+                    {
+                        grid.AddObject();
+                        grid.CurrentCell = grid.Rows[0].Cells[0];
+                        Assert.True(grid.BeginEdit(true));
+                        Assert.IsType<GEst.UI.VCLibLinkBox>(grid.EditingControl).Pick("Парацетамол");
+                        grid.CurrentCell = grid.Rows[0].Cells[1];
+                        Assert.True(grid.BeginEdit(true));
+                        grid.EditingControl.Text = "1";
+                        grid.EndEdit();
+                    }));
                     Assert.True(form.DoSave(), "the application was not saved");
                     Assert.Empty(ClosingModals(() => Find<Button>(form, "SendButton").PerformClick()));
                     Assert.Equal((int)StatesStorageApp.Send, application.Status.Value);
@@ -85,6 +95,8 @@ namespace STOR.Tests
                     opened.Add(form);
                     Assert.Empty(ClosingModals(() => Find<Button>(form, "FillButton").PerformClick()));
                     var item = (STORAGE_APPLICATION_ITEMS)Assert.Single(received.StorageApplicationItemss.Cast<BaseObject>());
+                    Assert.Equal(InvoiceTests.Box, item.DeclaredPackageType?.PackageTypeID.Value);
+                    Assert.Equal(1, item.DeclaredAmount.Value);
                     // One row a remains of those goods and payment type on the supplier; the one this receipt made is given.
                     var issued = item.ApplicationIssuedGoodss.Cast<APPLICATION_ISSUED_GOODS>().Single(g => Equals(g.Remains.StorageInvoiceAdd?.PrimaryKey, receipt.PrimaryKey));
                     Assert.Equal(2, issued.RemAmount.Value);
