@@ -277,8 +277,9 @@ namespace STOR.Tests
                         var form = Open(make(), context);
                         opened.Add(form);
                         Assert.IsType(formType, form);
-                        // What the user enters before saving: a new invoice's or contract's number, an application's declared goods.
-                        var number = All((Control)form).FirstOrDefault(c => c.Name == "NumberDbcTextBox");
+                        // What the user enters before saving: a new invoice's or contract's number, a dictionary's name (its
+                        // key), an application's declared goods.
+                        var number = All((Control)form).FirstOrDefault(c => c.Name == "NumberDbcTextBox" || c.Name == "AbrDbcTextBox" || c.Name == "AliasDbcTextBox");
                         if (number != null && number.Text == "") number.Text = "Т-" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
                         if (form is StorageApplicationForm)
                         {
