@@ -58,12 +58,14 @@ namespace STOR.Tests
         /// <summary>Posts (or cancels) an invoice with its form's spend button; only the button's closing message shows.</summary>
         internal static void Spend(StorageInvoiceHeaderForm form, string expected)
         {
-            var spend = Find<Button>(form, "SpendButton");
-            Assert.Equal(expected, spend.Text);
-            var messages = ClosingModals(() => typeof(StorageInvoiceHeaderForm).GetMethod("SpendButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form, new object[] { spend, EventArgs.Empty }));
-            Assert.Equal(new[] { "Обработка накладной" }, messages.Select(m => m.Split(':')[0]).ToArray());
+            Assert.Equal(expected, Find<Button>(form, "SpendButton").Text);
+            Assert.Equal(new[] { "Обработка накладной" }, PressSpend(form).Select(m => m.Split(':')[0]).ToArray());
         }
+
+        /// <summary>The form's spend button pressed; the texts of the windows it showed.</summary>
+        internal static List<string> PressSpend(StorageInvoiceHeaderForm form) =>
+            ClosingModals(() => typeof(StorageInvoiceHeaderForm).GetMethod("SpendButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form, new object[] { Find<Button>(form, "SpendButton"), EventArgs.Empty }));
 
         private static T Opened<T>(Action open) where T : class
         {
@@ -321,6 +323,34 @@ namespace STOR.Tests
                     Assert.Equal(2, Assert.Single(preview.ItemsIniList.Values).Amount);
                     Spend(form, "Провести накладную");
                     Assert.Equal(0, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
+        [Fact]
+        public void AWriteOffOfMoreThanTheRemainsIsRefusedWithTheProceduresMessage()
+        {
+            var receipt = InvoiceTests.Receipt(2);
+            new Process("SpendInvoiceProcess", receipt).Run();
+            using (TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    // Filled from the remains (2 boxes), its line given 5, then "Провести накладную": the stored
+                    // procedure's refusal is shown as its message alone, and nothing is written off.
+                    var (form, preview) = NewInvoice<InvoiceWriteOffForm>(INVOICE_WRITE_OFF.GetInstance(), receipt.SupplierContract);
+                    Find<GEst.UI.DbcComboBoxTbl>(form, "ReasonDbcComboBoxTbl").SelectedIndex = 1;
+                    FillFromRemains(preview);
+                    Assert.Empty(OpenLine(preview, 0, line => Type(line, "AmountSTORNumBox", "5")));
+                    var message = Assert.Single(PressSpend(form));
+                    Assert.StartsWith("Сообщение: Недостаточно остатка", message);
+                    Assert.DoesNotContain("Exception", message);
+                    Assert.Equal(40, InventoryTests.RemainsOf(receipt).Single().Amount.Value);
                 }
                 finally
                 {
