@@ -35,23 +35,7 @@ namespace STOR.Tests
 
         /// <summary>Runs action; the line form it opens modally is filled by fill and closed with OK; other windows
         /// (message boxes) are closed and their texts given.</summary>
-        internal static List<string> WithLineForm(Action action, Action<InvoiceItemForm> fill)
-        {
-            var handled = new HashSet<Form>();
-            return ClosingModals(action, f =>
-            {
-                var itemForm = All(f).OfType<InvoiceItemForm>().SingleOrDefault();
-                if (itemForm == null) return false;
-                // Filled after the timer's tick, so that a window the filling opens is handled in turn.
-                if (handled.Add(f))
-                    f.BeginInvoke(new Action(() =>
-                    {
-                        fill(itemForm);
-                        All(f).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                    }));
-                return true;
-            });
-        }
+        internal static List<string> WithLineForm(Action action, Action<InvoiceItemForm> fill) => ClosingModals(action, Filling(fill));
 
         internal static void Type(Control form, string name, string text) => Ui.Type(Find<Control>(form, name), text);
 
@@ -389,10 +373,7 @@ namespace STOR.Tests
                     FillFromRemains(preview);
                     var filled = Assert.Single(preview.ItemsIniList.Values);
                     Assert.Equal(1, filled.Amount);
-                    var items = Find<ListView>(preview, "ItemsView");
-                    items.SelectedIndices.Add(0);
-                    Assert.Empty(WithLineForm(() => typeof(StorageInvoicePreviewForm).GetMethod("ItemsView_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(preview, new object[] { items, new KeyEventArgs(Keys.Return) }), line =>
+                    Assert.Empty(OpenLine(preview, 0, line =>
                     {
                         Find<GEst.UI.DbcComboBoxTbl>(line, "DestructionTypeComboBox").SelectedIndex = 1;
                         Find<GEst.UI.DbcComboBoxTbl>(line, "DestructionReasonComboBox").SelectedIndex = 2;

@@ -116,6 +116,20 @@ namespace STOR.Tests
             return true;
         });
 
+        /// <summary>The posted receipt opened again, its acceptance sent with "Подписать и отправить в МДЛП" and its status
+        /// asked in the documents list: accepted (4), and pack n then the main storage's. Gives the document sent.</summary>
+        private static string SendAcceptance(VCLib.Client.MainForm mainForm, STORAGE_INVOICE_ADD receipt, int n)
+        {
+            var form = Open<InvoiceAddForm>(STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()), StorageClientModule.Context);
+            var messages = Signing(() => Invoke(form, "MarkButton_Click"));
+            Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
+            var sent = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()).GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE;
+            Assert.Single(FromDocumentsList(mainForm, sent, "Получить статус документа в МДЛП"));
+            Assert.Equal(4, MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
+            Assert.Contains("\"c6000000-0000-4000-8000-000000000001\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(n) + ".json")));
+            return sent.Message.Value;
+        }
+
         /// <summary>A button's click handler of an invoice form.</summary>
         private static void Invoke(StorageInvoiceHeaderForm form, string handler) =>
             typeof(StorageInvoiceHeaderForm).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
@@ -360,14 +374,7 @@ namespace STOR.Tests
                     Assert.Equal(3, receipt.InvoiceItems.Count);
 
                     // Its acceptance sent with "Подписать и отправить в МДЛП" and accepted: the packs are the storage's.
-                    form = Open<InvoiceAddForm>(receipt, StorageClientModule.Context);
-                    var messages = Signing(() => Invoke(form, "MarkButton_Click"));
-                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
-                    var sent = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()).GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE;
-                    Assert.Contains("<receive_order action_id=\"416\">", sent.Message.Value);
-                    Assert.Single(FromDocumentsList(mainForm, sent, "Получить статус документа в МДЛП"));
-                    Assert.Equal(4, MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
-                    Assert.Contains("\"c6000000-0000-4000-8000-000000000001\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(23) + ".json")));
+                    Assert.Contains("<receive_order action_id=\"416\">", SendAcceptance(mainForm, receipt, 23));
                 }
                 finally
                 {
@@ -408,29 +415,21 @@ namespace STOR.Tests
                     var receipt = (STORAGE_INVOICE_ADD)form.Data;
                     Assert.Equal(601, receipt.MarkSchemes.Code.Value);
 
-                    // Tab "SSCC": the container given the contract's position, series and expiry in its form ("Заполнить
-                    // выделенные"), its composition asked ("Получить информацию") and unpacked ("Расформировать все").
+                    // Tab "SSCC": the container filled in its form, its composition asked and unpacked.
                     Find<TabControl>(preview, "MainTabControl").SelectedTab = Find<TabPage>(preview, "SSCCTabPage");
                     var containers = Find<GEst.UI.VCLibListView>(preview, "SSCCPreparatListView");
                     containers.SelectedObject = containers.Items.Cast<ListViewItem>().Select(i => i.Tag).OfType<SHIPPING_CONTAINER>().Single(c => c.SSCC.Value == "146070012345600024");
-                    Assert.Empty(MarkRegistryTests.InContainerForm(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), container =>
-                    {
-                        Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
-                        InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
-                        InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
-                    }));
-                    Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
-                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "UnPackAllSSCCLinkLabel"))));
+                    MarkRegistryTests.FillAndUnpack(preview);
                     Assert.Equal(new[] { Sgtin(24), Sgtin(25) }, preview.ItemsIniList.Values.Select(i => i.Sgtin).OrderBy(c => c).ToArray());
 
                     // The lines are checked against the register (the container's composition), the container against the
                     // document it came from; the incoming marking button, the document being the receipt's, offers to open it
-                    // ("Да": shown in XmlViewForm). Mono draws the message box: its text is its form's field.
+                    // ("Да": shown in XmlViewForm).
                     Assert.All(preview.ItemsIniList.Values, i => Assert.True(i.MarkCheck));
                     string asked = null;
                     Assert.Empty(Signing(() => Invoke(form, "IncomMarkButton_Click"), window =>
                     {
-                        asked = window.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(window) as string ?? asked;
+                        asked = MessageText(window) ?? asked;
                         return false;
                     }));
                     Assert.Equal("Документ уже был получен! Открыть его?", asked);
@@ -441,14 +440,7 @@ namespace STOR.Tests
 
                     // Posted, and accepted with "Подписать и отправить в МДЛП" (701): the packs are the storage's.
                     InvoiceLinesTests.Spend(form, "Провести накладную");
-                    form = Open<InvoiceAddForm>(STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()), StorageClientModule.Context);
-                    var messages = Signing(() => Invoke(form, "MarkButton_Click"));
-                    Assert.True(new[] { "Сообщение" }.SequenceEqual(messages.Select(m => m.Split(':')[0])), string.Join(" | ", messages));
-                    var sent = STORAGE_INVOICE_ADD.GetInstance(receipt.PrimaryKey, new Apartment()).GetAttribute(STORAGE_INVOICE.sipOutMarkMessage) as MARK_MESSAGE;
-                    Assert.Contains("<accept action_id=\"701\">", sent.Message.Value);
-                    Assert.Single(FromDocumentsList(mainForm, sent, "Получить статус документа в МДЛП"));
-                    Assert.Equal(4, MARK_MESSAGE.GetInstance(sent.MarkMessageID.Value, new Apartment()).MarkStatus.Value);
-                    Assert.Contains("\"c6000000-0000-4000-8000-000000000001\"", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "sgtins", Sgtin(25) + ".json")));
+                    Assert.Contains("<accept action_id=\"701\">", SendAcceptance(mainForm, receipt, 25));
                 }
                 finally
                 {
@@ -457,7 +449,7 @@ namespace STOR.Tests
             }
         }
 
-            [Fact]
+        [Fact]
         public void AWithdrawalOfAWriteOffIsAcceptedAndItsCodesReturnedToCirculation()
         {
             var receipt = Stock(Sgtin(1));

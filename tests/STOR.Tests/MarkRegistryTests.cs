@@ -43,13 +43,13 @@ namespace STOR.Tests
         private static string Sgtin(int n) => MarkDocumentsTests.Sgtin(n);
 
         /// <summary>Runs action, choosing the test certificate when signing in to marking asks for one; a message box
-        /// captioned shown is closed and its text (Mono draws it: its form's field) given in text; other windows are
+        /// captioned shown is closed and its text given in text; other windows are
         /// closed and their texts given.</summary>
         private static List<string> Signing(Action action, string shown = null, Action<string> text = null) => ClosingModals(action, window =>
         {
             if (window.Text == shown && shown != null)
             {
-                text((string)window.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window));
+                text(MessageText(window));
                 window.Close();
                 return true;
             }
@@ -90,22 +90,21 @@ namespace STOR.Tests
         /// <summary>Runs action; the container's form it opens modally (ShippingContainerForm) is filled by fill and
         /// closed with OK; other windows are handled as MarkDocumentsTests.Signing does (the certificate chosen, "Да"
         /// answered) or closed, and their texts given.</summary>
-        internal static List<string> InContainerForm(Action action, Action<ShippingContainerForm> fill)
+        internal static List<string> InContainerForm(Action action, Action<ShippingContainerForm> fill) => MarkDocumentsTests.Signing(action, Filling(fill));
+
+        /// <summary>The SSCC tab's selected container given the contract's position, series S-1 and its expiry in its form
+        /// ("Заполнить выделенные", closed with OK), its composition asked from marking ("Получить информацию", 220) and
+        /// its answer unpacked into the lines ("Расформировать все").</summary>
+        internal static void FillAndUnpack(StorageInvoicePreviewForm preview)
         {
-            var handled = new HashSet<Form>();
-            return MarkDocumentsTests.Signing(action, window =>
+            Assert.Empty(InContainerForm(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), container =>
             {
-                var container = All(window).OfType<ShippingContainerForm>().SingleOrDefault();
-                if (container == null) return false;
-                // Filled after the timer's tick, so that a window the filling opens is handled in turn.
-                if (handled.Add(window))
-                    window.BeginInvoke(new Action(() =>
-                    {
-                        fill(container);
-                        All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                    }));
-                return true;
-            });
+                Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
+                InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
+                InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
+            }));
+            Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
+            Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "UnPackAllSSCCLinkLabel"))));
         }
 
         [Fact]
@@ -117,18 +116,7 @@ namespace STOR.Tests
                 try
                 {
                     var (_, preview, receipt) = ReceiptWithContainer(SeedContainer);
-                    // The SSCC tab's "Заполнить выделенные": the container's form, given the contract's position, its
-                    // series and expiry, closed with OK.
-                    Assert.Empty(InContainerForm(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "FillSSCCinkLabel")), container =>
-                    {
-                        Find<GEst.UI.LinkBox>(container, "ElementsLinkBox").Pick("Парацетамол");
-                        InvoiceLinesTests.Type(container, "SerialTextBox", "S-1");
-                        InvoiceLinesTests.Type(container, "ExpirationDateVCLibDateBox", "01.01.2030");
-                    }));
-                    // The SSCC tab's "Получить информацию": the container's query of its composition (220) sent to marking;
-                    // "Расформировать все": its answer unpacked into the lines.
-                    Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "InfoAllLinkLabel")));
-                    Assert.Empty(Signing(() => InvoiceLinesTests.Click(Find<LinkLabel>(preview, "UnPackAllSSCCLinkLabel"))));
+                    FillAndUnpack(preview);
 
                     Assert.Equal(new[] { Sgtin(5), Sgtin(6) }, preview.ItemsIniList.Values.Select(i => i.Sgtin).OrderBy(s => s).ToArray());
                     Assert.All(preview.ItemsIniList.Values, i => Assert.Equal(SeedContainer, i.SSCC));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using GEst.Client;
@@ -45,7 +44,7 @@ namespace STOR.Tests
             ClosingModals(() => list.List.ExecCommand(list.List.ContextCommands.OfType<ProcessCommand>().Single(c => c.Name == command)), window =>
             {
                 if (onWindow != null && onWindow(window)) return true;
-                shown.Add(window.Text + ": " + window.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(window)
+                shown.Add(window.Text + ": " + MessageText(window)
                     + string.Join(" ", All(window).Select(c => c.Text)));
                 window.Close();
                 return true;

@@ -88,6 +88,30 @@ namespace STOR.Tests
             CloseFormsOpenedSince(before);
         }
 
+        /// <summary>A message box's text (null for another window): Mono's message box draws it, no control of it holds it.</summary>
+        internal static string MessageText(Form window) =>
+            window.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(window) as string;
+
+        /// <summary>A handler of modal windows (for ClosingModals) that takes the window holding a T: fills it with fill
+        /// and presses its OK.</summary>
+        internal static Func<Form, bool> Filling<T>(Action<T> fill) where T : Control
+        {
+            var handled = new HashSet<Form>();
+            return window =>
+            {
+                var form = All(window).OfType<T>().SingleOrDefault();
+                if (form == null) return false;
+                // Filled after the timer's tick, so that a window the filling opens is handled in turn.
+                if (handled.Add(window))
+                    window.BeginInvoke(new Action(() =>
+                    {
+                        fill(form);
+                        All(window).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    }));
+                return true;
+            };
+        }
+
         /// <summary>Runs action while a timer handles any modal window it shows: onModal may take it (true: handled),
         /// else (a message box) it is closed and its texts given.</summary>
         internal static List<string> ClosingModals(Action action, Func<Form, bool> onModal = null)
@@ -100,9 +124,7 @@ namespace STOR.Tests
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         if (f.IsDisposed || onModal != null && onModal(f)) continue;
-                        // A message box's text is drawn by Mono's message box (no control of it holds it).
-                        var message = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f) as string;
-                        texts.Add(f.Text + ": " + string.Join(" ", new[] { message }.Where(t => t != null).Concat(All(f).Select(c => c.Text))));
+                        texts.Add(f.Text + ": " + string.Join(" ", new[] { MessageText(f) }.Where(t => t != null).Concat(All(f).Select(c => c.Text))));
                         f.DialogResult = DialogResult.Cancel;
                         f.Close();
                     }
