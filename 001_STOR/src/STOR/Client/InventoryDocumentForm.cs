@@ -293,7 +293,7 @@ namespace STOR.Client
                 PaymentTypeLinkBox.HiddenFilter = crit;
             }
             // иначе, если документ содержит группу аббревиатур - добавляем фильтр
-            else if (InventoryDocument.SupplierContractAbr != null)
+            else if (InventoryDocument.SupplierContractAbr != null && InventoryDocument.SupplierContractAbr.PaymentType != null)
             {
                 crit.Add(new Criterion(new Path(PAYMENT_TYPE.siaCode), new ConstOperand(InventoryDocument.SupplierContractAbr.PaymentType.Code.Value)));
                 PaymentTypeLinkBox.HiddenFilter = crit;
