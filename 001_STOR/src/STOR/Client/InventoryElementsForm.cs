@@ -1135,9 +1135,8 @@ namespace STOR.Client
                 {
                     this.InventoryElements.SupplierContract = contractElements.SupplierContract;
                     this.InventoryElements.SupplierContractAbr = contractElements.SupplierContractAbr;
-                    // This reads PaymentType through SupplierContractAbr without a null check, so
-                    // a contract item without an abbreviation throws here.
-                    this.InventoryElements.PaymentType = contractElements.SupplierContractAbr.PaymentType;
+                    // A contract item without an abbreviation leaves the payment type empty.
+                    this.InventoryElements.PaymentType = (contractElements.SupplierContractAbr != null) ? contractElements.SupplierContractAbr.PaymentType : null;
                     this.InventoryElements.BillOfGoods = contractElements.BillOfGoods;
                     this.InventoryElements.Price.Value = contractElements.Price.Value;
                     this.InventoryElements.VAT.Value = contractElements.VAT.Value;
@@ -1262,25 +1261,6 @@ namespace STOR.Client
                     return;
                 }
 
-                // The first scan on a scanner-created line switches it to scan counting: the
-                // remains tab goes away and the amount starts again from zero.
-                if (this.InventoryElements.CreateType.Value == VCLibConst.TYPE_SCANER)
-                {
-                    if (!TabControl.TabPages.Contains(MarkTabPage))
-                    {
-                        TabControl.TabPages.Add(MarkTabPage);
-                    }
-                    if (TabControl.TabPages.Contains(RemainsTabPage))
-                    {
-                        TabControl.TabPages.Remove(RemainsTabPage);
-                    }
-                    FindRemainsLinkLabel.Visible = false;
-                    ActualAmountSTORNumBox.ForceReadOnly = true;
-                    if (ScannedItemsListView.Items.Count == 0)
-                    {
-                        InventoryElements.ActualAmount.Value = 0;
-                    }
-                }
                 string barCode = dict["markCode"];
                 string sgtin = dict["sgtin"];
                 SCANNED_INVENTORY_ELEMENTS scannedItem = null;
@@ -1291,6 +1271,7 @@ namespace STOR.Client
                 {
                     if (scannedItem.Type.Value == VCLibConst.ACTION_MINUS)
                     {
+                        SwitchToScanCounting();
                         // DeleteItem first runs SaveForm and may prompt; the list row is removed
                         // before it is re-added below.
                         DeleteItem(scannedItem);
@@ -1314,7 +1295,7 @@ namespace STOR.Client
                             scannedItem = SCANNED_INVENTORY_ELEMENTS.GetInstance(true, null);
                             scannedItem.InventoryElements = InventoryElements.GetTheSame(scannedItem.Apartment);
                             // The ordinal is one more than the number of known codes. AddItem with
-                            // change relies on row position equalling OrdinalNumber minus one.
+                            // change finds the row by its scan object.
                             scannedItem.OrdinalNumber.Value = sgtins.Count + 1;
                             scannedItem.Sgtin.Value = sgtin;
                             scannedItem.Barcode.Value = barCode;
@@ -1328,6 +1309,7 @@ namespace STOR.Client
                             scannedItem.SupplierContract = remain.remains.SupplierContract.GetTheSame(new PathsCollection(new Path(BaseObject.SSDisplayName)), scannedItem.Apartment);
                             scannedItem.SupplierContractAbr = remain.remains.SupplierContractAbr.GetTheSame(new PathsCollection(new Path(BaseObject.SSDisplayName)), scannedItem.Apartment);
 
+                            SwitchToScanCounting();
                             AddItem(scannedItem);
                             sgtins.Add(sgtin, scannedItem);
 
@@ -1424,6 +1406,7 @@ namespace STOR.Client
                             scannedItem.SpecifiedPackageType = InventoryElements.PackageTypePrice;
                             scannedItem.SupplierContract = supplierContract.GetTheSame(new PathsCollection(BaseObject.SSDisplayName), scannedItem.Apartment);
                             scannedItem.SupplierContractAbr = supplierContractAbr.GetTheSame(new PathsCollection(BaseObject.SSDisplayName), scannedItem.Apartment);
+                            SwitchToScanCounting();
                             AddItem(scannedItem);
                             sgtins.Add(sgtin, scannedItem);
 
@@ -1442,8 +1425,33 @@ namespace STOR.Client
         }
 
         /// <summary>
+        /// The first scan on a scanner-created line switches it to scan counting: the
+        /// remains tab goes away and the amount starts again from zero.
+        /// </summary>
+        private void SwitchToScanCounting()
+        {
+            if (this.InventoryElements.CreateType.Value == VCLibConst.TYPE_SCANER)
+            {
+                if (!TabControl.TabPages.Contains(MarkTabPage))
+                {
+                    TabControl.TabPages.Add(MarkTabPage);
+                }
+                if (TabControl.TabPages.Contains(RemainsTabPage))
+                {
+                    TabControl.TabPages.Remove(RemainsTabPage);
+                }
+                FindRemainsLinkLabel.Visible = false;
+                ActualAmountSTORNumBox.ForceReadOnly = true;
+                if (ScannedItemsListView.Items.Count == 0)
+                {
+                    InventoryElements.ActualAmount.Value = 0;
+                }
+            }
+        }
+
+        /// <summary>
         /// The columns must follow the order set in the designer. The change flag replaces the row
-        /// at position OrdinalNumber minus one instead of appending.
+        /// holding the same scan instead of appending.
         /// </summary>
         private void AddItem(SCANNED_INVENTORY_ELEMENTS sie, bool change = false)
         {
@@ -1453,7 +1461,7 @@ namespace STOR.Client
                 , sie.Sgtin.Value
                 , (sie.Remains!=null)?sie.Remains.DisplayName:""
                 , sie.SpecifiedQuantity.Value.ToString()
-                , sie.SpecifiedPackageType.DisplayName
+                , (sie.SpecifiedPackageType!=null)?sie.SpecifiedPackageType.DisplayName:""
                 , (sie.SupplierContract!=null)?sie.SupplierContract.DisplayName:""
                 , (sie.SupplierContractAbr!=null)?sie.SupplierContractAbr.DisplayName:""
                 , sie.Barcode.Value});
@@ -1473,7 +1481,14 @@ namespace STOR.Client
             lvItem.Tag = sie;
             if (change)
             {
-                ScannedItemsListView.Items[sie.OrdinalNumber.Value - 1] = lvItem;
+                foreach (ListViewItem item in ScannedItemsListView.Items)
+                {
+                    if (BaseObject.Equals((SCANNED_INVENTORY_ELEMENTS)item.Tag, sie))
+                    {
+                        ScannedItemsListView.Items[item.Index] = lvItem;
+                        break;
+                    }
+                }
             }
             else
             {
@@ -1717,12 +1732,13 @@ namespace STOR.Client
                     // All deletions go into one process so that they run together, followed by a
                     // single save of the new total.
                     Process deleteProcess = new Process("BLANK_PROCESS");
+                    decimal removed = 0;
                     foreach (ListViewItem item in ScannedItemsListView.SelectedItems)
                     {
                         SCANNED_INVENTORY_ELEMENTS sieInst = (SCANNED_INVENTORY_ELEMENTS)item.Tag;
                         // A single non-plus row in the selection aborts the whole deletion before
-                        // anything runs. Amounts already subtracted in the loop stay subtracted in
-                        // memory.
+                        // anything runs. Amounts are subtracted only after the whole selection
+                        // passes.
                         if (sieInst.Type.IsNull || sieInst.Type.Value != VCLibConst.ACTION_PLUS)
                         {
                             MessageBox.Show("Удаление разрешено только объектов с типом добавление!", "Удаление", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1730,11 +1746,12 @@ namespace STOR.Client
                         }
                         if (sieInst.Type.Value == VCLibConst.ACTION_PLUS)
                         {
-                            this.InventoryElements.ActualAmount.Value -= sieInst.Amount.Value;
+                            removed += sieInst.Amount.Value;
                         }
                         rm.Add(item);
                         deleteProcess.Add(KernelDeleteProcess.Create(sieInst));
                     }
+                    this.InventoryElements.ActualAmount.Value -= removed;
                     deleteProcess.Run();
                     if (this.InventoryElements.ActualAmount.WasEdited)
                     {
@@ -1742,6 +1759,7 @@ namespace STOR.Client
                     }
                     foreach (ListViewItem item in rm)
                     {
+                        sgtins.Remove(((SCANNED_INVENTORY_ELEMENTS)item.Tag).Sgtin.Value);
                         this.ScannedItemsListView.Items.Remove(item);
                     }
                     ScannedItemsListView.Refresh();
