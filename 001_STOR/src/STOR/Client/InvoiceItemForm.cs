@@ -355,7 +355,7 @@ namespace STOR.Client
         || (InvoiceItem.StorageInvoice is INVOICE_OF_DESTRUCTION))
         && !InvoiceItem.StorageInvoice.Loaded.Value)
       {
-        ForceReadOnly = false;
+        ForceReadOnly = InvoiceItem.SSCC != null;
       }
       else
       {
