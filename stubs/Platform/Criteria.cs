@@ -10,7 +10,7 @@ using GEst.Description;
 
 namespace GEst.Expression
 {
-    public enum ConditionType { And, Or, OR = Or, All = And }
+    public enum ConditionType { And, Or, OR = Or }
 
     public enum CriterionOperator
     {

@@ -89,7 +89,7 @@ namespace STOR.Client
     {
     if (Invoice.Storage != null)
     {
-    Criteria criteria = new Criteria(ConditionType.All);
+    Criteria criteria = new Criteria(ConditionType.Or);
     CriterionChildExists cce = new CriterionChildExists();
     cce.Path = new Path(STORAGE.sicSuppliers);
     cce.EntityName = "STOR.SUPPLIER";
