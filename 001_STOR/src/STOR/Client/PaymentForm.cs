@@ -86,7 +86,7 @@ namespace STOR.Client
             else
                 ForceReadOnly = false;
             
-            MakePaymentButton.Enabled = !ForceReadOnly;
+            MakePaymentButton.Enabled = !ForceReadOnly || Payment.State.Value == 1;
             PayCardButton.Enabled = !ForceReadOnly;
             MixPayButton.Enabled = !ForceReadOnly;
             PayCashButton.Enabled = !ForceReadOnly;
