@@ -100,10 +100,10 @@ namespace STOR.Client
         res.Add(typeExists);
         PackTypeLinkBox.HiddenFilter = res;
       }
-      else
+      else if (ScannedInventoryElements.InventoryElements.BillOfGoods != null)
       {
-        // With no batch, the offered types come from the product forms of the bill of goods; this
-        // reads BillOfGoods without a null check, so it must be set here.
+        // With no batch, the offered types come from the product forms of the bill of goods; with
+        // neither, both filters stay cleared.
         GEst.Expression.Criteria res = new GEst.Expression.Criteria();
         GEst.Expression.CriterionExists GtexsExists = new GEst.Expression.CriterionExists();
         GtexsExists.EntityName = "PHARM.PRODUCT_FORM";
