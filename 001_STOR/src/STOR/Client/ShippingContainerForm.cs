@@ -309,11 +309,12 @@ namespace STOR.Client
         /// <summary>
         /// With a contract set, only products that appear in some element of that contract can be
         /// picked. The EXISTS subquery matches the element's product id against the outer product,
-        /// which is what OwnerQueryLevel = 1 refers to. With no contract set, the filter from the
-        /// last call is left as it was.
+        /// which is what OwnerQueryLevel = 1 refers to. With no contract set, no hidden filter is
+        /// applied.
         /// </summary>
         private void BillOfGoodsVCLibLinkBox_OnSelecting(object sender, EventArgs e)
         {
+            BillOfGoodsVCLibLinkBox.HiddenFilter = null;
             if (ShippingContainer.SupplierContract != null)
             {
                 CriterionExists criterionExists = new CriterionExists();
