@@ -93,10 +93,11 @@ namespace STOR.Client
 					InviceItemListItem ii = el.Value;
 					if(!string.IsNullOrEmpty(ii.SSCC) && !ssccs.Contains(ii.SSCC)){
 						ssccs.Add(ii.SSCC);
+						ssccLst.Add(new ConstOperand(ii.SSCC));
 					}
 				}
-				// The SSCC criterion is added only when the invoice already has containers, so it
-				// is never built with an empty list.
+				// The SSCC criterion is added only when the invoice already has containers or item
+				// SSCCs, so it is never built with an empty list.
 				if(ssccLst.Count > 0){					
 					exc.Add(new GEst.Expression.Criterion(new GEst.Expression.Path(INVOICE_ITEM.sipSSCC, SHIPPING_CONTAINER.siaSSCC), ssccLst ,CriterionOperator.IN, true));
 				}
