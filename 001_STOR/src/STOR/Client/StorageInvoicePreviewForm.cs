@@ -236,6 +236,12 @@ namespace STOR.Client
             // Without needSortNew the last chosen sort column is kept. Column 0 and unknown
             // indexes sort by ordinal number.
             int sortI = sgtinsOldSortIndex;
+            // Clicking the same column again flips the stored sort direction.
+            if (needSortNew && sgtinsOldSortIndex == sortIndex)
+            {
+                sgtinsAscending = !sgtinsAscending;
+            }
+            bool ascending = sgtinsAscending;
             if (needSortNew)
             {
                 this.sgtinsOldSortIndex = sortIndex;
@@ -331,11 +337,6 @@ namespace STOR.Client
 
                 }
             });
-            // Clicking the same column again flips the stored sort direction.
-            if (needSortNew && sgtinsOldSortIndex == sortIndex)
-            {
-                sgtinsAscending = !sgtinsAscending;
-            }
             SgtinsListView.VirtualListSize = viewSgtinsElements.Count;
         }
 
