@@ -350,18 +350,21 @@ namespace STOR.Client
         private void AbrDbcLinkBox_OnSelecting(object sender, EventArgs e)
         {
             // This limits which abbreviations can be picked so that they match the elements. With
-            // one element, only abbreviations with the same Abr value are offered. This assumes
-            // that element already has an abbreviation.
+            // one element, only abbreviations with the same Abr value are offered. If that element
+            // has no abbreviation yet, any abbreviation may be chosen.
             if (SupplierContract.ContractElementss.Count == 1)
             {
                 CONTRACT_ELEMENTS element = SupplierContract.ContractElementss[0] as CONTRACT_ELEMENTS;
-                AbrDbcLinkBox.HiddenFilter = new Criterion(new Path(SUPPLIER_CONTRACT_ABR.siaAbr), new ConstOperand(element.SupplierContractAbr.Abr.Value));
+                if (element.SupplierContractAbr != null)
+                    AbrDbcLinkBox.HiddenFilter = new Criterion(new Path(SUPPLIER_CONTRACT_ABR.siaAbr), new ConstOperand(element.SupplierContractAbr.Abr.Value));
+                else
+                    AbrDbcLinkBox.HiddenFilter = null;
             }
             else if (SupplierContract.ContractElementss.Count > 1)
             {
                 // With several elements, a filter against a null constant is applied only when two
-                // elements have different abbreviations. If they all agree, the filter is left
-                // unchanged.
+                // elements have different abbreviations. If they all agree, only abbreviations with
+                // the same Abr value are offered.
                 SUPPLIER_CONTRACT_ABR abr = null;
                 foreach (CONTRACT_ELEMENTS element in SupplierContract.ContractElementss)
                 {
@@ -378,6 +381,10 @@ namespace STOR.Client
                         }
                     }
                 }
+                if (abr != null)
+                    AbrDbcLinkBox.HiddenFilter = new Criterion(new Path(SUPPLIER_CONTRACT_ABR.siaAbr), new ConstOperand(abr.Abr.Value));
+                else
+                    AbrDbcLinkBox.HiddenFilter = null;
             }
             else
             {
