@@ -140,7 +140,7 @@ namespace STOR.Client
             this.PortSTORNumBox.Editing = false;
             this.PortSTORNumBox.Location = new System.Drawing.Point(328, 29);
             this.PortSTORNumBox.MaxValue = new decimal(new int[] {
-            100,
+            65535,
             0,
             0,
             0});
