@@ -290,7 +290,7 @@ namespace STOR.Entities
 
 			// The split check runs only when the amount is set and the linked bill of goods has a
 			// rate. Otherwise no split error is raised.
-			if (!Amount.IsNull && InventoryElements.BillOfGoods != null && !InventoryElements.BillOfGoods.Rate.IsNull)
+			if (!Amount.IsNull && InventoryElements != null && InventoryElements.BillOfGoods != null && !InventoryElements.BillOfGoods.Rate.IsNull)
 			{
 				// The cast truncates toward zero, so 1.25 gives 0.25 and whole numbers give 0. A
 				// negative amount gives a negative remainder and skips the check.
