@@ -74,12 +74,10 @@ namespace STOR.Server
                             }
 
                             // A stored procedure output with no value comes back as DBNull rather
-                            // than null, so this test alone does not show that a message was
-                            // found.
-                            if (parameter != null && parameter.Value != null)
+                            // than null, so this test checks for both before taking a message.
+                            if (parameter != null && parameter.Value != null && parameter.Value != DBNull.Value)
                             {
-                                MARK_MESSAGE.GetInstance(parameter.Value);
-                                processOutput["MARK_MESSAGE"] = parameter;
+                                processOutput["MARK_MESSAGE"] = MARK_MESSAGE.GetInstance(parameter.Value);
                             }
                         }
                         break;
