@@ -1528,12 +1528,12 @@ namespace STOR.Server
 
 
                                 int i = 0;
-                                // The fill loop takes only top-level containers that are not
-                                // disbanded, so when children were counted, the trailing slots of
-                                // uu.sscc stay null.
+                                // The fill loop uses the same filters as the count above, so every
+                                // slot of uu.sscc is filled.
                                 foreach (SHIPPING_CONTAINER cont in si.ShippingContainers)
                                 {
-                                    if (cont.SSCC_Parent == null && cont.DisbandDocument.Value == false)
+                                    if ((cont.SSCC_Parent == null && cont.DisbandDocument.Value == false)
+                                        || (cont.SSCC_Parent != null && cont.SSCC_Parent.DisbandDocument.Value == true && cont.Recursive.Value == false))
                                     {
                                         uu.sscc[i] = cont.SSCC.Value;
                                         i++;
