@@ -81,7 +81,7 @@ namespace STOR.Server
 			if (obj is move_place)
 			{
 				move_place move_place = (move_place)obj;
-				Criteria criteria4 = new Criteria();
+				Criteria criteria4 = new Criteria(ConditionType.OR);
 				Criteria criteria5 = new Criteria();
 				criteria5.Add(new Criterion(new Path(Entities.STORAGE_INVOICE.siaDate), new ConstOperand(DateTime.Parse(move_place.doc_date))));
 				criteria5.Add(new Criterion(new Path(Entities.STORAGE_INVOICE.siaNumber), new ConstOperand(move_place.doc_num)));
@@ -106,7 +106,7 @@ namespace STOR.Server
 					Entities.STORAGE_INVOICE_ADD.sipSender,
 					Entities.STORAGE.siaMarkID
 				}), new ConstOperand(move_place.subject_id)));
-				// c receives both groups through criteria4, which is built with no explicit
+				// c receives both groups through criteria4, which is built with the OR
 				// condition type.
 				criteria4.Add(criteria6);
 				criteria4.Add(criteria5);
