@@ -1005,7 +1005,7 @@ namespace STOR.Server
                     usingStorageApp.Fetch(false);
 
                     // Invoices can be created only once per application. This check runs before
-                    // the lock.
+                    // the lock and again under it.
                     if (usingStorageApp.StorageInvoices.Count > 0)
                         throw new ClientInformationException("Накладные уже были созданы!", "Ошибка выполнения операции");
 
@@ -1015,6 +1015,12 @@ namespace STOR.Server
                     Guid varApplicationStorage = PIX_Locker.Wait(varApplication);
                     try
                     {
+                        usingStorageApp.FetchAttributes = new PathsCollection();
+                        usingStorageApp.FetchAttributes.Add(new Path((Step)STORAGE_APPLICATION.sicStorageInvoices));
+                        usingStorageApp.Fetch(true);
+                        if (usingStorageApp.StorageInvoices.Count > 0)
+                            throw new ClientInformationException("Накладные уже были созданы!", "Ошибка выполнения операции");
+
                         QueryValue qcountAmount = new QueryValue();
                         qcountAmount.EntityName = "STOR.APPLICATION_ISSUED_GOODS";
                         qcountAmount.Top = 1;
@@ -1155,7 +1161,7 @@ namespace STOR.Server
 
                         if (((STORAGE_INVOICE)invoiceIssuedGoodsMark).InvoiceItems.Count > 0)
                         {
-                            ((STORAGE_INVOICE)invoiceIssuedGoodsMark).Number.Value = GEN_NUMBERS.GetNumberName((STORAGE_INVOICE)invoiceIssuedGoods).ToString();
+                            ((STORAGE_INVOICE)invoiceIssuedGoodsMark).Number.Value = GEN_NUMBERS.GetNumberName((STORAGE_INVOICE)invoiceIssuedGoodsMark).ToString();
                         }
                         else
                         {
