@@ -1448,7 +1448,7 @@ namespace STOR.Server
                                     curInvoiceAdd.Number.Value = GEN_NUMBERS.GetNumberName(curInvoiceAdd).ToString();
                                     curInvoiceAdd.Date.Value = LocalConfiguration.GetDateTime().Date;
                                     curInvoiceAdd.Storage = LocalConfiguration.Storage;
-                                    if (curSupplierContract.SupplierContractAbr != null)
+                                    if (curSupplierContract.SupplierContractAbr != null && curSupplierContract.SupplierContractAbr.PaymentType != null)
                                         curInvoiceAdd.PaymentType = (PAYMENT_TYPE)curInvoiceAdd.Apartment.GetInstance(PAYMENT_TYPE._Entity, curSupplierContract.SupplierContractAbr.PaymentType.Code.Value);
                                     curInvoiceAdd.SupplierContract = (SUPPLIER_CONTRACT)curInvoiceAdd.Apartment.GetInstance(SUPPLIER_CONTRACT._Entity, curSupplierContract.SupplierContractID.Value);
                                     curInvoiceAdd.MarkSchemes = (MARK_SCHEMES)curInvoiceAdd.Apartment.GetInstance(MARK_SCHEMES.EntityName, markMessage.Schema.Code.Value);

@@ -127,6 +127,7 @@ namespace STOR.Client {
                 // The funding source is fetched again by its code through the new object's own
                 // apartment, so the saved link belongs to the same apartment as the record being
                 // saved.
+                if (SupplierContractAbr.PaymentType != null)
                 newSupplierContractAbr.PaymentType =
                     (PAYMENT_TYPE)newSupplierContractAbr.Apartment.GetInstance("STOR.PAYMENT_TYPE",
                     SupplierContractAbr.PaymentType.Code.Value);
