@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using GEst.Client;
 using GEst.Common;
@@ -319,6 +320,11 @@ namespace STOR.Tests
             code.OrderNumber.Value = 1;
             code.Price.Value = 100;
             code.VAT.Value = 1;
+            var second = (SGTINS)receipt.Sgtinss.AddNewChild();
+            second.Sgtin.Value = Sgtin(2);
+            second.OrderNumber.Value = 2;
+            second.Price.Value = 100;
+            second.VAT.Value = 1;
             receipt.Save();
             using (TestHost.Instance.CreateMainForm())
             {
@@ -337,6 +343,14 @@ namespace STOR.Tests
                     Assert.Equal("04607001234562", filled.ProductCode.Value);
                     Assert.Equal("S-1", filled.Serial.Value);
                     Assert.Equal(new DateTime(2030, 1, 1), filled.ExpirationDate.Value);
+                    // The SGTIN column's header clicked twice (as Mono's header raises it): the second click reverses the rows.
+                    var codes = Find<ListView>(preview, "SgtinsListView");
+                    var clickHeader = typeof(ListView).GetMethod("OnColumnClick", BindingFlags.Instance | BindingFlags.NonPublic);
+                    Func<string[]> order = () => Enumerable.Range(0, codes.Items.Count).Select(i => codes.Items[i].SubItems[3].Text).ToArray();
+                    clickHeader.Invoke(codes, new object[] { new ColumnClickEventArgs(3) });
+                    Assert.Equal(new[] { Sgtin(1), Sgtin(2) }, order());
+                    clickHeader.Invoke(codes, new object[] { new ColumnClickEventArgs(3) });
+                    Assert.Equal(new[] { Sgtin(2), Sgtin(1) }, order());
                 }
                 finally
                 {
