@@ -355,6 +355,9 @@ namespace STOR.Tests
                 {
                     var invoice = INVOICE_OF_DESTRUCTION.GetInstance();
                     var (form, preview) = NewInvoice<InvoiceOfDestructionForm>(invoice, receipt.SupplierContract);
+                    // The destruction storage may be one the invoice's storage supplies (the seed's "Аптечный пункт").
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "DestructionStorageVCLibLinkBox").Pick("Аптечный пункт")));
+                    Assert.Equal(TransferTests.SecondStorage, invoice.DestructionStorage?.PrimaryKey);
 
                     // A line added by hand gets its destruction info from the module; the line itself is filled from remains.
                     Assert.Empty(WithLineForm(() => Click(Find<LinkLabel>(preview, "AddItemLinkLabel")), line =>

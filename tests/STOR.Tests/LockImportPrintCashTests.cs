@@ -243,6 +243,21 @@ namespace STOR.Tests
                     Assert.Equal(1, check.Registers.Single().Quantity);
                     Assert.Equal(150, check.Registers.Single().Amount);
 
+                    // A payment whose check went out (state 1, saved before the send) but whose answer never came: its
+                    // form's "Запросить статус квитанции" asks the register, which has the check, and it is registered.
+                    var sent = PAYMENT.GetInstance();
+                    sent.StorageInvoice = InvoiceTests.Receipt(1);
+                    sent.Cost.Value = 100;
+                    sent.KkmSettings = chosen;
+                    sent.State.Value = 1;
+                    sent.Save();
+                    KkmClient.GetInstance(chosen, "", "").SendRegisterCheckCommandToKkmServer(new PaymentInfo { IdCommand = sent.PaymentID.Value,
+                        registerContainers = { new RegisterContainer { Register = new Register { Quantity = 1, Price = 100, Amount = 100 } } } });
+                    var query = Find<Button>(Open<PaymentForm>(sent, StorageClientModule.Context), "MakePaymentButton");
+                    Assert.Equal("Запросить статус квитанции", query.Text);
+                    Assert.Equal("Ответ от ккм: Чек успешно зарегистрирован OK", Assert.Single(ClosingModals(() => query.PerformClick())));
+                    Assert.Equal((int)PaymentStates.Completed, PAYMENT.GetInstance(sent.PrimaryKey, new Apartment()).State.Value);
+
                     // "Кассовые операции": the register picked in its box, today's payments of it listed, its shift closed.
                     mainForm.ToolBars["ТулбарДляКассы"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Кассовые операции").PerformClick();
                     var cash = Assert.IsType<CashTransactionsForm>(Assert.Single(FormsHost.OpenForms.Select(o => o.form).Except(before)));
