@@ -214,6 +214,65 @@ namespace STOR.Tests
         }
 
         [Fact]
+        public void APlusScanDeletedFromAMarkedLineIsRecordedWhenScannedAgain()
+        {
+            // Two posted boxes of one series, one with a pack code; then marking on the storage.
+            string Code(string s) => "04607001234562STOR" + s + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var receipt = InvoiceTests.Receipt(1, 1);
+            var pack = receipt.InvoiceItems.Cast<INVOICE_ITEM>().First().GTINSerialNumber.Value = Code("X");
+            receipt.Save();
+            using (TestHost.Instance.Server.Enter())
+                new Process("SpendInvoiceProcess", receipt).Run();
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    MarkDocumentsTests.SetMark(true);
+                    // A document on the contract and "ОМС", filled (1 box counted, the pack to scan); its line opened on
+                    // "Маркированный товар", codes typed by hand and found; rows selected and deleted with Delete.
+                    var form = Open<InventoryDocumentForm>(INVENTORY_DOCUMENT.GetInstance(), StorageClientModule.Context);
+                    Type(Find<GEst.UI.DbcTextBox>(form, "NumberDbcTextBox"), "ИНВ-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "ContractLinkBox").Pick(receipt.Number.Value)));
+                    Assert.Empty(ClosingModals(() => Find<GEst.UI.VCLibLinkBox>(form, "AbrDbcLinkBox").Pick("ОМС")));
+                    Assert.Empty(ClosingModals(() => Click(Find<Button>(form, "RemainsButton"))));
+                    var list = Find<GEst.UI.DbcListView2>(form, "PreparatListView");
+                    list.SelectedObject = ((INVENTORY_DOCUMENT)form.Data).InventoryElementss.Cast<INVENTORY_ELEMENTS>().Single();
+                    Assert.Empty(ClosingModals(() => list.OpenObject()));
+                    var line = Shown<InventoryElementsForm>();
+                    var counted = (INVENTORY_ELEMENTS)line.Data;
+                    Find<TabControl>(line, "TabControl").SelectedTab = Find<TabPage>(line, "MarkTabPage");
+                    Find<CheckBox>(line, "ScannerCheckBox").Checked = false;
+                    var scanned = Find<ListView>(line, "ScannedItemsListView");
+                    void Scan(string c) { Type(Find<TextBox>(line, "MarkTextBox"), c); Assert.Empty(ClosingModals(() => Click(Find<Button>(line, "FindButton")))); }
+                    List<string> Delete(params string[] codes)
+                    {
+                        foreach (ListViewItem i in scanned.Items) i.Selected = codes.Contains(i.SubItems[2].Text);
+                        return ClosingModals(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scanned, new object[] { new KeyEventArgs(Keys.Delete) }));
+                    }
+
+                    // An unknown code: a plus row of 1 box; deleted, then found again: recorded again.
+                    var code = Code("Y");
+                    Scan(code);
+                    Assert.Empty(Delete(code));
+                    Assert.Equal(1, counted.ActualAmount.Value);
+                    Scan(code);
+                    Assert.Single(scanned.Items.Cast<ListViewItem>(), i => i.SubItems[2].Text == code);
+                    Assert.Equal(2, counted.ActualAmount.Value);
+                    // The pack found (its row now after the plus row): deleting both is refused, the total kept.
+                    Scan(pack);
+                    Assert.Contains("Удаление разрешено только", Assert.Single(Delete(code, pack)));
+                    Assert.Equal(3, counted.ActualAmount.Value);
+                }
+                finally
+                {
+                    CloseFormsOpenedSince(before);
+                    MarkDocumentsTests.SetMark(false);
+                }
+            }
+        }
+
+        [Fact]
         public void ClosingAPeriodFromTheToolbarSavesItWithItsCreateDate()
         {
             using (var mainForm = TestHost.Instance.CreateMainForm())
