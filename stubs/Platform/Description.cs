@@ -1,5 +1,5 @@
 // Stand-in of the host platform (not STOR's code): entity descriptions, read from the plain description files
-// (002_STOR/schema/entities.xml for STOR, stubs/Schemas/entities.xml for the other schemas).
+// (STOR/schema/entities.xml for STOR, stubs/Schemas/entities.xml for the other schemas).
 using System;
 using System.Collections.Generic;
 using System.IO;

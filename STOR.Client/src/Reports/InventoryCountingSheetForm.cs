@@ -4,7 +4,7 @@ using VCLib.Client;
 using VCLib.Expressions;
 using PHARM.Entities;
 
-namespace Reports2
+namespace Reports
 {
     /// <summary>
     /// Inventory counting-sheet screen on the shared data-form base. It also draws entity types
