@@ -55,144 +55,144 @@ namespace STOR.Server
                 {
                     #region MoveOrder
                     case 415:
-                        var doc = newDoc as MarkServiceTypeAutoCreating.move_order;
-                        if (doc != null)
+                        var moveOrder = newDoc as MarkServiceTypeAutoCreating.move_order;
+                        if (moveOrder != null)
                         {
                             // DateTime.Parse throws on a null or malformed doc_date, which ends
                             // the whole method before any invoice is linked. It also uses the
                             // server's current culture to read the date.
-                            SetDopAttrMarkMessage(mm, doc.doc_num, DateTime.Parse(doc.doc_date), doc.subject_id, doc.source, doc.contract_type, doc.contract_num, doc.receiver_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, moveOrder.doc_num, DateTime.Parse(moveOrder.doc_date), moveOrder.subject_id, moveOrder.source, moveOrder.contract_type, moveOrder.contract_num, moveOrder.receiver_id, docSeries: null);
                         }
                         break;
                     #endregion MoveOrder
                     #region ReceiveOrder
                     case 416:
-                        var doc1 = newDoc as MarkServiceTypeAutoCreating.receive_order;
-                        if (doc1 != null)
+                        var receiveOrder = newDoc as MarkServiceTypeAutoCreating.receive_order;
+                        if (receiveOrder != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc1.doc_num, DateTime.Parse(doc1.doc_date), doc1.subject_id, doc1.source, doc1.contract_type, doc1.contract_num, doc1.shipper_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, receiveOrder.doc_num, DateTime.Parse(receiveOrder.doc_date), receiveOrder.subject_id, receiveOrder.source, receiveOrder.contract_type, receiveOrder.contract_num, receiveOrder.shipper_id, docSeries: null);
                         }
                         break;
                     #endregion ReceiveOrder
                     #region MovePlace
                     case 431:
-                        var doc2 = newDoc as MarkServiceTypeAutoCreating.move_place;
-                        if (doc2 != null)
+                        var movePlace = newDoc as MarkServiceTypeAutoCreating.move_place;
+                        if (movePlace != null)
                         {
                             // This document type has no payment source or contract, so those
                             // arguments are null and the existing PaymentType and ContractType on
                             // the message are kept.
-                            SetDopAttrMarkMessage(mm, doc2.doc_num, DateTime.Parse(doc2.doc_date), doc2.subject_id, null, null, null, doc2.receiver_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, movePlace.doc_num, DateTime.Parse(movePlace.doc_date), movePlace.subject_id, null, null, null, movePlace.receiver_id, docSeries: null);
                         }
                         break;
                     #endregion MovePlace
                     #region MoveUnregisteredOrder
                     case 441:
-                        var doc3 = newDoc as MarkServiceTypeAutoCreating.move_unregistered_order;
-                        if (doc3 != null)
+                        var moveUnregisteredOrder = newDoc as MarkServiceTypeAutoCreating.move_unregistered_order;
+                        if (moveUnregisteredOrder != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc3.doc_num, DateTime.Parse(doc3.doc_date), doc3.subject_id, null, doc3.contract_type, null, null, docSeries: null);
+                            SetDopAttrMarkMessage(mm, moveUnregisteredOrder.doc_num, DateTime.Parse(moveUnregisteredOrder.doc_date), moveUnregisteredOrder.subject_id, null, moveUnregisteredOrder.contract_type, null, null, docSeries: null);
                         }
                         break;
                     #endregion MoveUnregisteredOrder
                     #region ReceiveUnregisteredOrder
                     case 442:
-                        var doc4 = newDoc as MarkServiceTypeAutoCreating.receive_unregistered_order;
-                        if (doc4 != null)
+                        var receiveUnregisteredOrder = newDoc as MarkServiceTypeAutoCreating.receive_unregistered_order;
+                        if (receiveUnregisteredOrder != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc4.doc_num, DateTime.Parse(doc4.doc_date), doc4.subject_id, null, null, null, doc4.shipper_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, receiveUnregisteredOrder.doc_num, DateTime.Parse(receiveUnregisteredOrder.doc_date), receiveUnregisteredOrder.subject_id, null, null, null, receiveUnregisteredOrder.shipper_id, docSeries: null);
                         }
                         break;
                     #endregion ReceiveUnregisteredOrder
                     #region Recipe
                     case 521:
-                        var doc5 = newDoc as MarkServiceTypeAutoCreating.recipe;
-                        if (doc5 != null)
+                        var recipe = newDoc as MarkServiceTypeAutoCreating.recipe;
+                        if (recipe != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc5.doc_num, DateTime.Parse(doc5.doc_date), doc5.subject_id, null, null, null, null, docSeries: null);
+                            SetDopAttrMarkMessage(mm, recipe.doc_num, DateTime.Parse(recipe.doc_date), recipe.subject_id, null, null, null, null, docSeries: null);
                         }
                         break;
                     #endregion Recipe
                     #region HealthCare
                     case 531:
-                        var doc6 = newDoc as MarkServiceTypeAutoCreating.health_care;
-                        if (doc6 != null)
+                        var healthCare = newDoc as MarkServiceTypeAutoCreating.health_care;
+                        if (healthCare != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc6.doc_num, DateTime.Parse(doc6.doc_date), doc6.subject_id, null, null, null, null, docSeries: null);
+                            SetDopAttrMarkMessage(mm, healthCare.doc_num, DateTime.Parse(healthCare.doc_date), healthCare.subject_id, null, null, null, null, docSeries: null);
                         }
                         break;
                     #endregion HealthCare
                     #region Withdrawal
                     case 552:
-                        var doc7 = newDoc as MarkServiceTypeAutoCreating.withdrawal;
-                        if (doc7 != null)
+                        var withdrawal = newDoc as MarkServiceTypeAutoCreating.withdrawal;
+                        if (withdrawal != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc7.doc_num, DateTime.Parse(doc7.doc_date), doc7.subject_id, null, null, null, null, docSeries: null);
+                            SetDopAttrMarkMessage(mm, withdrawal.doc_num, DateTime.Parse(withdrawal.doc_date), withdrawal.subject_id, null, null, null, null, docSeries: null);
                         }
                         break;
                     #endregion Withdrawal
                     #region move_order_notification
                     case 601:
-                        var doc8 = newDoc as MarkServiceTypeAutoCreating.move_order_notification;
-                        if (doc8 != null)
+                        var moveOrderNotification = newDoc as MarkServiceTypeAutoCreating.move_order_notification;
+                        if (moveOrderNotification != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc8.doc_num, DateTime.Parse(doc8.doc_date), doc8.subject_id, doc8.source, doc8.contract_type, doc8.contract_num, doc8.receiver_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, moveOrderNotification.doc_num, DateTime.Parse(moveOrderNotification.doc_date), moveOrderNotification.subject_id, moveOrderNotification.source, moveOrderNotification.contract_type, moveOrderNotification.contract_num, moveOrderNotification.receiver_id, docSeries: null);
                         }
                         break;
                     #endregion move_order_notification
                     #region receive_order_notification
                     case 602:
-                        var doc9 = newDoc as MarkServiceTypeAutoCreating.receive_order_notification;
-                        if (doc9 != null)
+                        var receiveOrderNotification = newDoc as MarkServiceTypeAutoCreating.receive_order_notification;
+                        if (receiveOrderNotification != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc9.doc_num, DateTime.Parse(doc9.doc_date), doc9.subject_id, doc9.source, doc9.contract_type, doc9.contract_num, doc9.shipper_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, receiveOrderNotification.doc_num, DateTime.Parse(receiveOrderNotification.doc_date), receiveOrderNotification.subject_id, receiveOrderNotification.source, receiveOrderNotification.contract_type, receiveOrderNotification.contract_num, receiveOrderNotification.shipper_id, docSeries: null);
                         }
                         break;
                     #endregion receive_order_notification
                     #region state_dispatch_notification
                     case 612:
-                        var doc10 = newDoc as MarkServiceTypeAutoCreating.state_dispatch_notification;
-                        if (doc10 != null)
+                        var stateDispatchNotification = newDoc as MarkServiceTypeAutoCreating.state_dispatch_notification;
+                        if (stateDispatchNotification != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc10.doc_num, DateTime.Parse(doc10.doc_date), doc10.subject_id, null, null, null, doc10.receiver_id, docSeries: null);
+                            SetDopAttrMarkMessage(mm, stateDispatchNotification.doc_num, DateTime.Parse(stateDispatchNotification.doc_date), stateDispatchNotification.subject_id, null, null, null, stateDispatchNotification.receiver_id, docSeries: null);
                         }
                         break;
                     #endregion state_dispatch_notification
                     #region SKZKMOutRecipert
                     case 10521:
-                        var doc11 = newDoc as MarkServiceTypeAutoCreating.skzkm_recipe;
-                        if (doc11 != null)
+                        var skzkmRecipe = newDoc as MarkServiceTypeAutoCreating.skzkm_recipe;
+                        if (skzkmRecipe != null)
                         {
                             // Only the two recipe-style codes, 10521 and 10523, carry a document
                             // series. All other cases clear DocSeries by passing null.
-                            SetDopAttrMarkMessage(mm, doc11.doc_num, DateTime.Parse(doc11.doc_date), doc11.subject_id, null, null, null, null, doc11.doc_series);
+                            SetDopAttrMarkMessage(mm, skzkmRecipe.doc_num, DateTime.Parse(skzkmRecipe.doc_date), skzkmRecipe.subject_id, null, null, null, null, skzkmRecipe.doc_series);
                         }
                         break;
                     #endregion SKZKMOutRecipert
                     #region SKZKMOuthealthcare
                     case 10531:
-                        var doc12 = newDoc as MarkServiceTypeAutoCreating.skzkm_health_care;
-                        if (doc12 != null)
+                        var skzkmHealthCare = newDoc as MarkServiceTypeAutoCreating.skzkm_health_care;
+                        if (skzkmHealthCare != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc12.doc_num, DateTime.Parse(doc12.doc_date), doc12.subject_id, null, null, null, null, docSeries: null);
+                            SetDopAttrMarkMessage(mm, skzkmHealthCare.doc_num, DateTime.Parse(skzkmHealthCare.doc_date), skzkmHealthCare.subject_id, null, null, null, null, docSeries: null);
                         }
                         break;
                     #endregion SKZKMOuthealthcare
                     #region SKZKMCodeError
                     case 10523:
-                        var doc13 = newDoc as MarkServiceTypeAutoCreating.skzkm_code_error_recipe;
-                        if (doc13 != null)
+                        var skzkmCodeErrorRecipe = newDoc as MarkServiceTypeAutoCreating.skzkm_code_error_recipe;
+                        if (skzkmCodeErrorRecipe != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc13.doc_num, DateTime.Parse(doc13.doc_date), doc13.subject_id, null, null, null, null, doc13.doc_series);
+                            SetDopAttrMarkMessage(mm, skzkmCodeErrorRecipe.doc_num, DateTime.Parse(skzkmCodeErrorRecipe.doc_date), skzkmCodeErrorRecipe.subject_id, null, null, null, null, skzkmCodeErrorRecipe.doc_series);
                         }
                         break;
                     #endregion SKZKMCodeError
                     #region SKZKMCodeErrorHealthcare
                     case 10532:
-                        var doc14 = newDoc as MarkServiceTypeAutoCreating.skzkm_code_error_healthcare;
-                        if (doc14 != null)
+                        var skzkmCodeErrorHealthcare = newDoc as MarkServiceTypeAutoCreating.skzkm_code_error_healthcare;
+                        if (skzkmCodeErrorHealthcare != null)
                         {
-                            SetDopAttrMarkMessage(mm, doc14.doc_num, DateTime.Parse(doc14.doc_date), doc14.subject_id, null, null, null, null, docSeries: null);
+                            SetDopAttrMarkMessage(mm, skzkmCodeErrorHealthcare.doc_num, DateTime.Parse(skzkmCodeErrorHealthcare.doc_date), skzkmCodeErrorHealthcare.subject_id, null, null, null, null, docSeries: null);
                         }
                         break;
                         #endregion SKZKMCodeErrorHealthcare
