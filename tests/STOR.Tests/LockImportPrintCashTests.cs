@@ -17,7 +17,7 @@ using static STOR.Tests.Ui;
 
 namespace STOR.Tests
 {
-    /// <summary>Issue 13 as a user does it: the storage lock on its card, the import windows, printed forms, the cash
+    /// <summary>As a user does them: the storage lock on its card, the import windows, printed forms, the cash
     /// desk and a storage application's grid.</summary>
     public class LockImportPrintCashTests
     {
