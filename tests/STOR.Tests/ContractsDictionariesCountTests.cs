@@ -328,7 +328,7 @@ namespace STOR.Tests
         private static int DarkPixels(ListView list, ListViewItem row)
         {
             Application.DoEvents();
-            var bounds = list.RectangleToScreen(row.Bounds);
+            var bounds = System.Drawing.Rectangle.Intersect(list.RectangleToScreen(row.Bounds), Screen.PrimaryScreen.Bounds);
             using (var shot = new System.Drawing.Bitmap(bounds.Width, bounds.Height))
             {
                 using (var g = System.Drawing.Graphics.FromImage(shot))
