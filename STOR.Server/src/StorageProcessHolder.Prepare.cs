@@ -1150,18 +1150,18 @@ namespace STOR.Server
 
                         // An empty invoice is removed from the application instead of receiving a
                         // number.
-                        if (((STORAGE_INVOICE)invoiceIssuedGoods).InvoiceItems.Count > 0)
+                        if (invoiceIssuedGoods.InvoiceItems.Count > 0)
                         {
-                            ((STORAGE_INVOICE)invoiceIssuedGoods).Number.Value = GEN_NUMBERS.GetNumberName((STORAGE_INVOICE)invoiceIssuedGoods).ToString();
+                            invoiceIssuedGoods.Number.Value = GEN_NUMBERS.GetNumberName(invoiceIssuedGoods).ToString();
                         }
                         else
                         {
                             usingStorageApp.StorageInvoices.Remove(invoiceIssuedGoods);
                         }
 
-                        if (((STORAGE_INVOICE)invoiceIssuedGoodsMark).InvoiceItems.Count > 0)
+                        if (invoiceIssuedGoodsMark.InvoiceItems.Count > 0)
                         {
-                            ((STORAGE_INVOICE)invoiceIssuedGoodsMark).Number.Value = GEN_NUMBERS.GetNumberName((STORAGE_INVOICE)invoiceIssuedGoodsMark).ToString();
+                            invoiceIssuedGoodsMark.Number.Value = GEN_NUMBERS.GetNumberName(invoiceIssuedGoodsMark).ToString();
                         }
                         else
                         {
