@@ -1481,19 +1481,31 @@ namespace STOR.Client
             lvItem.Tag = sie;
             if (change)
             {
-                foreach (ListViewItem item in ScannedItemsListView.Items)
+                ListViewItem row = ScannedRow(sie);
+                if (row != null)
                 {
-                    if (BaseObject.Equals((SCANNED_INVENTORY_ELEMENTS)item.Tag, sie))
-                    {
-                        ScannedItemsListView.Items[item.Index] = lvItem;
-                        break;
-                    }
+                    ScannedItemsListView.Items[row.Index] = lvItem;
                 }
             }
             else
             {
                 ScannedItemsListView.Items.Add(lvItem);
             }
+        }
+
+        /// <summary>
+        /// The list row that shows this scan (the same object by key), or null.
+        /// </summary>
+        private ListViewItem ScannedRow(SCANNED_INVENTORY_ELEMENTS sie)
+        {
+            foreach (ListViewItem item in this.ScannedItemsListView.Items)
+            {
+                if (BaseObject.Equals((SCANNED_INVENTORY_ELEMENTS)item.Tag, sie))
+                {
+                    return item;
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -1713,16 +1725,7 @@ namespace STOR.Client
             {
                 if (sieDel != null)
                 {
-                    ListViewItem lvi = null;
-                    foreach (ListViewItem item in this.ScannedItemsListView.Items)
-                    {
-                        if (BaseObject.Equals((SCANNED_INVENTORY_ELEMENTS)item.Tag, sieDel))
-                        {
-                            lvi = item;
-                            break;
-                        }
-                    }
-                    this.ScannedItemsListView.Items.Remove(lvi);
+                    this.ScannedItemsListView.Items.Remove(ScannedRow(sieDel));
                     ScannedItemsListView.Refresh();
                     return;
                 }
