@@ -352,20 +352,17 @@ namespace STOR.Client
             // This limits which abbreviations can be picked so that they match the elements. With
             // one element, only abbreviations with the same Abr value are offered. If that element
             // has no abbreviation yet, any abbreviation may be chosen.
+            SUPPLIER_CONTRACT_ABR abr = null;
             if (SupplierContract.ContractElementss.Count == 1)
             {
                 CONTRACT_ELEMENTS element = SupplierContract.ContractElementss[0] as CONTRACT_ELEMENTS;
-                if (element.SupplierContractAbr != null)
-                    AbrDbcLinkBox.HiddenFilter = new Criterion(new Path(SUPPLIER_CONTRACT_ABR.siaAbr), new ConstOperand(element.SupplierContractAbr.Abr.Value));
-                else
-                    AbrDbcLinkBox.HiddenFilter = null;
+                abr = element.SupplierContractAbr;
             }
             else if (SupplierContract.ContractElementss.Count > 1)
             {
                 // With several elements, a filter against a null constant is applied only when two
                 // elements have different abbreviations. If they all agree, only abbreviations with
                 // the same Abr value are offered.
-                SUPPLIER_CONTRACT_ABR abr = null;
                 foreach (CONTRACT_ELEMENTS element in SupplierContract.ContractElementss)
                 {
                     if (abr == null)
@@ -381,16 +378,12 @@ namespace STOR.Client
                         }
                     }
                 }
-                if (abr != null)
-                    AbrDbcLinkBox.HiddenFilter = new Criterion(new Path(SUPPLIER_CONTRACT_ABR.siaAbr), new ConstOperand(abr.Abr.Value));
-                else
-                    AbrDbcLinkBox.HiddenFilter = null;
             }
+            // With no elements, any abbreviation may be chosen.
+            if (abr != null)
+                AbrDbcLinkBox.HiddenFilter = new Criterion(new Path(SUPPLIER_CONTRACT_ABR.siaAbr), new ConstOperand(abr.Abr.Value));
             else
-            {
-                // With no elements, any abbreviation may be chosen.
                 AbrDbcLinkBox.HiddenFilter = null;
-            }
         }
 
         #region Component Designer generated code
