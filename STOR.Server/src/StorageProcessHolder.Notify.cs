@@ -322,10 +322,9 @@ namespace STOR.Server {
                                         pdd.FetchAttributes.Add(new Path(_PatientDrugDelivery.sipPackageType));
                                         pdd.Fetch(false);
 
-                                        // The package count is recalculated only when both Remains
-                                        // and Amount were edited in this save. Editing just one of
-                                        // them leaves TotalApplicationCount as it was.
-                                        if (pdd.Fields["Remains"].WasEdited && pdd.Amount.WasEdited)
+                                        // The package count is recalculated when Remains or Amount
+                                        // was edited in this save.
+                                        if (pdd.Fields["Remains"].WasEdited || pdd.Amount.WasEdited)
                                         {
                                             if (pdd.Remains != null &&
                                                 pdd.Amount.Value > 0)

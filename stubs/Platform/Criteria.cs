@@ -17,7 +17,7 @@ namespace GEst.Expression
         Equal, EQ = Equal,
         NotEqual, NotEq = NotEqual, matNotEqual = NotEqual,
         Greater, GT = Greater, GreaterThan = Greater, MoreThan = Greater, mtMore = Greater,
-        GreaterOrEqual, MoreOrEqual = GreaterOrEqual, oE = GreaterOrEqual,
+        GreaterOrEqual, MoreOrEqual = GreaterOrEqual,
         Less, LessThan = Less, oL = Less,
         LessOrEqual, LessThanOrEqual = LessOrEqual,
         In, IN = In, IsOneOf = In, Including = In,

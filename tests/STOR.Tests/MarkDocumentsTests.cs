@@ -227,6 +227,66 @@ namespace STOR.Tests
             }
         }
 
+        /// <summary>Toolbar "Документы МДЛП" asked with the form's fields: the outgoing documents from today on (those
+        /// made today are dated at its midnight); the incoming ones of the sender chosen in its box, one record asked for
+        /// and the rest loaded page by page (its cyclic loading), then listed up to today.</summary>
+        [Fact]
+        public void TheDocumentsFormAsksForTheChosenSendersDocumentsPageByPageAndListsBothDaysOfItsDates()
+        {
+            using (var mainForm = TestHost.Instance.CreateMainForm())
+            {
+                var before = FormsHost.OpenForms.Select(o => o.form).ToList();
+                try
+                {
+                    var transfers = new[] { 1, 2 }.Select(n => SendTransfer(Stock(Sgtin(n)))).ToList();
+                    foreach (var (_, message, _) in transfers)
+                        Assert.Single(FromDocumentsList(mainForm, message, "Получить статус документа в МДЛП"));
+                    DocumentsForm documents = null;
+                    Action open = () =>
+                    {
+                        mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
+                        documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+                    };
+                    Func<MARK_MESSAGE, bool> listed = message =>
+                    {
+                        var list = All(documents).OfType<GEst.UI.StandardListForm>().Single();
+                        list.ClearSelection();
+                        list.GoToObject(message);
+                        return list.GetSelectedObjects(false).Count() == 1;
+                    };
+
+                    open();
+                    Find<ComboBox>(documents, "RequestTypeСomboBox").SelectedIndex = 1;
+                    var start = Find<DateTimePicker>(documents, "StartDateDateTimePicker");
+                    start.Value = DateTime.Today;
+                    start.Checked = true;
+                    Signing(() => Find<Button>(documents, "DocsButton").PerformClick());
+                    Assert.All(transfers, t => Assert.True(listed(t.sent)));
+                    FormsHost.Close(documents, true);
+
+                    TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
+                    open();
+                    Find<GEst.UI.LinkBox>(documents, "SenderLinkBox").SelectedObject = STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment());
+                    Find<TextBox>(documents, "CountNumBox").Text = "1";
+                    // Shown with the administration module, which the platform's stand-in does not have.
+                    Find<CheckBox>(documents, "CyclicLoadingCheckBox").Checked = true;
+                    Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
+                    Assert.Equal("2", Find<TextBox>(documents, "TotalRecordsTextBox").Text);
+                    var notifications = transfers.Select(t => new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
+                        .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + t.transfer.Number.Value + "</doc_num>"))).ToList();
+                    var end = Find<DateTimePicker>(documents, "EndDateDateTimePicker");
+                    end.Value = DateTime.Now;
+                    end.Checked = true;
+                    Signing(() => Find<Button>(documents, "DocsButton").PerformClick());
+                    Assert.All(notifications, message => Assert.True(listed(message)));
+                }
+                finally
+                {
+                    CloseAll(before);
+                }
+            }
+        }
+
         [Fact]
         public void ADocumentWithACodeTheSenderDoesNotOwnGetsAnErrorTicketShownFromTheDocumentsListAndIsDeleted()
         {

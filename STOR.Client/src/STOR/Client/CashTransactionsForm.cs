@@ -85,7 +85,7 @@ namespace STOR.Client
             // before midnight tomorrow, so a receipt at 23:59 shows and one at 00:00 next day does
             // not.
             Criteria preferedFilterDate = new Criteria();
-            preferedFilterDate.Add(new Criterion(new Path(PAYMENT.siaCreateDate), new ConstOperand(LocalConfiguration.GetDateTime().Date), CriterionOperator.oE));
+            preferedFilterDate.Add(new Criterion(new Path(PAYMENT.siaCreateDate), new ConstOperand(LocalConfiguration.GetDateTime().Date), CriterionOperator.GreaterOrEqual));
             preferedFilterDate.Add(new Criterion(new Path(PAYMENT.siaCreateDate), new ConstOperand(LocalConfiguration.GetDateTime().Date.AddDays(1)), CriterionOperator.oL));
             
             standardListFormParameters.PreferedFilterLexem = preferedFilterDate;

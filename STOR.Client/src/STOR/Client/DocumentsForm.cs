@@ -302,14 +302,14 @@ namespace STOR.Client
                         STORAGE sen = SenderLinkBox.SelectedObject as STORAGE;
                         if (sen != null)
                         {
-                            packData.filter.receiver_id = sen.MarkID.Value;
+                            packData.filter.sender_id = sen.MarkID.Value;
                         }
                         else
                         {
                             GOODS_SUPPLIER sup = SenderLinkBox.SelectedObject as GOODS_SUPPLIER;
                             if (sup != null)
                             {
-                                packData.filter.receiver_id = sup.MarkID.Value;
+                                packData.filter.sender_id = sup.MarkID.Value;
                             }
                         }
                     }
@@ -318,14 +318,14 @@ namespace STOR.Client
                         STORAGE rec = SenderLinkBox.SelectedObject as STORAGE;
                         if (rec != null)
                         {
-                            packData.filter.sender_id = rec.MarkID.Value;
+                            packData.filter.receiver_id = rec.MarkID.Value;
                         }
                         else
                         {
                             GOODS_SUPPLIER sup = SenderLinkBox.SelectedObject as GOODS_SUPPLIER;
                             if (sup != null)
                             {
-                                packData.filter.sender_id = sup.MarkID.Value;
+                                packData.filter.receiver_id = sup.MarkID.Value;
                             }
                         }
                     }
@@ -350,20 +350,20 @@ namespace STOR.Client
             STOR.MarkServiceType.ResponseDocuments response = pr.Run()[pr] as STOR.MarkServiceType.ResponseDocuments;
             //Вывод информации о количестве найденных записей
             int iTotal = response.total;
-            // The remainder is counted from the requested count, not from the start position.
-            // Example: total 350 and count 100 give 250 left.
-            int iStanin = iTotal - iTmpEt;
+            // The remainder is what follows the first page. Example: total 350, start 0 and count
+            // 100 give 250 left.
+            int iStanin = iTotal - iTmp - iTmpEt;
             //Если включен режим циклической загрузки и у нас осталось порядка 100 записей, то продолжаем
             if (iStanin > 0 && this.CyclicLoadingCheckBox.Checked)
             {
                 // This rounds up to whole pages of 100. Example: 250 left gives 2 full pages, and
-                // the remainder 50 adds one, so 3 requests start at 101, 201 and 301.
+                // the remainder 50 adds one, so 3 requests start at 100, 200 and 300.
                 int iCicle=iStanin / 100;
                 if (iCicle * 100 != iStanin)
                 {
                     iCicle++;
                 }
-                packData.start_from = iTmpEt + 1;
+                packData.start_from = iTmp + iTmpEt;
                 packData.count = 100;
                 for (int i = 0; i < iCicle; i++)
                 {
@@ -430,13 +430,13 @@ namespace STOR.Client
             
             if (StartDateDateTimePicker.Checked)
             {
-                // The picker values are cut to midnight, and the comparisons are strict Greater
-                // and Less operators.
-                cr.Add(new Criterion(new Path(MARK_MESSAGE.siaDocDate), new ConstOperand(StartDateDateTimePicker.Value.Date), CriterionOperator.Greater));
+                // The picker values are cut to midnight: from the start day's midnight up to the
+                // midnight after the end day, so both days are included.
+                cr.Add(new Criterion(new Path(MARK_MESSAGE.siaDocDate), new ConstOperand(StartDateDateTimePicker.Value.Date), CriterionOperator.GreaterOrEqual));
             }
             if (EndDateDateTimePicker.Checked)
             {
-                cr.Add(new Criterion(new Path(MARK_MESSAGE.siaDocDate), new ConstOperand(EndDateDateTimePicker.Value.Date), CriterionOperator.Less));
+                cr.Add(new Criterion(new Path(MARK_MESSAGE.siaDocDate), new ConstOperand(EndDateDateTimePicker.Value.Date.AddDays(1)), CriterionOperator.Less));
             }
             return cr;
         }

@@ -1464,7 +1464,7 @@ namespace STOR.Client
             if (requestType == CommandsRequestType.ForFund
                 || bo != null)
             {
-                switch (bo.Description.Name)
+                switch (bo?.Description.Name)
                 {
                     case STOR.Entities.MARK_MESSAGE.EntityName:
                         collection.AddToMenu(ProcessCommand.CreateForObject(@"Открыть документ", @"OpenDocumentProcess"));

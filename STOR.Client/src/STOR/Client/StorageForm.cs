@@ -240,9 +240,9 @@ namespace STOR.Client
             p.FetchAttributes = new PathsCollection();
             p.FetchAttributes.Add(new Path(BASE_USERS.sipIdentity, IDENTITY.siaIdentityName));
 
-            // The hidden filter, including the organisation filter from GetFilterOnUserOrg, is
-            // built only when links already exist. With no links the picker gets no hidden filter
-            // at all.
+            // The hidden filter always takes the organisation filter from GetFilterOnUserOrg; the
+            // users already linked are excluded when links exist.
+            Criteria c = new Criteria();
             if (Storage.UserStorageLinks.Count > 0)
             {
                 List<Guid> ids = new List<Guid>();
@@ -252,12 +252,11 @@ namespace STOR.Client
                     ids.Add(bb.Users.UserID.Value);
                 }
 
-                Criteria c = new Criteria();
                 // Excludes users already linked, so the same user is not offered twice.
                 c.Add(new Criterion(new Path(BASE_USERS.siaUserID), new ConstOperand(ids.ToArray()), CriterionOperator.Including_Not, true));
-                UIHelper.GetComponent<StorageClientModule>(this, StorageClientModule.Key).GetFilterOnUserOrg(c);
-                p.HiddenFilterLexem = c;
             }
+            UIHelper.GetComponent<StorageClientModule>(this, StorageClientModule.Key).GetFilterOnUserOrg(c);
+            p.HiddenFilterLexem = c;
 
             object obj = OpenListProcess.Run(p, true);
 
