@@ -169,14 +169,24 @@ namespace STOR.Tests
         private static (DocumentsForm documents, MARK_MESSAGE notification) Receive(VCLib.Client.MainForm mainForm, INVOICE_WRITE_OFF_BETWEEN_STORAGE transfer)
         {
             TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
-            mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
-            var documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+            var documents = OpenDocuments(mainForm);
             Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
-            var notification = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
-                .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + transfer.Number.Value + "</doc_num>"));
+            var notification = Notification(transfer);
             Assert.Equal(601, notification.Schema.Code.Value);
             return (documents, notification);
         }
+
+        /// <summary>Toolbar "Документы МДЛП": the documents form it opens.</summary>
+        private static DocumentsForm OpenDocuments(VCLib.Client.MainForm mainForm)
+        {
+            mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
+            return FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+        }
+
+        /// <summary>The second storage's downloaded incoming copy of the transfer's document.</summary>
+        private static MARK_MESSAGE Notification(INVOICE_WRITE_OFF_BETWEEN_STORAGE transfer) =>
+            new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
+                .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + transfer.Number.Value + "</doc_num>"));
 
         /// <summary>Складской учет › Маркировка › "Документы в МДЛП", the message in it: runs a command of its context
         /// menu, with onModal for the windows it opens; gives the other windows' texts.</summary>
@@ -242,11 +252,6 @@ namespace STOR.Tests
                     foreach (var (_, message, _) in transfers)
                         Assert.Single(FromDocumentsList(mainForm, message, "Получить статус документа в МДЛП"));
                     DocumentsForm documents = null;
-                    Action open = () =>
-                    {
-                        mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
-                        documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
-                    };
                     Func<MARK_MESSAGE, bool> listed = message =>
                     {
                         var list = All(documents).OfType<GEst.UI.StandardListForm>().Single();
@@ -255,7 +260,7 @@ namespace STOR.Tests
                         return list.GetSelectedObjects(false).Count() == 1;
                     };
 
-                    open();
+                    documents = OpenDocuments(mainForm);
                     Find<ComboBox>(documents, "RequestTypeСomboBox").SelectedIndex = 1;
                     var start = Find<DateTimePicker>(documents, "StartDateDateTimePicker");
                     start.Value = DateTime.Today;
@@ -265,15 +270,14 @@ namespace STOR.Tests
                     FormsHost.Close(documents, true);
 
                     TransferTests.SetCurrentStorage(TransferTests.SecondStorage);
-                    open();
+                    documents = OpenDocuments(mainForm);
                     Find<GEst.UI.LinkBox>(documents, "SenderLinkBox").SelectedObject = STORAGE.GetInstance(InvoiceTests.MainStorage, new Apartment());
                     Find<TextBox>(documents, "CountNumBox").Text = "1";
                     // Shown with the administration module, which the platform's stand-in does not have.
                     Find<CheckBox>(documents, "CyclicLoadingCheckBox").Checked = true;
                     Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
                     Assert.Equal("2", Find<TextBox>(documents, "TotalRecordsTextBox").Text);
-                    var notifications = transfers.Select(t => new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000002")))
-                        .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && m.Message.Value.Contains("<doc_num>" + t.transfer.Number.Value + "</doc_num>"))).ToList();
+                    var notifications = transfers.Select(t => Notification(t.transfer)).ToList();
                     var end = Find<DateTimePicker>(documents, "EndDateDateTimePicker");
                     end.Value = DateTime.Now;
                     end.Checked = true;
@@ -463,8 +467,7 @@ namespace STOR.Tests
                 {
                     // Toolbar "Документы МДЛП", incoming documents asked for: the notification is among them; "Создать
                     // накладную" (the contract chosen in "Выберите договор") makes the receipt and opens it.
-                    mainForm.ToolBars["ТулбарДляСклада"].Items.Cast<ToolStripItem>().Single(i => i.Text == "Документы МДЛП").PerformClick();
-                    var documents = FormsHost.OpenForms.Select(o => o.form).OfType<DocumentsForm>().Single();
+                    var documents = OpenDocuments(mainForm);
                     Assert.Empty(Signing(() => Find<Button>(documents, "DocsButton").PerformClick()));
                     var notification = new Query(MARK_MESSAGE.EntityName, new Criterion(new Path(MARK_MESSAGE.siaReceiverStorageId), new ConstOperand("c6000000-0000-4000-8000-000000000001")))
                         .Run().Cast<MARK_MESSAGE>().Single(m => m.MessageType.Value == 1 && System.IO.File.Exists(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mdlp-data", "documents", m.IdDoc.Value + ".json")));
